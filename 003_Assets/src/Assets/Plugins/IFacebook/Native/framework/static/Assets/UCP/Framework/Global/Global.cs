@@ -1,0 +1,23 @@
+using UnityEngine;
+
+
+public	enum Element
+{
+	Heal,
+	Lightness,
+	Water,
+	Fire,
+	Wood,
+	Dark,
+	Count,
+	Colorful,
+	Block,
+}
+
+public enum EnemyDrop
+{
+	SilverCheast,
+	Card,
+	MaterialCard,
+	Nothing,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EnterScene : MonoBehaviour {
+		public UILabel SceneName;
+    public void OnEnterScene()
+    {
+    	Application.LoadLevelAsync(SceneName.text);
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class RankUpResult : MonoBehaviour
+{
+	
+	// Use this for initialization
+	private void Start()
+	{
+	}
+	
+}

@@ -1,0 +1,9 @@
+namespace GLib
+{
+    public class GUtLog
+    {
+        public GUtLog()
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class selfDestroy : MonoBehaviour {
+	   
+	public void Kill(){
+		Destroy (gameObject);
+	}
+}

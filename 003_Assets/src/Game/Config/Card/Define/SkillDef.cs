@@ -1,0 +1,12 @@
+namespace Game
+{
+    public enum eCardFunction
+    {
+        Average,
+        HighHP,
+        HighAttack,
+        HighHeal,
+        FeedExp,
+        Rankup
+    }
+}

@@ -1,0 +1,11 @@
+namespace Game
+{
+    public enum eReward
+    {
+        Nothing,
+        GoldCoin,
+        SilverCoin,
+        RecoveringStamina,
+        MaxNum
+    }
+}

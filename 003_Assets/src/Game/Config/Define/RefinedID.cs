@@ -1,0 +1,10 @@
+namespace Game
+{
+    public enum eRefinedID
+    {
+        HP,
+        Atk,
+        Recovery,
+        Num
+    }
+}

@@ -1,0 +1,13 @@
+namespace Game
+{
+    public enum eGachaEffectType
+    {
+        AddGroup,
+        Elemental,
+        Quality,
+        Gerneral,
+        Weapon,
+        Rank,
+        Num
+    }
+}

@@ -1,0 +1,12 @@
+namespace Game
+{
+    public enum eProductType
+    {
+        None,
+        ExtendCardCapacity,
+        ExtendFriendCapacity,
+        RecoverAllStamina,
+        Revive,
+        MaxNum
+    }
+}

@@ -1,0 +1,11 @@
+namespace Game
+{
+    public enum eBuyGachaResult
+    {
+        OK,
+        AlbumFull,
+        ChargeFailed_RG,
+        ChargeFailed_CM,
+        Error
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace Game
+{
+    public sealed class HpInfo : GameTableRow
+    {
+        public string Equip_ID;
+        public Vector3 anocherPos;
+        public float hpbarWidth;
+        public float hpbarHeight;
+        public Vector3 offset;
+
+        public void Serialize(string[] row)
+        {
+            int i = -1;
+            this.Equip_ID = row[++i];
+            this.anocherPos.x = float.Parse(row[++i]);
+            this.anocherPos.y = float.Parse(row[++i]);
+            this.anocherPos.z = float.Parse(row[++i]);
+            this.hpbarWidth = float.Parse(row[++i]);
+            this.hpbarHeight = float.Parse(row[++i]);
+            this.offset.x = float.Parse(row[++i]);
+            this.offset.y = float.Parse(row[++i]);
+            this.offset.z = float.Parse(row[++i]);
+
+            return;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Game
+{
+    public enum eCardQuality
+    {
+        Ordinary,
+        Minor,
+        Major,
+        Famous,
+        Legendary
+    }
+}

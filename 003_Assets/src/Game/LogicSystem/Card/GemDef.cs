@@ -1,0 +1,9 @@
+namespace Game
+{
+    public enum eGemRule
+    {
+        All,
+        NoHeal,
+        MaxNum
+    }
+}

@@ -1,0 +1,11 @@
+namespace Game
+{
+    public enum EAccountKind
+    {
+        DeviceID,
+        FBUserID,
+        QualezaID,
+        Name,
+        MaxNum
+    }
+}

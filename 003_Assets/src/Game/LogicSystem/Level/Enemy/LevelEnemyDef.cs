@@ -1,0 +1,10 @@
+namespace Game
+{
+    public enum eMonsterClass
+    {
+        Normal,
+        Elite,
+        Boss,
+        BossElite
+    }
+}

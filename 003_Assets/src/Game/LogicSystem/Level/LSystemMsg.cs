@@ -1,0 +1,12 @@
+namespace Game
+{
+    public enum eLevelRank
+    {
+        None,
+        S,
+        A,
+        B,
+        C,
+        MaxNum
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+    public enum eLevelStatus
+    {
+        Disabled,
+        Locked,
+        Enabled
+    }
+}

@@ -1,0 +1,7 @@
+namespace Game
+{
+    public enum EntityType
+    {
+        Player = 1
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game
+{
+    public enum eLevelType
+    {
+        Normal,
+        Bonus,
+        Activity,
+        Skill
+    }
+}

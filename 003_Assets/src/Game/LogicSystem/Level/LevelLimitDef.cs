@@ -1,0 +1,10 @@
+namespace Game
+{
+    public enum eLevelGroupLimit
+    {
+        NoLimit,
+        LevelCompleted,
+        PlayerLevelRequired,
+        LevelGroupLimit_MaxNum
+    }
+}

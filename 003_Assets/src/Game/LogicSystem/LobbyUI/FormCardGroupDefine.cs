@@ -1,0 +1,9 @@
+namespace Game
+{
+    public enum eFormCardGroupResult
+    {
+        OK,
+        UnknownFault,
+        NotEnoughtLeadingValue
+    }
+}

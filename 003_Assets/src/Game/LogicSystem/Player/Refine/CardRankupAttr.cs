@@ -1,0 +1,11 @@
+namespace Game
+{
+    public enum eCardRankupResult
+    {
+        OK,
+        AlbumFull,
+        ChargeFailed,
+        MaxLevelRequired,
+        Error
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+    public enum eFeedCardResult
+    {
+        OK,
+        ChargeFailed,
+        Error
+    }
+}

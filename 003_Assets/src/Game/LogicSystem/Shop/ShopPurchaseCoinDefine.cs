@@ -1,0 +1,10 @@
+namespace Game
+{
+    public enum ePurchaseProduct
+    {
+        OK,
+        MaxCapacity,
+        NotEnoughtCoin,
+        Error
+    }
+}

@@ -1,0 +1,11 @@
+namespace Game
+{
+    public enum eRedeemPromoCodeResult
+    {
+        OK,
+        NotCorrectCode,
+        FinishedCode,
+        ExpiredCode,
+        UnExpectedError
+    }
+}

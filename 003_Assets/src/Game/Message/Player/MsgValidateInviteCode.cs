@@ -1,0 +1,22 @@
+using GLib.Network;
+
+namespace Game.Player
+{
+    public class ValidateInvitationCodeMsg : GLib.Network.GDsMsg, GLib.GUtMsg
+    {
+        public string m_InvitationCode = string.Empty;
+
+        public string MsgName { get { return base.MsgName(); } }
+        public string ActionUrl { get { return @"player/validateInvitationCode"; } }
+
+        public ValidateInvitationCodeMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.VALIDATE_INVITATION_CODE) { }
+        public override GDsSerializable MakeNew() { return new EnterInvitationCodeMsg(); }
+
+        public bool Serialize(GLib.GUtJsSerializer serial)
+        {
+            serial.Serialize(@"invitationcode", ref m_InvitationCode);
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Game
+{
+    public enum eEnterLevelResult
+    {
+        OK,
+        UnknownFault,
+        FailedToSaveDB,
+        AlreadyIn,
+        NotFound,
+        NotEnoughStamina,
+        LevelClearRequired,
+        PlayerLvRequired,
+        CardAlbumFull
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+    public enum eLeaveLevelResult
+    {
+        OK,
+        UnknownFault,
+        Mismatch
+    }
+}

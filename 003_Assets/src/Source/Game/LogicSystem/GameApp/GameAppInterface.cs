@@ -1,0 +1,11 @@
+namespace Game
+{
+    public enum eDropType
+    {
+        Nothing,
+        Card,
+        SilverChest,
+        CardGroup,
+        MaxNum
+    }
+}

@@ -1,0 +1,6 @@
+public enum GridDatumPoint 
+{
+	Left,
+	Center,
+	Right,
+}

@@ -1,0 +1,10 @@
+namespace GLib
+{
+    public enum DebugLevel
+    {
+        Normal = 0,
+        Warning = 1,
+        Error = 2,
+        Debug = 3,
+    }
+}
