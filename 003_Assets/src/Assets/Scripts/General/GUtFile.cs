@@ -8,7 +8,7 @@ namespace GLib
         ////////////////////////////// public method //////////////////////
         public static byte[] ReadFromRawData(bool bCompressed, string sSalt, byte[] src, int iStart, string sName)
         {
-            byte[] data = new byte[src.Length];
+            byte[] data = new byte[src.Length - iStart];
             byte[] dstBuffer = data;
 
             System.Array.Copy(src, iStart, data, 0, src.Length - iStart);
@@ -29,7 +29,7 @@ namespace GLib
         {
             piFileVersion = 0;
             GUtMemoryStream _dataStream = new GUtMemoryStream(0);
-            _dataStream.AttachBuffer(src, src.Length, 0);
+            _dataStream.AttachBuffer(src, src.Length, 0, 0);
             // 讀取 magic Num
             byte[] mn = new byte[4];
             _dataStream.ReadCharPtr(mn, 4);
@@ -116,7 +116,7 @@ namespace GLib
         public static byte[] UnCompressData(byte[] src, string sName)
         {
             GUtMemoryStream _dataStream = new GUtMemoryStream(0);
-            _dataStream.AttachBuffer(src, src.Length, 0);
+            _dataStream.AttachBuffer(src, src.Length, 0, 0);
             uint dataSize = 0;
             _dataStream.ReadUInteger(ref dataSize, 32);
             if (dataSize >= 100000000)

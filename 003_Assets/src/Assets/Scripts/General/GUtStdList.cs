@@ -56,7 +56,7 @@ namespace GLib
         }
         public void SetAutoDelListFlag(bool b)
         {
-            
+            m_bAutoDelete = b;
         }
         public int GetSeekHeaderPosition()
         {
@@ -64,6 +64,8 @@ namespace GLib
         }
         public void Reset()
         {
+            m_List.Clear();
+            m_SeekPos = -1;
         }
         public int GetSize()
         {
@@ -71,6 +73,8 @@ namespace GLib
         }
         public void ReserveSize(int n)
         {
+            if (m_List.Capacity < n)
+                m_List.Capacity = n;
         }
         public void EngageIndexMode()
         {

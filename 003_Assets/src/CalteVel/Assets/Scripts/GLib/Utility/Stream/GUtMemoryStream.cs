@@ -23,6 +23,7 @@ namespace GLib
         uint m_iSizeInBit;
         uint m_nPosInBit;
         bool m_bReleaseBuffer;
+        const uint GUTSTREAM_TYPE_ENDMARK = (uint)GUtStreamDataType.GUTSTREAM_TYPE_ENDMARK;
 
         #region Constructor/Deconstructor
         public GUtMemoryStream(int iSize)
