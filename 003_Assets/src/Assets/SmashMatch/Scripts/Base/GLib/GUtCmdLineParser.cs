@@ -97,7 +97,8 @@ namespace GLib
 				}
 				else if (ch == ' ')
 				{
-					m_sArgs.Add(buff);
+					if (buff != string.Empty)
+						m_sArgs.Add(buff);
 					buff = string.Empty;
 					++i;
 				}
