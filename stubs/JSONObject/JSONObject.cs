@@ -102,11 +102,6 @@ public class JSONObject
         AddField(name, _Number(_FloatToDouble(value)));
     }
 
-    public void AddField(string name, double value)
-    {
-        AddField(name, _Number(value));
-    }
-
     // ---- building arrays --------------------------------------------------------------
 
     public void Add(JSONObject value)

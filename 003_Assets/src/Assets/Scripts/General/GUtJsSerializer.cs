@@ -56,7 +56,7 @@ namespace GLib
         }
         public override bool Serialize(string name, ref long i)
         {
-            m_jsObj.AddField(name, (float)i);
+            m_jsObj.AddField(name, i);
             return true;
         }
         public override bool Serialize(string name, ref JSONObject jso)
