@@ -101,6 +101,11 @@ namespace UnityEngine
             s_Prefabs[Resources.Key(resourcePath)] = prefab;
         }
 
+        public static void ApplicationPause(bool paused)
+        {
+            SendToAll("OnApplicationPause", paused);
+        }
+
         public static void RegisterText(string resourcePath, string text)
         {
             s_Texts[Resources.Key(resourcePath)] = text;
@@ -159,7 +164,16 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components)
                     if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
             }
-            return r.ToArray();
+            return (Object[])TypedArray(r, type, typeof(Object));
+        }
+
+        // Unity hands back an array of the type asked for, so that (GameObject[])FindObjectsOfTypeAll(typeof(GameObject)) works.
+        internal static Array TypedArray<T>(List<T> items, Type type, Type floor)
+        {
+            Type element = floor.IsAssignableFrom(type) ? type : floor;
+            Array a = Array.CreateInstance(element, items.Count);
+            for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+            return a;
         }
 
         static void AddTree(GameObject go, List<GameObject> list)

@@ -226,7 +226,7 @@ namespace UnityEngine
             List<Component> r = new List<Component>();
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
-            return r.ToArray();
+            return Typed(r, type);
         }
         public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
 
@@ -241,7 +241,7 @@ namespace UnityEngine
         {
             List<Component> r = new List<Component>();
             CollectChildren(this, type, includeInactive, r);
-            return r.ToArray();
+            return Typed(r, type);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
@@ -270,13 +270,17 @@ namespace UnityEngine
                 foreach (Component c in t.m_GameObject.m_Components)
                     if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
             }
-            return r.ToArray();
+            return Typed(r, type);
         }
         public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return Cast<T>(GetComponentsInParent(typeof(T), includeInactive)); }
 
+        static Component[] Typed(List<Component> r, Type type) { return (Component[])Host.TypedArray(r, type, typeof(Component)); }
+
         internal static T[] Cast<T>(Component[] all)
         {
+            T[] typed = all as T[];
+            if (typed != null) return typed;
             T[] r = new T[all.Length];
             for (int i = 0; i < all.Length; i++) r[i] = (T)(object)all[i];
             return r;
@@ -427,40 +431,5 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
-    }
-
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute
-    {
-        public ContextMenu(string name) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : Attribute
-    {
-        public MultilineAttribute() { }
-        public MultilineAttribute(int lines) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : Attribute
-    {
-        public TextAreaAttribute() { }
-        public TextAreaAttribute(int minLines, int maxLines) { }
     }
 }
