@@ -101,6 +101,15 @@ namespace UnityEngine
             s_Prefabs[Resources.Key(resourcePath)] = prefab;
         }
 
+        // A new, empty prefab registered under the path: components added to it (or to children put under it) get no Awake, as in Unity.
+        public static GameObject CreatePrefab(string resourcePath)
+        {
+            string key = Resources.Key(resourcePath);
+            GameObject go = new GameObject(key.Substring(key.LastIndexOf('/') + 1));
+            RegisterPrefab(key, go);
+            return go;
+        }
+
         public static void ApplicationPause(bool paused)
         {
             SendToAll("OnApplicationPause", paused);
@@ -255,7 +264,17 @@ namespace UnityEngine
             foreach (Transform t in go.m_Transform.m_Children.ToArray()) Refresh(t.m_GameObject);
         }
 
-        internal static void Reparented(GameObject go) { Refresh(go); }
+        // A child put under a prefab becomes part of the prefab: no messages, not in the scene.
+        internal static void Reparented(GameObject go)
+        {
+            Transform p = go.m_Transform.m_Parent;
+            if (p != null && p.m_GameObject.m_IsAsset && !go.m_IsAsset)
+            {
+                MarkAsset(go);
+                s_Behaviours.RemoveAll(delegate(MonoBehaviour b) { return b.m_GameObject.m_IsAsset; });
+            }
+            Refresh(go);
+        }
 
         internal static void RefreshBehaviour(MonoBehaviour mb)
         {
@@ -519,8 +538,9 @@ namespace UnityEngine
             t = new MessageTable();
             foreach (string n in s_MessageNames)
             {
-                MethodInfo m = FindMethod(type, n, null, n == "OnApplicationPause" || n == "OnApplicationFocus" || n == "OnLevelWasLoaded");
-                if (m != null) t.m_ByName[n] = m;
+                bool takesArg = n == "OnApplicationPause" || n == "OnApplicationFocus" || n == "OnLevelWasLoaded";
+                MethodInfo m = FindMethod(type, n, null, takesArg);
+                if (m != null && (takesArg || m.GetParameters().Length == 0)) t.m_ByName[n] = m;
             }
             t.m_ByName.TryGetValue("OnGUI", out t.OnGUI);
             s_Messages[type] = t;
@@ -534,22 +554,33 @@ namespace UnityEngine
             return CallMethod(mb, m, arg);
         }
 
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_Methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
+
+        // The methods of that name taking no argument or one, most derived first.
+        static MethodInfo[] Candidates(Type type, string name)
+        {
+            Dictionary<string, MethodInfo[]> byName;
+            if (!s_Methods.TryGetValue(type, out byName)) s_Methods[type] = byName = new Dictionary<string, MethodInfo[]>();
+            MethodInfo[] r;
+            if (byName.TryGetValue(name, out r)) return r;
+            List<MethodInfo> list = new List<MethodInfo>();
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) list.Add(m);
+            r = list.ToArray();
+            byName[name] = r;
+            return r;
+        }
+
         // The most derived method of that name taking no argument or one; with an argument, the one whose parameter takes it first.
         internal static MethodInfo FindMethod(Type type, string name, object arg, bool hasArg)
         {
             MethodInfo none = null, one = null;
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            foreach (MethodInfo m in Candidates(type, name))
             {
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 0) { if (none == null) none = m; }
-                    else if (ps.Length == 1 && one == null)
-                    {
-                        if (arg == null || ps[0].ParameterType.IsInstanceOfType(arg)) one = m;
-                    }
-                }
+                ParameterInfo[] ps = m.GetParameters();
+                if (ps.Length == 0) { if (none == null) none = m; }
+                else if (one == null && (arg == null || ps[0].ParameterType.IsInstanceOfType(arg))) one = m;
             }
             if (hasArg) return one ?? none;
             return none ?? one;
