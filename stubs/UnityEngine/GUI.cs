@@ -392,7 +392,7 @@ namespace UnityEngine
         public static void BeginArea(Rect screenRect, string text, GUIStyle style) { s_Depth++; }
         public static void EndArea() { s_Depth--; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { s_Depth++; return scrollPosition; }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style) { s_Depth++; return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { s_Depth++; return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { s_Depth++; return scrollPosition; }
         public static void EndScrollView() { s_Depth--; }
 

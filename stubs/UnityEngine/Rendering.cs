@@ -432,6 +432,8 @@ namespace UnityEngine
         public RenderTexture targetTexture;
         public bool useOcclusionCulling = true;
 
+        public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
+
         public static Camera main
         {
             get
