@@ -426,7 +426,7 @@ namespace UnityEngine
             foreach (Invocation inv in s_Invokes.ToArray())
             {
                 if (inv.m_Time > Time.time || !s_Invokes.Contains(inv)) continue;
-                if (inv.m_Owner.m_Destroyed) { s_Invokes.Remove(inv); continue; }
+                if (inv.m_Owner.m_Destroyed || inv.m_Owner.m_GameObject == null || inv.m_Owner.m_GameObject.m_IsAsset) { s_Invokes.Remove(inv); continue; }
                 if (inv.m_Rate > 0f) inv.m_Time += inv.m_Rate;
                 else if (inv.m_Rate == 0f) inv.m_Time = Time.time + 0.0001f;
                 else s_Invokes.Remove(inv);
