@@ -172,5 +172,28 @@ namespace Game.Tests
             Assert.Equal(text, GUtFile.ReadFromRawData(true, "salt", file, GUtFile.HeaderSize(), "cat.tab"));
             Assert.Equal(body.Length, GUtFile.ReadFromRawData(false, "", file, GUtFile.HeaderSize(), "cat.tab").Length);
         }
+
+        [Fact]
+        public void FileLoaderReadsThroughWwwOverFrames()
+        {
+            UnityEngine.Host.Reset();
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gutfileloader");
+            System.IO.Directory.CreateDirectory(dir);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "cat.tab"), "1,Tom");
+            GUtFileLoader loader = new GUtFileLoader();
+            loader.CreateLoader = delegate { GUtFileLoaderWww www = new GUtFileLoaderWww(); www.WorkingDirectory = dir; return www; };
+            string error = "not loaded";
+            Assert.True(loader.Load("cat.tab", delegate(GUtFileLoader f, string e) { error = e; }, true));
+            Assert.True(UnityEngine.Host.PlayUntil(delegate { return error != "not loaded"; }, 300));
+            Assert.Null(error);
+            Assert.Equal("1,Tom", Encoding.ASCII.GetString(loader.Context()));
+
+            GUtFileLoader missing = new GUtFileLoader();
+            missing.CreateLoader = loader.CreateLoader;
+            string missingError = null;
+            missing.Load("dog.tab", delegate(GUtFileLoader f, string e) { missingError = e; }, false);
+            Assert.NotNull(missingError);
+            Assert.Null(missing.Context());
+        }
     }
 }
