@@ -195,5 +195,18 @@ namespace Game.Tests
             Assert.NotNull(missingError);
             Assert.Null(missing.Context());
         }
+
+        [Fact]
+        public void DebugPrintReachesTheAttachedHookWithItsLevel()
+        {
+            List<string> seen = new List<string>();
+            GUtDebug.AttachEvent(delegate(string s, DebugLevel lv) { seen.Add(lv + ":" + s); });
+            GUtDebug.Print("table loaded");
+            GUtDebug.Print("GUtFile", "bad header");
+            GUtDebug.Print("lost link", DebugLevel.Error);
+            GUtDebug.AttachEvent(null);
+            GUtDebug.Print("unheard");
+            Assert.Equal(new List<string> { "Normal:table loaded", "Normal:GUtFile bad header", "Error:lost link" }, seen);
+        }
     }
 }
