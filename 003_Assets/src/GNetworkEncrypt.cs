@@ -346,6 +346,7 @@ namespace GLib.Network
 		public const int	SLICABLE_PACKET_HEADER_SIZE = 30;
         public const int GNW_PIECE_COUNT_MAX = 8;
         public const int HEADER_SIZE_BITS = 240;
+        public const int PACKET_HEADER_RESERVE_BITS = HEADER_SIZE_BITS;
 		public const byte PACKET_EOM = 0xFF;
         public static readonly byte[] s_HeaderEncryptString = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
@@ -764,7 +765,7 @@ namespace GLib.Network
 			//Serial diff 에 따른 서로 다른 AESKeySize 사용
 			bool bSerialDiffOdd = (( dwOriginalSerial ^ iDataSizeInPack ) & (0x0001)) != 0;
 			AESKeySize curAESKeySize = bSerialDiffOdd ? 
-				AESKeySize.AES_KEYSIZE_128 : AESKeySize.AES_KEYSIZE_192;
+				AESKeySize.AESKeySize_128Bits : AESKeySize.AESKeySize_192Bits;
 			int nKeySizeInByte			= (int)curAESKeySize / 32;
 
 
@@ -1003,7 +1004,7 @@ namespace GLib.Network
 			//Serial diff 에 따른 서로 다른 AESKeySize 사용
 			bool bSerialDiffOdd = (( wSerialNo ^ (ushort)iDataSizeInPack ) & (0x0001)) != 0;
 			AESKeySize curAESKeySize = bSerialDiffOdd ? 
-				AESKeySize.AES_KEYSIZE_128 : AESKeySize.AES_KEYSIZE_192;
+				AESKeySize.AESKeySize_128Bits : AESKeySize.AESKeySize_192Bits;
 
 			pEncryptor.AESEncrypt(GetData(), 1, iDataSizeInPack, curAESKeySize, GNwPacketHeader.ENCRYPT_START_POS);
 			

@@ -227,7 +227,7 @@ namespace GLib
                 m_tSystemInitWarning = GUtTime.GetTimeStamp();
                 bool bResult = _InitializeSystems(true, 0, 0.0f);
 
-                m_pappTimeCount.Reset();
+                m_pappTimeCount.Reset(false);
 
                 return bResult;
             }
@@ -586,7 +586,7 @@ namespace GLib
                 else
                 {
                     GDsMsg pOrgMsg = GDsMsg.UnSerialize(pMessage.GetRecvStream(), GetMsgFactory(), true, ref bMalform, ref uiRevision);
-                    (pMessage.GetRecvStream()).Seek(0);
+                    (pMessage.GetRecvStream()).Seek(0, false);
 
                     if (bMalform == false)
                     {
@@ -605,7 +605,7 @@ namespace GLib
                 bool bMalform = false;
                 uint uiRevision = 0;
                 GDsMsg pOrgMsg = GDsMsg.UnSerialize(pMessage.GetRecvStream(), GetMsgFactory(), true, ref bMalform, ref uiRevision);
-                (pMessage.GetRecvStream()).Seek(0);
+                (pMessage.GetRecvStream()).Seek(0, false);
 
                 if (bMalform == false)
                 {
@@ -728,7 +728,7 @@ namespace GLib
                 }
 
                 // Update after all other is updated first.
-                m_pappTimeCount.Reset();
+                m_pappTimeCount.Reset(false);
             }
 
             public virtual void _PostRunOnce(int iSkip, float fTimePass)

@@ -8,6 +8,9 @@ namespace GLib.Network
     //----------------------------------------------------------------------------
     public abstract class GDsMsg : GDsSerializable
     {
+        public const int GDS_MSG_PACKET_MSG_COUNT_BITS = GDsBase.GDS_MAX_MSGS_PER_PACKET_LEN;
+        public const int GDS_MSG_PACKET_NEXT_MSG_ADDR_BITS = GDsBase.GDS_TRANSPORT_STREAM_SIZE_LEN;
+
         //Msg Size
         private int m_iMsgSize;
         private int m_iMsgType;

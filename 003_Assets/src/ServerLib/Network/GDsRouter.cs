@@ -73,7 +73,7 @@ namespace GLib.Network
 							_RemoveInstance(pEntry);
 					}
 
-					pEntry = m_RoutableInstances.GetNext(it);
+					pEntry = m_RoutableInstances.GetNext(it, false);
 				}
 				m_RoutableInstances.CloseGet(it);
 			}
@@ -226,7 +226,7 @@ namespace GLib.Network
 
 				GUtDebug.Print(szResult);
 
-				pNode = m_RoutableInstances.GetNext(it);
+				pNode = m_RoutableInstances.GetNext(it, false);
 			}
 
 			m_RoutableInstances.CloseGet(it);
@@ -246,7 +246,7 @@ namespace GLib.Network
 			{
 				if (pNode.m_pStub == pStub)
 					bRet = true;
-				pNode = m_RoutableInstances.GetNext(it);
+				pNode = m_RoutableInstances.GetNext(it, false);
 			}
 
 			m_RoutableInstances.CloseGet(it);
@@ -514,7 +514,7 @@ namespace GLib.Network
 						// stub 이 없는 상황. 
 						unlinkeds.Add(pNode, pNode);
 					}
-					pNode = m_RoutableInstances.GetNext(it);
+					pNode = m_RoutableInstances.GetNext(it, false);
 				}
 				m_RoutableInstances.CloseGet(it);
 
@@ -658,7 +658,7 @@ namespace GLib.Network
 						iSented++;
 					}
 				}
-				pNode = m_RoutableInstances.GetNext(it);
+				pNode = m_RoutableInstances.GetNext(it, false);
 			}
 			m_RoutableInstances.CloseGet(it);
 			return iSented;
@@ -677,7 +677,7 @@ namespace GLib.Network
 				{
 					pNode.m_pParent = null;
 					pNode.m_Entry.Clear();
-					pNode = m_RoutableInstances.GetNext(it);
+					pNode = m_RoutableInstances.GetNext(it, false);
 				}
 				m_RoutableInstances.CloseGet(it);
 
@@ -705,7 +705,7 @@ namespace GLib.Network
 					{
 						_RemoveInstance(pNode);
 					}
-					pNode = m_RoutableInstances.GetNext(it);
+					pNode = m_RoutableInstances.GetNext(it, false);
 				}
 				m_RoutableInstances.CloseGet(it);
 			}
@@ -723,7 +723,7 @@ namespace GLib.Network
 			while (pNode != null && pStartNode != null)
 			{
 				_FindPath(pNode, pStartNode);
-				pNode = m_RoutableInstances.GetNext(it);
+				pNode = m_RoutableInstances.GetNext(it, false);
 			}
 			m_RoutableInstances.CloseGet(it);
 		}

@@ -123,7 +123,7 @@ namespace GLib.Network
 					-1))
 			{
 				if (pStream.GetLastError(false) !=
-						GUtMemoryStream.LastError.LE_None) {
+						GUtStream.STREAM_OK) {
 
 					/// Important: trap point !
 					GUtDebug.Print(

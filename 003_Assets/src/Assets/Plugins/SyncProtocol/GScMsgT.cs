@@ -494,7 +494,7 @@ namespace GLib.Network
 						pSyncStub);
 
 			if (pStream.GetLastError(true) !=
-					GUtMemoryStream.LastError.LE_None) {
+					GUtStream.STREAM_OK) {
 				bMsgWroteSuccess = false;
 			} else {
 				bMsgWroteSuccess = true;

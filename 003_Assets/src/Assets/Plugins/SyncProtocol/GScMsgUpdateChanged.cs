@@ -181,7 +181,7 @@ namespace GLib.Network
 
 			/// Check rollback
 			if (pStream.GetLastError(false) !=
-					GUtMemoryStream.LastError.LE_None) {
+					GUtStream.STREAM_OK) {
 
 				// Rollback
 				pConedSyncObj.RollbackElementTimeStamp(m_vChangeLog);

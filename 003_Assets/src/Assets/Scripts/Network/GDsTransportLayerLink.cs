@@ -863,7 +863,7 @@ namespace GLib.Network
             // Start hold Endian and do serialize and write msg data , should be enough for all message
             sendStream.EnableGuardByte(false);
             sendStream.AdvanceToNearestByteBoundary();
-            sendStream.WriteCharPtr(sourceStream.GetBuffer(), (int)sourceStream.GetPosByte(), iSize);
+            sendStream.WriteCharPtr(sourceStream.GetBuffer(), (int)sourceStream.GetPosByte(), iSize, false, false);
             sendStream.EnableGuardByte(false);
 
             if (sendStream.IsError())

@@ -188,7 +188,7 @@ namespace GLib.Network
             if (_SerializeFormatTo(pStream)
                 && pStream.Write(_m_iMin, 64)
                 && pStream.Write(_m_iMax, 64)
-                && pStream.GetLastError(false) == (int)GUtMemoryStream.IOError.IO_ERROR_NONE)
+                && pStream.GetLastError(false) == GUtStream.STREAM_OK)
                 return true;
 
             pStream.Seek(nOldPos, true);

@@ -154,7 +154,7 @@ namespace GLib.Network
 
             if (_SerializeFormatTo(pStream)
                 && pStream.Write((int)_m_iMaxLength, 32)
-                && pStream.GetLastError(false) == (int)GUtMemoryStream.IOError.IO_ERROR_NONE)
+                && pStream.GetLastError(false) == GUtStream.STREAM_OK)
                 return true;
 
             pStream.Seek(nOldPos, true);

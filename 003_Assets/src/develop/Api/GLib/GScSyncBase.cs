@@ -13,6 +13,31 @@ namespace GLib.Network
             public const int CON_STATE_CONNECTING = 2;
             public const int CON_STATE_CONNECTED = 3;
 
+            public const int SR_OWNER = SYNCROLE_OWNER;
+            public const int SR_PROXY = SYNCROLE_PROXY;
+            public const int CS_CONNECTING = CON_STATE_CONNECTING;
+            public const int CS_CONNECTED = CON_STATE_CONNECTED;
+
+            public static class META_CLASS
+            {
+                public const int prop_NormalObj = CLS_TP_OBJ;
+                public const int prop_MapObj = CLS_TP_MAP;
+            }
+
+            public const int SW_SR_NOT_PROXY = GScBase.SW_SR_NOT_PROXY;
+            public const int SW_SR_NOT_OWNER = GScBase.SW_SR_NOT_OWNER;
+            public const int SW_SR_NOT_FOUND = GScBase.SW_SR_NO_SYNCOBJ;
+
+            public const int DR_NOT_FOUND = GScBase.DISCONNECT_NO_SYNCOBJ;
+            public const int DR_DENY_CONNECT = GScBase.DISCONNECT_NO_SYNCMAP;
+            public const int DR_CONNECTION_BROKEN = GScBase.DISCONNECT_SYSTEM_CALL;
+
+            public const int SR_STATE_NO_SWITCH = 0;
+            public const int SR_STATE_SWITCHING = 1;
+
+            public const int SYNC_LEVEL_DL_MAX = GScBase.SYNC_ELEMENT_LEVEL_MAX;
+            public const int SYNC_LEVEL_UL_NONE = 0;
+
     	protected GScSyncSystem m_pSyncSystem;
         int _m_iSyncTypeID;
         int _m_eSyncRole;

@@ -14,7 +14,7 @@ namespace GLib.Network
 		private  Dictionary<int, GDsVirStubManager>     m_mapVirStubManager;        // reg         
 
 		public GDsStdStubManager ( int iBufferSize , GDsSerializableFactory p1 , GDsMsgHandler p2, int iProtocol, int eStubManagerType )
-            : base(iBufferSize, p1, p2, iProtocol, eStubManagerType, (int)EGNDsStubType.GDS_STUB_MANAGER_CLS_TYPE_STD)
+            : base(iBufferSize, p1, p2, iProtocol, eStubManagerType, GDS_SM_CLS_TYPE_STD)
 		{
             m_mapVirStubManager = new Dictionary<int, GDsVirStubManager>();
 		}
@@ -241,7 +241,7 @@ namespace GLib.Network
 	public class GDsConnectorStdStubManager : GDsStdStubManager
 	{
 		public GDsConnectorStdStubManager( int iBufferSize , GDsSerializableFactory p1 , GDsMsgHandler p2, int iProtocol)
-            : base (iBufferSize, p1, p2, iProtocol, (int)EGNDsStubType.GDS_STUB_MANAGER_TYPE_CONNECTOR)
+            : base (iBufferSize, p1, p2, iProtocol, GDS_SM_TYPE_CONNECTOR)
 		{
 			 
 		}
@@ -307,7 +307,7 @@ namespace GLib.Network
          private bool                            m_bEnableAccept = true;
 
 		public GDsAcceptorStdStubManager( int iBufferSize , GDsSerializableFactory p1 , GDsMsgHandler p2, int iProtocol)
-            : base(iBufferSize, p1, p2, iProtocol, (int)EGNDsStubType.GDS_STUB_MANAGER_TYPE_ACCEPTOR)
+            : base(iBufferSize, p1, p2, iProtocol, GDS_SM_TYPE_ACCEPTOR)
 		{}
 
 		~GDsAcceptorStdStubManager()

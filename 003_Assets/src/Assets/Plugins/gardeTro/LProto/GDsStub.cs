@@ -26,7 +26,7 @@ namespace GLib.Network
         private int                             m_iLastStubState = (int)EGNVStubState.GDS_STUB_STATE_IDLE;
 
 		private int       						m_iRecycleAction = GDS_STUB_RECYCLE_NONE;
-        private int                             m_iLastDisconnectReason = (int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_NORMAL_0;
+        private int                             m_iLastDisconnectReason = GDsBase.DISCR_UNKNOWN;
 		private GDsStubManager					m_StubManager = null;
 
 		private	float							m_fDisconnectTime = 0;
@@ -218,7 +218,7 @@ namespace GLib.Network
 				}
 				else
 				{
-					Disconnect((int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_STATEERROR_10, 0, true);
+					Disconnect(GDsBase.DISCR_DISCONNECT_HANDSHAKE_ERROR, 0, true);
 				}
 				return;
 			}
@@ -317,11 +317,11 @@ namespace GLib.Network
 
 		public void Connect(bool bForceReconnect)
 		{
-			RecycleAction((int)EGNDsStubRecycleAction.GDS_STUB_RECYCLE_NONE);
+			RecycleAction(GDS_STUB_RECYCLE_NONE);
 
 			if (bForceReconnect)
 			{
-                this.Disconnect((int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_FROMSELF_NEEDRESET_9, 0, true);
+                this.Disconnect(GDsBase.DISCR_DISCONNECT_RECONNECT, 0, true);
 			}
 
 			if (StubState() == (int)EGNVStubState.GDS_STUB_STATE_IDLE)
@@ -342,7 +342,7 @@ namespace GLib.Network
 
                 if (iLastState >= (int)EGNVStubState.GDS_STUB_STATE_CONNECTED)
                 {
-                    if (iReason != (int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_OTHERENDLOST_8)
+                    if (iReason != GDsBase.DISCR_DISCONNECT_IMPL_LAYER_DISCONNECTED)
                     {
                         // last chance to retrieve the last several messages
                         _RecvMsgs();
@@ -398,20 +398,20 @@ namespace GLib.Network
 		public void AutoReconnect(bool bAuto)
 		{
 			m_bAutoReconnect = bAuto;
-            if (RecycleAction() != (int)EGNDsStubRecycleAction.GDS_STUB_RECYCLE_NONE)
+            if (RecycleAction() != GDS_STUB_RECYCLE_NONE)
 			{
 				if (m_bAutoReconnect)
 				{
-                    if (RecycleAction() != (int)EGNDsStubRecycleAction.GDS_STUB_RECYCLE_RECONNECT)
+                    if (RecycleAction() != GDS_STUB_RECYCLE_RECONNECT)
                     {
-                        RecycleAction((int)EGNDsStubRecycleAction.GDS_STUB_RECYCLE_RECONNECT);
+                        RecycleAction(GDS_STUB_RECYCLE_RECONNECT);
                     }
 				}
 				else
 				{
-                    if (RecycleAction() != (int)EGNDsStubRecycleAction.GDS_STUB_RECYCLE_DISCONNECT)
+                    if (RecycleAction() != GDS_STUB_RECYCLE_DISCONNECT)
                     {
-                        RecycleAction((int)EGNDsStubRecycleAction.GDS_STUB_RECYCLE_DISCONNECT);
+                        RecycleAction(GDS_STUB_RECYCLE_DISCONNECT);
                     }
 				}
 			}
@@ -500,7 +500,7 @@ namespace GLib.Network
                 switch (msgID)
                 {
                     case GDS_STUB_MSG_ID_BE_DISCONNECT:
-                        Disconnect((int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_REMOTESTUB_5, 0, false);
+                        Disconnect(GDsBase.DISCR_DISCONNECT_BY_THE_OTHER_END, 0, false);
                         break;
 
                     case GDS_STUB_MSG_ID_PING:
@@ -540,7 +540,7 @@ namespace GLib.Network
 			{
 				// un settable
 				GUtDebug.Print("GDsStub::_StubState, state error stub ");
-                Disconnect((int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_STATEERROR_13, 0, true);
+                Disconnect(GDsBase.DISCR_DISCONNECT_STATE_ERROR, 0, true);
 				return ;
 			}
 
@@ -681,7 +681,7 @@ namespace GLib.Network
             // connector is connecting too long
             if (m_fConnectingTimeoutTime >= m_fConnectingTimeoutTimeInterval)
             {
-                this.Disconnect((int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_CONNECTINGTIMEOUT_2, 0, true);
+                this.Disconnect(GDsBase.DISCR_CONNECTING_TIMEOUT, 0, true);
                 return true;
             }
 
@@ -717,7 +717,7 @@ namespace GLib.Network
 			if (m_fConnectionTime >= m_fConnectionTimeInterval)
 			{
                 GUtDebug.Print("Warning !", string.Format("Connection time out({0}s), Disconnecting the Stub: {1}#{2}", m_fConnectionTime, StubName(), StubID()));
-                this.Disconnect((int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_CONNECTIONTIMEOUT_1, 0, true);
+                this.Disconnect(GDsBase.DISCR_CONNECTION_TIMEOUT, 0, true);
 				m_fConnectionTime = 0;
 				return true;
 			}
@@ -772,7 +772,7 @@ namespace GLib.Network
 					{
 						GUtDebug.Print( string.Format("Stub checking Fail!! Connect with different type !! Check the Connection Type (Accept:{0} ; Connect:{1}), Stub Type {2}"
 							, GetStubManager().ConnectionType() , pConnectingMsg.m_iConnectionType , StubType()));
-						Disconnect((int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_CHECKTYPEFAIL_3 , 0, true);
+						Disconnect(GDsBase.DISCR_CONNECTING_ID_CHECK_ERROR , 0, true);
 					}
 				}
 				else if (GDS_STUB_MSG_ID_SETTING == pMsg.GetMsgID())
@@ -802,7 +802,7 @@ namespace GLib.Network
 				}
 				else
 				{
-					this.Disconnect((int)EGDsVirStubDisconnectReason.GDS_DISCONNECT_REASON_STATEERROR_10 , 0, true);
+					this.Disconnect(GDsBase.DISCR_DISCONNECT_HANDSHAKE_ERROR , 0, true);
 				}
 
 				if (StubState() != iLastState)

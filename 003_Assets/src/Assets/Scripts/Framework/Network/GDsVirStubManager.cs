@@ -167,7 +167,7 @@ public abstract class GDsVirStubManager : GDsStubManager
 
     internal void _OnRoutableStubChanged(GDsRouteIdentifyInfo id, int eRouteOP)
     {
-        if (eRouteOP != (int)(GDsRouteOperations.ROP_DELETE)) return;
+        if (eRouteOP != GDsBase.ROP_DELETE) return;
 
         // Special Check when VirTcpManager
         if (StubManagerType() == (int)(GDsStubManageModuleDefines.DLL_VIR_TCP) && !id.UseInner()) return;
@@ -192,7 +192,7 @@ public abstract class GDsVirStubManager : GDsStubManager
             if (pVirAddr.IsUseStubInnerID())
             {
                 if (pVirAddr.DestStubInnerID() == id.GetStubInnerID() &&
-                    eRouteOP == (int)(GDsRouteOperations.ROP_DELETE))
+                    eRouteOP == GDsBase.ROP_DELETE)
                 {
                     // Disconnect
                     pVirStub.Disconnect((int)(GDsBasicDefines.ERRORCODE_CONN_ROUTE_OP_DELETE), 0, false);
@@ -202,7 +202,7 @@ public abstract class GDsVirStubManager : GDsStubManager
             else
             {
                 if ((int)(pVirAddr.DestStubID()) == id.GetStubID() &&
-                    eRouteOP == (int)(GDsRouteOperations.ROP_DELETE))
+                    eRouteOP == GDsBase.ROP_DELETE)
                 {
                     pVirStub.Disconnect((int)(GDsBasicDefines.ERRORCODE_CONN_ROUTE_OP_DELETE), 0, false);
                 }

@@ -41,8 +41,8 @@ public class GDsRouterSystem : GDsSystem
 		m_bStubChange = false;
 		m_bQueryRouteLoad = true;
 		m_StubList = new List<GDsStub>();
-		m_PublicRouter = new GDsRouter(bIsInner: false);
-		m_InnerRouter = new GDsRouter(bIsInner: true);
+		m_PublicRouter = new GDsRouter(false);
+		m_InnerRouter = new GDsRouter(true);
 		m_RouteNeighbors = new Dictionary<GDsStub, int>();
 		m_ForceSimplePathStubType = new HashSet<int>();
 		m_PrivateNode = new HashSet<int>();
@@ -631,7 +631,7 @@ public class GDsRouterSystem : GDsSystem
 		GDsMsgRouteMsg gDsMsgRouteMsg = (GDsMsgRouteMsg)pMsg;
 		bool bOwnTransmitBuffer = false;
 		uint TransmitSize = 0u;
-		GDsMsg gDsMsg = GDsMsg.UnSerialize(gDsMsgRouteMsg.GetRecvStream(), pFactory, bGuarantee: true, ref bOwnTransmitBuffer, ref TransmitSize);
+		GDsMsg gDsMsg = GDsMsg.UnSerialize(gDsMsgRouteMsg.GetRecvStream(), pFactory, true, ref bOwnTransmitBuffer, ref TransmitSize);
 		if (gDsMsg != null && gDsMsg.GetMsgID() == 497)
 		{
 			GUtDebug.Print("UnPackMsg", "Double Route Msg");

@@ -69,9 +69,9 @@ namespace GLib.Network
         public override bool Serialize(ref byte[] buf)
         {
             uint num = 0u;
-            m_pStream.ReadUInteger(ref num);
+            m_pStream.ReadUInteger(ref num, 32);
             System.Array.Resize(ref buf, (int)num);
-            GUtMemoryStream gUtMemoryStream = new GUtMemoryStream();
+            GUtMemoryStream gUtMemoryStream = new GUtMemoryStream((int)num);
             gUtMemoryStream.AttachBuffer(buf, (int)num, 0, 0);
             m_pStream.ReadStream(ref gUtMemoryStream, -1, false);
             return true;

@@ -70,8 +70,8 @@ public class GDsSerializeStreamWrite : GDsSerializeStream
 	public override bool Serialize(ref byte[] buf)
 	{
 		uint num = (uint)buf.Length;
-		m_pStream.WriteUInteger(num);
-		m_pStream.WriteCharPtr(buf, (int)num << 3, bHeaderCount: true, bSetGuardByte: true);
+		m_pStream.WriteUInteger(num, 32);
+		m_pStream.WriteCharPtr(buf, (int)num << 3, true, true);
 		return true;
 	}
 

@@ -193,7 +193,7 @@ namespace GLib
 			{
 				if (pStream.GetLastError(false) != 0) return false;
 
-				int wBeforePos = pStream.GetPosBit();
+				int wBeforePos = (int)pStream.GetPosBit();
 				pStream.Write(this._m_iID, 16);
 				pStream.Write((short)this._m_iSyncLevel, 8);
 				pStream.Write(this._m_wBelongGroupID, 16);
@@ -427,7 +427,7 @@ namespace GLib
 
 			public bool SerializeEx(GUtMemoryStream pStream, bool bFormat, bool bValue)
 			{
-				int wBeforePos = pStream.GetPosBit();
+				int wBeforePos = (int)pStream.GetPosBit();
 
 				pStream.Write(bFormat);
 				pStream.Write(bValue);
@@ -855,7 +855,7 @@ namespace GLib
 
 			private bool SerializeFormatTo(GUtMemoryStream pStream)
 			{
-				int wBeforePos = pStream.GetPosBit();
+				int wBeforePos = (int)pStream.GetPosBit();
 				if (!this._SerializeFormatTo(pStream))
 					return false;
 				
@@ -1218,7 +1218,7 @@ namespace GLib
 
 			private bool SerializeFormatTo(GUtMemoryStream pStream)
 			{
-				int wBeforePos = pStream.GetPosBit();
+				int wBeforePos = (int)pStream.GetPosBit();
 				if (!this._SerializeFormatTo(pStream))
 					return false;
 						

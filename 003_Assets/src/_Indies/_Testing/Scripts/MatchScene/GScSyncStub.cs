@@ -338,7 +338,7 @@ namespace GLib.Network {
 
         public void AttachUpdateChangeMsg (GUtMemoryStream pStream) {
             m_msgUpdateChanged.ClearSendStream();
-            m_msgUpdateChanged.GetSendStream().Write(pStream);
+            m_msgUpdateChanged.GetSendStream().Write(pStream, -1, false);
         }
 
 	    public bool SendUpdateChangeMsg () {

@@ -1,0 +1,11 @@
+namespace GLib.Network
+{
+	public enum EGNVStubState
+	{
+		GDS_STUB_STATE_IDLE			= 0,
+		GDS_STUB_STATE_CONNECTING	= 1,
+		GDS_STUB_STATE_CHECKING		= 2,
+		GDS_STUB_STATE_CONNECTED	= 3,
+		GDS_STUB_STATE_RUNNING		= 4,
+	}
+}
