@@ -119,6 +119,7 @@ namespace GLib.Network
         private byte[] m_CompressBuffer;
         private int m_iStatus;
         private int m_iSendBufFullTimeout;
+        private FBSocket m_Socket;
 
         public GNwTCPSocket(bool bReuseAddr, bool bBLock, int nRetransmitCnt, int nIdleTimeout, int nMinTimeout, int nMaxTimeout, int nBufferSize, int nWindowSize)
         {
@@ -151,6 +152,11 @@ namespace GLib.Network
             SetBufferSize(m_nBufferSize, m_nBufferSize * 2);
             m_bCompress = tcpSocket.m_bCompress;
             m_bEncryption = tcpSocket.m_bEncryption;
+
+            m_Socket = s;
+            _GetLocalAddr();
+            _GetPeerAddr();
+            SocketState(SOCKET_STATE_CONNECTED);
         }
 
 
@@ -508,6 +514,11 @@ namespace GLib.Network
             int iTotalSize = packet.TotalSize2();
             int iDataSize = packet.DataSize2();
             bool bMustSend = true;
+            iRet = m_Socket.Send(packet.GetData(), nOffset, iTotalSize - nOffset);
+            if (iRet < 0)
+            {
+                return iRet;
+            }
             if (iTotalSize - nOffset - iRet <= 0)
             {
                 ++m_nPacketsSent;
@@ -556,6 +567,11 @@ namespace GLib.Network
         public void Delete()
         {
               m_bSocketReleased = true;
+              if (m_Socket != null)
+              {
+                  m_Socket.Close();
+                  m_Socket = null;
+              }
               SocketState(SOCKET_STATE_CLOSED);
               End();
         }
@@ -592,14 +608,25 @@ namespace GLib.Network
 
         public GNwTCPSocket Accept()
         {
-            return null;
+            if (SocketState() != SOCKET_STATE_LISTENING)
+            {
+                return null;
+            }
+            FBSocket s = m_Socket.Accept();
+            if (s == null)
+            {
+                return null;
+            }
+            return new GNwTCPSocket(this, s);
         }
 
         protected void _GetLocalAddr()
         {
+            m_localAddr = m_Socket.LocalEndPoint();
         }
         protected void _GetPeerAddr()
         {
+            m_PeerAddr = m_Socket.RemoteEndPoint();
         }
         // first do some networking stuff
         // and then try to get one packet from receive buffer
@@ -616,7 +643,11 @@ namespace GLib.Network
         }
         public int Receive(byte[] pcData, int iStart, int iMaxLen, bool bTryRecv)
         {
-            return 0;
+            if (m_Socket == null)
+            {
+                return -1;
+            }
+            return m_Socket.Receive(pcData, iStart, iMaxLen);
         }
 
         void _ShowErrorMsg(SocketError err)
@@ -689,16 +720,32 @@ namespace GLib.Network
         }
         public void ReuseAddress()
         {
+            if (m_Socket == null)
+            {
+                m_Socket = new FBSocket();
+            }
+            m_Socket.ReuseAddress();
         }
 
         public bool Bind(string sIP, uint iPort)
         {
-              return true; //For no socket now.
+            if (m_Socket == null)
+            {
+                m_Socket = new FBSocket();
+            }
+            if (!m_Socket.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Parse(sIP), (int)iPort)))
+            {
+                return false;
+            }
+            _GetLocalAddr();
+            return true;
         }
         public void Listen(int iQueueSize)
         {
-
-     
+            if (m_Socket != null && m_Socket.Listen(iQueueSize))
+            {
+                SocketState(SOCKET_STATE_LISTENING);
+            }
         }
         public void Close()
         {
@@ -717,6 +764,11 @@ namespace GLib.Network
         }
         public void ResetSocket(bool bClose)
         {
+            if (m_Socket != null)
+            {
+                m_Socket.Close();
+                m_Socket = null;
+            }
             SocketState(SOCKET_STATE_CLOSED);
             m_pSendChannel[0].Reset();
             m_pReceiveChannel[0].Reset();
@@ -1109,8 +1161,31 @@ namespace GLib.Network
 
                 System.Net.IPAddress peerAddress = System.Net.IPAddress.Parse( m_strLastConnectAddr );
                 System.Net.IPEndPoint peerEndPoint = new System.Net.IPEndPoint( peerAddress , m_nLastConnectPort);
+
+                if (m_Socket == null)
+                {
+                    m_Socket = new FBSocket();
+                    if (!m_Socket.Connect(peerEndPoint))
+                    {
+                        m_Socket.Close();
+                        m_Socket = null;
+                        return -1;
+                    }
+                }
+                int iRet = m_Socket.PollConnect();
+                if (iRet == 0)
+                {
+                    _GetLocalAddr();
+                    _GetPeerAddr();
+                    return 0;
+                }
+                if (iRet < 0)
+                {
+                    m_Socket.Close();
+                    m_Socket = null;
+                }
             }
-            return 0;
+            return -1;
         }
     };
 };
