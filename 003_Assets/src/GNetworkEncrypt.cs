@@ -498,7 +498,7 @@ namespace GLib.Network
 			
 			byte[] pSrc = m_pcData;	
             uint nSrcSize = (uint)DataSize();
-			if (GUtCompress.Compress(temp, ref nSize, pSrc, nSrcSize) == false) {
+			if (GUtCompress.Compress(temp, 0, ref nSize, pSrc, (int)m_nHeaderSize, nSrcSize) == false) {
 				if(compressBuffer == null)
 					temp = null;
 				return false;
@@ -509,8 +509,8 @@ namespace GLib.Network
 			{
 				int bits = System.Net.IPAddress.HostToNetworkOrder((int) nSrcSize );
 				byte[] v = BitConverter.GetBytes(bits);
-			    v.CopyTo(pSrc, 0);
-				Array.Copy(temp, 0, pSrc, 4, (long) nSize);
+			    v.CopyTo(pSrc, (int)m_nHeaderSize);
+				Array.Copy(temp, 0, pSrc, m_nHeaderSize + 4, (long) nSize);
 				
 				DataSize((int)nAllocSize);
 				m_packetHeader.Compressed = true;
@@ -563,7 +563,7 @@ namespace GLib.Network
 			return true;
 		}
 		
-		public bool ExtractTo( byte[] compressBuffer )
+		public bool ExtractTo( ref byte[] compressBuffer )
 		{
 			if(compressBuffer == null) return false;
 			
@@ -700,7 +700,7 @@ namespace GLib.Network
 
             // settting to reconstitute
 			PieceSize( pPiece.PieceSize() );
-			m_packetHeader.TotalSize = pPiece.m_packetHeader.TotalSize;
+			DataSize( (int)pPiece.PieceSize() * nPieceCnt );
 		}
 
 		public bool AllPiecesReceived( ) { return m_nPiecesReceived == PieceCnt(); }
@@ -833,7 +833,7 @@ namespace GLib.Network
 			// 무작위 패킷공격에는 안습
 			if( pPiece.IsCompressed())
 			{
-				pPiece.ExtractTo(pcompressBuff);
+				pPiece.ExtractTo(ref pcompressBuff);
                 System.Array.Copy(pcompressBuff, 0, m_pcData, m_nHeaderSize + iPieceNo * dwPieceSize, pcompressBuff.Length);
 				iDataSize = pcompressBuff.Length;
 			}

@@ -69,7 +69,7 @@ public class GNwTCPReceiveChannel : GNwReceiveChannel, IDisposable
 		if ( btPieceCnt != 1 )
 			return null;
 
-		if ( pPacket.PieceSize() != pPacket.DataSize() )
+		if ( !pPacket.IsCompressed() && pPacket.PieceSize() != pPacket.DataSize() )
 			return null ;
 
 		if ( unTotalSize == 0 )
