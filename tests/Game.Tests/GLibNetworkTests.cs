@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GLib;
+using GLib.Network;
+using Xunit;
+
+public class GLibNetworkTests
+{
+    const int TEST_SYSTEM_ID = 3;
+
+    class CMsgTestText : GDsMsg
+    {
+        public string m_sText = string.Empty;
+        public CMsgTestText() : base(TEST_SYSTEM_ID, 1) { Compress(true); }
+        public override GDsSerializable MakeNew() { return new CMsgTestText(); }
+        public override bool DoSerialize(GDsSerializeStream pStream) { return pStream.Serialize(ref m_sText, false); }
+        public override void ReleaseAllocatedResource() { }
+    }
+
+    class CTestSystem : GDsSystem
+    {
+        public List<string> m_vReceived = new List<string>();
+        public override string SystemName() { return "TestSystem"; }
+        public override int SystemID() { return TEST_SYSTEM_ID; }
+        protected override bool _Initialize()
+        {
+            RegisterMsg(new CMsgTestText(), _OnText);
+            return true;
+        }
+        void _OnText(GDsMsg pMsg, GDsStub pStub) { m_vReceived.Add(((CMsgTestText)pMsg).m_sText); }
+    }
+
+    class CTestApp : GDsApp
+    {
+        public CTestSystem m_TestSystem = new CTestSystem();
+        public CTestApp() { RegisterSystem(m_TestSystem); }
+        // as CAppBase.SetStubID does once a peer is known: name the stub and let it run
+        public override void OnConnected(GDsMsg pMsg, GDsStub pStub)
+        {
+            base.OnConnected(pMsg, pStub);
+            pStub.StubID(pStub.StubRegID(), true);
+        }
+        public int m_iDisconnected;
+        public override void OnDisconnected(GDsMsg pMsg, GDsStub pStub)
+        {
+            base.OnDisconnected(pMsg, pStub);
+            m_iDisconnected++;
+        }
+    }
+
+    static int _FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int iPort = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return iPort;
+    }
+
+    static bool _Pump(Func<bool> fnDone, params GDsApp[] apps)
+    {
+        DateTime tEnd = DateTime.Now.AddSeconds(10);
+        while (DateTime.Now < tEnd)
+        {
+            foreach (GDsApp app in apps)
+                app.AllTimerRunOnce(false);
+            if (fnDone())
+                return true;
+            Thread.Sleep(5);
+        }
+        return false;
+    }
+
+    static readonly GDsConnectionDefine s_TestConnection = new GDsConnectionDefine("TestConnection", 10, "AcceptedStub", 11, "ConnectedStub", 12);
+
+    [Fact]
+    public void StdStubsConnectAndExchangeMessages()
+    {
+        int iPort = _FreePort();
+        CTestApp acceptorApp = new CTestApp();
+        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
+        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
+        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        ((GDsStdStubManager)acceptor.GetAcceptor(false)).SetCompress(true, true);
+        acceptorApp.Initialize();
+        Assert.True(acceptor.Go(false, false, false, false));
+
+        CTestApp connectorApp = new CTestApp();
+        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
+        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
+        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        ((GDsStdStubManager)connector.GetConnector(false)).SetCompress(true, true);
+        connectorApp.Initialize();
+        connector.Go(false, true, false, false);
+
+        GDsStubManager pAccepted = acceptor.GetAcceptor(false);
+        GDsStubManager pConnected = connector.GetConnector(false);
+        Assert.True(_Pump(delegate { return pAccepted.GetRunningStubMapSize() == 1 && pConnected.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+
+        CMsgTestText msg = new CMsgTestText();
+        msg.m_sText = "hello acceptor";
+        Assert.True(pConnected.FirstStub().SendMsg(msg));
+        Assert.True(_Pump(delegate { return acceptorApp.m_TestSystem.m_vReceived.Count == 1; }, acceptorApp, connectorApp));
+        Assert.Equal("hello acceptor", acceptorApp.m_TestSystem.m_vReceived[0]);
+    }
+
+    [Fact]
+    public void DisconnectIsSeenByBothSides()
+    {
+        int iPort = _FreePort();
+        CTestApp acceptorApp = new CTestApp();
+        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
+        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
+        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        acceptorApp.Initialize();
+        acceptor.Go(false, false, false, false);
+        CTestApp connectorApp = new CTestApp();
+        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
+        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
+        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        connectorApp.Initialize();
+        connector.Go(false, false, false, false);
+        GDsStubManager pAccepted = acceptor.GetAcceptor(false);
+        GDsStubManager pConnected = connector.GetConnector(false);
+        Assert.True(_Pump(delegate { return pAccepted.GetRunningStubMapSize() == 1 && pConnected.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+
+        pConnected.FirstStub().Disconnect(GDsBase.DISCR_DISCONNECT_MANUALLY, 0, true);
+        Assert.True(_Pump(delegate { return acceptorApp.m_iDisconnected == 1 && connectorApp.m_iDisconnected == 1; }, acceptorApp, connectorApp));
+        Assert.Equal(0, pAccepted.GetRunningStubMapSize());
+        Assert.Equal(0, pConnected.GetRunningStubMapSize());
+    }
+
+    [Fact]
+    public void PacketWithBadChecksumIsRefused()
+    {
+        int iPort = _FreePort();
+        CTestApp acceptorApp = new CTestApp();
+        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
+        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
+        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        ((GDsStdStubManager)acceptor.GetAcceptor(false)).SetEncrypt(false);
+        acceptorApp.Initialize();
+        acceptor.Go(false, false, false, false);
+
+        GNwPacket packet = new GNwPacket(64);
+        packet.DataSize(16);
+        packet.SetEOM();
+        packet.PieceCnt((byte)1);
+        packet.PieceSize(16);
+        packet.SetCheckSum();
+        packet.GetData()[GNwPacket.SLICABLE_PACKET_HEADER_SIZE + 3] ^= 0x5A;
+
+        System.Net.Sockets.Socket client = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        client.Connect(IPAddress.Loopback, iPort);
+        client.Send(packet.GetData(), (int)packet.TotalSize(), SocketFlags.None);
+        client.ReceiveTimeout = 100;
+        bool bClosed = false;
+        Assert.True(_Pump(delegate
+        {
+            if (client.Poll(0, SelectMode.SelectRead))
+                bClosed = client.Available == 0;
+            return bClosed;
+        }, acceptorApp));
+        client.Close();
+        Assert.Equal(0, acceptor.GetAcceptor(false).GetRunningStubMapSize());
+    }
+}
