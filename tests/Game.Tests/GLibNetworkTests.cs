@@ -167,4 +167,35 @@ public class GLibNetworkTests
         client.Close();
         Assert.Equal(0, acceptor.GetAcceptor(false).GetRunningStubMapSize());
     }
+
+    [Fact]
+    public void BigMessageGoesAsBlockAndArrivesWhole()
+    {
+        int iPort = _FreePort();
+        CTestApp acceptorApp = new CTestApp();
+        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
+        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
+        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        acceptorApp.Initialize();
+        acceptor.Go(false, false, false, false);
+        CTestApp connectorApp = new CTestApp();
+        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
+        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
+        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        connectorApp.Initialize();
+        connector.Go(false, false, false, false);
+        GDsStubManager pAccepted = acceptor.GetAcceptor(false);
+        GDsStubManager pConnected = connector.GetConnector(false);
+        Assert.True(_Pump(delegate { return pAccepted.GetRunningStubMapSize() == 1 && pConnected.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        Random r = new Random(7);
+        for (int i = 0; i < 15000; i++)
+            sb.Append((char)('a' + r.Next(26)));
+        CMsgTestText msg = new CMsgTestText();
+        msg.m_sText = sb.ToString();
+        Assert.True(connectorApp.SendBigMsg(pConnected.FirstStub(), msg, 64000, 200000));
+        Assert.True(_Pump(delegate { return acceptorApp.m_TestSystem.m_vReceived.Count == 1; }, acceptorApp, connectorApp));
+        Assert.Equal(msg.m_sText, acceptorApp.m_TestSystem.m_vReceived[0]);
+    }
 }

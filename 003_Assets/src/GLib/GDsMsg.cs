@@ -194,7 +194,7 @@ namespace GLib.Network
                 outputStream.AdvanceToNearestByteBoundary();
                 Array.Copy(compressstream.GetBuffer(), 0, outputStream.GetBuffer(), outputStream.GetPosByte(), iActualCompressBytes);
                 int iSeekMoveBit = (((int)outputStream.GetPosBit() + 7) & ~(8 - 1)) + ((int)iActualCompressBytes << 3);
-                outputStream.Seek(iSeekMoveBit, false);
+                outputStream.Seek(iSeekMoveBit, true);
 
                 stream.EnableGuardByte(false);
             }
