@@ -198,4 +198,102 @@ public class GLibNetworkTests
         Assert.True(_Pump(delegate { return acceptorApp.m_TestSystem.m_vReceived.Count == 1; }, acceptorApp, connectorApp));
         Assert.Equal(msg.m_sText, acceptorApp.m_TestSystem.m_vReceived[0]);
     }
+
+    class CTestObjEntity : Zalrivio.Server.CObjEntity
+    {
+        public GScInteger m_Level = new GScInteger();
+        public GScString m_Name = new GScString(false);
+        public List<int> m_vChanged = new List<int>();
+        public bool m_bConnected;
+        public CTestObjEntity() : base(2)
+        {
+            RegisterSyncElement(m_Level, 10, 0);
+            RegisterSyncElement(m_Name, 10, 1);
+        }
+        public override int EntityType() { return 5; }
+        public override void OnConnected() { m_bConnected = true; }
+        public override void OnChanged(int iIdx, GScElement pElement, GScElement.ValueType theLastValue) { m_vChanged.Add(iIdx); }
+    }
+
+    class CTestContainer : GScContainer
+    {
+        public int m_iValue;
+        public override bool DoSerialize(GDsSerializeStream pStream) { return pStream.Serialize(ref m_iValue, 32); }
+    }
+
+    class CTestMapEntity : Zalrivio.Server.CMapEntity
+    {
+        public bool m_bConnected;
+        public List<int> m_vInserted = new List<int>();
+        public override int EntityType() { return 6; }
+        public override GScContainer NewContainer() { return new CTestContainer(); }
+        public override void OnConnected() { m_bConnected = true; }
+        public override void OnContainerInserted(GScContainer pContainer) { m_vInserted.Add(pContainer.ContainerID()); }
+    }
+
+    // as CApp: the sync system registered and run on the app's timer
+    class CSyncApp : CTestApp
+    {
+        public Zalrivio.Server.CBaseSyncSystem m_SyncSystem = new Zalrivio.Server.CBaseSyncSystem(0.05f);
+        public CSyncApp() { RegisterSystem(m_SyncSystem); }
+        public override void RunOnce(int iSkip, float fTimePass) { m_SyncSystem.Run(iSkip, fTimePass); }
+    }
+
+    [Fact]
+    public void SyncObjectAndMapConnectThenFollowChanges()
+    {
+        int iPort = _FreePort();
+        CSyncApp ownerApp = new CSyncApp();
+        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
+        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, ownerApp);
+        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        ownerApp.Initialize();
+        acceptor.Go(false, false, false, false);
+        CSyncApp proxyApp = new CSyncApp();
+        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
+        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, proxyApp);
+        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        proxyApp.Initialize();
+        connector.Go(false, false, false, false);
+        GDsStubManager pAccepted = acceptor.GetAcceptor(false);
+        GDsStubManager pConnected = connector.GetConnector(false);
+        Assert.True(_Pump(delegate { return pAccepted.GetRunningStubMapSize() == 1 && pConnected.GetRunningStubMapSize() == 1; }, ownerApp, proxyApp));
+
+        CTestObjEntity owner = new CTestObjEntity();
+        owner.SetSyncSystem(ownerApp.m_SyncSystem);
+        owner.RegisterEntityID(1);
+        owner.m_Level.Assign(7);
+        owner.m_Name.Assign("knight");
+        CTestMapEntity ownerMap = new CTestMapEntity();
+        ownerMap.SetSyncSystem(ownerApp.m_SyncSystem);
+        ownerMap.RegisterEntityID(1);
+        CTestContainer first = new CTestContainer();
+        first.m_iValue = 11;
+        ownerMap.Insert(1, first);
+
+        CTestObjEntity proxy = new CTestObjEntity();
+        proxy.SetSyncSystem(proxyApp.m_SyncSystem);
+        proxy.RegisterEntityID(1);
+        CTestMapEntity proxyMap = new CTestMapEntity();
+        proxyMap.SetSyncSystem(proxyApp.m_SyncSystem);
+        proxyMap.RegisterEntityID(1);
+        GDsStubTypeID toOwner = pConnected.FirstStub().StubTypeID();
+        Assert.True(proxy.Connect(toOwner, 0));
+        Assert.True(proxyMap.Connect(toOwner, 0));
+
+        Assert.True(_Pump(delegate { return proxy.m_bConnected && proxyMap.m_bConnected; }, ownerApp, proxyApp));
+        Assert.Equal(7, proxy.m_Level.Value());
+        Assert.Equal("knight", proxy.m_Name.Value());
+        Assert.Equal(11, ((CTestContainer)proxyMap.Find(1)).m_iValue);
+
+        proxy.m_vChanged.Clear();
+        owner.m_Level.Assign(8);
+        CTestContainer second = new CTestContainer();
+        second.m_iValue = 22;
+        ownerMap.Insert(2, second);
+        Assert.True(_Pump(delegate { return proxy.m_Level.Value() == 8 && proxyMap.m_vInserted.Contains(2); }, ownerApp, proxyApp));
+        Assert.Equal(new int[] { 0 }, proxy.m_vChanged.ToArray());
+        Assert.Equal("knight", proxy.m_Name.Value());
+        Assert.Equal(22, ((CTestContainer)proxyMap.Find(2)).m_iValue);
+    }
 }
