@@ -296,4 +296,24 @@ public class GLibNetworkTests
         Assert.Equal("knight", proxy.m_Name.Value());
         Assert.Equal(22, ((CTestContainer)proxyMap.Find(2)).m_iValue);
     }
+
+    [Fact]
+    public void SyncElementKeepsItsRangeOnTheWire()
+    {
+        GScInteger sent = new GScInteger();
+        sent.SetRange(-50, 50, true);
+        sent.Assign(80);
+        Assert.Equal(50, sent.Value());
+        sent.Assign(-20);
+
+        GUtMemoryStream stream = new GUtMemoryStream(64);
+        Assert.True(sent.SerializeTo(stream, false));
+        Assert.Equal(7u, stream.GetPosBit());
+
+        GScInteger received = new GScInteger();
+        received.SetRange(-50, 50, true);
+        stream.Seek(0, false);
+        Assert.True(received.SerializeFrom(stream, false, false));
+        Assert.Equal(-20, received.Value());
+    }
 }
