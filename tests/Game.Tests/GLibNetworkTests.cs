@@ -316,4 +316,44 @@ public class GLibNetworkTests
         Assert.True(received.SerializeFrom(stream, false, false));
         Assert.Equal(-20, received.Value());
     }
+
+    // as CApp: a router system in the app
+    class CRouterApp : CTestApp
+    {
+        public GDsRouterSystem m_RouterSystem = new GDsRouterSystem();
+        public CRouterApp() { RegisterSystem(m_RouterSystem); m_RouterSystem.Enable(true); }
+    }
+
+    [Fact]
+    public void RouterAnswersRouteQuery()
+    {
+        int iPort = _FreePort();
+        CRouterApp acceptorApp = new CRouterApp();
+        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
+        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
+        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        acceptorApp.Initialize();
+        acceptor.Go(false, false, false, false);
+        CRouterApp connectorApp = new CRouterApp();
+        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
+        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
+        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        connectorApp.Initialize();
+        connector.Go(false, false, false, false);
+        GDsStubManager pAccepted = acceptor.GetAcceptor(false);
+        GDsStubManager pConnected = connector.GetConnector(false);
+        Assert.True(_Pump(delegate { return pAccepted.GetRunningStubMapSize() == 1 && pConnected.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+
+        // the node the acceptor's router holds for its own stub
+        GDsStub pAcceptedStub = pAccepted.FirstStub();
+        GDsRouteIdentifyInfo target = new GDsRouteIdentifyInfo(pAcceptedStub.StubType(), pAcceptedStub.StubID());
+        GDsStub pRoute = null;
+        Assert.True(_Pump(delegate
+        {
+            connectorApp.m_RouterSystem.QueryRouteRecord(target, pConnected, null);
+            pRoute = connectorApp.m_RouterSystem.GetRoutableStub(target, false);
+            return pRoute != null;
+        }, acceptorApp, connectorApp));
+        Assert.Same(pConnected.FirstStub(), pRoute);
+    }
 }
