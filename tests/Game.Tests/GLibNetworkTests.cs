@@ -356,4 +356,50 @@ public class GLibNetworkTests
         }, acceptorApp, connectorApp));
         Assert.Same(pConnected.FirstStub(), pRoute);
     }
+
+    static readonly GDsConnectionDefine s_TestVirConnection = new GDsConnectionDefine("TestVirConnection", 20, "VirAcceptedStub", 21, "VirConnectedStub", 22);
+    const int TEST_VIR_CHANNEL = 7;
+
+    [Fact]
+    public void VirtualStubConnectsOverStdStub()
+    {
+        int iPort = _FreePort();
+        CRouterApp acceptorApp = new CRouterApp();
+        acceptorApp.m_RouterSystem.Enable(false);
+        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
+        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
+        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        GDsVirConnection virAcceptor = new GDsVirConnection(s_TestVirConnection);
+        virAcceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
+        virAcceptor.InsertAcceptInfo(new GDsVirAddress(0, 0, TEST_VIR_CHANNEL));
+        acceptorApp.Initialize();
+        acceptor.Go(false, false, false, false);
+        virAcceptor.Go(acceptor, false, false, false, false);
+
+        CRouterApp connectorApp = new CRouterApp();
+        connectorApp.m_RouterSystem.Enable(false);
+        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
+        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
+        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        GDsVirConnection virConnector = new GDsVirConnection(s_TestVirConnection);
+        virConnector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
+        connectorApp.Initialize();
+        connector.Go(false, false, false, false);
+        GDsStubManager pConnected = connector.GetConnector(false);
+        Assert.True(_Pump(delegate { return pConnected.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+
+        // the acceptor's channel, reached through the std stub this side holds
+        GDsStub pStdStub = pConnected.FirstStub();
+        virConnector.InsertConnectInfo(new GDsVirAddress(pStdStub.StubType(), pStdStub.StubID(), TEST_VIR_CHANNEL));
+        virConnector.Go(connector, false, true, false, false);
+        GDsStubManager pVirAccepted = virAcceptor.GetAcceptor(false);
+        GDsStubManager pVirConnected = virConnector.GetConnector(false);
+        Assert.True(_Pump(delegate { return pVirAccepted.GetRunningStubMapSize() == 1 && pVirConnected.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+
+        CMsgTestText msg = new CMsgTestText();
+        msg.m_sText = "over the virtual stub";
+        Assert.True(pVirConnected.FirstStub().SendMsg(msg));
+        Assert.True(_Pump(delegate { return acceptorApp.m_TestSystem.m_vReceived.Count == 1; }, acceptorApp, connectorApp));
+        Assert.Equal("over the virtual stub", acceptorApp.m_TestSystem.m_vReceived[0]);
+    }
 }

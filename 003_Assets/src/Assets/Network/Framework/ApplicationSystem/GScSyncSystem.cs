@@ -641,7 +641,9 @@ namespace GLib.Network
         }
         void _ProcessRoleSwitch(float fTimePass)
         {
-            foreach (GScSyncBase pCurr in _m_smapSyncRoleSwitchingSyncBaseMap.Values)
+            GScSyncBase[] switching = new GScSyncBase[_m_smapSyncRoleSwitchingSyncBaseMap.Count];
+            _m_smapSyncRoleSwitchingSyncBaseMap.Values.CopyTo(switching, 0);
+            foreach (GScSyncBase pCurr in switching)
             {
                 GScSyncObj pCurr2 = (GScSyncObj)pCurr;
                 pCurr2._SwitchSyncRoleProcess(fTimePass);
