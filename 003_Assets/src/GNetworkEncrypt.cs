@@ -346,6 +346,7 @@ namespace GLib.Network
 		public const int	SLICABLE_PACKET_HEADER_SIZE = 30;
         public const int GNW_PIECE_COUNT_MAX = 8;
         public const int HEADER_SIZE_BITS = 240;
+        public const int PACKET_HEADER_RESERVE_BITS = HEADER_SIZE_BITS;
 		public const byte PACKET_EOM = 0xFF;
         public static readonly byte[] s_HeaderEncryptString = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
@@ -497,7 +498,7 @@ namespace GLib.Network
 			
 			byte[] pSrc = m_pcData;	
             uint nSrcSize = (uint)DataSize();
-			if (GUtCompress.Compress(temp, ref nSize, pSrc, nSrcSize) == false) {
+			if (GUtCompress.Compress(temp, 0, ref nSize, pSrc, (int)m_nHeaderSize, nSrcSize) == false) {
 				if(compressBuffer == null)
 					temp = null;
 				return false;
@@ -508,8 +509,8 @@ namespace GLib.Network
 			{
 				int bits = System.Net.IPAddress.HostToNetworkOrder((int) nSrcSize );
 				byte[] v = BitConverter.GetBytes(bits);
-			    v.CopyTo(pSrc, 0);
-				Array.Copy(temp, 0, pSrc, 4, (long) nSize);
+			    v.CopyTo(pSrc, (int)m_nHeaderSize);
+				Array.Copy(temp, 0, pSrc, m_nHeaderSize + 4, (long) nSize);
 				
 				DataSize((int)nAllocSize);
 				m_packetHeader.Compressed = true;
@@ -562,7 +563,7 @@ namespace GLib.Network
 			return true;
 		}
 		
-		public bool ExtractTo( byte[] compressBuffer )
+		public bool ExtractTo( ref byte[] compressBuffer )
 		{
 			if(compressBuffer == null) return false;
 			
@@ -699,7 +700,7 @@ namespace GLib.Network
 
             // settting to reconstitute
 			PieceSize( pPiece.PieceSize() );
-			m_packetHeader.TotalSize = pPiece.m_packetHeader.TotalSize;
+			DataSize( (int)pPiece.PieceSize() * nPieceCnt );
 		}
 
 		public bool AllPiecesReceived( ) { return m_nPiecesReceived == PieceCnt(); }
@@ -764,7 +765,7 @@ namespace GLib.Network
 			//Serial diff 에 따른 서로 다른 AESKeySize 사용
 			bool bSerialDiffOdd = (( dwOriginalSerial ^ iDataSizeInPack ) & (0x0001)) != 0;
 			AESKeySize curAESKeySize = bSerialDiffOdd ? 
-				AESKeySize.AES_KEYSIZE_128 : AESKeySize.AES_KEYSIZE_192;
+				AESKeySize.AESKeySize_128Bits : AESKeySize.AESKeySize_192Bits;
 			int nKeySizeInByte			= (int)curAESKeySize / 32;
 
 
@@ -832,7 +833,7 @@ namespace GLib.Network
 			// 무작위 패킷공격에는 안습
 			if( pPiece.IsCompressed())
 			{
-				pPiece.ExtractTo(pcompressBuff);
+				pPiece.ExtractTo(ref pcompressBuff);
                 System.Array.Copy(pcompressBuff, 0, m_pcData, m_nHeaderSize + iPieceNo * dwPieceSize, pcompressBuff.Length);
 				iDataSize = pcompressBuff.Length;
 			}
@@ -1003,7 +1004,7 @@ namespace GLib.Network
 			//Serial diff 에 따른 서로 다른 AESKeySize 사용
 			bool bSerialDiffOdd = (( wSerialNo ^ (ushort)iDataSizeInPack ) & (0x0001)) != 0;
 			AESKeySize curAESKeySize = bSerialDiffOdd ? 
-				AESKeySize.AES_KEYSIZE_128 : AESKeySize.AES_KEYSIZE_192;
+				AESKeySize.AESKeySize_128Bits : AESKeySize.AESKeySize_192Bits;
 
 			pEncryptor.AESEncrypt(GetData(), 1, iDataSizeInPack, curAESKeySize, GNwPacketHeader.ENCRYPT_START_POS);
 			

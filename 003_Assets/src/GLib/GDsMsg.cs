@@ -8,6 +8,9 @@ namespace GLib.Network
     //----------------------------------------------------------------------------
     public abstract class GDsMsg : GDsSerializable
     {
+        public const int GDS_MSG_PACKET_MSG_COUNT_BITS = GDsBase.GDS_MAX_MSGS_PER_PACKET_LEN;
+        public const int GDS_MSG_PACKET_NEXT_MSG_ADDR_BITS = GDsBase.GDS_TRANSPORT_STREAM_SIZE_LEN;
+
         //Msg Size
         private int m_iMsgSize;
         private int m_iMsgType;
@@ -191,7 +194,7 @@ namespace GLib.Network
                 outputStream.AdvanceToNearestByteBoundary();
                 Array.Copy(compressstream.GetBuffer(), 0, outputStream.GetBuffer(), outputStream.GetPosByte(), iActualCompressBytes);
                 int iSeekMoveBit = (((int)outputStream.GetPosBit() + 7) & ~(8 - 1)) + ((int)iActualCompressBytes << 3);
-                outputStream.Seek(iSeekMoveBit, false);
+                outputStream.Seek(iSeekMoveBit, true);
 
                 stream.EnableGuardByte(false);
             }
