@@ -12,7 +12,7 @@ namespace Game.Player
         public Attributes()
         {
             m_Level = new GScInteger();
-            m_Name = new GScString();
+            m_Name = new GScString(false);
             m_Exp = new GScInteger();
             m_Stamina = new GScInteger();
             m_MaxStamina = new GScInteger();
@@ -24,27 +24,27 @@ namespace Game.Player
             m_MaxCardCapacity = new GScInteger();
             m_GoldCoin = new GScInteger();
             m_FriendshipValue = new GScInteger();
-            m_CharacterID = new GScString();
+            m_CharacterID = new GScString(false);
             m_GMLevel = new GScInteger();
-            m_AccountName = new GScString();
+            m_AccountName = new GScString(false);
         }
 
         public void RegisterSyncElementsTo(Zalrivio.Server.CGameObjEntity entity)
         {
-            GScElementSetting synchrDft = new GScElementSetting(75);
-            GScElementSetting asynchrDft = new GScElementSetting(95);
-            m_Level.SetRange(0, 65535);
-            m_Exp.SetRange(0, int.MaxValue);
-            m_NextLvExp.SetRange(0, int.MaxValue);
-            m_Stamina.SetRange(0, 65535);
-            m_MaxStamina.SetRange(0, 65535);
-            m_StaminaCooldown.SetRange(0.0f, 86400.0f);
-            m_MaxLeadingValue.SetRange(0, 65535);
-            m_MaxFriendNum.SetRange(0, 255);
-            m_SilverCoin.SetRange(0, int.MaxValue);
-            m_MaxCardCapacity.SetRange(0, 65535);
-            m_GoldCoin.SetRange(0, int.MaxValue);
-            m_FriendshipValue.SetRange(0, int.MaxValue);
+            GScElementSetting synchrDft = new GScElementSetting(75, 0, true);
+            GScElementSetting asynchrDft = new GScElementSetting(95, 0, true);
+            m_Level.SetRange(0, 65535, true);
+            m_Exp.SetRange(0, int.MaxValue, true);
+            m_NextLvExp.SetRange(0, int.MaxValue, true);
+            m_Stamina.SetRange(0, 65535, true);
+            m_MaxStamina.SetRange(0, 65535, true);
+            m_StaminaCooldown.SetRange(0.0f, 86400.0f, true);
+            m_MaxLeadingValue.SetRange(0, 65535, true);
+            m_MaxFriendNum.SetRange(0, 255, true);
+            m_SilverCoin.SetRange(0, int.MaxValue, true);
+            m_MaxCardCapacity.SetRange(0, 65535, true);
+            m_GoldCoin.SetRange(0, int.MaxValue, true);
+            m_FriendshipValue.SetRange(0, int.MaxValue, true);
             entity.RegisterSyncElementEx(m_Level, 0, synchrDft);
             entity.RegisterSyncElementEx(m_Name, 1, synchrDft);
             entity.RegisterSyncElementEx(m_Exp, 2, synchrDft);

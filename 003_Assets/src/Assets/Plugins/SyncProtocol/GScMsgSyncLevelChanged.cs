@@ -11,6 +11,11 @@ namespace GLib.Network
 		{
 		}
 
+		public override GDsSerializable MakeNew()
+		{
+			return new GScMsgSyncLevelChanged();
+		}
+
 		public override int GetSerializeID()
 		{
 			return 6; //= SYNC_MSG_SYNC_LEVEL_CHANGED
@@ -39,6 +44,11 @@ namespace GLib.Network
 		{
 		}
 
+		public override GDsSerializable MakeNew()
+		{
+			return new GScMsgSwitchSyncRoleFromOwner();
+		}
+
 		public override int GetSerializeID()
 		{
 			return 7; //= SYNC_MSG_SWITCH_ROLE_NOTIFY
@@ -62,6 +72,11 @@ namespace GLib.Network
 		
 		~GScMsgSwitchSyncRoleFromProxy()
 		{
+		}
+
+		public override GDsSerializable MakeNew()
+		{
+			return new GScMsgSwitchSyncRoleFromProxy();
 		}
 
 		public override int GetSerializeID()

@@ -58,8 +58,8 @@ namespace GLib.Network
 				GScSyncSystem pSyncSystem,
 				GDsStub pStub,
 				ref int iSyncTypeID, // Out
-				GScSyncObj pSyncObj,
-				GScConnectedSyncObj pConnectedSyncObj)
+				ref GScSyncObj pSyncObj,
+				ref GScConnectedSyncObj pConnectedSyncObj)
 		{
 			GUtMemoryStream pStream = _GetRecvStream();
 

@@ -234,7 +234,7 @@ namespace Zalrivio.Server
                 for (int i = 0; i < iCount; ++i)
                 {
                     UInt16 iUnit = m_GameWorldTimeDimension[i];
-                    pStream.Serialize(ref iUnit, 32);
+                    pStream.Serialize(ref iUnit, 16);
                 }
             }
             else

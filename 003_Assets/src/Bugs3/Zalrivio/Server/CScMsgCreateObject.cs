@@ -44,7 +44,7 @@ namespace Zalrivio.Server
         {
             pStream.EnableGuardByte(false);
             int iRealTimeStamp = 0;
-            pStream.Read( ref iRealTimeStamp, 32 );
+            pStream.Read( ref iRealTimeStamp, 16 );
 
             m_pRecvObj = null;
             m_pRecvObj = new GLib.Network.GScSyncObj(0);

@@ -335,7 +335,7 @@ namespace GLib.Network
             GScSyncObj pSyncObj_tmp = null;
             GScConnectedSyncObj pConnectedSyncObj_tmp = null;
 
-            pMsgTmp.UnSerialize(this, pStub, ref iSyncObjID, pSyncObj_tmp, pConnectedSyncObj_tmp);
+            pMsgTmp.UnSerialize(this, pStub, ref iSyncObjID, ref pSyncObj_tmp, ref pConnectedSyncObj_tmp);
 
             GScSyncObj pSyncObj = pSyncObj_tmp;
             GScConnectedSyncObj pConnectedSyncObj = pConnectedSyncObj_tmp;
