@@ -114,6 +114,7 @@ public class UIPanel : MonoBehaviour
 	public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
 	public Vector4 clipRange = Vector4.zero;
 	public bool widgetsAreStatic = false;
+	public bool disableUpdateDrawcall = false;
 	public float alpha = 1f;
 
 	public Transform cachedTransform { get { return transform; } }
