@@ -98,7 +98,7 @@ public class SPHeadIcon : MonoBehaviour
 			ShowCardElement(tmpCard.Info.m_ElementTypes[0]);
 			ShowCardRank(tmpCard.Info.m_Rank, tmpCard.Info.m_ElementTypes[0]);
 			
-			if(showRule == CGameContactManager.SortRule.undefined || showRule == CGameContactManager.SortRule.rank)
+			if(showRule == CGameContactManager.SortRule.undefined || showRule == CGameContactManager.SortRule.ByElement)
 			{
 				ShowCardLV(contactCard.Level, tmpCard.Info.m_MaxLevel);
 			}
@@ -218,7 +218,7 @@ public class SPHeadIcon : MonoBehaviour
 		tmpSprite.transform.localScale = sizeAdjustScale;
 		tmpSprite = cardElement.GetComponent<UISprite>();
 		tmpSprite.enabled = true;
-		tmpSprite.spriteName = ElementRelatedData.First_secondIconName[(int)Game.eElementType.NEUT];
+		tmpSprite.spriteName = ElementRelatedData.First_secondIconName[(int)Game.eElementType.Heal];
 		ShowBackground();
 	}
 	

@@ -50,7 +50,8 @@ namespace UnityEngine
                 string file = FindFile(key);
                 if (file != null) return new TextAsset(Path.GetFileName(key), File.ReadAllBytes(file));
             }
-            if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)) return null;
+            if (systemTypeInstance == typeof(TextAsset)) return null;
+            if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject)) return Host.CreatePrefab(key);
             return Placeholder(key, systemTypeInstance);
         }
 
@@ -69,7 +70,7 @@ namespace UnityEngine
             return null;
         }
 
-        // Art is not shipped: a blank of the kind asked for, named after the path. Nothing for a prefab nobody registered.
+        // Art is not shipped: a blank of the kind asked for, named after the path (a prefab nobody registered is a blank one).
         internal static Object Placeholder(string key, Type type)
         {
             if (type == null || type.IsAbstract && type != typeof(Texture)) return null;

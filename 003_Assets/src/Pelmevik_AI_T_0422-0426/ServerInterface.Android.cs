@@ -169,7 +169,7 @@ public class ServerInterface
 	{
 		GameObject appStore = GameObject.Find( "AppStore" );
 
-		IAppStore store = appStore.GetComponent<IAppStore>();
+		AppStore store = appStore.GetComponent<AppStore>();
 		store.CacheProductID = ProductID;
 
 		AndroidJavaClass jc = new AndroidJavaClass( "com.unity3d.player.UnityPlayer" );

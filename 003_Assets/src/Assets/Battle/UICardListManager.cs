@@ -237,7 +237,7 @@ public class UICardListManager : MonoBehaviour
     {
         m_sortType = UIPlayerManager.Instance.CurrentSort;
 
-        m_sortType = (m_sortType + 1 < SortType.SortNumber) ? (m_sortType + 1) : SortType.NothingSort + 1;
+        m_sortType = (m_sortType + 1 < SortType.TypeEnd) ? (m_sortType + 1) : SortType.NewCard;
         Debug.Log(m_sortType.ToString());
         UIPlayerManager.Instance.SortCardList(m_sortType);
 

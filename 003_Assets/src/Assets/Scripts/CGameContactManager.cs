@@ -312,7 +312,7 @@ public class CGameContactManager : MonoBehaviour, CContactSystem.IInterface
         if( EventPack.EventID == CContactSystem.SystemEventPack.SystemEventID.undefined )
             return;
 
-        if( EventPack.EventID == CContactSystem.SystemEventPack.SystemEventID.SyncContactList )
+        if( EventPack.EventID == CContactSystem.SystemEventPack.SystemEventID.Synchronize )
         {
             this._ClearQueue(SystemQueueMsgID.Msg_SyncRequest);
             CContactSystem.OnEventSynchronize _Event = EventPack as CContactSystem.OnEventSynchronize;
@@ -348,7 +348,7 @@ public class CGameContactManager : MonoBehaviour, CContactSystem.IInterface
     protected virtual void _OnSynchronize(CContactSystem.OnEventSynchronize _EventPack)
     {
         // differ from expected event
-        if(_EventPack == null || _EventPack.EventID != CContactSystem.SystemEventPack.SystemEventID.SyncContactList)
+        if(_EventPack == null || _EventPack.EventID != CContactSystem.SystemEventPack.SystemEventID.Synchronize)
             return;
 
         // transfer data

@@ -46,7 +46,7 @@ public class Main : MonoBehaviour {
 		if (go == null){
 			go = new GameObject("#Daemon");
 		}
-		go.AddComponent<IAppStore>();
+		go.AddComponent<AppStore>();
 		DontDestroyOnLoad(go);
 	}
 	

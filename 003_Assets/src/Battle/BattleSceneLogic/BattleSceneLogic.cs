@@ -65,7 +65,7 @@ public class BattleSceneLogic : MonoBehaviour, AnimationHandler.CallbackDelegate
 		skillTable = (Dictionary<int, SkillInfo>)CrossSceneDataModel.Instance.objectTable["SkillTable"];
 		elementRelationTable = (float[,])CrossSceneDataModel.Instance.objectTable["ElementRelationTable"];
 		PoseTable poseTable = (PoseTable)CrossSceneDataModel.Instance.objectTable["PoseTable"];
-		Dictionary<int, Game.AtkBonusInfo> atkBonus = (Dictionary<int, Game.AtkBonusInfo>)CrossSceneDataModel.Instance.objectTable["AtkBonusTable"];
+		Dictionary<int, AtkBonusInfo> atkBonus = (Dictionary<int, AtkBonusInfo>)CrossSceneDataModel.Instance.objectTable["AtkBonusTable"];
 		Dictionary<int, Dictionary<int, GameEnemyDropInfo>> enemyDropMap = (Dictionary<int, Dictionary<int, GameEnemyDropInfo>>)CrossSceneDataModel.Instance.objectTable["EnemyDrop"];
 
 		ui.Initialize(stageInfo.mineGenerals);

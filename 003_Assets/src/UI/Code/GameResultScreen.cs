@@ -1,4 +1,5 @@
 using UnityEngine;
+using Game;
 using System.Linq;
 
 public class GameResultScreen : MonoBehaviour {

@@ -37,7 +37,7 @@ public class JewelBoard : MonoBehaviour
 	public GameChar2DHead gameChar2DHead;
 	public StageInfo stageInfo;
 	public RoundInfo roundInfo;
-	public Dictionary<int, Game.AtkBonusInfo> atkBonus;
+	public Dictionary<int, AtkBonusInfo> atkBonus;
 	int TotalComboCount = 0;
 	
 	int currentAccComboCount = 0;

@@ -94,7 +94,7 @@ public class UIInviterPageManagerControl : UIContactPageManagerControl
 
             for (int i = 0; i < inviterList.Count; i++)
             {
-                AnimList.Add(inviterList[i].GetComponent<UIInviterInfoBarProperty>().animationObject);
+                AnimList.Add(inviterList[i].GetComponent<UIContactInfoBarProperty>().animationObject);
             }
 
             uiAnimControler.menuBtns = AnimList;

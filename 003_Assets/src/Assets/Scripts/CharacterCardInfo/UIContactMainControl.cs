@@ -123,7 +123,7 @@ public class UIContactMainControl : MonoBehaviour {
 						GameObject _item = ContactListControl.Add ();
 						if( _item == null )
 							continue;
-						UIFriendInfoBarProperty _property = _item.GetComponent<UIFriendInfoBarProperty>();
+						UIContactInfoBarProperty _property = _item.GetComponent<UIContactInfoBarProperty>();
 						_property.AssignContactInfo(_info);
 						OutputList.Add(_item);
 					}
@@ -147,7 +147,7 @@ public class UIContactMainControl : MonoBehaviour {
 				GameObject _item = _ContactListControl.Add ();
 				if( _item == null )
 					continue;
-				UIFriendInfoBarProperty _property = _item.GetComponent<UIFriendInfoBarProperty>();
+				UIContactInfoBarProperty _property = _item.GetComponent<UIContactInfoBarProperty>();
 				_property.AssignContactInfo(_info);
 				list.Add(_item);
 		}
@@ -176,7 +176,7 @@ public class UIContactMainControl : MonoBehaviour {
 						GameObject _item = ContactListControl.Add ();
 						if( _item == null )
 							continue;
-						UIInviterInfoBarProperty _property = _item.GetComponent<UIInviterInfoBarProperty>();
+						UIContactInfoBarProperty _property = _item.GetComponent<UIContactInfoBarProperty>();
 						if( _property != null ){
 							_property.AssignContactInfo(_info);
 						}

@@ -412,7 +412,7 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 		{
 			GUtJsSerializeRead read = new GUtJsSerializeRead(rslt.jsonObject);
 			int errorcode =  read.ReadInteger("errorcode", -1);
-			if (errorcode != (int)eLoginResult.OK)
+			if (errorcode != (int)Zalrivio.Server.ELoginResult.eGAME_LOGIN_RESULT_OK)
 			{
 				GUtDebug.Print(read.ReadString("msg", "unknown"), DebugLevel.Error);
 			}
@@ -624,7 +624,7 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 	{
 		m_TimeOutControler.EndTimeOutControler("SaleCards");
 		SaleCardsResultMsg result = (SaleCardsResultMsg)msg;
-		if(result.m_Result == eSaleCardsResult.OK)
+		if(result.m_Result == eSaleCardResult.OK)
 		{
 			Debug.Log("Sale Card OK!");
 			//Update SilverCoin display
@@ -874,17 +874,17 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 			UIPlayerManager.Instance.GachaCard = result.m_CardList;
 			int cardcount = UIPlayerManager.Instance.GachaCard.Count>1 ? 10 : 1;
 			int charge = 0;
-			if(result.m_GachaType == (int)eGachaType.Free)
+			if(result.m_GachaType == (int)GachaType.Friend)
 			{
 				StaticData.Instance.GetFreeGachaCharge(ref charge);
 				UIPlayerManager.Instance.SelfData.FriendshipValue = UIPlayerManager.Instance.SelfData.FriendshipValue - charge*cardcount;
-			}else if(result.m_GachaType == (int)eGachaType.Gold)
+			}else if(result.m_GachaType == (int)GachaType.Gold)
 			{
 				int charge10 = 0;
 				StaticData.Instance.GetGoldGachaCharge(ref charge,ref charge10);
 				int totalpaycharge = cardcount > 1 ? charge10 : charge;
 				UIPlayerManager.Instance.SelfData.GoldCoin = UIPlayerManager.Instance.SelfData.GoldCoin - totalpaycharge;
-			}else if(result.m_GachaType == (int)eGachaType.GR)
+			}else if(result.m_GachaType == (int)GachaType.GR)
 			{
 				int charge10 = 0;
 				StaticData.Instance.GetGRGachaCharge(ref charge,ref charge10);
@@ -967,7 +967,7 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 	{
 		m_TimeOutControler.EndTimeOutControler("PurchaseProduct");
 		PurchaseProductResultMsg result = (PurchaseProductResultMsg)msg;
-		if(result.m_Result == ePurchaseProductResult.OK)
+		if(result.m_Result == ePurchaseProduct.OK)
 		{
 			if(result.m_Type == eProductType.ExtendCardCapacity)
 			{
@@ -1102,7 +1102,7 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 	{
 		GUtJsSerializeRead read = new GUtJsSerializeRead(result.jsonObject);
 		int errorcode =  read.ReadInteger("errorcode", -1);
-		if (errorcode != (int)eLoginResult.OK)
+		if (errorcode != (int)Zalrivio.Server.ELoginResult.eGAME_LOGIN_RESULT_OK)
 		{
 		}
 		else
@@ -1116,7 +1116,7 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 	{
 		GUtJsSerializeRead read = new GUtJsSerializeRead(result.jsonObject);
 		int errorcode = read.ReadInteger("errorcode", 0);
-		if(errorcode == (int)eRequestResult.OK)
+		if(errorcode == (int)ErrorCode.OK)
 		{
 			int stamina = read.ReadInteger("stamina", 0);
 			long time = read.ReadLong("time", 0);
@@ -1145,7 +1145,7 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 	{
 		ExploreLevelResultMsg result = (ExploreLevelResultMsg)msg;
 		TimeOutControler.EndTimeOutControler("ExploreLevel");
-		if(result.m_Result == eExploreLevelResult.OK)
+		if(result.m_Result == eLeaveLevelResult.OK)
 			StartCoroutine(ExploreLevelWork(result));
 	}
 
@@ -1432,7 +1432,7 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 		int iErrorCode = 0;
 		read.Serialize("errorcode", ref iErrorCode);
 
-		if(iErrorCode == (int)eRequestResult.OK)
+		if(iErrorCode == (int)ErrorCode.OK)
 		{
 			string sInviteCode = string.Empty;
 			int iPlayerCounts = 0;

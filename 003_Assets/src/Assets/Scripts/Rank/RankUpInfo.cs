@@ -465,9 +465,9 @@ public class RankUpInfo : MonoBehaviour {
 
     private void ShowSkill()
     {
-        SkillInfo aSkillInfo = StaticData.Instance.FindSkillInfo(m_CardAfterRankUpInfo.GetActiveSkill().m_ID);
+        Game.SkillInfo aSkillInfo = StaticData.Instance.FindSkillInfo(m_CardAfterRankUpInfo.GetActiveSkill().m_ID);
         UILabel activeSkillLabel = activeSkill.GetComponent<UILabel>();
-        SkillInfo aSkillInfo_before = StaticData.Instance.FindSkillInfo(m_RankUpCard.Info.GetActiveSkill().m_ID);
+        Game.SkillInfo aSkillInfo_before = StaticData.Instance.FindSkillInfo(m_RankUpCard.Info.GetActiveSkill().m_ID);
         UILabel activeSkillLabel_before = activeSkill_before.GetComponent<UILabel>();
         if (aSkillInfo != null)
         {
@@ -857,7 +857,7 @@ public class RankUpInfo : MonoBehaviour {
     private void BuyResult(Game.ePurchaseProduct _PurchaseProduct)
     {
         ServerMsgReciver.Instance.HideWaitingPage();
-        if (_PurchaseProduct == Game.ePurchaseProduct.Success)
+        if (_PurchaseProduct == Game.ePurchaseProduct.OK)
         {
             manager.GetComponent<RankUpManager>().RefreshMat();
         }

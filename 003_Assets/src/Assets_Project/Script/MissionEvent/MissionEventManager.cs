@@ -947,7 +947,7 @@ public class MissionEventManager : MonoBehaviour
         Level tempLevel = UIPlayerManager.Instance.GetMissionResult();
         foreach (Level.EnemySetting temp in tempLevel.m_Settings)
         {
-            RoundInfo rInfo = StaticData.Instance.FindRoundInfo(temp.m_RoundID);
+            Game.RoundInfo rInfo = StaticData.Instance.FindRoundInfo(temp.m_RoundID);
             List<EnemyInfo> tempEnemys = null;
             if (temp.m_GroupID == rInfo.m_FixedEnemyGroupID)
             {
@@ -979,7 +979,7 @@ public class MissionEventManager : MonoBehaviour
         }
 
         LevelInfo levelInfo = StaticData.Instance.FindLevelInfo(tempLevel.m_InfoID);
-        foreach (RoundInfo rooMtemp in levelInfo.m_Rounds)
+        foreach (Game.RoundInfo rooMtemp in levelInfo.m_Rounds)
         {
             roundID.Add(rooMtemp.m_ID);
         }

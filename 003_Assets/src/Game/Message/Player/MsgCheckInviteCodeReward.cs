@@ -7,7 +7,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"player/checkInviteCodeReward"; } }
 
-        public CheckInviteCodeRewardMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.CHECK_INVITECODE_REWARD) { }
+        public CheckInviteCodeRewardMsg() : base(SystemID.Player, (int)eSystemMsg.CheckInviteCodeRewardMsgID) { }
         public override GDsSerializable MakeNew() { return new CheckInviteCodeRewardMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

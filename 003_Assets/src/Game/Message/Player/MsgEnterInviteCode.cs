@@ -9,7 +9,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"player/enterInvitationCode"; } }
 
-        public EnterInvitationCodeMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.ENTER_INVITATION_CODE) { }
+        public EnterInvitationCodeMsg() : base(SystemID.Player, (int)eSystemMsg.EnterInvitationCodeMsgID) { }
         public override GDsSerializable MakeNew() { return new EnterInvitationCodeMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

@@ -7,7 +7,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"player/getInviteCode"; } }
 
-        public GetInviteCodeMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.GET_INVITE_CODE) { }
+        public GetInviteCodeMsg() : base(SystemID.Player, (int)eSystemMsg.GetInviteCodeMsgID) { }
         public override GDsSerializable MakeNew() { return new GetInviteCodeMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

@@ -9,7 +9,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"store/getRewardCoins"; } }
 
-        public GetRewardCoinsMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.GET_REWARD_COINS) { }
+        public GetRewardCoinsMsg() : base(SystemID.Player, (int)eSystemMsg.GetRewardCoinsMsgID) { }
         public override GDsSerializable MakeNew() { return new GetRewardCoinsMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

@@ -30,7 +30,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"player/getSocialNetworkReward"; } }
 
-        public GetSocialNetworkRewardMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.GET_SOCIALNETWORK_REWARD) { }
+        public GetSocialNetworkRewardMsg() : base(SystemID.Player, (int)eSystemMsg.GetSocialNetworkRewardMsgID) { }
         public override GDsSerializable MakeNew() { return new GetSocialNetworkRewardMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

@@ -9,7 +9,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"player/getSystemMail"; } }
 
-        public GetSystemMailMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.SYSTEM_MAIL) { }
+        public GetSystemMailMsg() : base(SystemID.Player, (int)eSystemMsg.GetSystemMailMsgID) { }
         public override GDsSerializable MakeNew() { return new GetSystemMailMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

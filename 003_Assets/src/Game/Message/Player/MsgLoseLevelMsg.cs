@@ -9,7 +9,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"level/loselevel"; } }
 
-        public LoseLevelMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.LOSE_LEVEL) { }
+        public LoseLevelMsg() : base(SystemID.Player, (int)eSystemMsg.LoseLevelID) { }
         public override GDsSerializable MakeNew() { return new LoseLevelMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

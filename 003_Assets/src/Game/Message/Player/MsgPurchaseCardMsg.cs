@@ -9,7 +9,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"card/purchaseCard"; } }
 
-        public PurchaseCardMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.PURCHASE_CARD) { }
+        public PurchaseCardMsg() : base(SystemID.Player, (int)eSystemMsg.PurchaseCardMsgID) { }
         public override GDsSerializable MakeNew() { return new PurchaseCardMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

@@ -9,7 +9,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"player/redeemPromoCode"; } }
 
-        public RedeemPromoCodeMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.REDEEM_PROMOCODE) { }
+        public RedeemPromoCodeMsg() : base(SystemID.Player, (int)eSystemMsg.RedeemPromoCodeMsgID) { }
         public override GDsSerializable MakeNew() { return new RedeemPromoCodeMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

@@ -9,7 +9,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"player/validateInvitationCode"; } }
 
-        public ValidateInvitationCodeMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.VALIDATE_INVITATION_CODE) { }
+        public ValidateInvitationCodeMsg() : base(SystemID.Player, (int)eSystemMsg.ValidateInvitationCodeMsgID) { }
         public override GDsSerializable MakeNew() { return new EnterInvitationCodeMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)

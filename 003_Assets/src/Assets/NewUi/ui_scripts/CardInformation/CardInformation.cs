@@ -141,7 +141,7 @@ public class CardInformation : MonoBehaviour
 
 		ShowExpBar(card.Exp, card.RequiredExp, card.IsMaxLevel);
 		
-		SkillInfo skill = StaticData.Instance.FindSkillInfo(card.Info.GetActiveSkill().m_ID);
+		Game.SkillInfo skill = StaticData.Instance.FindSkillInfo(card.Info.GetActiveSkill().m_ID);
         if (skill != null)
 		{
 	        lable = skillName.GetComponent<UILabel>();
@@ -255,7 +255,7 @@ public class CardInformation : MonoBehaviour
 
         ShowExpBar(0, StaticData.Instance.GetCadRequiredExp(1, cardInfo.m_ExpType));
 
-        SkillInfo skill = StaticData.Instance.FindSkillInfo(cardInfo.GetActiveSkill().m_ID);
+        Game.SkillInfo skill = StaticData.Instance.FindSkillInfo(cardInfo.GetActiveSkill().m_ID);
         if(skill != null)
         {
             lable = skillName.GetComponent<UILabel>();
@@ -479,7 +479,7 @@ public class CardInformation : MonoBehaviour
         if (cardRecord != null)
         {
             if (cardRecord.Info.GetLevelUpSFX() != eCardLevelUpSFX.None&&
-                cardRecord.Info.GetFistElement() != eElement.None) 
+                cardRecord.Info.GetFistElement() != eElementType.None) 
             {
                 GameObject sfx = cardSFXs[(int)cardRecord.Info.GetFistElement()][(int)cardRecord.Info.GetLevelUpSFX()];
                 GameObject instanseSFX = NGUITools.AddChild(gameObject, sfx);
@@ -502,7 +502,7 @@ public class CardInformation : MonoBehaviour
         if (cardInfoRecord != null)
         {
             if (cardInfoRecord.GetLevelUpSFX() != eCardLevelUpSFX.None&&
-                cardInfoRecord.GetFistElement() != eElement.None) 
+                cardInfoRecord.GetFistElement() != eElementType.None) 
             {
                 GameObject sfx = cardSFXs[(int)cardInfoRecord.GetFistElement()][(int)cardInfoRecord.GetLevelUpSFX()];
                 GameObject instanseSFX = NGUITools.AddChild(gameObject, sfx);

@@ -97,7 +97,7 @@ public class CardStaterButton : MonoBehaviour {
     private void ShowValueLabel(int attribute)
     {
         bool showLV = false;
-        if (m_cardItem.sortType != SortType.Elements && m_cardItem.sortType != SortType.LV && m_cardItem.sortType != SortType.Valuable && m_cardItem.sortType != SortType.Size && m_cardItem.sortType != SortType.Materials)
+        if (m_cardItem.sortType != SortType.Elements && m_cardItem.sortType != SortType.LV && m_cardItem.sortType != SortType.Valuable && m_cardItem.sortType != SortType.TypeEnd && m_cardItem.sortType != SortType.Materials)
         {
             //title
             UISprite tempSprite = lvLabel.GetComponent<UISprite>();

@@ -227,13 +227,13 @@ public class CardsSorting
     private int ElementSort(Card cardOne, Card cardTwo)
     {
         //check if is null
-        if (cardOne.Info.m_ElementTypes[0] == eElementType.NULL || cardTwo.Info.m_ElementTypes[0] == eElementType.NULL)
+        if (cardOne.Info.m_ElementTypes[0] == eElementType.None || cardTwo.Info.m_ElementTypes[0] == eElementType.None)
         {
-            if (cardOne.Info.m_ElementTypes[0] == eElementType.NULL)
+            if (cardOne.Info.m_ElementTypes[0] == eElementType.None)
             {
                 return -1;
             }
-            else if (cardTwo.Info.m_ElementTypes[0] == eElementType.NULL)
+            else if (cardTwo.Info.m_ElementTypes[0] == eElementType.None)
             {
                 return 1;
             }
@@ -257,13 +257,13 @@ public class CardsSorting
     private int ElementSort(CardInfo cardOne, CardInfo cardTwo)
     {
         //check if is null
-        if (cardOne.m_ElementTypes[0] == eElementType.NULL || cardTwo.m_ElementTypes[0] == eElementType.NULL)
+        if (cardOne.m_ElementTypes[0] == eElementType.None || cardTwo.m_ElementTypes[0] == eElementType.None)
         {
-            if (cardOne.m_ElementTypes[0] == eElementType.NULL)
+            if (cardOne.m_ElementTypes[0] == eElementType.None)
             {
                 return -1;
             }
-            else if (cardTwo.m_ElementTypes[0] == eElementType.NULL)
+            else if (cardTwo.m_ElementTypes[0] == eElementType.None)
             {
                 return 1;
             }

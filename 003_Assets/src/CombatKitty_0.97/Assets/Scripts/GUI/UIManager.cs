@@ -77,7 +77,7 @@ public class UIManager : MonoBehaviour {
 
 		Game.LevelInfo data = Game.StaticData.Instance.FindLevelInfo(UIPlayerManager.Instance.MissionResult.m_InfoID);                       
 
-		UIPlayerManager.Instance.BonusLevel = UIPlayerManager.Instance.ActivityData.GetRuntimeLevelGroup(UIPlayerManager.Instance.SelfData)[(int)Game.EMissionType.BONUS];
+		UIPlayerManager.Instance.BonusLevel = UIPlayerManager.Instance.ActivityData.GetRuntimeLevelGroup(UIPlayerManager.Instance.SelfData)[(int)Game.eLevelType.Bonus];
 
 		if(BattleResult == 0)
 		{

@@ -1,5 +1,5 @@
 using UnityEngine;
-using FB;
+//using FB;
 
 namespace Facebook
 {

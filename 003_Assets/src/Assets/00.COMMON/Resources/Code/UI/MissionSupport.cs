@@ -48,6 +48,7 @@ public class MissionSupport : MonoBehaviour {
 		_elementMap.Add(eElementType.Fire, 2);
 		_elementMap.Add(eElementType.Wood, 3);
 		_elementMap.Add(eElementType.Dark, 4);
+		_elementMap.Add(eElementType.Heal, 5);
 	}
 	
 	private void OnDestroy () {

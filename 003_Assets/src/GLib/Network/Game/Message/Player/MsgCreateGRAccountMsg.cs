@@ -10,7 +10,7 @@ namespace Game.Player
 		public string MsgName { get { return base.MsgName(); } }
 		public string ActionUrl { get { return @"level/creategraccount"; } }
 
-		public CreateGRAccountMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.CREATE_GR_ACCOUNT) { }
+		public CreateGRAccountMsg() : base(SystemID.Player, (int)eSystemMsg.CreateGRAccountID) { }
 		public override GDsSerializable MakeNew() { return new CreateGRAccountMsg(); }
 		public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
 		{

@@ -11,7 +11,7 @@ namespace Game.Player
 		public string MsgName { get { return base.MsgName(); } }
 		public string ActionUrl { get { return @"player/createplayer"; } }
 
-		public CreatePlayerMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.ELEMENT_CREATE_PLAYER) { }
+		public CreatePlayerMsg() : base(SystemID.Player, (int)eSystemMsg.CreatePlayerMsg) { }
 		public override GDsSerializable MakeNew() { return new CreatePlayerMsg(); }
 		public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
 		{

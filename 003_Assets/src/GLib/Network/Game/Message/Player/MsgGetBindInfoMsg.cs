@@ -7,7 +7,7 @@ namespace Game.Player
 		public string MsgName { get { return base.MsgName(); } }
 		public string ActionUrl { get { return @"player/getbindinfo"; } }
 
-		public GetBindInfoMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.GET_BIND_INFO) { }
+		public GetBindInfoMsg() : base(SystemID.Player, (int)eSystemMsg.GetBindInfoID) { }
 		public override GDsSerializable MakeNew() { return new GetBindInfoMsg(); }
 		public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
 		{

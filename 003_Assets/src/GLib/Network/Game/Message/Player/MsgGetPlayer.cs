@@ -8,7 +8,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"player/getplayer"; } }
 
-        public MsgGetPlayer() : base(MSG.PLAYER, (int)MSG_PLAYER.GET_PLAYER) { }
+        public MsgGetPlayer() : base(SystemID.Player, (int)eSystemMsg.GetPlayer) { }
         public override GLib.Network.GDsSerializable MakeNew() { return new MsgGetPlayer(); }
         public override void SerializeFrom(GLib.GUtStream stream)
         {

@@ -7,7 +7,7 @@ namespace Game.Player
 		public string MsgName { get { return base.MsgName(); } }
 		public string ActionUrl { get { return @"player/gettime"; } }
 
-		public GetServerTimeMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.GET_SERVER_TIME) { }
+		public GetServerTimeMsg() : base(SystemID.Player, (int)eSystemMsg.GetServerTimeMsgID) { }
 		public override GDsSerializable MakeNew() { return new GetServerTimeMsg(); }
 		public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
 		{

@@ -11,7 +11,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"store/itemlist"; } }
 
-        public IAPGetItemList() : base(MSG.PLAYER, (int)MSG_PLAYER.IAP_GETITEMLIST) { }
+        public IAPGetItemList() : base(SystemID.Player, (int)eSystemMsg.IAPGetItemList) { }
         public override GDsSerializable MakeNew() { return new IAPGetItemList(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {
@@ -32,7 +32,7 @@ namespace Game.Player
         public int m_Count;
         public Dictionary<string, int> m_mapItemList = new Dictionary<string, int>();
 
-        public IAPGetItemListResult() : base(MSG.PLAYER, (int)MSG_PLAYER.IAP_GETITEMLIST_RESULT) { }
+        public IAPGetItemListResult() : base(SystemID.Player, (int)eSystemMsg.IAPGetItemListResult) { }
         public override GDsSerializable MakeNew() { return new IAPGetItemList(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {
@@ -73,7 +73,7 @@ namespace Game.Player
         public string m_sStoreName = "apple";
         public string m_sign = string.Empty;
 
-        public IAPVerify() : base(MSG.PLAYER, (int)MSG_PLAYER.IAP_VERIFY) { }
+        public IAPVerify() : base(SystemID.Player, (int)eSystemMsg.IAPVerify) { }
         public override GDsSerializable MakeNew() { return new IAPVerify(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {
@@ -150,7 +150,7 @@ namespace Game.Player
         public bool m_bSuccess;
         public int m_iGetNumber;
 
-        public IAPVerifyResult() : base(MSG.PLAYER, (int)MSG_PLAYER.IAP_VERIFY_RESULT) { }
+        public IAPVerifyResult() : base(SystemID.Player, (int)eSystemMsg.IAPVerifyResult) { }
         public override GDsSerializable MakeNew() { return new IAPVerifyResult(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {
@@ -172,7 +172,7 @@ namespace Game.Player
         public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"store/historyCount"; } }
 
-        public IAPHistoryCountMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.IAP_HISTORY_COUNT) { }
+        public IAPHistoryCountMsg() : base(SystemID.Player, (int)eSystemMsg.IAPHistoryCount) { }
         public override GDsSerializable MakeNew() { return new IAPVerify(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {
@@ -191,7 +191,7 @@ namespace Game.Player
         public string ActionUrl { get { return @"store/historyCount"; } }
         public int m_Count;
 
-        public IAPHistoryCountResultMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.IAP_HISTORY_COUNT_RESULT) { }
+        public IAPHistoryCountResultMsg() : base(SystemID.Player, (int)eSystemMsg.IAPHistoryCountResult) { }
         public override GDsSerializable MakeNew() { return new IAPVerify(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {

@@ -11,7 +11,7 @@ namespace Game.Player
 		public string MsgName { get { return base.MsgName(); } }
 		public string ActionUrl { get { return @"login/login"; } }
 
-		public PlayerLogin() : base(MSG.PLAYER, (int)MSG_PLAYER.LOGIN) { }
+		public PlayerLogin() : base(SystemID.Player, (int)eSystemMsg.PlayerLogin) { }
 		public override GDsSerializable MakeNew() { return new PlayerLogin(); }
 
 		public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)

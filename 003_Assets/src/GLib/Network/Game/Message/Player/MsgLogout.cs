@@ -7,7 +7,7 @@ namespace Game.Player
 		public string MsgName { get { return base.MsgName(); } }
         public string ActionUrl { get { return @"login/logout"; } }
 
-		public PlayerLogout() : base(MSG.PLAYER, (int)MSG_PLAYER.LOGOUT) { }
+		public PlayerLogout() : base(SystemID.Player, (int)eSystemMsg.PlayerLogout) { }
 		public override GDsSerializable MakeNew() { return new PlayerLogout(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {

@@ -9,7 +9,7 @@ namespace Game.Player
 		public string MsgName { get { return base.MsgName(); } }
 		public string ActionUrl { get { return @"player/givePromotionGift"; } }
 
-		public PromotionGiftMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.PROMOTION_GIFT) { }
+		public PromotionGiftMsg() : base(SystemID.Player, (int)eSystemMsg.PromotionGiftID) { }
 		public override GDsSerializable MakeNew() { return new PromotionGiftMsg(); }
 		public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
 		{

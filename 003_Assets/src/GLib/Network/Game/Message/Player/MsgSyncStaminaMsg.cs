@@ -7,7 +7,7 @@ namespace Game.Player
 		public string MsgName { get { return base.MsgName(); } }
 		public string ActionUrl { get { return @"player/syncstamina"; } }
 
-		public SyncStaminaMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.SYNC_STAMINA) { }
+		public SyncStaminaMsg() : base(SystemID.Player, (int)eSystemMsg.SyncStaminaID) { }
 		public override GDsSerializable MakeNew() { return new SyncStaminaMsg(); }
 		public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
 		{

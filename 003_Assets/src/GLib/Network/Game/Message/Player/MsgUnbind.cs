@@ -7,7 +7,7 @@ namespace Game.Player
 		public string MsgName { get { return base.MsgName(); } }
 		public string ActionUrl { get { return @"player/unbind"; } }
 
-		public UnbindMsg() : base(MSG.PLAYER, (int)MSG_PLAYER.UNBIND) { }
+		public UnbindMsg() : base(SystemID.Player, (int)eSystemMsg.UnbindMsgID) { }
 		public override GDsSerializable MakeNew() { return new UnbindMsg(); }
 		public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
 		{

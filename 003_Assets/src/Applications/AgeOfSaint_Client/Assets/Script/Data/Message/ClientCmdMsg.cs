@@ -14,8 +14,8 @@ namespace Game.Player
 
 		public string[] m_Cmd;
 		public ClientCmdMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,
-			      (int)GMsgDefine.MSG_PLAYER_CLIENTCMD)
+			:base((int)SystemID.Player,
+			      (int)eSystemMsg.ClientCmdID)
 		{
 			m_Cmd = null;
 		}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GLib;
 using GLib.Network;
 using Game;
 
@@ -24,8 +25,8 @@ namespace Game.Player
 		public string m_Cmd = string.Empty;
 
 		public ClientCmdResultMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,
-			      (int)GMsgDefine.MSG_PLAYER_CLIENTCMD_RESULT)
+			:base((int)SystemID.Player,
+			      (int)eSystemMsg.ClientCmdResultID)
 		{
 			m_Paramters = null;
 		}

@@ -12,8 +12,8 @@ namespace Game.Player {
 		///////////////////////////////////////////////////////////////////////
 
 		public GetCardAlbumMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,
-			      (int)GMsgDefine.MSG_PLAYER_GETCARDALBUM)
+			:base((int)SystemID.Player,
+			      (int)eSystemMsg.GetCardAlbumID)
 		{
 		}
 		
@@ -50,8 +50,8 @@ namespace Game.Player {
 		public int m_Total;
 
 		public GetCardAlbumResultMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,
-			      (int)GMsgDefine.MSG_PLAYER_GETCARDALBUM_RESULT)
+			:base((int)SystemID.Player,
+			      (int)eSystemMsg.GetCardAlbumResultID)
 		{
 			Compress(true);
 			m_CardList = new List<Card>();

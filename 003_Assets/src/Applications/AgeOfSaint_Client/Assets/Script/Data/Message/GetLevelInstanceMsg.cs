@@ -14,8 +14,8 @@ namespace Game.Player
 		///////////////////////////////////////////////////////////////////////
 
 		public GetLevelInstanceMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,
-			      (int)GMsgDefine.MSG_PLAYER_GETLEVELINSTANCE)
+			:base((int)SystemID.Player,
+			      (int)eSystemMsg.GetLevelInstanceID)
 		{
 		}
 		
@@ -53,8 +53,8 @@ namespace Game.Player
 		public Level m_Level;
 
 		public GetLevelInstanceResultMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,
-			      (int)GMsgDefine.MSG_PLAYER_GETLEVELINSTANCE_RESULT)
+			:base((int)SystemID.Player,
+			      (int)eSystemMsg.GetLevelInstanceResultID)
 		{
 			m_Level = null;
 		}
@@ -113,8 +113,8 @@ namespace Game.Player
 		public string m_Assistant = string.Empty;
 		
 		public EnterLevelMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,
-			      (int)GMsgDefine.MSG_PLAYER_ENTERLEVEL)
+			:base((int)SystemID.Player,
+			      (int)eSystemMsg.EnterLevelID)
 		{
 		}
 
@@ -166,7 +166,7 @@ namespace Game.Player
 		public int m_Rank;
 
 		public LeaveLevelMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,(int)GMsgDefine.MSG_PLAYER_LEAVELEVEL)
+			:base((int)SystemID.Player,(int)eSystemMsg.LeaveLevelID)
 		{
 		}
 
@@ -217,8 +217,8 @@ namespace Game.Player
 		public int m_Stamina;
 		
 		public EnterLevelResultMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,
-			      (int)GMsgDefine.MSG_PLAYER_ENTERLEVEL_RESULT)
+			:base((int)SystemID.Player,
+			      (int)eSystemMsg.EnterLevelResultID)
 		{
 			m_Level = null;
 			m_Result = eEnterLevelResult.UnknownFault;
@@ -291,7 +291,7 @@ namespace Game.Player
 		public JSONObject m_Attributes;
 
 		public LeaveLevelResultMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,(int)GMsgDefine.MSG_PLAYER_LEAVELEVEL_RESULT)
+			:base((int)SystemID.Player,(int)eSystemMsg.LeaveLevelResultID)
 		{
 			m_CardList = new List<Card>();
 			m_Result = eLeaveLevelResult.UnknownFault;
@@ -374,8 +374,8 @@ namespace Game.Player
 		public int m_LevelID;
 		
 		public ExploreLevelMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,
-			      (int)GMsgDefine.MSG_PLAYER_ENTERLEVEL)
+			:base((int)SystemID.Player,
+			      (int)eSystemMsg.EnterLevelID)
 		{
 		}
 		
@@ -434,7 +434,7 @@ namespace Game.Player
 		public JSONObject m_Attributes;
 		
 		public ExploreLevelResultMsg()
-			:base((int)GMsgDefine.MSG_PLAYER,(int)GMsgDefine.MSG_PLAYER_LEAVELEVEL_RESULT)
+			:base((int)SystemID.Player,(int)eSystemMsg.LeaveLevelResultID)
 		{
 			m_CardList = new List<Card>();
 			m_Result = eLeaveLevelResult.UnknownFault;

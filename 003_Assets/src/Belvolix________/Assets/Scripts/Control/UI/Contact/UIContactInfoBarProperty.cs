@@ -33,7 +33,7 @@ public class UIContactInfoBarProperty : MonoBehaviour {
 		}
 		if (UIContactMainControl.Instance != null) {
 			HeadIcon.ShowCardHeadIcon(_info.ContactCardInfo, UIContactMainControl.Instance.SortingRule);
-			if (UIContactMainControl.Instance.SortingRule != CGameContactManager.SortRule.DefaultRule && 
+			if (UIContactMainControl.Instance.SortingRule != CGameContactManager.SortRule.ByElement && 
 				UIContactMainControl.Instance.SortingRule != CGameContactManager.SortRule.undefined) {
 
 				Game.Card card = _info.ContactCardInfo.ToGameCard();

@@ -377,7 +377,7 @@ public class CharHeadController : MonoBehaviour
 
     public void ShowSkillConfirmScreen()
     {
-        SkillInfo _sInfo = StaticData.Instance.FindSkillInfo((int)m_skillID);
+        Game.SkillInfo _sInfo = StaticData.Instance.FindSkillInfo((int)m_skillID);
         GameObject csScreen = NGUITools.AddChild(m_GameUIPanel, skillConfirmScreenRef);
         csScreen.transform.localPosition = new Vector3(m_GameUIPanel.transform.localPosition.x * -1, 0, -500);
         csScreen.GetComponent<GameConfirmScreen>().OnConfirm = SkillActiveWork;

@@ -4,6 +4,8 @@ using MsgCommon;
 
 public class AppStore : MonoBehaviour
 {
+	public string CacheProductID;
+
 	void Start ()
 	{
 	

@@ -31,6 +31,7 @@ public	enum Specialformat
 	Horizontal,
 	Vertical,
 	Count,
+	Classic,	// not a line special (JewelBoard.ComboInfo default)
 }
 public	enum SpecialType
 {
