@@ -25,7 +25,7 @@ public class GooglePlayIAB : MonoBehaviour
 
     private static int s_TestOrderCount;
 
-    public Action onEventSetupFinished;
+    public System.Action onEventSetupFinished;
 
     public void Initialize()
     {

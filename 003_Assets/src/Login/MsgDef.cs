@@ -28,18 +28,18 @@ namespace Game.Player
         public override void SerializeTo(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Write((uint)m_CardIDs.Count);
-            m_CardIDs.ForEach(i => stream.Write(i));
+            stream.Write((uint)m_CardIDs.Count, 32);
+            m_CardIDs.ForEach(i => stream.Write(i, 1024, false));
         }
         public override void SerializeFrom(GUtStream stream)
         {
             stream.EnableGuardByte(false);
             uint count = 0;
-            stream.Read(ref count);
+            stream.Read(ref count, 32);
             for (uint i = 0; i < count; i++)
             {
                 string cardID = string.Empty;
-                stream.Read(ref cardID);
+                stream.Read(ref cardID, 1024, false);
                 m_CardIDs.Add(cardID);
             }
         }
@@ -150,18 +150,18 @@ namespace Game.Player
         public override void SerializeTo(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Write((uint)m_CardIDs.Count);
-            m_CardIDs.ForEach(i => stream.Write(i));
+            stream.Write((uint)m_CardIDs.Count, 32);
+            m_CardIDs.ForEach(i => stream.Write(i, 1024, false));
         }
         public override void SerializeFrom(GUtStream stream)
         {
             stream.EnableGuardByte(false);
             uint count = 0;
-            stream.Read(ref count);
+            stream.Read(ref count, 32);
             for (uint i = 0; i < count; i++)
             {
                 string strCardID=string.Empty;
-                stream.Read(ref strCardID);
+                stream.Read(ref strCardID, 1024, false);
                 m_CardIDs.Add(strCardID);
             }
         }
@@ -229,26 +229,26 @@ namespace Game.Player
         public override void SerializeTo(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Write(m_TotalSalePrice);
+            stream.Write(m_TotalSalePrice, 32);
             stream.Write((int)m_Result, 4);
-            stream.Write((uint)m_CardIDs.Count);
-            m_CardIDs.ForEach(i => stream.Write(i));
+            stream.Write((uint)m_CardIDs.Count, 32);
+            m_CardIDs.ForEach(i => stream.Write(i, 1024, false));
         }
 
         public override void SerializeFrom(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Read(ref m_TotalSalePrice);
+            stream.Read(ref m_TotalSalePrice, 32);
             int rst = (int)m_Result;
             stream.Read(ref rst, 4);
             m_Result = (eSaleCardResult)rst;
 
             uint count = 0;
-            stream.Read(ref count);
+            stream.Read(ref count, 32);
             for (uint i = 0; i < count; i++)
             {
                 string cardID = string.Empty;
-                stream.Read(ref cardID);
+                stream.Read(ref cardID, 1024, false);
                 m_CardIDs.Add(cardID);
             }
         }
@@ -258,8 +258,8 @@ namespace Game.Player
         {
             int rs = 0;
             serial.Serialize("errorcode", ref rs);
-            m_Result = rs == 0 ? eSaleCardResult.Success : eSaleCardResult.Failed;
-            if(m_Result==eSaleCardResult.Success)
+            m_Result = rs == 0 ? eSaleCardResult.OK : eSaleCardResult.Failed;
+            if(m_Result==eSaleCardResult.OK)
                 serial.Serialize("totalprice", ref m_TotalSalePrice);
             return true;
         }
@@ -332,19 +332,19 @@ namespace Game.Player
         public override void SerializeTo(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Write((uint)m_CardIDs.Count);
-            m_CardIDs.ForEach(i => stream.Write(i));
+            stream.Write((uint)m_CardIDs.Count, 32);
+            m_CardIDs.ForEach(i => stream.Write(i, 1024, false));
         }
 
         public override void SerializeFrom(GUtStream stream)
         {
             stream.EnableGuardByte(false);
             uint count = 0;
-            stream.Read(ref count);
+            stream.Read(ref count, 32);
             for (uint i = 0; i < count; i++)
             {
                 string cardID = string.Empty;
-                stream.Read(ref cardID);
+                stream.Read(ref cardID, 1024, false);
                 m_CardIDs.Add(cardID);
             }
         }
@@ -404,9 +404,9 @@ namespace Game.Player
         public override void SerializeTo(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Write(m_CurrentCardID);
-            stream.Write((uint)m_MaterialIDs.Count);
-            m_MaterialIDs.ForEach(i => stream.Write(i));
+            stream.Write(m_CurrentCardID, 1024, false);
+            stream.Write((uint)m_MaterialIDs.Count, 32);
+            m_MaterialIDs.ForEach(i => stream.Write(i, 1024, false));
         }
 
         public bool Serialize(GUtJsSerializer serial)
@@ -465,14 +465,14 @@ namespace Game.Player
                 m_RanupkCard = MsgHelper.ReadCard(stream);
                 //本次消耗的素材
                 uint count = 0;
-                stream.Read(ref count);
+                stream.Read(ref count, 32);
                 for (uint i = 0; i < count; i++)
                 {
                     string cardID = string.Empty;
-                    stream.Read(ref cardID);
+                    stream.Read(ref cardID, 1024, false);
                     m_MaterialIDs.Add(cardID);
                 }
-                stream.Read(ref m_Charge);
+                stream.Read(ref m_Charge, 32);
                 
             }
         }
@@ -547,9 +547,9 @@ namespace Game.Player
         public override void SerializeTo(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Write(m_FedCardID);
-            stream.Write((uint)m_FeedIDs.Count);
-            m_FeedIDs.ForEach(i => stream.Write(i));
+            stream.Write(m_FedCardID, 1024, false);
+            stream.Write((uint)m_FeedIDs.Count, 32);
+            m_FeedIDs.ForEach(i => stream.Write(i, 1024, false));
         }
 
         public bool Serialize(GUtJsSerializer serial)
@@ -615,15 +615,15 @@ namespace Game.Player
             {
                 //本次消耗的卡片
                 uint count = 0;
-                stream.Read(ref count);
+                stream.Read(ref count, 32);
                 for (uint i = 0; i < count; i++)
                 {
                     string cardID = string.Empty;
-                    stream.Read(ref cardID);
+                    stream.Read(ref cardID, 1024, false);
                     m_FeedList.Add(cardID);
                 }
-                stream.Read(ref m_Charge);
-                stream.Read(ref m_ExpRatio);
+                stream.Read(ref m_Charge, 32);
+                stream.Read(ref m_ExpRatio, 32);
                 m_FedCard = MsgHelper.ReadCard(stream);
                 
             }
@@ -698,8 +698,8 @@ namespace Game.Player
         public override void SerializeTo(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Write(m_GachaType);
-            stream.Write(m_Num);
+            stream.Write(m_GachaType, 32);
+            stream.Write(m_Num, 32);
 
         }
 
@@ -759,13 +759,13 @@ namespace Game.Player
         {
             stream.EnableGuardByte(false);
             m_Result = MsgHelper.ReadEnum(stream, eBuyGachaResult.Error, 4);
-            stream.Read(ref m_GachaType);
+            stream.Read(ref m_GachaType, 32);
             if (m_Result == eBuyGachaResult.OK)
             {
 
-                stream.Read(ref m_Charge);
+                stream.Read(ref m_Charge, 32);
                 uint count = 0;
-                stream.Read(ref count);
+                stream.Read(ref count, 32);
                 for (uint i = 0; i < count; i++)
                 {
                     Card card = MsgHelper.ReadCard(stream);
@@ -888,13 +888,13 @@ namespace Game.Player
         {
             stream.EnableGuardByte(false);
             uint count = 0;
-            stream.Read(ref count);
+            stream.Read(ref count, 32);
             for (uint i = 0; i < count; i++)
             {
                 int itemID = 0;
                 int itemValue = 0;
-                stream.Read(ref itemID);
-                stream.Read(ref itemValue);
+                stream.Read(ref itemID, 32);
+                stream.Read(ref itemValue, 32);
                 m_Data.Add(itemID,itemValue);
             }
         }
@@ -954,7 +954,7 @@ namespace Game.Player
         {
             stream.EnableGuardByte(false);
             uint count = 0;
-            stream.Read(ref count);
+            stream.Read(ref count, 32);
             for (uint i = 0; i < count; i++)
             {
                 Card card = MsgHelper.ReadCard(stream);
@@ -1003,8 +1003,8 @@ namespace Game.Player
         public override void SerializeTo(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Write((uint)m_CardIDs.Count);
-            m_CardIDs.ForEach(i => stream.Write(i));
+            stream.Write((uint)m_CardIDs.Count, 32);
+            m_CardIDs.ForEach(i => stream.Write(i, 1024, false));
             m_Values.ForEach(i => stream.Write(i));
         }
 
@@ -1012,11 +1012,11 @@ namespace Game.Player
         {
             stream.EnableGuardByte(false);
             uint count = 0;
-            stream.Read(ref count);
+            stream.Read(ref count, 32);
             for (uint i = 0; i < count; i++)
             {
                 string cardID = string.Empty;
-                stream.Read(ref cardID);
+                stream.Read(ref cardID, 1024, false);
                 m_CardIDs.Add(cardID);
             }
 
@@ -1157,7 +1157,7 @@ namespace Game.Player
             stream.EnableGuardByte(false);
             stream.Write((int)m_Result, 4);
             stream.Write((int)m_Type, 4);
-            stream.Write(m_Price);
+            stream.Write(m_Price, 32);
         }
 
         public override void SerializeFrom(GUtStream stream)
@@ -1166,7 +1166,7 @@ namespace Game.Player
 
             m_Result = MsgHelper.ReadEnum(stream, ePurchaseProduct.Error, 4);
             m_Type = MsgHelper.ReadEnum(stream, eProductType.None, 4);
-            stream.Read(ref m_Price);
+            stream.Read(ref m_Price, 32);
         }
 
 
@@ -1252,11 +1252,11 @@ namespace Game.Player
         {
             stream.EnableGuardByte(false);
             uint count = 0;
-            stream.Read(ref count);
+            stream.Read(ref count, 32);
             for (uint i = 0; i < count; i++)
             {
                 int cardID = 0;
-                stream.Read(ref cardID);
+                stream.Read(ref cardID, 32);
 
                 m_Records.Add(cardID, 1);
             }
@@ -1324,19 +1324,19 @@ namespace Game.Player
         public override void SerializeTo(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Write((uint)m_CardIDs.Count);
-            m_CardIDs.ForEach(i => stream.Write(i));
+            stream.Write((uint)m_CardIDs.Count, 32);
+            m_CardIDs.ForEach(i => stream.Write(i, 1024, false));
         }
 
         public override void SerializeFrom(GUtStream stream)
         {
             stream.EnableGuardByte(false);
             uint count = 0;
-            stream.Read(ref count);
+            stream.Read(ref count, 32);
             for (uint i = 0; i < count; i++)
             {
                 string cardID = string.Empty;
-                stream.Read(ref cardID);
+                stream.Read(ref cardID, 1024, false);
                 m_CardIDs.Add(cardID);
             }
         }
@@ -1432,8 +1432,8 @@ namespace Game.Player
         public override void SerializeFrom(GUtStream stream)
         {
             stream.EnableGuardByte(false);
-            stream.Read(ref m_MailIndex);
-            stream.Read(ref m_Step);
+            stream.Read(ref m_MailIndex, 32);
+            stream.Read(ref m_Step, 32);
         }
 
 

@@ -20,13 +20,13 @@ namespace Game
 		public void Serialize(string[] row)
 		{
 			int column = -1;
-			m_RequiredExp = ToInt32(row, ++column);
-			m_MaxStamina = ToInt32(row, ++column);
-			m_StaminaRecovery = ToInt32(row, ++column);
-			m_StaminaRecoveryTime = ToFloat(row, ++column);
-			m_MaxLeadingCapacity = ToInt32(row, ++column);
-			m_MaxFriendNum = ToInt32(row, ++column);
-			m_MaxCardCapacity = ToInt32(row, ++column);
+			m_RequiredExp = ToInt32(row, ++column, 0);
+			m_MaxStamina = ToInt32(row, ++column, 0);
+			m_StaminaRecovery = ToInt32(row, ++column, 0);
+			m_StaminaRecoveryTime = ToFloat(row, ++column, 0f);
+			m_MaxLeadingCapacity = ToInt32(row, ++column, 0);
+			m_MaxFriendNum = ToInt32(row, ++column, 0);
+			m_MaxCardCapacity = ToInt32(row, ++column, 0);
 		}
 		public void TestErrorFormat()
 		{

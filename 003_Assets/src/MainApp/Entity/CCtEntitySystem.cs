@@ -373,7 +373,7 @@ namespace Zalrivio.Server
             if (OnEventBeforeConnect != null)
                 OnEventBeforeConnect(pEntity, ref bConnect);
             if (bConnect)
-                pEntity.Connect(conID);
+                pEntity.Connect(conID, 0);
         }
 
         /// <summary>

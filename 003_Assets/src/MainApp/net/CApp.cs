@@ -43,8 +43,8 @@ namespace Zalrivio.Server
 
             m_pRouterSystem = new GDsRouterSystem();
             RegisterSystem(m_pRouterSystem);
-            m_i30RPSTimerID = BindTimer(30.0f, _OnTimer30RPS);
-            m_i20RPMTimerID = BindTimer(0.33f, _OnTimer20RPM);
+            m_i30RPSTimerID = BindTimer(30.0f, _OnTimer30RPS, -1, true);
+            m_i20RPMTimerID = BindTimer(0.33f, _OnTimer20RPM, -1, true);
 
             m_CommandHelper = new GUtCommandHelper();
             m_ConsoleHelper = new GUtConsoleHelper();

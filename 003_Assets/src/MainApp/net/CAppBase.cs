@@ -60,7 +60,7 @@ namespace Zalrivio.Server
         private void OnRecvDisconnectReq(GDsMsg pMsg, GDsStub pStub)
         {
             CMsgDisconnectReq msg = (CMsgDisconnectReq)pMsg;
-            pStub.Disconnect((int)msg.m_iReason);
+            pStub.Disconnect((int)msg.m_iReason, 0.0f, true);
         }
 
         private void OnRecvEcho(GDsMsg pMsg, GDsStub pStub)
@@ -92,19 +92,19 @@ namespace Zalrivio.Server
                 if (bDisconnectOld)
                 {
                     // new one replace old one, disconnect old
-                    SendDisconnectReq(tempstub, (int)EBaseReason.EST_SAME_SID, 0.0f);
+                    SendDisconnectReq(tempstub, ESvCommon.ESV_DISCONNECT_DUPLICATE, 0.0f);
                 }
                 else
                 {
                     // new one refused, disconnect new one
-                    SendDisconnectReq(pStub, (int)EBaseReason.EST_SAME_SID, 0.0f);
+                    SendDisconnectReq(pStub, ESvCommon.ESV_DISCONNECT_DUPLICATE, 0.0f);
                     bSetOld = false;
                 }
             }
 
             if (bSetOld)
             {
-                pStub.StubID(iID);
+                pStub.StubID(iID, true);
             }
 
             return bSetOld;
@@ -119,7 +119,7 @@ namespace Zalrivio.Server
         {
             foreach (var stub_manager in GetStubManagerMap().Values)
             {
-                stub_manager.DisconnectAllStubs();
+                stub_manager.DisconnectAllStubs(false);
             }
         }
     }

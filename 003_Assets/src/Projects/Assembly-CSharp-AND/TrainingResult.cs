@@ -190,9 +190,9 @@ public class TrainingResult : MonoBehaviour
 		resultMainSprite_lv.GetComponent<UISprite>().MakePixelPerfect();
 		Localize.Inst().AtlasReplacer("train_skillup", resultMainSprite_lv);
 		
-		TweenPosition tp = resultMainSprite.GetComponent<TweenPosition>();
+		TweenPosition tp = resultMainSprite_lv.GetComponent<TweenPosition>();
 		if(tp == null)
-			tp = resultMainSprite.AddComponent<TweenPosition>();
+			tp = resultMainSprite_lv.AddComponent<TweenPosition>();
 		
 		tp.to = resultMainSprite_lv.transform.localPosition;
 		

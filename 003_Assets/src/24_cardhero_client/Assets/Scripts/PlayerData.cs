@@ -485,17 +485,17 @@ namespace Game
                 return false;
             }
 
-            if (group.m_LimitType == eLevelGroupLimit.AlwaysOpen)
+            if (group.m_LimitType == eLevelGroupLimit.NoLimit)
             {
                 result = eEnterLevelResult.OK;
             }
             else if (group.m_LimitType == eLevelGroupLimit.LevelCompleted)
             {
-                result = IsLevelGroupClear(group.m_ConditionValue) ? eEnterLevelResult.OK : eEnterLevelResult.PreLevelNotCleared;
+                result = IsLevelGroupClear(group.m_ConditionValue) ? eEnterLevelResult.OK : eEnterLevelResult.LevelClearRequired;
             }
             else
             {
-                result = this.Level >= group.m_ConditionValue ? eEnterLevelResult.OK : eEnterLevelResult.NotEnoughLv;
+                result = this.Level >= group.m_ConditionValue ? eEnterLevelResult.OK : eEnterLevelResult.PlayerLvRequired;
             }
 
             return result == eEnterLevelResult.OK;
@@ -508,12 +508,12 @@ namespace Game
                 result = eEnterLevelResult.UnknownFault;
                 return false;
             }
-            else if (level.m_LimitType == (int)eLevelLimit.Sequence)
+            else if (level.m_LimitType == (int)eLevelLimit.ForeLevelRequired)
             {
                 int seqNO = LevelInfo.ToSquenceNO(level.m_ID);
                 if (seqNO > 1)
                 {
-                    result = IsLevelClear(LevelInfo.MakeID(level.LevelGroupID, seqNO - 1)) ? eEnterLevelResult.OK : eEnterLevelResult.PreLevelNotCleared;
+                    result = IsLevelClear(LevelInfo.MakeID(level.LevelGroupID, seqNO - 1)) ? eEnterLevelResult.OK : eEnterLevelResult.LevelClearRequired;
                 }
                 else if (seqNO == 1)
                 {
@@ -526,7 +526,7 @@ namespace Game
             }          
             else if (level.m_LimitType >= LevelInfo.MAX_ID)
             {
-                result = CheckLevelGroupRank((int)level.m_LimitType, level.m_RankRequired) ?  eEnterLevelResult.OK : eEnterLevelResult.PreLevelNotCleared;
+                result = CheckLevelGroupRank((int)level.m_LimitType, level.m_RankRequired) ?  eEnterLevelResult.OK : eEnterLevelResult.LevelClearRequired;
             }
             else
             {

@@ -71,6 +71,7 @@ public class UIListManagerControl : MonoBehaviour
                 Destroy(tempitem);
             }
         }
+        Items.Clear();
     }
 
     //Copy Functions

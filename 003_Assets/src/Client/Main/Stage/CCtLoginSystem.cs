@@ -71,7 +71,7 @@ namespace Game
         //------------------------------------------------------------------
         public override int SystemID()
         {
-            return (int)EGameSystem.System_LoginSystem;
+            return Game.SystemID.Login;
         }
 
         //------------------------------------------------------------------
@@ -81,7 +81,7 @@ namespace Game
             //connect success
             switch (pStub.StubType())
             {
-                case (int)Zalrivio.Server.GDsStubs.Master2Client:
+                case Zalrivio.Server.GDsStdStubTypes._TYPE_MASTEE_LOGIN_SERVER:
                     GLib.GUtDebug.Print("Login Flow Prompt", " Have Connected MasterLoginServer ");
                     //Change State
                     m_LoginInfo.m_bConnectMasterLoginServer = true;
@@ -91,7 +91,7 @@ namespace Game
                     }
                     break;
 
-                case (int)Zalrivio.Server.GDsStubs.Slave2Client:
+                case Zalrivio.Server.GDsStdStubTypes._TYPE_SLAVE_LOGIN_SERVER:
                     //Change State
                     GLib.GUtDebug.Print("Login Flow Prompt", " Have Connected SlaveLoginServer");
                     m_LoginInfo.m_bConnectSlaveLoginServer = true;
@@ -101,7 +101,7 @@ namespace Game
                     }
                     break;
 
-                case (int)Zalrivio.Server.GDsStubs.Game2Client:
+                case Zalrivio.Server.GDsStdStubTypes._TYPE_GAMEBASE:
                     m_LoginInfo.m_bConnectGamebaseServer = true;
                     break;
 
@@ -114,12 +114,12 @@ namespace Game
         {
             switch (pStub.StubType())
             {
-                case (int)Zalrivio.Server.GDsStubs.Master2Client:
+                case Zalrivio.Server.GDsStdStubTypes._TYPE_MASTEE_LOGIN_SERVER:
                     m_LoginInfo.m_bConnectMasterLoginServer = false;
                     m_LoginInfo.m_bSuccessLoginMLServer = false;
                     break;
 
-                case (int)Zalrivio.Server.GDsStubs.Slave2Client:
+                case Zalrivio.Server.GDsStdStubTypes._TYPE_SLAVE_LOGIN_SERVER:
                     m_LoginInfo.m_bConnectSlaveLoginServer = false;
                     m_LoginInfo.m_bSuccessLoginSLServer = false;
                     break;
@@ -213,13 +213,13 @@ namespace Game
             CLgMsgLoginResult pRecv = (CLgMsgLoginResult)pMsg;
 
 
-            if ((pRecv.m_iResult == (int)EErr.OK) ||
-                (pRecv.m_iResult == (int)EErr.CCTLGMSG_R_LOGIN_REPLICE_DIFF_CARD_SAME_PC))
+            if ((pRecv.m_iResult == (int)ELoginResult.eGAME_LOGIN_RESULT_OK) ||
+                (pRecv.m_iResult == (int)ELoginResult.eGAME_LOGIN_RESULT_REPLACE_OLD_ONE))
             {
                 _GetGameClient().AccountID = pRecv.m_iAccountID;
                 _GetGameClient().LoginSerial = pRecv.m_iLoginSerial;
                 m_LoginInfo.m_bSuccessLoginSLServer = true;
-                if (pRecv.m_iResult == (int)EErr.CCTLGMSG_R_LOGIN_REPLICE_DIFF_CARD_SAME_PC)
+                if (pRecv.m_iResult == (int)ELoginResult.eGAME_LOGIN_RESULT_REPLACE_OLD_ONE)
                 {
                     GLib.GUtDebug.Print("Login Flow Prompt", "Replace the old one connection opened by other computer");
                 }
@@ -392,7 +392,7 @@ namespace Game
         private void OnRecvCreatePlayerResult(GDsMsg msg, GDsStub stub)
         {
             CLgMsgCreatePlayerResult pRecv = (CLgMsgCreatePlayerResult)msg;
-            if (pRecv.m_Result != CLgMsgCreatePlayerResult.eCreatePlayerResult.OK)
+            if (pRecv.m_Result != eCreatePlayerResult.OK)
             {
                 GLib.GUtDebug.Print("Failed to create player. Result = " + pRecv.m_Result);
             }

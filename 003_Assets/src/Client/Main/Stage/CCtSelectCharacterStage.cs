@@ -79,7 +79,7 @@ namespace Game
         {
             if (iResult == 1)
             {
-                GetGameClient().SetNextStage(EGameStage.stGameWorld);
+                GetGameClient().SetNextStage((int)EGameStage.stGameWorld);
             }
         }
 

@@ -57,7 +57,7 @@ namespace Game
         //------------------------------------------------------------------
         protected void _RecvIntoGameworlRslt(GDsMsg msg, GDsStub stub)
         {
-            GetGameClient().SetNextStage(EGameStage.stGameWorld);
+            GetGameClient().SetNextStage((int)EGameStage.stGameWorld);
         }
 
         //------------------------------------------------------------------

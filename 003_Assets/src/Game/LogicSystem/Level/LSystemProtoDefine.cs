@@ -4,6 +4,7 @@ namespace Game
     {
         Disabled,
         Locked,
-        Enabled
+        Enabled,
+        Perfect         // 已达成评价要求
     }
 }

@@ -122,7 +122,7 @@ namespace Game
 		{
 			if ((m_GameClient != null) && (m_GameClient.Stage != null))
 			{
-				if (m_GameClient.Stage.GetCurrStageType() != EStageType._LOGIN_STAGE)
+				if (m_GameClient.Stage.GetCurrStageType() != CCtStage.ESTAGE_LOGIN)
 				{
 					m_GameClient.SetAccount(name, kind);
 					m_GameClient.SetPassword(password);
@@ -212,7 +212,7 @@ namespace Game
 			{
 				return null;
 			}
-			if (pStage.GetCurrStageType() == EStageType._GAME_STAGE)
+			if (pStage.GetCurrStageType() == CCtStage.ESTAGE_GAME)
 			{
 				return (CCtGameStage)pStage;
 			}

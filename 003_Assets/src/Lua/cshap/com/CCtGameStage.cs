@@ -14,7 +14,7 @@ namespace Game
 		//////////////////////////////////////////////////////////////////////////
 		//------------------------------------------------------
 		public CCtGameStage()
-			: base(EStageType._GAME_STAGE)
+			: base(CCtStage.ESTAGE_GAME)
 		{
 			
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace ProjectCommon
 {
-    // 字型需求监控 (单例): ForceReload 设为 true 后, 下一帧让画面上所有 UILabel 以目前的字型重建文字
+    // 字型需求监控 (单例): ForceReload 设为 true 后, 下一帧把画面上所有 UILabel 的文字向其动态字型重新要求载入字元
     public class MonitorFontRequire : MonoBehaviour
     {
         static MonitorFontRequire m_Instance = null;
@@ -31,7 +31,8 @@ namespace ProjectCommon
             ForceReload = false;
             foreach (UILabel label in FindObjectsOfType(typeof(UILabel)))
             {
-                label.MarkAsChanged();
+                if (label.font != null && label.font.dynamicFont != null)
+                    label.font.dynamicFont.RequestCharactersInTexture(label.text);
             }
         }
 

@@ -101,7 +101,7 @@ namespace Game
 
             foreach (LevelGroupInfo groupInfo in StaticData.Instance.LevelGroupInfos.Values)
             {
-                if (groupInfo.m_CustomType == eLevelType.Main)
+                if (groupInfo.m_CustomType == eLevelType.Normal)
                 {
                     eEnterLevelResult result;
                     if (!data.EnterLevelGroupCheck(groupInfo, out result))

@@ -713,7 +713,7 @@ public class CCtClient : CApp
 
 			pManager.ConnectTo(
 				virAddr
-				, (GDsStubManager)pManager2
+				, pManager2
 				, bAutoReconnect
 				, bConnect
 				, bMsg
@@ -733,7 +733,7 @@ public class CCtClient : CApp
 
 				pManager.ConnectTo(
 					virAddr
-					, (GDsStubManager)pManager2
+					, pManager2
 					, bAutoReconnect
 					, bConnect
 					, bMsg

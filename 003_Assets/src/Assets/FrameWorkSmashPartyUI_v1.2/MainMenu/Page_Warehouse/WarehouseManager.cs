@@ -108,6 +108,7 @@ public class WarehouseManager : CardsManager
 		if(idList.Count != 0)
 		{
 			ServerAssist.Instance.SendCardValuableMsg(idList, typeList);
+			m_valueableList.Clear();
 		}
 		
 	}

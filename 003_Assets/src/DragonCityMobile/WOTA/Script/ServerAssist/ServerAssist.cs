@@ -610,7 +610,7 @@ public class ServerAssist : System.IDisposable
         ErrorCode nresult = _PreProcessRecvMsg(msg, rslt);
         if (nresult == ErrorCode.Success)
         {
-            if (msg.m_Result == EnterLevelResult.Success)
+            if (msg.m_Result == eEnterLevelResult.OK)
             {
                 m_GameAdaptor.SelfData.ResetStaminaInfo(msg.m_Stamina, msg.m_LastStaminaUpdateTime);
                 m_GameAdaptor.SelfData.LevelInstance = msg.m_Level;
@@ -650,7 +650,7 @@ public class ServerAssist : System.IDisposable
         ErrorCode nresult = _PreProcessRecvMsg(msg, rslt);
         if (nresult == ErrorCode.Success)
         {
-            if (msg.m_Result == LeaveLevelResult.Success)
+            if (msg.m_Result == eLeaveLevelResult.OK)
             {
                 m_GameAdaptor.SelfData.SerializeFromJson(msg.m_Attributes);
                 m_GameAdaptor.SelfData.AddCards(msg.m_CardList);
@@ -686,7 +686,7 @@ public class ServerAssist : System.IDisposable
         ErrorCode nresult = _PreProcessRecvMsg(msg, rslt);
         if (nresult == ErrorCode.Success)
         {
-            if (msg.m_Result == LeaveLevelResult.Success)
+            if (msg.m_Result == eLeaveLevelResult.OK)
             {
                 m_GameAdaptor.SelfData.SerializeFromJson(msg.m_Attributes);
                 m_GameAdaptor.SelfData.AddCards(msg.m_CardList);
@@ -819,7 +819,7 @@ public class ServerAssist : System.IDisposable
         {
             if (m_GameAdaptor != null)
             {
-                if (msg.m_Result == SaleCardsResult.Success)
+                if (msg.m_Result == eSaleCardResult.OK)
                     m_GameAdaptor.SelfData.RemoveCards((List<string>)rslt.sCustomInfos[0]);
                 m_GameAdaptor.OnRcvSaleCardsResultMsg(msg, null);
             }
@@ -855,7 +855,7 @@ public class ServerAssist : System.IDisposable
         {
             if (m_GameAdaptor != null)
             {
-                if (msg.m_Result == SaleCardsResult.Success)
+                if (msg.m_Result == eFeedCardResult.OK)
                 {
                     m_GameAdaptor.SelfData.RemoveCards(msg.m_FeedList);
                     m_GameAdaptor.SelfData.RemoveCard(msg.m_FedCard.ID);
@@ -896,7 +896,7 @@ public class ServerAssist : System.IDisposable
         {
             if (m_GameAdaptor != null)
             {
-                if (msg.m_Result == SaleCardsResult.Success)
+                if (msg.m_Result == eCardRankupResult.OK)
                 {
                     m_GameAdaptor.SelfData.RemoveCard(msg.m_RanupkCard.ID);
                     m_GameAdaptor.SelfData.RemoveCards(msg.m_MaterialIDs);
@@ -944,7 +944,7 @@ public class ServerAssist : System.IDisposable
             msg.m_GachaType = (int)rslt.sCustomInfos[0];
             if (m_GameAdaptor != null)
             {
-                if (msg.m_Result == BuyGachaResult.Success)
+                if (msg.m_Result == eBuyGachaResult.OK)
                 {
                     //set for level UI Display
                     m_GameAdaptor.SelfData.ClearNewCardRecord();

@@ -145,7 +145,7 @@ namespace Game
 		{
 			get
 			{
-				return m_Stage.GetCurrStageType() == EStageType._GAME_STAGE ? (CCtGameStage)m_Stage : null;
+				return m_Stage.GetCurrStageType() == CCtStage.ESTAGE_GAME ? (CCtGameStage)m_Stage : null;
 			}
 		}
 		//------------------------------------------------
@@ -153,7 +153,7 @@ namespace Game
 		{
 			if (m_Stage == null)
 			{
-				if ((eStageType != EStageType._TESTDLG_STAGE) && (eStageType != EStageType._TESTDLG_GAME))
+				if ((eStageType != CCtStage.ESTAGE_TESTDLG) && (eStageType != CCtStage.ESTAGE_TESTDLG_GAME))
 				{
 					m_Stage = new CCtStageDummy();
 					_InitializeStage();
@@ -175,12 +175,12 @@ namespace Game
 					m_Stage = new CCtGameStage();
 					_InitializeStage();
 				}
-				SetNextStage(EStageType._GAME_STAGE);
+				SetNextStage(CCtStage.ESTAGE_GAME);
 				return;
 			}
 			else
 			{
-				SetNextStage(EStageType._LOGIN_STAGE);
+				SetNextStage(CCtStage.ESTAGE_LOGIN);
 			}
 		}
 		//------------------------------------------------
@@ -194,7 +194,7 @@ namespace Game
 		//------------------------------------------------
 		public override int LoadWorld(uint iID, string sSceneFile, GUtConfiguration conf)
 		{
-			if (m_Stage != null && m_Stage.GetCurrStageType() == EStageType._GAME_STAGE)
+			if (m_Stage != null && m_Stage.GetCurrStageType() == CCtStage.ESTAGE_GAME)
 			{
 				return ((CCtGameStage)m_Stage).LoadWorld(iID, sSceneFile, conf);
 			}
@@ -209,7 +209,7 @@ namespace Game
 		}
 		protected override void _PreLoadWorld(int iRegion)
 		{
-			if (m_Stage != null && m_Stage.GetCurrStageType() == EStageType._GAME_STAGE)
+			if (m_Stage != null && m_Stage.GetCurrStageType() == CCtStage.ESTAGE_GAME)
 			{
 				((CCtGameStage)m_Stage).PreLoadWorld(iRegion);
 			}
@@ -229,23 +229,23 @@ namespace Game
 		//-------------------------------------------------
 		void _ProcessStageTranslation()
 		{
-			int eNextType = EStageType._NULL;
+			int eNextType = CCtStage.ESTAGE_UNSPECIFIED;
 			if (m_Stage != null)
 			{
 				eNextType = m_Stage.GetNextStageType();
 			}
-			if (eNextType == EStageType._TESTDLG_STAGE)
+			if (eNextType == CCtStage.ESTAGE_TESTDLG)
 			{
-				if (m_Stage != null && m_Stage.GetCurrStageType() == EStageType._GAME_STAGE)
+				if (m_Stage != null && m_Stage.GetCurrStageType() == CCtStage.ESTAGE_GAME)
 				{
-					SetNextStage(EStageType._TESTDLG_GAME);
+					SetNextStage(CCtStage.ESTAGE_TESTDLG_GAME);
 				}
 				else
 				{
-					SetNextStage(EStageType._TESTDLG_GAME);
+					SetNextStage(CCtStage.ESTAGE_TESTDLG_GAME);
 				}
 			}
-			else if (eNextType != EStageType._NULL)
+			else if (eNextType != CCtStage.ESTAGE_UNSPECIFIED)
 			{
 				CCtStage pOldStage = null;
 
@@ -275,37 +275,37 @@ namespace Game
 				
 				if (m_Stage != null)
 				{
-					m_Stage.SetNextStageType(EStageType._NULL);
+					m_Stage.SetNextStageType(CCtStage.ESTAGE_UNSPECIFIED);
 				}
 
 				if (m_LoginSystem != null)
 				{
 					switch (eNextType)
 					{
-						case EStageType._LOGIN_STAGE:
-						case EStageType._SELECT_SERVER_STAGE:
-						case EStageType._CREATE_PLAYER_STAGE:
-						case EStageType._WAIT_ENTER_WORLD_STAGE:
-						case EStageType._GAME_STAGE:
+						case CCtStage.ESTAGE_LOGIN:
+						case CCtStage.ESTAGE_SEL_SERVER:
+						case CCtStage.ESTAGE_CREATE_CHARACTER:
+						case CCtStage.ESTAGE_SEL_CHARACTER:
+						case CCtStage.ESTAGE_GAME:
 						{
 							m_LoginSystem.CurrentStage(eNextType);
 							break;
 						}
 					}
 				}
-				if (eNextType == EStageType._LOGIN_STAGE)
+				if (eNextType == CCtStage.ESTAGE_LOGIN)
 				{
 					string sRslt = string.Empty;
 					EventStat("loginstage");
 					EventRise("enter", string.Empty, ref sRslt);
 				}
-				else if(eNextType == EStageType._SELECT_SERVER_STAGE)
+				else if(eNextType == CCtStage.ESTAGE_SEL_SERVER)
 				{
 					string sRslt = string.Empty;
 					EventStat("selectserverstage");
 					EventRise("enter", string.Empty, ref sRslt);
 				}
-				else if(eNextType == EStageType._GAME_STAGE)
+				else if(eNextType == CCtStage.ESTAGE_GAME)
 				{
 					string sRslt = string.Empty;
 					EventStat("gamestage");

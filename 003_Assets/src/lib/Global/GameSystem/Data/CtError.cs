@@ -6,4 +6,5 @@ public enum ErrorCode
 	GetPlayerDate, //應該是失去Player的Session了
 	Unkonw, //其它問題
 	NetworkError, //網路斷線. 超時
+	Success = OK, //同 OK
 }

@@ -11,7 +11,8 @@ public class AssetModel : MonoBehaviour
     public delegate void OnLoadError(Object asset, ErrorHandler handler);
 
     // 错误处理: 收到错误的一方处理完 (例如玩家按下重试) 后设 handled = true, 载入才继续
-    public class ErrorHandler
+    // (是 UnityEngine.Object, 可以存进 UIMessageBox.Handler)
+    public class ErrorHandler : Object
     {
         public bool handled = false;
     }

@@ -13,7 +13,7 @@ namespace Game {
 	{
 		public string[]			m_Cmd;
 
-		public ActivityClientCmdMsg( ) : base( (int)GCmdGroup.CG_ACTIVITY,(int)eActivityMsg.MD_ACTIVITYCMD_CS)
+		public ActivityClientCmdMsg( ) : base( SystemID.Activity,(int)ActivitySystemMsgID.ActivityClientCmdMsgID)
 		{
 			m_Cmd = null;
 		}
@@ -50,7 +50,7 @@ namespace Game {
 	//-------------------------------------------------------
 	public class GetActivateActivitiesMsg : GDsMsg, GUtMsg 
 	{
-		public GetActivateActivitiesMsg() : base( (int)GCmdGroup.CG_ACTIVITY, (int)eActivityMsg.MD_ACTIVITY_GET_LIST_CS )
+		public GetActivateActivitiesMsg() : base( SystemID.Activity, (int)ActivitySystemMsgID.GetActivateActivitiesMsgID )
 		{
 
 		}
@@ -87,7 +87,7 @@ namespace Game {
 		//-------------------------------------------------------
 		public List<int> m_Activities;
 
-		public ActivateActivitiesMsg() : base( (int)GCmdGroup.CG_ACTIVITY, (int)eActivityMsg.MD_ACTIVITY_LIST_SC )
+		public ActivateActivitiesMsg() : base( SystemID.Activity, (int)ActivitySystemMsgID.ActivateActivitiesMsgID )
 		{
 			m_Activities	= new List<int>();
 		}
@@ -163,7 +163,7 @@ namespace Game {
 		//-------------------------------------------------------
 		public List<UpdateInfo>	m_UpdateList;
 
-		public UpdateActivitiesMsg() : base( (int)GCmdGroup.CG_ACTIVITY, (int)eActivityMsg.MD_ACTIVITY_UPDATE_SC )
+		public UpdateActivitiesMsg() : base( SystemID.Activity, (int)ActivitySystemMsgID.UpdateActivitiesMsgID )
 		{
 			m_UpdateList	= new List<UpdateInfo>();
 		}

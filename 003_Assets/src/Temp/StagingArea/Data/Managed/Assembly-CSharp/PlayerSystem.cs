@@ -40,7 +40,7 @@ namespace Game
         }
         public override Int32 SystemID()
         {
-            return (Int32)Game.GDefine.SystemID.PLAYER_SYSTEM_ID;
+            return Game.SystemID.Player;
         }
 
         // Handle when new player enter
@@ -278,7 +278,7 @@ namespace Game
         void OnRcvSaleCardsResultMsg(GDsMsg msg, GDsStub stub)
         {
             Game.Player.SaleCardsResultMsg rcv = (Game.Player.SaleCardsResultMsg)msg;
-            if (rcv.m_Result == eSaleCardsResult.OK)
+            if (rcv.m_Result == eSaleCardResult.OK)
             {
                 _GameAdaptor.SelfData.RemoveCards(rcv.m_CardIDs);
             }
@@ -383,7 +383,7 @@ namespace Game
         {
             Game.Player.ClientCmdResultMsg rcv = (Game.Player.ClientCmdResultMsg)msg;
 
-            if (rcv.m_Result == eClientCmdResult.OK)
+            if (rcv.m_Result == Game.Player.ClientCmdResultMsg.eResult.OK)
             {
                 if (rcv.m_Cmd == "lvrecord")
                 {

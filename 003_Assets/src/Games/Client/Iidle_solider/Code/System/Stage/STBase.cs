@@ -15,6 +15,8 @@ namespace Game
         public const int ESTAGE_GAME = 5;           //游戏阶段
         public const int ESTAGE_GAME_ENDING = 6;   // 游戏退出中
         public const int ESTAGE_QUIT = 7;           //退出阶段
+        public const int ESTAGE_TESTDLG = 8;        //测试对话框阶段
+        public const int ESTAGE_TESTDLG_GAME = 9;   //游戏中的测试对话框阶段
 
         // pure virtual
         public  abstract string StageName();
