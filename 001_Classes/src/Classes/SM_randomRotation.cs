@@ -6,7 +6,7 @@ public class SM_randomRotation : MonoBehaviour
     public float rotationMaxX;
     public float rotationMaxY;
     public float rotationMaxZ;
-    public SM_randomRotation() { rotationMaxY = 360; }
+    public SM_randomRotation() => rotationMaxY = 360;
     public virtual void Start()
     {
         float x = UnityEngine.Random.Range(-rotationMaxX, rotationMaxX);

@@ -5,7 +5,7 @@ public class SpriteManager : MonoBehaviour
 {
     public Texture[] photo;
     public int frameSpeed;
-    public SpriteManager() { frameSpeed = 12; }
+    public SpriteManager() => frameSpeed = 12;
     public virtual void Update()
     {
         int frame = (int)(Time.time * frameSpeed % photo.Length);

@@ -44,14 +44,14 @@ public class GDsConnectionDefine
 		m_iConnectionTimeout = iConnectionTimeout;
 	}
 
-	public int ConnectionType { get { return m_ConnectionType; } }
+	public int ConnectionType => m_ConnectionType;
 
-	public int AcceptStubType { get { return m_iAcceptStubType; } }
+	public int AcceptStubType => m_iAcceptStubType;
 
-	public string AcceptStubName { get { return m_sAcceptStubName; } }
+	public string AcceptStubName => m_sAcceptStubName;
 
-	public int ConnectStubType { get { return m_iConnectStubType; } }
+	public int ConnectStubType => m_iConnectStubType;
 
-	public string ConnectStubName { get { return m_sConnectStubName; } }
+	public string ConnectStubName => m_sConnectStubName;
 }
 }

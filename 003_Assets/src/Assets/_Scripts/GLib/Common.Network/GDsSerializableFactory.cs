@@ -31,7 +31,7 @@ public class GDsSerializableFactory
 		GDsSerializable value = null;
 		if (!m_mapRegistry.TryGetValue(iID, out value))
 		{
-			string content = string.Format("Msg Construct fail: ID {0}", iID);
+			string content = $"Msg Construct fail: ID {iID}";
 			GUtDebug.Print(content);
 			return null;
 		}
@@ -130,7 +130,7 @@ public class GDsSerializableFactory
 		{
 			int arg = entry.Key >> 9;
 			int arg2 = 511 & entry.Key;
-			GUtDebug.Print(string.Format("{0:###}  - {1:###}:{2:###}    {3}", num, arg, arg2, entry.Value.MsgName()));
+			GUtDebug.Print($"{num:###}  - {arg:###}:{arg2:###}    {entry.Value.MsgName()}");
 			num++;
 		}
 	}
