@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.dll): AndroidJavaClass/AndroidJavaObject with no device: calls do nothing and answer the type's default.
+// Stand-in for the Unity engine (UnityEngine.dll): AndroidJavaClass/AndroidJavaObject with no device: calls do nothing and answer the type's default
+// (a Java object asked for is a blank one, whose calls answer the same way).
 using System;
 
 namespace UnityEngine
@@ -12,12 +13,13 @@ namespace UnityEngine
         public string ClassName { get { return m_ClassName; } }
 
         public void Call(string methodName, params object[] args) { }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Blank<ReturnType>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Blank<ReturnType>(methodName); }
         public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
         public void Set<FieldType>(string fieldName, FieldType val) { }
-        public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
+        public FieldType GetStatic<FieldType>(string fieldName) { return Blank<FieldType>(fieldName); }
+        static T Blank<T>(string name) { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T); }
         public void SetStatic<FieldType>(string fieldName, FieldType val) { }
         public IntPtr GetRawObject() { return IntPtr.Zero; }
         public IntPtr GetRawClass() { return IntPtr.Zero; }
