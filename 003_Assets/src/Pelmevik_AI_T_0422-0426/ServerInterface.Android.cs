@@ -118,7 +118,7 @@ public class ServerInterface
 
 		using( AndroidJavaClass jc = new AndroidJavaClass("com.QualeZa.AndroidPlugin.CommonMethod") )
 		{
-			strVersion = jc.CallStatic<string>( "getVersionName" );
+			strVersion = jc.CallStatic<string>( "getVersionName" ) ?? strVersion;
             Debug.Log( "getVersionName android ++++++" + strVersion );
 		}
 			
@@ -201,6 +201,7 @@ public class ServerInterface
 	{
     	AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject javaObject = jc.GetStatic<AndroidJavaObject>("currentActivity");
+		if(javaObject == null) return "en";
 		string strlanguage = javaObject.Call<string>("GetLanguage");
 		string strlocale = javaObject.Call<string>("GetLocale");
 		Debug.Log("language =====  GetLanguage()" + strlanguage);

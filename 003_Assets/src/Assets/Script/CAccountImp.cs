@@ -50,7 +50,7 @@ public class CAcctFacebook : CAccountImp<CAcctFacebook> {
 }
 
 public class CAcctPelvoNo : CAccountImp<CAcctPelvoNo> {
-	private static string m_sBaseURL = "https://oauth.gameportal.example/";
+	public static string m_sBaseURL = "https://oauth.gameportal.example/";
 	private static string m_sQueryStr = "?client_id=YOUR_CLIENT_ID&redirect_uri=/welcome_sp.html&response_type=code";
 	public override void Auth(string acct, string pw, System.Action<bool, string, string> fnCallback) {
 
@@ -123,7 +123,7 @@ public class CAcctPelvoNo : CAccountImp<CAcctPelvoNo> {
 
 public class CAcctPelvoNoFast : CAccountImp<CAcctPelvoNoFast>
 {
-    private static string m_sBaseURL = "https://oauth.gameportal.example/";
+    public static string m_sBaseURL = "https://oauth.gameportal.example/";
     private static string m_sQueryStr = "?client_id=YOUR_CLIENT_ID&redirect_uri=/welcome_sp.html&response_type=code";
 
 	System.Action<bool, string, string> m_AfterFastLogin;

@@ -35,7 +35,9 @@ public class ServerAssist : System.IDisposable
     private static ServerAssist s_Instance = null;
     public static ServerAssist Create()
     {
-        return new ServerAssist();
+        ServerAssist assist = new ServerAssist();
+        assist.Awake();
+        return assist;
     }
 
     public static ServerAssist Instance
@@ -422,6 +424,10 @@ public class ServerAssist : System.IDisposable
             bstrurl = cfg.GetExt("URL", "http://localhost:46110/");
         }
         CWebService.m_sBaseURL = bstrurl;
+
+        cfg.SelectBlock("OAuthServer");
+        CAcctPelvoNo.m_sBaseURL = cfg.GetExt("URL", CAcctPelvoNo.m_sBaseURL);
+        CAcctPelvoNoFast.m_sBaseURL = cfg.GetExt("URL", CAcctPelvoNoFast.m_sBaseURL);
     }
 
     public void ConnectToServer()

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Area 5: the web API client, the game servers' stand-in, the static tables and the player data (J20-J30),
+    // with the stand-in started in-process and the client pointed at it through Config/Client.
+    public class WebApiTests : IDisposable
+    {
+        WebServer m_Server;
+        GameObject m_Main;
+
+        public WebApiTests()
+        {
+            Host.Reset();
+            PlayerPrefs.FilePath = Path.GetTempFileName();
+            m_Server = WebServer.Start(0);
+            string config = File.ReadAllText(Path.Combine(Host.ResourcesFolder, "Config/Client.txt"));
+            Host.RegisterText("Config/Client", config.Replace("127.0.0.1:46110", "127.0.0.1:" + m_Server.Port));
+            // the prefabs the localized table names come from, as the host registers them
+            Host.CreatePrefab("Localization/Localize").AddComponent<Localize>();
+            Host.CreatePrefab("Localization/English/English").AddComponent<LocalizeResource>().textures = new Texture[0];
+
+            // Main's parts as UISceneManager adds them (AddServerResponse, AddServerConnectOject, AddUIPlayerDataObject)
+            m_Main = new GameObject("Main");
+            ServerTimeOutControler controler = m_Main.AddComponent<ServerTimeOutControler>();
+            ServerMsgReciver.Instance = m_Main.AddComponent<ServerMsgReciver>();
+            ServerMsgReciver.Instance.ActiveTimeOutControler(controler, 15f);
+            ServerAssist.Instance = ServerAssist.Create();
+            ServerAssist.Instance.Initialize(ServerMsgReciver.Instance, "tester", EAccountKind.Name, 1001);
+            UIPlayerManager.Instance = m_Main.AddComponent<UIPlayerManager>();
+            ServerAssist.Instance.LoadConfig();
+        }
+
+        public void Dispose()
+        {
+            m_Server.Stop();
+        }
+
+        bool LoadTables()
+        {
+            // StaticData lives for the whole process, as in the game; each test loads the tables anew
+            StaticData.Instance.ClearAllData();
+            StaticData.Instance.Initialized = false;
+            bool finished = false;
+            ServerAssist.Instance.LoadTableFinish = delegate { finished = true; };
+            ServerAssist.Instance.LoadStaticData();
+            return Play(delegate { return finished; });
+        }
+
+        // frames while the replies come over the loopback (CWebRequest answers on the runtime's threads)
+        static bool Play(Func<bool> done)
+        {
+            return Play(done, 2000);
+        }
+
+        static bool Play(Func<bool> done, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && !done(); i++)
+            {
+                Host.PlayFrame();
+                Thread.Sleep(2);
+            }
+            return done();
+        }
+
+        void LogIn(string account)
+        {
+            bool done = false;
+            CWebService.Request("login/login", new string[] { "0", account, "token" }, delegate { done = true; });
+            Assert.True(Play(delegate { return done; }));
+        }
+
+        [Fact]
+        public void TablesLoadFromTheStandInAndLoadTableFinishFires()
+        {
+            Assert.True(LoadTables());
+            StaticData data = StaticData.Instance;
+            Assert.True(data.Initialized);
+            Assert.Equal(5, data.FindCardInfo(5).m_ID);
+            Assert.Equal("WaterKitty", data.FindString(2331).Replace(" ", ""));
+            Assert.Equal(20, data.GetPlayerLevelData(1).m_MaxStamina);
+            Assert.Equal(5, (int)data.GetSetting("CardCapacityExtension").n);
+            Assert.Null(data.FindLevelInfo(9999));
+        }
+
+        [Fact]
+        public void TableAssociationPutsEachLevelInItsGroup()
+        {
+            Assert.True(LoadTables());
+            LevelGroupInfo group = StaticData.Instance.FindLevelGroupInfo(1);
+            Assert.Equal(new[] { 1001, 1002 }, group.m_Levels.ConvertAll(l => l.m_ID).ToArray());
+            Assert.Equal(2001, StaticData.Instance.FindLevelGroupInfo(2).m_Levels[0].m_ID);
+        }
+
+        [Fact]
+        public void MessagePostedThroughServerAssistReachesItsHandler()
+        {
+            Assert.True(LoadTables());
+            LogIn("tester");
+            m_Server.Game.FindAccount("tester").Player = new WebGame.Player();
+            long time = 0;
+            ServerMsgReciver.Instance.OnGetServerTimeFinish = delegate(long t) { time = t; };
+            ServerAssist.Instance.SendServerTimeRequest();
+            Assert.True(Play(delegate { return time != 0; }));
+            Assert.InRange(time, WebGame.Now - 60, WebGame.Now + 60);
+            Assert.Equal("player/gettime", m_Server.Received[m_Server.Received.Count - 1]);
+        }
+
+        [Fact]
+        public void ReplyWithAnErrorCodeTakesTheErrorPath()
+        {
+            Assert.True(LoadTables());
+            LogIn("newcomer");
+            PlayerPrefs.SetString("FastLoginAccount", "device");
+            bool firstLogin = false;
+            ServerMsgReciver.Instance.OnFirstLogin = delegate { firstLogin = true; };
+            // no player yet: the server answers GetPlayerDate, the client asks for the player again (errorcode 4 → create one)
+            ServerAssist.Instance.SendIAPGetItemListRequest();
+            Assert.True(Play(delegate { return firstLogin; }));
+            Assert.Equal(new List<string> { "login/login", "store/itemlist", "player/getplayer" }, m_Server.Received);
+        }
+
+        [Fact]
+        public void PlayerDataRegeneratesStaminaOverTime()
+        {
+            Assert.True(LoadTables());
+            PlayerData player = new PlayerData();
+            JSONObject json = new JSONObject("{\"level\":1,\"stamina\":5,\"staminaLastUpdateTime\":" + (WebGame.Now - 3 * 300 - 10) + "}");
+            player.SerializeFromJson(json);
+            Assert.Equal(8, player.Stamina);
+            player.ResetStaminaInfo(19, WebGame.Now - 10 * 300);
+            Assert.Equal(20, player.Stamina);
+        }
+
+        [Fact]
+        public void PlayerDataRefusesALevelThePlayerMayNotEnter()
+        {
+            Assert.True(LoadTables());
+            PlayerData player = new PlayerData();
+            StaticData data = StaticData.Instance;
+            eEnterLevelResult result;
+            Assert.True(player.EnterLevelCheck(data.FindLevelInfo(1001), out result));
+            Assert.False(player.EnterLevelCheck(data.FindLevelInfo(1002), out result));
+            Assert.Equal(eEnterLevelResult.LevelClearRequired, result);
+            Assert.False(player.EnterLevelGroupCheck(data.FindLevelGroupInfo(2), out result));
+            Assert.False(player.EnterLevelGroupCheck(data.FindLevelGroupInfo(3), out result));
+            Assert.Equal(eEnterLevelResult.PlayerLvRequired, result);
+            player.SetLevelRank(1001, 1);
+            player.SetLevelRank(1002, 1);
+            Assert.True(player.EnterLevelCheck(data.FindLevelInfo(1002), out result));
+            Assert.True(player.EnterLevelGroupCheck(data.FindLevelGroupInfo(2), out result));
+        }
+
+        [Fact]
+        public void FailedRequestIsResent()
+        {
+            Assert.True(LoadTables());
+            LogIn("tester");
+            m_Server.Game.FindAccount("tester").Player = new WebGame.Player();
+            UIPlayerManager.Instance.AlreadyInScreen = true;
+            int answers = 0;
+            ServerMsgReciver.Instance.OnGetServerTimeFinish = delegate { answers++; };
+            // a request the server answers with an error stays recorded and goes again on ResentTimeOutMsg
+            m_Server.Game.FindAccount("tester").Player = null;
+            ServerAssist.Instance.SendServerTimeRequest();
+            Assert.True(Play(delegate { return answers == 1; }));
+            m_Server.Game.FindAccount("tester").Player = new WebGame.Player();
+            ServerAssist.Instance.ResentTimeOutMsg();
+            Assert.True(Play(delegate { return answers == 2; }));
+            ServerAssist.Instance.ResentTimeOutMsg();
+            Play(delegate { return answers > 2; }, 100);
+            Assert.Equal(2, answers);
+        }
+    }
+}
