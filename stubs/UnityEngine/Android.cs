@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.dll): AndroidJavaClass/AndroidJavaObject with no device: calls do nothing and answer the type's default
-// (a Java object asked for is a blank one, whose calls answer the same way).
+// Stand-in for the Unity engine (UnityEngine.dll): AndroidJavaClass/AndroidJavaObject with no device: calls do nothing and answer the type's default.
 using System;
 
 namespace UnityEngine
@@ -13,13 +12,12 @@ namespace UnityEngine
         public string ClassName { get { return m_ClassName; } }
 
         public void Call(string methodName, params object[] args) { }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Blank<ReturnType>(methodName); }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
         public void CallStatic(string methodName, params object[] args) { }
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Blank<ReturnType>(methodName); }
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
         public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
         public void Set<FieldType>(string fieldName, FieldType val) { }
-        public FieldType GetStatic<FieldType>(string fieldName) { return Blank<FieldType>(fieldName); }
-        static T Blank<T>(string name) { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T); }
+        public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
         public void SetStatic<FieldType>(string fieldName, FieldType val) { }
         public IntPtr GetRawObject() { return IntPtr.Zero; }
         public IntPtr GetRawClass() { return IntPtr.Zero; }
