@@ -103,7 +103,8 @@ namespace GameServer
             {
                 if (page == "login_guest_json.html" && string.IsNullOrEmpty(user))
                 {
-                    user = "guest" + (m_NextAccount + 1);
+                    // a guest's sign-in name is its uid at the client's guest domain (LoginManager.FastLoginIs520Account)
+                    user = "guest" + (m_NextAccount + 1) + "@dorvinex.com";
                     _GetAccount(user).Password = pw;
                 }
                 Account a = string.IsNullOrEmpty(user) ? null : FindAccount(user);
@@ -141,11 +142,13 @@ namespace GameServer
                     r["result"] = false; r["account_id"] = 0; r["msg"] = "no account"; r["errorcode"] = ReLogin;
                     return r.ToJsonString();
                 }
-                Account a = _GetAccount(name);
+                // the signed-in account is the one the OAuth code (token) was given to; a Name/DeviceID login has no code
+                string token = args.Count > 2 ? (string)args[2] : null;
+                Account a = m_Accounts.Values.FirstOrDefault(x => !string.IsNullOrEmpty(token) && x.Code == token) ?? _GetAccount(name);
                 session = m_NextSession++;
                 m_Sessions[session] = a;
                 r["result"] = true; r["account_id"] = a.Id; r["msg"] = "login ok";
-                r["uid"] = a.Name; r["access_token"] = Guid.NewGuid().ToString("N"); r["errorcode"] = OK;
+                r["uid"] = a.Name.Replace("@dorvinex.com", ""); r["access_token"] = Guid.NewGuid().ToString("N"); r["errorcode"] = OK;
                 return r.ToJsonString();
             }
 
@@ -280,7 +283,7 @@ namespace GameServer
             Player p = a.Player;
             JsonObject o = new JsonObject();
             o["account"] = a.Id;
-            o["name"] = p.Name;
+            o["name"] = Convert.ToHexString(System.Text.Encoding.UTF8.GetBytes(p.Name)); // the client reads the name as hex UTF-8 (PlayerData.SerializeFromJson)
             o["level"] = p.Level;
             o["exp"] = p.Exp;
             o["stamina"] = p.Stamina;

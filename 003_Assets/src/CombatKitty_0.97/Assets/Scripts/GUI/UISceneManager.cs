@@ -241,6 +241,7 @@ public class UISceneManager : MonoBehaviour {
 
 	void InitialData()
 	{
+		ServerMsgReciver.Instance.LoadTableFinish();
 		List<string> _TaskList	=new List<string>();
 		_TaskList.Add(CommonData.GameFontAssetName);
 		_TaskList.Add(CommonData.GameCatHeadAssetName);
