@@ -125,12 +125,9 @@ namespace Example
 
         // ---- prefabs ----
 
-        static int s_Prefabs;
-
         static GameObject Prefab(string name)
         {
-            s_Prefabs++;
-            return Host.CreatePrefab("Example/" + name + s_Prefabs);
+            return Host.CreatePrefab("Example/" + name);
         }
 
         static GameObject MessageBoxPrefab()
@@ -239,7 +236,11 @@ namespace Example
             page.gameContractBtn = Child(page.contentScreen, "GameContract");
             page.memberContractBtn = Child(page.contentScreen, "MemberContract");
             page.marks = new List<GameObject>();
-            for (int i = 0; i < 4; i++) page.marks.Add(Child(page.contentScreen, "Mark" + i));
+            for (int i = 0; i < 4; i++)
+            {
+                page.marks.Add(Child(page.contentScreen, "Mark" + i));
+                page.marks[i].AddComponent<UISprite>();
+            }
             return go;
         }
 

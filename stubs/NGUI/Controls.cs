@@ -42,14 +42,16 @@ public class UIButtonMessage : MonoBehaviour
 
 public class UIImageButton : MonoBehaviour { }
 
-// A click toggles it; a change of state is told to onStateChange.
+// A click toggles it; a change of state is told to onStateChange (once it has started).
 public class UICheckbox : MonoBehaviour
 {
 	public delegate void OnStateChange(bool state);
 
 	[SerializeField] bool mChecked = true;
 	public OnStateChange onStateChange;
+	bool mStarted;
 
+	// before it has started (an inactive box) the state is only set, as NGUI does
 	public bool isChecked
 	{
 		get { return mChecked; }
@@ -57,9 +59,11 @@ public class UICheckbox : MonoBehaviour
 		{
 			if (mChecked == value) return;
 			mChecked = value;
-			if (onStateChange != null) onStateChange(value);
+			if (mStarted && onStateChange != null) onStateChange(value);
 		}
 	}
+
+	void Start() { mStarted = true; }
 
 	void OnClick() { if (enabled) isChecked = !isChecked; }
 }

@@ -128,7 +128,7 @@ namespace UnityEngine
         {
             get
             {
-                if (m_AssetBundle == null && m_Done && m_Error == null) m_AssetBundle = new AssetBundle();
+                if (m_AssetBundle == null && m_Done && m_Error == null) m_AssetBundle = new AssetBundle(m_Bytes);
                 return m_AssetBundle;
             }
         }
@@ -241,10 +241,28 @@ namespace UnityEngine
         }
     }
 
+    // A bundle's data may name its assets, a "name<tab>type" line each (a UnityEngine type): Load(name) gives a blank of that type.
     public sealed class AssetBundle : Object
     {
+        readonly Dictionary<string, Type> m_Types = new Dictionary<string, Type>();
+
+        internal AssetBundle(byte[] data)
+        {
+            foreach (string line in Encoding.UTF8.GetString(data ?? new byte[0]).Split('\n'))
+            {
+                string[] cols = line.Trim().Split('\t');
+                Type t = cols.Length == 2 ? typeof(Object).Assembly.GetType("UnityEngine." + cols[1]) : null;
+                if (t != null) m_Types[cols[0]] = t;
+            }
+        }
+
         public Object mainAsset { get { return null; } }
-        public Object Load(string name) { return null; }
+        public Object Load(string name)
+        {
+            Type t;
+            if (!m_Types.TryGetValue(name, out t)) return null;
+            return t == typeof(GameObject) ? Host.CreatePrefab("AssetBundles/" + name) : Load(name, t);
+        }
         public Object Load(string name, Type type) { return Resources.Placeholder(name, type); }
         public AssetBundleRequest LoadAsync(string name, Type type)
         {

@@ -8,7 +8,7 @@ namespace Zalrivio.Server
 
         ~CMapEntity()
         {
-            UnRegisterEntityID();
+            // not UnRegisterEntityID(): on the finalizer thread it would disconnect through systems already finalized
         }
 
         public void RegisterEntityID(int iEntityID)

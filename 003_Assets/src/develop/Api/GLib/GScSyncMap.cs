@@ -13,7 +13,7 @@ namespace GLib.Network
 
         ~GScSyncMap()
         {
-            this.UnRegisterSyncTypeID();
+            // not UnRegisterSyncTypeID(): on the finalizer thread it would disconnect through systems already finalized
         }
 
         public override int ClassType()

@@ -36,7 +36,7 @@ namespace GLib.Network
 
         ~GScSyncObj()
         {
-            this.UnRegisterSyncTypeID();
+            // not UnRegisterSyncTypeID(): on the finalizer thread it would disconnect through systems already finalized
         }
 
         public override int ClassType()

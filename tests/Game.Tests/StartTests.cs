@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Example;
+using Game;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Area 6, start and login (J31-J38): the first scene as the example builds it, the game servers' stand-in
+// in-process, and the taps a player makes.
+public class StartTests : IDisposable
+{
+    readonly WebServer m_Server;
+
+    public StartTests()
+    {
+        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N") + ".json");
+        m_Server = WebServer.Start(0);
+        NewRun();
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        m_Server.Stop();
+        File.Delete(PlayerPrefs.FilePath);
+    }
+
+    // A new run of the program (a new process in the player): the last run's objects and the game's statics go.
+    void NewRun()
+    {
+        Host.Reset();
+        typeof(CAccount).GetField("m_eState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, CAccount.eState.none);
+        Daemon.isQuitting = false;
+        ServerAssist.Instance = null;
+        StaticData.Instance.ClearAllData();
+        StaticData.Instance.Initialized = false;
+        StaticData.Instance.GamePreloadAssetLoaded = false;
+        typeof(CAccount).GetField("eventHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        string config = File.ReadAllText(Path.Combine(Host.ResourcesFolder, "Config", "Client.txt"));
+        Host.RegisterText("Config/Client", config.Replace("http://127.0.0.1:46110/", m_Server.BaseUrl));
+    }
+
+    // The player opens the game and waits for the start page.
+    static void StartGame()
+    {
+        FirstScene.Activate(FirstScene.Build());
+        Assert.True(Play(delegate { return StaticData.Instance.GamePreloadAssetLoaded; }, 900));
+    }
+
+    static bool Play(Func<bool> done, int maxFrames)
+    {
+        return Host.PlayUntil(delegate { Thread.Sleep(1); return done(); }, maxFrames);
+    }
+
+    static GameObject WaitFor(string path)
+    {
+        GameObject go = null;
+        Play(delegate { go = GameObject.Find(path); return go != null; }, 600);
+        Assert.True(go != null, path + " did not show");
+        return go;
+    }
+
+    // a tap comes a few frames after the button shows
+    static void Tap(string path)
+    {
+        GameObject button = WaitFor(path);
+        Play(delegate { return false; }, 3);
+        button.SendMessage("OnClick");
+    }
+
+    static void Type(string path, string text)
+    {
+        GameObject input = WaitFor(path);
+        Play(delegate { return false; }, 3);
+        input.SendMessage("OnInput", text + "\n");
+    }
+
+    // The label at path comes to show text (or the test fails with what it shows).
+    static void Shows(string text, string path)
+    {
+        string shown = null;
+        Play(delegate
+        {
+            GameObject go = GameObject.Find(path);
+            shown = go == null ? null : go.GetComponent<UILabel>().text;
+            return shown == text;
+        }, 1200);
+        Assert.Equal(text, shown);
+    }
+
+    static bool MainScreenShown()
+    {
+        GameObject home = GameObject.Find("SubWindows/Page7");
+        return home != null && GameObject.Find("EnterPage") == null;
+    }
+
+    // A new guest picks a name and a starter cat.
+    void CreateGuestCharacter(string name)
+    {
+        Tap("Sprite (EnterPage)");
+        Tap("LoginPage(Clone)/Content/FastLogin");
+        Type("InputName/Name", name);
+        Tap("InputName/OK");
+        Tap("NullInvitation/Skip");
+        Tap("ConfirmName/OK");
+        Tap("CardSelect/Card1");
+        Tap("CardConfirm/OK");
+    }
+
+    void SignUp(string account, string password, string nickname)
+    {
+        Tap("Sprite (EnterPage)");
+        Tap("LoginPage(Clone)/Content/CreateAccount");
+        Type("CreatAccountPage(Clone)/Content/AccountInput", account);
+        Type("CreatAccountPage(Clone)/Content/PassInput", password);
+        Type("CreatAccountPage(Clone)/Content/ConfirmInput", password);
+        Type("CreatAccountPage(Clone)/Content/NameInput", nickname);
+        Tap("CreatAccountPage(Clone)/Content/OK");
+    }
+
+    void Register(string account, string password)
+    {
+        Dictionary<string, string> form = new Dictionary<string, string>();
+        form["username"] = account;
+        form["password"] = password;
+        m_Server.Game.OAuth("register_ajax.html", form);
+    }
+
+    // J31, J38: the first scene boots (config, portal, tables, asset bundles, fonts) and shows the start page.
+    [Fact]
+    public void TheGameBootsToTheStartPage()
+    {
+        StartGame();
+
+        Shows("Ver.1.00", "EnterPage/Version");
+        Assert.NotNull(GameObject.Find("Sprite (EnterPage)"));
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(WaitingPage)));
+        Assert.Equal(m_Server.BaseUrl, CWebService.m_sBaseURL);
+        Assert.NotNull(StaticData.Instance.FindCardInfo(331));
+    }
+
+    // J35, J37, J32, J38: a new guest creates a character and reaches the main screen; the next run logs
+    // that guest in again and goes to the main screen directly.
+    [Fact]
+    public void ANewGuestCreatesACharacterAndComesBackToTheMainScreen()
+    {
+        StartGame();
+        CreateGuestCharacter("Tom");
+
+        Assert.True(Play(MainScreenShown, 900));
+        Shows("Tom", "PlayerStatus/Name");
+        Shows("1000", "PlayerStatus/SilverCoin");
+        Assert.Contains("player/createplayer", m_Server.Received);
+
+        NewRun();
+        StartGame();
+        int sent = m_Server.Received.Count;
+        Tap("Sprite (EnterPage)");
+
+        Assert.True(Play(MainScreenShown, 900));
+        Shows("Tom", "PlayerStatus/Name");
+        Assert.DoesNotContain("player/createplayer", m_Server.Received.GetRange(sent, m_Server.Received.Count - sent));
+    }
+
+    // J36: sign up on the account page; the new account logs in, is kept for the next run, and goes to character creation.
+    [Fact]
+    public void SigningUpLogsTheNewAccountInToCharacterCreation()
+    {
+        StartGame();
+        SignUp("amy@example.com", "catsrule1", "Amy");
+
+        WaitFor("InputName/Name");
+        Assert.NotNull(m_Server.Game.FindAccount("amy@example.com"));
+        Assert.Equal("amy@example.com", PlayerPrefs.GetString("PlayerAccount"));
+        Assert.Equal("catsrule1", PlayerPrefs.GetString("PlayerPassword"));
+    }
+
+    [Fact]
+    public void AnEmptyAccountNameIsNotSent()
+    {
+        StartGame();
+        SignUp("", "catsrule1", "Amy");
+        Play(delegate { return false; }, 30);
+
+        Assert.Equal("6_0218_p9", WaitFor("CreatAccountPage(Clone)/Content/Mark0").GetComponent<UISprite>().spriteName);
+        Assert.Null(GameObject.Find("WaitingPage(Clone)"));
+        Assert.Null(GameObject.Find("InputName"));
+    }
+
+    [Fact]
+    public void AnAccountNameAlreadyTakenIsRefused()
+    {
+        Register("amy@example.com", "other1234");
+        StartGame();
+        SignUp("amy@example.com", "catsrule1", "Amy");
+
+        Shows("Sign-up failed.", "MessageBox(Clone)/Information");
+        Assert.Equal("other1234", m_Server.Game.FindAccount("amy@example.com").Password);
+    }
+
+    // J35: log in on the account page with a wrong password.
+    [Fact]
+    public void AWrongPasswordShowsTheLoginFailedBox()
+    {
+        Register("amy@example.com", "catsrule1");
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Tap("LoginPage(Clone)/Content/AccountLogin");
+        Type("AccountLoginPage(Clone)/Content/AccountInput", "amy@example.com");
+        Type("AccountLoginPage(Clone)/Content/PassInput", "dogsrule1");
+        Tap("AccountLoginPage(Clone)/Content/OK");
+
+        Shows("Login failed", "MessageBox(Clone)/Title");
+        Shows("Wrong account or password.", "MessageBox(Clone)/Information");
+        Assert.False(PlayerPrefs.HasKey("PlayerAccount"));
+    }
+
+    // J33: the server stops answering while a character is being created: the waiting page says so, then the time-out box comes.
+    [Fact]
+    public void AServerThatDoesNotAnswerBringsTheTimeOutBox()
+    {
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Tap("LoginPage(Clone)/Content/FastLogin");
+        Type("InputName/Name", "Tom");
+        Tap("InputName/OK");
+        Tap("NullInvitation/Skip");
+        Tap("ConfirmName/OK");
+        Tap("CardSelect/Card1");
+        WaitFor("CardConfirm/OK");
+        m_Server.Stop();
+        Tap("CardConfirm/OK");
+
+        Shows("The server is slow to answer. Please wait.", "WaitingPage(Clone)/Info");
+        Shows("Network error", "MessageBox(Clone)/Title");
+        Shows("Retry", "MessageBox(Clone)/OKButton/Label");
+    }
+
+    // J34: the version rule the check rests on.
+    [Fact]
+    public void ANewerOnlineVersionNeedsAnUpdate()
+    {
+        Assert.True(VersionChecker.NeedUpdate("1.0.1", "1.0.2"));
+        Assert.False(VersionChecker.NeedUpdate("1.0.2", "1.0.2"));
+        Assert.False(VersionChecker.NeedUpdate("1.0.3", "1.0.2"));
+    }
+}
