@@ -187,7 +187,7 @@ namespace GameServer
                 r["errorcode"] = OK;
                 return r.ToJsonString();
             }
-            if (pl == null)
+            if (pl == null && action != "player/validateInvitationCode") // a code is checked before the player is created (CreatCharacterManager)
             {
                 return Answer(GetPlayerData);
             }
@@ -248,7 +248,7 @@ namespace GameServer
                     break;
                 case "player/validateInvitationCode":
                     {
-                        string code = Str(req, "invitecode");
+                        string code = Str(req, "invitationcode");
                         bool found = m_Accounts.Values.Any(a => a.Player != null && a.Player.InviteCode == code);
                         if (!found) o["errorcode"] = Unkonw;
                     }

@@ -166,6 +166,28 @@ public class StartTests : IDisposable
         Assert.DoesNotContain("player/createplayer", m_Server.Received.GetRange(sent, m_Server.Received.Count - sent));
     }
 
+    // J37: an invitation code no player has is refused; a friend's code leads on to confirming the name.
+    [Fact]
+    public void OnlyAFriendsInvitationCodeIsTaken()
+    {
+        int session = 0;
+        m_Server.Game.Handle("login/login", "[\"0\",\"ann\",\"\"]", ref session);
+        m_Server.Game.Handle("player/createplayer", "{\"name\":\"416E6E\",\"element\":0}", ref session);
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Tap("LoginPage(Clone)/Content/FastLogin");
+        Type("InputName/Name", "Tom");
+        Type("InputName/InvitationCode", "IC9999");
+        Tap("InputName/OK");
+
+        Tap("ErrorInvitation/Back");
+        Type("InputName/InvitationCode", "\b\b\b\b\b\bIC" + m_Server.Game.FindAccount("ann").Id);
+        Tap("InputName/OK");
+
+        Shows("Tom", "ConfirmName/Name");
+        Assert.Null(GameObject.Find("ErrorInvitation"));
+    }
+
     // J36: sign up on the account page; the new account logs in, is kept for the next run, and goes to character creation.
     [Fact]
     public void SigningUpLogsTheNewAccountInToCharacterCreation()
