@@ -2,7 +2,10 @@
 // Each action reads the JSON the client posts (ServerAssist / CAccount) and answers the fields the client's reply code reads.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -54,6 +57,73 @@ namespace GameServer
             public List<string> CardGroup = new List<string>();
             public Dictionary<int, int> LevelRecords = new Dictionary<int, int>();
             public SortedSet<int> CardRecords = new SortedSet<int>();
+            public int LevelInstance;
+            public int MailIndex;
+        }
+
+        // the game's own tables (the files the client downloads): stamina per player level, stamina cost per level, settings
+        readonly List<int[]> m_PlayerLevels = new List<int[]>();
+        readonly Dictionary<int, int> m_LevelCosts = new Dictionary<int, int>();
+        readonly Dictionary<string, int> m_Settings = new Dictionary<string, int>();
+        readonly Random m_Random = new Random();
+
+        public WebGame(string tableRoot)
+        {
+            string dir = Path.Combine(tableRoot, "IS", "1.00", "android");
+            foreach (string[] row in ReadTable(Path.Combine(dir, "PlayerLevelData.tab")))
+                m_PlayerLevels.Add(row.Take(7).Select(c => (int)double.Parse(c, CultureInfo.InvariantCulture)).ToArray());
+            foreach (string[] row in ReadTable(Path.Combine(dir, "LevelSetting.tab")))
+                m_LevelCosts[int.Parse(row[0])] = int.Parse(row[5]);
+            string misc = Path.Combine(tableRoot, "MiscTable.tab");
+            if (File.Exists(misc))
+            {
+                foreach (string line in File.ReadAllText(misc, Encoding.Unicode).Split('\n'))
+                {
+                    string[] kv = line.Trim().Split(new string[] { "\"," }, StringSplitOptions.None);
+                    int v;
+                    if (kv.Length == 2 && int.TryParse(kv[1].Trim(), out v)) m_Settings[kv[0].Trim('"')] = v;
+                }
+            }
+        }
+
+        static IEnumerable<string[]> ReadTable(string file)
+        {
+            if (!File.Exists(file)) yield break;
+            foreach (string line in File.ReadAllText(file, Encoding.Unicode).Replace("\r", "").Split('\n'))
+            {
+                string l = line.TrimStart('\ufeff');
+                if (l.Length == 0 || l.StartsWith("Table:") || l.StartsWith("Dimension:")) continue;
+                yield return l.Split(',');
+            }
+        }
+
+        int Setting(string name)
+        {
+            int v;
+            return m_Settings.TryGetValue(name, out v) ? v : 0;
+        }
+
+        // [RequiredExp, MaxStamina, StaminaRecovery, StaminaRecoveryTime, ...] of the player's level
+        int[] LevelData(Player p)
+        {
+            return m_PlayerLevels.Count == 0 ? new int[] { 0, 20, 1, 300 } : m_PlayerLevels[Math.Min(p.Level, m_PlayerLevels.Count - 1)];
+        }
+
+        // stamina now, as PlayerData works it out: what was left plus what came back since the last update
+        public int StaminaNow(Player p)
+        {
+            int[] d = LevelData(p);
+            long periods = (Now - p.StaminaTime) / d[3];
+            return (int)Math.Min(d[1], p.Stamina + d[2] * Math.Max(0, periods));
+        }
+
+        void SetStamina(Player p, int stamina)
+        {
+            int[] d = LevelData(p);
+            int now = StaminaNow(p);
+            if (now >= d[1]) p.StaminaTime = Now;
+            else p.StaminaTime += (Now - p.StaminaTime) / d[3] * d[3];
+            p.Stamina = stamina;
         }
 
         readonly Dictionary<string, Account> m_Accounts = new Dictionary<string, Account>();
@@ -168,6 +238,7 @@ namespace GameServer
                 p.Element = Int(req, "element");
                 p.InviteCodeUsed = Str(req, "invitecode");
                 p.InviteCode = "IC" + acct.Id;
+                p.Stamina = LevelData(p)[1];
                 p.StaminaTime = Now;
                 // the starter cat of the chosen element (ServerAssist.CreatPlayerData: 5 → 0, 331 → 1, else 2)
                 CardRec starter = NewCard(p, p.Element == 0 ? 5 : p.Element == 1 ? 331 : 405);
@@ -194,7 +265,119 @@ namespace GameServer
             switch (action)
             {
                 case "player/syncstamina":
+                    SetStamina(pl, StaminaNow(pl));
                     o["stamina"] = pl.Stamina; o["time"] = pl.StaminaTime;
+                    break;
+                case "level/enterlevel":
+                    {
+                        int id = Int(req, "levelID");
+                        int cost;
+                        if (!m_LevelCosts.TryGetValue(id, out cost)) return Answer(Unkonw, "no such level");
+                        if (StaminaNow(pl) < cost) return Answer(Unkonw, "not enough stamina");
+                        SetStamina(pl, StaminaNow(pl) - cost);
+                        pl.LevelInstance = id;
+                        JsonObject instance = new JsonObject();
+                        instance["levelID"] = id;
+                        instance["enemyList"] = new JsonArray();
+                        o["stamina"] = pl.Stamina; o["updatetime"] = pl.StaminaTime; o["instance"] = instance;
+                    }
+                    break;
+                case "level/leavelevel":
+                case "level/explorelevel":
+                    {
+                        int id = action == "level/explorelevel" ? Int(req, "levelID") : pl.LevelInstance;
+                        int rank = action == "level/explorelevel" ? 1 : Int(req, "rank");
+                        bool ok = id != 0 && (action == "level/explorelevel" || pl.LevelInstance != 0);
+                        if (ok && rank > 0)
+                        {
+                            int old;
+                            if (!pl.LevelRecords.TryGetValue(id, out old) || rank > old) pl.LevelRecords[id] = rank;
+                            pl.Exp += 10; pl.SilverCoin += 100;
+                        }
+                        pl.LevelInstance = 0;
+                        o["result"] = ok; o["levelid"] = id; o["rank"] = rank;
+                        o["catcoin"] = pl.CatCoin; o["expgain"] = ok ? 10 : 0; o["coingain"] = ok ? 100 : 0; o["bindresult"] = 0; o["eventid"] = 0;
+                        o["cardlist"] = new JsonArray();
+                        o["detail"] = PlayerJson(acct);
+                    }
+                    break;
+                case "card/getGacha":
+                    {
+                        int type = Int(req, "gachatype"), num = Math.Max(1, Int(req, "num"));
+                        int charge = type == 1 ? Setting("GachaCash") * num : type == 2 ? Setting("GRGacha") * num : Setting("GachaFree") * num;
+                        int have = type == 1 ? pl.GoldCoin : type == 2 ? pl.GoldCoin : pl.FriendshipValue;
+                        if (have < charge) return Answer(2, "not enough coins");
+                        if (type == 0) pl.FriendshipValue -= charge; else pl.GoldCoin -= charge;
+                        JsonArray list = new JsonArray();
+                        int[] pool = { 5, 331, 405 };
+                        for (int i = 0; i < num; ++i) list.Add(CardJson(NewCard(pl, pool[m_Random.Next(pool.Length)])));
+                        o["charge"] = charge; o["cardlist"] = list;
+                    }
+                    break;
+                case "player/purchaseProduct":
+                    {
+                        int type = Int(req, "purchasetype");
+                        int price = type == 1 ? Setting("CardCapacityPrice") : type == 2 ? Setting("FriendCapacityPrice") : Setting("StaminaRecoveryPrice");
+                        bool ok = pl.GoldCoin >= price;
+                        if (ok)
+                        {
+                            pl.GoldCoin -= price;
+                            if (type == 1) pl.MaxCard++;
+                            else if (type == 2) pl.MaxFriend++;
+                            else if (type == 3) SetStamina(pl, LevelData(pl)[1]);
+                        }
+                        o["result"] = ok ? 0 : 1; o["purchasetype"] = type; o["price"] = price;
+                    }
+                    break;
+                case "card/soldCard":
+                    {
+                        List<string> ids = StrList(req, "cardids");
+                        int total = pl.Cards.Where(c => ids.Contains(c.Id)).Count() * 50;
+                        pl.Cards.RemoveAll(c => ids.Contains(c.Id));
+                        pl.CardGroup.RemoveAll(id => ids.Contains(id));
+                        pl.SilverCoin += total;
+                        o["totalprice"] = total;
+                    }
+                    break;
+                case "card/feedCard":
+                case "card/rankupCard":
+                    {
+                        bool feed = action == "card/feedCard";
+                        CardRec target = pl.Cards.Find(c => c.Id == Str(req, "cardid"));
+                        List<string> mats = StrList(req, feed ? "feedcardid" : "matid");
+                        if (target == null || !mats.All(id => pl.Cards.Any(c => c.Id == id))) return Answer(Unkonw, "no such card");
+                        pl.Cards.RemoveAll(c => mats.Contains(c.Id));
+                        pl.Cards.Remove(target);
+                        CardRec next = new CardRec { Id = Guid.NewGuid().ToString(), InfoId = target.InfoId, Level = target.Level + (feed ? 1 : 0), Exp = target.Exp + 100 * mats.Count };
+                        pl.Cards.Add(next);
+                        int charge = 100 * mats.Count;
+                        pl.SilverCoin -= charge;
+                        o["charge"] = charge; o["expratio"] = 1; o["targetcard"] = CardJson(next);
+                    }
+                    break;
+                case "card/updateValuableCard":
+                    {
+                        List<string> ids = StrList(req, "cardids");
+                        List<string> values = StrList(req, "values");
+                        for (int i = 0; i < ids.Count && i < values.Count; ++i)
+                        {
+                            CardRec c = pl.Cards.Find(x => x.Id == ids[i]);
+                            if (c != null) c.Valuable = values[i] == "true" || values[i] == "1";
+                        }
+                    }
+                    break;
+                case "card/updateNewCard":
+                    foreach (string id in StrList(req, "cardids"))
+                    {
+                        CardRec c = pl.Cards.Find(x => x.Id == id);
+                        if (c != null) c.NewGot = false;
+                    }
+                    break;
+                case "player/onlinegift":
+                    o["mailindex"] = ++pl.MailIndex; o["step"] = 1;
+                    break;
+                case "mail/inbox":
+                    o["mails"] = new JsonArray();
                     break;
                 case "player/gettime":
                     o["time"] = Now;
@@ -251,7 +434,22 @@ namespace GameServer
                     }
                     break;
                 case "contact/contactlist":
-                    o["friendlist"] = new JsonArray();
+                    o["TypeCount"] = 0; o["PackData"] = new JsonArray();
+                    break;
+                case "player/givePromotionGift":
+                case "player/unbind":
+                case "level/creategraccount":
+                case "level/loselevel":
+                case "player/clientcmd":
+                case "player/redeemPromoCode":
+                case "player/enterInvitationCode":
+                case "player/getSocialNetworkReward":
+                case "store/itemlist":
+                case "store/verify":
+                case "store/historyCount":
+                case "store/getRewardCoins":
+                case "card/purchaseCard":
+                    // nothing to change in this plain stand-in: the request is taken
                     break;
                 default:
                     return null;
@@ -280,7 +478,8 @@ namespace GameServer
             Player p = a.Player;
             JsonObject o = new JsonObject();
             o["account"] = a.Id;
-            o["name"] = p.Name;
+            // the client posts the name as it is and reads it back as the hex of its UTF-8 bytes (PlayerData.SerializeFromJson)
+            o["name"] = Convert.ToHexString(Encoding.UTF8.GetBytes(p.Name));
             o["level"] = p.Level;
             o["exp"] = p.Exp;
             o["stamina"] = p.Stamina;

@@ -17,7 +17,7 @@ namespace GameServer
         int m_Port;
         string m_TableRoot;
         readonly object m_Lock = new object();
-        readonly WebGame m_Game = new WebGame();
+        WebGame m_Game;
 
         public int Port { get { return m_Port; } }
         public string BaseUrl { get { return "http://127.0.0.1:" + m_Port + "/"; } }
@@ -33,6 +33,7 @@ namespace GameServer
         {
             WebServer server = new WebServer();
             server.m_TableRoot = Path.Combine(AppContext.BaseDirectory, "tables");
+            server.m_Game = new WebGame(server.m_TableRoot);
             if (port == 0)
             {
                 TcpListener probe = new TcpListener(IPAddress.Loopback, 0);

@@ -19,6 +19,7 @@ namespace Game.Tests
         {
             Host.Reset();
             PlayerPrefs.FilePath = Path.GetTempFileName();
+            PlayerPrefs.SetString("FastLoginAccount", "device");
             m_Server = WebServer.Start(0);
             string config = File.ReadAllText(Path.Combine(Host.ResourcesFolder, "Config/Client.txt"));
             Host.RegisterText("Config/Client", config.Replace("127.0.0.1:46110", "127.0.0.1:" + m_Server.Port));
@@ -34,6 +35,11 @@ namespace Game.Tests
             ServerAssist.Instance = ServerAssist.Create();
             ServerAssist.Instance.Initialize(ServerMsgReciver.Instance, "tester", EAccountKind.Name, 1001);
             UIPlayerManager.Instance = m_Main.AddComponent<UIPlayerManager>();
+            m_Main.AddComponent<CGameContactManager>();
+            m_Main.AddComponent<CGameMailBox>();
+            GameObject waitingPage = new GameObject("WaitingPage");
+            waitingPage.AddComponent<TextValueController>();
+            ServerMsgReciver.Instance.waitingPage = waitingPage;
             ServerAssist.Instance.LoadConfig();
         }
 
@@ -42,9 +48,14 @@ namespace Game.Tests
             m_Server.Stop();
         }
 
+        // StaticData lives for the whole process, as in the game: the tables load once, unless a test asks again
         bool LoadTables()
         {
-            // StaticData lives for the whole process, as in the game; each test loads the tables anew
+            return StaticData.Instance.Initialized || LoadTablesAgain();
+        }
+
+        bool LoadTablesAgain()
+        {
             StaticData.Instance.ClearAllData();
             StaticData.Instance.Initialized = false;
             bool finished = false;
@@ -79,7 +90,7 @@ namespace Game.Tests
         [Fact]
         public void TablesLoadFromTheStandInAndLoadTableFinishFires()
         {
-            Assert.True(LoadTables());
+            Assert.True(LoadTablesAgain());
             StaticData data = StaticData.Instance;
             Assert.True(data.Initialized);
             Assert.Equal(5, data.FindCardInfo(5).m_ID);
@@ -113,11 +124,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CreatedPlayerComesBackThroughGetPlayerAndThePlayerEnterRequests()
+        {
+            Assert.True(LoadTables());
+            LogIn("kitty");
+            ServerAssist.Instance.CreatPlayerData("Kitty", 331);
+            Assert.True(Play(delegate { return m_Server.Received.Contains("card/records") && UIPlayerManager.Instance.SelfData.CardAlbum.Count > 0; }));
+            PlayerData self = UIPlayerManager.Instance.SelfData;
+            Assert.Equal("Kitty", self.Name);
+            Assert.Equal(20, self.Stamina);
+            Card starter = new List<Card>(self.CardAlbum.Values)[0];
+            Assert.Equal(331, starter.InfoID);
+            Assert.Equal(new[] { "login/login", "player/createplayer", "player/getplayer" }, m_Server.Received.GetRange(0, 3).ToArray());
+            Assert.Subset(new HashSet<string>(m_Server.Received), new HashSet<string> { "player/getcardalbum", "player/getlevelinstance", "player/getcardgroup",
+                "player/levelrecord", "card/records", "activity/get", "player/getbindinfo", "player/syncstamina" });
+        }
+
+        [Fact]
         public void ReplyWithAnErrorCodeTakesTheErrorPath()
         {
             Assert.True(LoadTables());
             LogIn("newcomer");
-            PlayerPrefs.SetString("FastLoginAccount", "device");
             bool firstLogin = false;
             ServerMsgReciver.Instance.OnFirstLogin = delegate { firstLogin = true; };
             // no player yet: the server answers GetPlayerDate, the client asks for the player again (errorcode 4 → create one)
