@@ -58,6 +58,8 @@ namespace GameServer
             public Dictionary<int, int> LevelRecords = new Dictionary<int, int>();
             public SortedSet<int> CardRecords = new SortedSet<int>();
             public int LevelInstance;
+            public long PromotionTime;
+            public HashSet<string> PromoCodesUsed = new HashSet<string>();
             public int MailIndex;
         }
 
@@ -126,6 +128,9 @@ namespace GameServer
             p.Stamina = stamina;
         }
 
+        // promo codes the operator handed out, and the gold each gives
+        public readonly Dictionary<string, int> PromoCodes = new Dictionary<string, int> { { "KITTY2013", 5 } };
+
         readonly Dictionary<string, Account> m_Accounts = new Dictionary<string, Account>();
         readonly Dictionary<int, Account> m_Sessions = new Dictionary<int, Account>();
         int m_NextAccount = 1000;
@@ -171,9 +176,10 @@ namespace GameServer
             }
             else if (page == "login_ajaxcode.html" || page == "login_guest_json.html")
             {
-                if (page == "login_guest_json.html" && string.IsNullOrEmpty(user))
+                if (page == "login_guest_json.html" && (string.IsNullOrEmpty(user) || FindAccount(user) == null))
                 {
-                    user = "guest" + (m_NextAccount + 1);
+                    // a guest account is made on its first sign-in
+                    if (string.IsNullOrEmpty(user)) user = "guest" + (m_NextAccount + 1);
                     _GetAccount(user).Password = pw;
                 }
                 Account a = string.IsNullOrEmpty(user) ? null : FindAccount(user);
@@ -424,31 +430,63 @@ namespace GameServer
                 case "player/checkInviteCodeReward":
                     break;
                 case "player/getInviteCode":
-                    o["invitecode"] = pl.InviteCode;
+                    o["InviteCode"] = pl.InviteCode;
+                    o["InvitePlayerCounts"] = m_Accounts.Values.Count(a => a.Player != null && a.Player.InviteCodeUsed == pl.InviteCode);
                     break;
                 case "player/validateInvitationCode":
+                case "player/enterInvitationCode":
                     {
-                        string code = Str(req, "invitecode");
-                        bool found = m_Accounts.Values.Any(a => a.Player != null && a.Player.InviteCode == code);
-                        if (!found) o["errorcode"] = Unkonw;
+                        string code = Str(req, "invitationcode");
+                        bool found = code != pl.InviteCode && m_Accounts.Values.Any(a => a.Player != null && a.Player.InviteCode == code);
+                        if (!found || pl.InviteCodeUsed.Length > 0) o["errorcode"] = Unkonw;
+                        else if (action == "player/enterInvitationCode") pl.InviteCodeUsed = code;
+                    }
+                    break;
+                case "player/redeemPromoCode":
+                    {
+                        // eRedeemPromoCodeResult: OK, NotCorrectCode, FinishedCode
+                        string code = Str(req, "promoCode");
+                        int gold;
+                        if (!PromoCodes.TryGetValue(code, out gold)) o["errorcode"] = 1;
+                        else if (pl.PromoCodesUsed.Contains(code)) o["errorcode"] = 2;
+                        else { pl.PromoCodesUsed.Add(code); pl.GoldCoin += gold; }
+                    }
+                    break;
+                case "player/givePromotionGift":
+                    pl.PromotionTime = Now;
+                    o["time"] = pl.PromotionTime;
+                    break;
+                case "store/getRewardCoins":
+                    // no offer wall here: nobody earned coins
+                    o["rewardCoins"] = 0;
+                    break;
+                case "card/purchaseCard":
+                    {
+                        JsonArray ids = req is JsonObject ? req["cardIDList"] as JsonArray : null;
+                        List<int> infos = ids == null ? new List<int>() : ids.Select(n => (int)n).ToList();
+                        if (pl.GoldCoin < infos.Count) { o["errorcode"] = 1; break; }
+                        pl.GoldCoin -= infos.Count;
+                        JsonArray list = new JsonArray();
+                        foreach (int info in infos) list.Add(CardJson(NewCard(pl, info)));
+                        o["charge"] = infos.Count; o["cardlist"] = list;
                     }
                     break;
                 case "contact/contactlist":
+                case "contact/helperlist":
+                    // nobody has friends or helpers in this plain stand-in yet
                     o["TypeCount"] = 0; o["PackData"] = new JsonArray();
                     break;
-                case "player/givePromotionGift":
+                case "contact/search":
+                    o["found"] = false;
+                    break;
                 case "player/unbind":
                 case "level/creategraccount":
                 case "level/loselevel":
                 case "player/clientcmd":
-                case "player/redeemPromoCode":
-                case "player/enterInvitationCode":
                 case "player/getSocialNetworkReward":
                 case "store/itemlist":
                 case "store/verify":
                 case "store/historyCount":
-                case "store/getRewardCoins":
-                case "card/purchaseCard":
                     // nothing to change in this plain stand-in: the request is taken
                     break;
                 default:
@@ -491,7 +529,7 @@ namespace GameServer
             o["friendshipValue"] = p.FriendshipValue;
             o["elementType"] = p.Element;
             o["catCoin"] = p.CatCoin;
-            o["promotionTime"] = 0;
+            o["promotionTime"] = p.PromotionTime;
             o["inviteCodeUsed"] = p.InviteCodeUsed;
             return o;
         }

@@ -36,7 +36,7 @@ public class GLibNetworkTests
     class CTestApp : GDsApp
     {
         public CTestSystem m_TestSystem = new CTestSystem();
-        public CTestApp() { RegisterSystem(m_TestSystem); }
+        public CTestApp() { RegisterSystem(m_TestSystem); s_vAlive.Add(this); }
         // as CAppBase.SetStubID does once a peer is known: name the stub and let it run
         public override void OnConnected(GDsMsg pMsg, GDsStub pStub)
         {
@@ -73,6 +73,9 @@ public class GLibNetworkTests
         }
         return false;
     }
+
+    // the apps and entities live for the whole run, as the game's do: once collected, their finalizers would run their disconnect logic on the finalizer thread
+    static readonly List<object> s_vAlive = new List<object>();
 
     static readonly GDsConnectionDefine s_TestConnection = new GDsConnectionDefine("TestConnection", 10, "AcceptedStub", 11, "ConnectedStub", 12);
 
@@ -207,6 +210,7 @@ public class GLibNetworkTests
         public bool m_bConnected;
         public CTestObjEntity() : base(2)
         {
+            s_vAlive.Add(this);
             RegisterSyncElement(m_Level, 10, 0);
             RegisterSyncElement(m_Name, 10, 1);
         }
@@ -225,6 +229,7 @@ public class GLibNetworkTests
     {
         public bool m_bConnected;
         public List<int> m_vInserted = new List<int>();
+        public CTestMapEntity() { s_vAlive.Add(this); }
         public override int EntityType() { return 6; }
         public override GScContainer NewContainer() { return new CTestContainer(); }
         public override void OnConnected() { m_bConnected = true; }

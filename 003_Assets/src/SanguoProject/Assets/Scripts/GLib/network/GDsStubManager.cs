@@ -77,7 +77,7 @@ namespace GLib.Network
 
         ~GDsStubManager()
         {
-            // not Dispose(): on the finalizer thread it would run the apps' disconnect handlers over objects already finalized
+            Dispose();
         }
 
         public void Dispose()
