@@ -98,6 +98,8 @@ namespace Game.Tests
             Assert.Equal(20, data.GetPlayerLevelData(1).m_MaxStamina);
             Assert.Equal(5, (int)data.GetSetting("CardCapacityExtension").n);
             Assert.Null(data.FindLevelInfo(9999));
+            data.LoadOfflineStringTable();
+            Assert.Equal("Welcome", data.FindStringOffline(921));
         }
 
         [Fact]
@@ -115,11 +117,14 @@ namespace Game.Tests
             Assert.True(LoadTables());
             LogIn("tester");
             m_Server.Game.FindAccount("tester").Player = new WebGame.Player();
-            long time = 0;
-            ServerMsgReciver.Instance.OnGetServerTimeFinish = delegate(long t) { time = t; };
-            ServerAssist.Instance.SendServerTimeRequest();
-            Assert.True(Play(delegate { return time != 0; }));
-            Assert.InRange(time, WebGame.Now - 60, WebGame.Now + 60);
+            UIPlayerManager.Instance.AlreadyInScreen = true;
+            ServerMsgReciver.Instance.PlayerState = true;
+            PlayerData self = UIPlayerManager.Instance.SelfData;
+            self.LocalServerTimeDis = 12345;
+            // back from the background: UIPlayerManager asks the server's time (player/gettime → ServerMsgReciver.OnGetServerTime)
+            Host.ApplicationPause(false);
+            Assert.True(Play(delegate { return self.LocalServerTimeDis != 12345; }));
+            Assert.InRange(self.LocalServerTimeDis, -60, 60);
             Assert.Equal("player/gettime", m_Server.Received[m_Server.Received.Count - 1]);
         }
 
