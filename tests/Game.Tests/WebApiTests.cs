@@ -134,15 +134,15 @@ namespace Game.Tests
             Assert.True(LoadTables());
             LogIn("kitty");
             ServerAssist.Instance.CreatPlayerData("Kitty", 331);
-            Assert.True(Play(delegate { return m_Server.Received.Contains("card/records") && UIPlayerManager.Instance.SelfData.CardAlbum.Count > 0; }));
+            HashSet<string> playerEnter = new HashSet<string> { "player/getcardalbum", "player/getlevelinstance", "player/getcardgroup",
+                "player/levelrecord", "card/records", "activity/get", "player/getbindinfo", "player/syncstamina" };
+            Assert.True(Play(delegate { return playerEnter.IsSubsetOf(m_Server.Received) && UIPlayerManager.Instance.SelfData.CardAlbum.Count > 0; }));
             PlayerData self = UIPlayerManager.Instance.SelfData;
             Assert.Equal("Kitty", self.Name);
             Assert.Equal(20, self.Stamina);
             Card starter = new List<Card>(self.CardAlbum.Values)[0];
             Assert.Equal(331, starter.InfoID);
             Assert.Equal(new[] { "login/login", "player/createplayer", "player/getplayer" }, m_Server.Received.GetRange(0, 3).ToArray());
-            Assert.Subset(new HashSet<string>(m_Server.Received), new HashSet<string> { "player/getcardalbum", "player/getlevelinstance", "player/getcardgroup",
-                "player/levelrecord", "card/records", "activity/get", "player/getbindinfo", "player/syncstamina" });
         }
 
         [Fact]
