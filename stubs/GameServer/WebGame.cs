@@ -37,6 +37,19 @@ namespace GameServer
             public bool NewGot = true;
         }
 
+        // AttachmentKind: 1 card (Id = card info id), 2 friendship, 3 silver, 4 gold, 5 cat coins
+        public class MailRec
+        {
+            public int Index;
+            public string Title = string.Empty;
+            public long SendTime;
+            public bool Readed;
+            public bool AttachmentGot;
+            public int Type;
+            public int Id;
+            public int Amount;
+        }
+
         public class Player
         {
             public string Name = "";
@@ -61,6 +74,7 @@ namespace GameServer
             public long PromotionTime;
             public HashSet<string> PromoCodesUsed = new HashSet<string>();
             public int MailIndex;
+            public List<MailRec> Mails = new List<MailRec>();
         }
 
         // the game's own tables (the files the client downloads): stamina per player level, stamina cost per level, settings
@@ -380,10 +394,56 @@ namespace GameServer
                     }
                     break;
                 case "player/onlinegift":
-                    o["mailindex"] = ++pl.MailIndex; o["step"] = 1;
+                    {
+                        // the daily gift comes as a mail carrying silver coins
+                        MailRec gift = new MailRec { Index = ++pl.MailIndex, Title = "Online gift", SendTime = Now, Type = 3, Amount = 100 };
+                        pl.Mails.Add(gift);
+                        o["mailindex"] = gift.Index; o["step"] = pl.Mails.Count;
+                    }
                     break;
                 case "mail/inbox":
-                    o["mails"] = new JsonArray();
+                    {
+                        JsonArray list = new JsonArray();
+                        foreach (MailRec m in pl.Mails)
+                        {
+                            JsonObject mail = new JsonObject();
+                            mail["mailindex"] = m.Index; mail["sender"] = ""; mail["title"] = m.Title; mail["context"] = "";
+                            mail["sendtime"] = m.SendTime; mail["readed"] = m.Readed; mail["attachmentgot"] = m.AttachmentGot;
+                            if (m.Type != 0)
+                            {
+                                JsonObject att = new JsonObject(); att["type"] = m.Type; att["id"] = m.Id; att["amount"] = m.Amount;
+                                mail["attachment"] = att;
+                            }
+                            list.Add(mail);
+                        }
+                        o["mails"] = list;
+                    }
+                    break;
+                case "mail/read":
+                case "mail/delete":
+                case "mail/getattachment":
+                    {
+                        int index = Int(req, "mailindex");
+                        MailRec m = pl.Mails.Find(x => x.Index == index);
+                        o["mailindex"] = index;
+                        if (action == "mail/getattachment")
+                        {
+                            // AttachmentResult: OK, OtherFault, NotExist, AlreadyGot
+                            if (m == null || m.Type == 0) { o["result"] = 2; break; }
+                            if (m.AttachmentGot) { o["result"] = 3; break; }
+                            m.AttachmentGot = true;
+                            if (m.Type == 1) for (int i = 0; i < Math.Max(1, m.Amount); ++i) o["card"] = CardJson(NewCard(pl, m.Id));
+                            else if (m.Type == 2) pl.FriendshipValue += m.Amount;
+                            else if (m.Type == 3) pl.SilverCoin += m.Amount;
+                            else if (m.Type == 4) pl.GoldCoin += m.Amount;
+                            else if (m.Type == 5) pl.CatCoin += m.Amount;
+                            o["result"] = 0;
+                            break;
+                        }
+                        o["result"] = m == null ? 1 : 0;
+                        if (m != null && action == "mail/read") m.Readed = true;
+                        if (m != null && action == "mail/delete") pl.Mails.Remove(m);
+                    }
                     break;
                 case "player/gettime":
                     o["time"] = Now;
