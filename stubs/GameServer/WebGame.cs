@@ -74,6 +74,7 @@ namespace GameServer
             public long PromotionTime;
             public HashSet<string> PromoCodesUsed = new HashSet<string>();
             public int MailIndex;
+            public int Purchases;
             public List<MailRec> Mails = new List<MailRec>();
         }
 
@@ -141,6 +142,8 @@ namespace GameServer
             else p.StaminaTime += (Now - p.StaminaTime) / d[3] * d[3];
             p.Stamina = stamina;
         }
+
+        public readonly Dictionary<string, int> GoldPacks = new Dictionary<string, int> { { "gold_6", 6 }, { "gold_30", 30 }, { "gold_68", 68 } };
 
         // promo codes the operator handed out, and the gold each gives
         public readonly Dictionary<string, int> PromoCodes = new Dictionary<string, int> { { "KITTY2013", 5 } };
@@ -516,6 +519,24 @@ namespace GameServer
                     pl.PromotionTime = Now;
                     o["time"] = pl.PromotionTime;
                     break;
+                case "store/itemlist":
+                    {
+                        // the gold packs on sale: product id and the gold it gives
+                        JsonArray list = new JsonArray();
+                        foreach (KeyValuePair<string, int> kv in GoldPacks)
+                        {
+                            JsonObject item = new JsonObject(); item["ProductID"] = kv.Key; item["number"] = kv.Value; list.Add(item);
+                        }
+                        o["list"] = list; o["count"] = pl.Purchases;
+                    }
+                    break;
+                case "store/verify":
+                    // no store can confirm a receipt here: every purchase stays unpaid
+                    o["success"] = false; o["number"] = 0;
+                    break;
+                case "store/historyCount":
+                    o["count"] = pl.Purchases;
+                    break;
                 case "store/getRewardCoins":
                     // no offer wall here: nobody earned coins
                     o["rewardCoins"] = 0;
@@ -544,9 +565,6 @@ namespace GameServer
                 case "level/loselevel":
                 case "player/clientcmd":
                 case "player/getSocialNetworkReward":
-                case "store/itemlist":
-                case "store/verify":
-                case "store/historyCount":
                     // nothing to change in this plain stand-in: the request is taken
                     break;
                 default:
