@@ -71,7 +71,7 @@ namespace Game
         //------------------------------------------------------------------
         public override int SystemID()
         {
-            return Game.SystemID.Login;
+            return (int)EGameSystem.System_LoginSystem;
         }
 
         //------------------------------------------------------------------
@@ -483,6 +483,9 @@ namespace Game
 
             RegisterMsg(new CLgMsgAskGamebaseListResult(),
                 new GDsMsgHandler.FnMsgEvent(OnRecvGamebaseListResult));
+
+            RegisterMsg(new CLgMsgCreatePlayerResult(),
+                new GDsMsgHandler.FnMsgEvent(OnRecvCreatePlayerResult));
 
             return true;
             

@@ -72,7 +72,7 @@ public class CCtClient : CApp
 
 	//# HTTP base commnunacition use case.
 	private Int32 m_httpLoginCodeCellServer = 0;
-	private Boolean					m_bUseHttpConnection = true;
+	private Boolean					m_bUseHttpConnection = false;
 	private GDsAddress				m_httpGamebase = new GDsAddress();
 	private GDsAddress				m_httpCellServer = new GDsAddress();
 	private GDsVirAddress				m_httpRegion = new GDsVirAddress();	
