@@ -32,6 +32,7 @@ namespace GameServer
         Dictionary<GDsStub, TcpGameServer.CSession> m_StubSessions = new Dictionary<GDsStub, TcpGameServer.CSession>();
         Dictionary<int, CGameMapEntity> m_Maps = new Dictionary<int, CGameMapEntity>();     // client id -> its region map
         Dictionary<int, TcpPlayerEntity> m_Players = new Dictionary<int, TcpPlayerEntity>();
+        List<TcpPlayerEntity> m_vSynced = new List<TcpPlayerEntity>();
         int m_iNextClientID = 1;
 
         public TcpGamebaseServer(TcpGameServer server, int iManagerLinkPort)
@@ -78,6 +79,12 @@ namespace GameServer
         public override void RunOnce(int iSkip, float fTimePass)
         {
             m_SyncSystem.Run(iSkip, fTimePass);
+            // after the sync system has sent the entities' first states
+            foreach (TcpPlayerEntity player in m_vSynced)
+            {
+                _SendPlayerData(player.m_Session, player.m_Stub);
+            }
+            m_vSynced.Clear();
         }
 
         public override void OnConnected(GDsMsg pMsg, GDsStub pStub)
@@ -269,8 +276,13 @@ namespace GameServer
             pStub.SendMsg(create);
         }
 
+        internal void OnPlayerSynced(TcpPlayerEntity player)
+        {
+            m_vSynced.Add(player);
+        }
+
         // the client's player entity has connected: the player's data follows (its card group)
-        internal void OnPlayerSynced(TcpGameServer.CSession session, GDsStub pStub)
+        void _SendPlayerData(TcpGameServer.CSession session, GDsStub pStub)
         {
             TcpGameServer.CPlayer player = session.m_Account.m_Player;
             Game.Player.GetCardGroupResultMsg group = new Game.Player.GetCardGroupResultMsg();

@@ -72,8 +72,18 @@ namespace GameServer
         {
             foreach (GDsStdConnection connection in new GDsStdConnection[] { m_MasterLogin, m_SlaveLogin, m_ServerManager, m_GamebaseLink })
             {
-                connection.GetAcceptor(false).DisconnectAllStubs(false);
-                connection.GetAcceptor(false).Enable(false);
+                GDsStubManager pAcceptor = connection.GetAcceptor(false);
+                pAcceptor.DisconnectAllStubs(false);
+                pAcceptor.Enable(false);
+                // GLib keeps the listening socket until the manager is collected: close it so that the port is free
+                System.Reflection.FieldInfo listener = typeof(GDsAcceptorStdStubManager).GetField("m_pListenerLink", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                GDsTransportLayerLink pLink = (GDsTransportLayerLink)listener.GetValue(pAcceptor);
+                if (pLink != null)
+                {
+                    pLink.Disconnect();
+                    GDsTransportLayer.Instance.RecycleLink(pLink);
+                    listener.SetValue(pAcceptor, null);
+                }
             }
         }
 

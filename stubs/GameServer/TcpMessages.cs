@@ -37,9 +37,12 @@ namespace GameServer
         internal TcpGameServer.CSession m_Session;
         internal GDsStub m_Stub;
 
-        public override void OnConnected()
+        // the client's entity connects: it gets the entity's first full state, then the player's data
+        protected override bool _FirstTimeSerialTo(GUtMemoryStream pStream)
         {
-            m_Server.OnPlayerSynced(m_Session, m_Stub);
+            base._FirstTimeSerialTo(pStream);
+            m_Server.OnPlayerSynced(this);
+            return true;
         }
     }
 

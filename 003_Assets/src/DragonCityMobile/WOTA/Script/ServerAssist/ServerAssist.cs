@@ -127,6 +127,8 @@ public class ServerAssist : System.IDisposable
                 LoadTableFinish();
 
             m_StaticDataOK = true;
+            m_App = CCtClientApp.Inst();
+            ConnectToServer();
         }
 	}
 	
