@@ -28,6 +28,8 @@ public class TcpClientTests : IDisposable
     public void Dispose()
     {
         m_Server.Stop();
+        ServerAssist.Instance = null;
+        ServerMsgReciver.Instance = null;
     }
 
     // the client runs in this process beside the stand-in: its frames run inside the stand-in's lock
@@ -108,7 +110,10 @@ public class TcpClientTests : IDisposable
         ServerMsgReciver.Instance.waitingPage = waitingPage;
         ServerMsgReciver.Instance.ActiveTimeOutControler(timeOut, 30f);
         ServerAssist.Instance = ServerAssist.Create();
-        ServerAssist.Instance.Initialize(ServerMsgReciver.Instance, "tester", EAccountKind.Name, 1001);
+        // what Initialize(ServerMsgReciver.Instance, "tester", EAccountKind.Name, 1001) sets for the connection (without
+        // subscribing to the static CAccount events, which would outlive this test)
+        ServerAssist.Instance.SetAccount("tester", EAccountKind.Name);
+        ServerAssist.Instance.SetServerID(1001);
         // what LoadConfig takes from the LoginServer block of Config/Client
         ServerAssist.Instance.SetLoginIP_Port("127.0.0.1", m_Server.Port);
         // LoadStaticData has run and the tables and the asset map have loaded (the table server is not part of this test)

@@ -72,6 +72,7 @@ public class CCtClient : CApp
 
 	//# HTTP base commnunacition use case.
 	private Int32 m_httpLoginCodeCellServer = 0;
+	// TCP links: in the HTTP mode HttpSendMsgToGamebase/Region send nothing and no region is ever reached
 	private Boolean					m_bUseHttpConnection = false;
 	private GDsAddress				m_httpGamebase = new GDsAddress();
 	private GDsAddress				m_httpCellServer = new GDsAddress();

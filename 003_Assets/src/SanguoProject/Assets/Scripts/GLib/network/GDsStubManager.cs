@@ -77,7 +77,7 @@ namespace GLib.Network
 
         ~GDsStubManager()
         {
-            Dispose();
+            // no Dispose() here: on the finalizer thread its disconnect events run into apps and managers already collected
         }
 
         public void Dispose()
