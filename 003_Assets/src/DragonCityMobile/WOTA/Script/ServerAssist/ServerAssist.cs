@@ -129,6 +129,8 @@ public class ServerAssist : System.IDisposable
                 LoadTableFinish();
 
             m_StaticDataOK = true;
+            m_App = CCtClientApp.Inst();
+            ConnectToServer();
         }
 	}
 	
