@@ -24,22 +24,28 @@ public class StartTests : IDisposable
 
     public void Dispose()
     {
-        Host.Reset();
+        EndRun();
         m_Server.Stop();
         File.Delete(PlayerPrefs.FilePath);
     }
 
-    // A new run of the program (a new process in the player): the last run's objects and the game's statics go.
-    void NewRun()
+    // The program ends (its process would): its objects and the game's statics go.
+    static void EndRun()
     {
         Host.Reset();
         typeof(CAccount).GetField("m_eState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, CAccount.eState.none);
+        typeof(CAccount).GetField("eventHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Daemon.isQuitting = false;
         ServerAssist.Instance = null;
         StaticData.Instance.ClearAllData();
         StaticData.Instance.Initialized = false;
         StaticData.Instance.GamePreloadAssetLoaded = false;
-        typeof(CAccount).GetField("eventHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    // A new run of the program, pointed at the stand-in.
+    void NewRun()
+    {
+        EndRun();
         string config = File.ReadAllText(Path.Combine(Host.ResourcesFolder, "Config", "Client.txt"));
         Host.RegisterText("Config/Client", config.Replace("http://127.0.0.1:46110/", m_Server.BaseUrl));
     }
