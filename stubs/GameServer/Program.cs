@@ -10,11 +10,14 @@ namespace GameServer
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 46110;
             WebServer web = WebServer.Start(port);
-            Console.WriteLine("Game server stand-in on " + web.BaseUrl + " (Enter to stop)");
+            // the TCP servers at the LoginServer port of Resources/Config/Client
+            TcpGameServer tcp = TcpGameServer.Start(31110);
+            Console.WriteLine("Game server stand-in on " + web.BaseUrl + " and TCP 127.0.0.1:" + tcp.Port + " (Enter to stop)");
             if (Console.IsInputRedirected)
                 Thread.Sleep(Timeout.Infinite);
             else
                 Console.ReadLine();
+            tcp.Stop();
             web.Stop();
         }
     }

@@ -11,17 +11,14 @@ using Xunit;
 public class TcpClientTests : IDisposable
 {
     TcpGameServer m_Server;
-    // the clients of finished tests stay referenced: a game stage collected while still registered
-    // crashes the finalizer thread (CCtGameStage's finalizer reaches the entity system's cleared maps)
-    static List<CCtClientApp> s_vOldClients = new List<CCtClientApp>();
 
     public TcpClientTests()
     {
         Host.Reset();
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "tcpclient-" + Guid.NewGuid().ToString("N") + ".prefs");
-        // each test starts before the program has made its client
-        s_vOldClients.Add(CCtClientApp.Inst());
-        typeof(CCtClientApp).GetField("sm_Inst", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        // each test starts before the program has made its client or loaded its tables
+        ProgramStart.NoClientApp();
+        ProgramStart.NoTables();
         m_Server = TcpGameServer.Start(0);
     }
 
@@ -30,6 +27,8 @@ public class TcpClientTests : IDisposable
         m_Server.Stop();
         ServerAssist.Instance = null;
         ServerMsgReciver.Instance = null;
+        // the tables-loaded state a test set stays with it
+        ProgramStart.NoTables();
     }
 
     // the client runs in this process beside the stand-in: its frames run inside the stand-in's lock

@@ -22,7 +22,12 @@ namespace Game.Tests
             PlayerPrefs.SetString("FastLoginAccount", "device");
             m_Server = WebServer.Start(0);
             string config = File.ReadAllText(Path.Combine(Host.ResourcesFolder, "Config/Client.txt"));
-            Host.RegisterText("Config/Client", config.Replace("127.0.0.1:46110", "127.0.0.1:" + m_Server.Port));
+            // the TCP client that starts once the tables have loaded logs in at the LoginServer port: a free one, where no other run's servers listen
+            System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            int noLoginServer = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            Host.RegisterText("Config/Client", config.Replace("127.0.0.1:46110", "127.0.0.1:" + m_Server.Port).Replace("Port = 31110;", "Port = " + noLoginServer + ";"));
             // the prefabs the localized table names come from, as the host registers them
             Host.CreatePrefab("Localization/Localize").AddComponent<Localize>();
             Host.CreatePrefab("Localization/English/English").AddComponent<LocalizeResource>().textures = new Texture[0];
@@ -32,6 +37,8 @@ namespace Game.Tests
             ServerTimeOutControler controler = m_Main.AddComponent<ServerTimeOutControler>();
             ServerMsgReciver.Instance = m_Main.AddComponent<ServerMsgReciver>();
             ServerMsgReciver.Instance.ActiveTimeOutControler(controler, 15f);
+            // the TCP client that ServerAssist starts once the tables have loaded is made anew, as at the program's start
+            ProgramStart.NoClientApp();
             ServerAssist.Instance = ServerAssist.Create();
             ServerAssist.Instance.Initialize(ServerMsgReciver.Instance, "tester", EAccountKind.Name, 1001);
             UIPlayerManager.Instance = m_Main.AddComponent<UIPlayerManager>();
