@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Example;
@@ -37,8 +39,8 @@ public class StartTests : IDisposable
         typeof(CAccount).GetField("eventHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Daemon.isQuitting = false;
         ServerAssist.Instance = null;
-        StaticData.Instance.ClearAllData();
-        StaticData.Instance.Initialized = false;
+        ProgramStart.NoClientApp();
+        ProgramStart.NoTables();
         StaticData.Instance.GamePreloadAssetLoaded = false;
     }
 
@@ -46,8 +48,13 @@ public class StartTests : IDisposable
     void NewRun()
     {
         EndRun();
+        // the TCP client that starts once the tables have loaded logs in at the LoginServer port: a free one, where no server listens
+        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+        closed.Start();
+        int noLoginServer = ((IPEndPoint)closed.LocalEndpoint).Port;
+        closed.Stop();
         string config = File.ReadAllText(Path.Combine(Host.ResourcesFolder, "Config", "Client.txt"));
-        Host.RegisterText("Config/Client", config.Replace("http://127.0.0.1:46110/", m_Server.BaseUrl));
+        Host.RegisterText("Config/Client", config.Replace("http://127.0.0.1:46110/", m_Server.BaseUrl).Replace("Port = 31110;", "Port = " + noLoginServer + ";"));
     }
 
     // The player opens the game and waits for the start page.
