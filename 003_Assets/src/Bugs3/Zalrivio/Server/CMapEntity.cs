@@ -8,7 +8,7 @@ namespace Zalrivio.Server
 
         ~CMapEntity()
         {
-            // not UnRegisterEntityID(): on the finalizer thread it would disconnect through systems already finalized
+            UnRegisterEntityID();
         }
 
         public void RegisterEntityID(int iEntityID)

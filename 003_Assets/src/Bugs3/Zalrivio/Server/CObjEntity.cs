@@ -10,7 +10,7 @@ namespace Zalrivio.Server
 
         ~CObjEntity()
         {
-            // not UnRegisterEntityID(): on the finalizer thread it would disconnect through systems already finalized
+            UnRegisterEntityID();
         }
 
         ///<summary>

@@ -13,7 +13,7 @@ namespace GLib.Network
 
         ~GScSyncMap()
         {
-            // not UnRegisterSyncTypeID(): on the finalizer thread it would disconnect through systems already finalized
+            this.UnRegisterSyncTypeID();
         }
 
         public override int ClassType()

@@ -36,7 +36,7 @@ namespace GLib.Network
 
         ~GScSyncObj()
         {
-            // not UnRegisterSyncTypeID(): on the finalizer thread it would disconnect through systems already finalized
+            this.UnRegisterSyncTypeID();
         }
 
         public override int ClassType()
