@@ -556,8 +556,12 @@ namespace GameServer
                     }
                     break;
                 case "contact/contactlist":
+                    // nobody has friends or inviters in this plain stand-in yet: both lists come empty
+                    o["TypeCount"] = 2;
+                    o["PackData"] = new JsonArray(new JsonObject { ["TypeID"] = 1, ["List"] = new JsonArray() }, new JsonObject { ["TypeID"] = 2, ["List"] = new JsonArray() });
+                    break;
                 case "contact/helperlist":
-                    // nobody has friends or helpers in this plain stand-in yet
+                    // nobody has helpers in this plain stand-in yet
                     o["TypeCount"] = 0; o["PackData"] = new JsonArray();
                     break;
                 case "contact/search":

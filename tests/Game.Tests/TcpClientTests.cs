@@ -98,7 +98,7 @@ public class TcpClientTests : IDisposable
     }
 
     [Fact]
-    public void ProgramStartsTheClientWhenTablesAreLoadedAndANewCharacterEntersTheGameStage()
+    public void ConnectToServerLogsInAndANewCharacterEntersTheGameStage()
     {
         // the first scene's server objects, as UISceneManager adds them
         GameObject main = new GameObject("Main");
@@ -115,10 +115,7 @@ public class TcpClientTests : IDisposable
         ServerAssist.Instance.SetServerID(1001);
         // what LoadConfig takes from the LoginServer block of Config/Client
         ServerAssist.Instance.SetLoginIP_Port("127.0.0.1", m_Server.Port);
-        // LoadStaticData has run and the tables and the asset map have loaded (the table server is not part of this test)
-        typeof(ServerAssist).GetField("m_StaticDataOK", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ServerAssist.Instance, false);
-        typeof(StaticData).GetField("m_LoadingTasks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(StaticData.Instance, new List<GLib.GUtFileLoader>());
-        AssetModel.Instance.Initialized = true;
+        ServerAssist.Instance.ConnectToServer();
 
         // the client logs in as the account, picks the server it was given and, having no character yet, is asked for one
         Assert.True(_PlayUntil(delegate { return _Received("playerlist"); }));

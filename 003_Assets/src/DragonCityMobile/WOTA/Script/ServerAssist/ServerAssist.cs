@@ -129,8 +129,6 @@ public class ServerAssist : System.IDisposable
                 LoadTableFinish();
 
             m_StaticDataOK = true;
-            m_App = CCtClientApp.Inst();
-            ConnectToServer();
         }
 	}
 	
