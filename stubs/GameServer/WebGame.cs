@@ -13,7 +13,7 @@ namespace GameServer
 {
     public class WebGame
     {
-        public const string ClientVersion = "1.00";
+        public static string ClientVersion = "1.00";
 
         // errorcode values the client reads (ErrorCode; 4 on player/getplayer = no player yet)
         public const int OK = 0, ReLogin = 1, GetPlayerData = 3, NoPlayer = 4;

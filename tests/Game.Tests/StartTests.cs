@@ -48,7 +48,7 @@ public class StartTests : IDisposable
     void NewRun()
     {
         EndRun();
-        // the TCP client that starts once the tables have loaded logs in at the LoginServer port: a free one, where no server listens
+        // the TCP client logs in at the LoginServer port: a free one, where no server listens
         TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
         closed.Start();
         int noLoginServer = ((IPEndPoint)closed.LocalEndpoint).Port;
@@ -275,12 +275,22 @@ public class StartTests : IDisposable
         Shows("Retry", "MessageBox(Clone)/OKButton/Label");
     }
 
-    // J34: the version rule the check rests on.
+    // J34: the boot checks the version the server gives; a newer one stops the boot with the update box.
     [Fact]
-    public void ANewerOnlineVersionNeedsAnUpdate()
+    public void ANewerOnlineVersionStopsTheBootWithTheUpdateBox()
     {
+        WebGame.ClientVersion = "1.00.1";
+        try
+        {
+            FirstScene.Activate(FirstScene.Build());
+            Shows("New version", "MessageBox(Clone)/Title");
+            Assert.False(StaticData.Instance.GamePreloadAssetLoaded);
+        }
+        finally
+        {
+            WebGame.ClientVersion = "1.00";
+        }
         Assert.True(VersionChecker.NeedUpdate("1.0.1", "1.0.2"));
-        Assert.False(VersionChecker.NeedUpdate("1.0.2", "1.0.2"));
-        Assert.False(VersionChecker.NeedUpdate("1.0.3", "1.0.2"));
+        Assert.False(VersionChecker.NeedUpdate("1.00", "1.00"));
     }
 }

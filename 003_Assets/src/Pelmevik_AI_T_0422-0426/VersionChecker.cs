@@ -131,6 +131,8 @@ public class VersionChecker : MonoBehaviour
 		}
 
 		++i;
+		if( i >= tokens1.Length )
+			return false;
 
 		int.TryParse( tokens1[i], out iToken1 );
 		int.TryParse( tokens2[i], out iToken2 );
