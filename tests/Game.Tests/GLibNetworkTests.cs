@@ -74,6 +74,27 @@ public class GLibNetworkTests
         return false;
     }
 
+    // an acceptor app and a connector app on a free loopback port, pumped until both std stubs run
+    static void _Connect(CTestApp acceptorApp, CTestApp connectorApp, out GDsStubManager pAccepted, out GDsStubManager pConnected)
+    {
+        int iPort = _FreePort();
+        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
+        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
+        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        acceptorApp.Initialize();
+        acceptor.Go(false, false, false, false);
+        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
+        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
+        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
+        connectorApp.Initialize();
+        connector.Go(false, false, false, false);
+        GDsStubManager pAcceptedStubs = acceptor.GetAcceptor(false);
+        GDsStubManager pConnectedStubs = connector.GetConnector(false);
+        Assert.True(_Pump(delegate { return pAcceptedStubs.GetRunningStubMapSize() == 1 && pConnectedStubs.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+        pAccepted = pAcceptedStubs;
+        pConnected = pConnectedStubs;
+    }
+
     // the apps and entities live for the whole run, as the game's do: once collected, their finalizers would run their disconnect logic on the finalizer thread
     static readonly List<object> s_vAlive = new List<object>();
 
@@ -113,22 +134,10 @@ public class GLibNetworkTests
     [Fact]
     public void DisconnectIsSeenByBothSides()
     {
-        int iPort = _FreePort();
         CTestApp acceptorApp = new CTestApp();
-        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
-        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
-        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
-        acceptorApp.Initialize();
-        acceptor.Go(false, false, false, false);
         CTestApp connectorApp = new CTestApp();
-        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
-        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
-        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
-        connectorApp.Initialize();
-        connector.Go(false, false, false, false);
-        GDsStubManager pAccepted = acceptor.GetAcceptor(false);
-        GDsStubManager pConnected = connector.GetConnector(false);
-        Assert.True(_Pump(delegate { return pAccepted.GetRunningStubMapSize() == 1 && pConnected.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+        GDsStubManager pAccepted, pConnected;
+        _Connect(acceptorApp, connectorApp, out pAccepted, out pConnected);
 
         pConnected.FirstStub().Disconnect(GDsBase.DISCR_DISCONNECT_MANUALLY, 0, true);
         Assert.True(_Pump(delegate { return acceptorApp.m_iDisconnected == 1 && connectorApp.m_iDisconnected == 1; }, acceptorApp, connectorApp));
@@ -174,22 +183,10 @@ public class GLibNetworkTests
     [Fact]
     public void BigMessageGoesAsBlockAndArrivesWhole()
     {
-        int iPort = _FreePort();
         CTestApp acceptorApp = new CTestApp();
-        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
-        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
-        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
-        acceptorApp.Initialize();
-        acceptor.Go(false, false, false, false);
         CTestApp connectorApp = new CTestApp();
-        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
-        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
-        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
-        connectorApp.Initialize();
-        connector.Go(false, false, false, false);
-        GDsStubManager pAccepted = acceptor.GetAcceptor(false);
-        GDsStubManager pConnected = connector.GetConnector(false);
-        Assert.True(_Pump(delegate { return pAccepted.GetRunningStubMapSize() == 1 && pConnected.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+        GDsStubManager pAccepted, pConnected;
+        _Connect(acceptorApp, connectorApp, out pAccepted, out pConnected);
 
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
         Random r = new Random(7);
@@ -247,22 +244,10 @@ public class GLibNetworkTests
     [Fact]
     public void SyncObjectAndMapConnectThenFollowChanges()
     {
-        int iPort = _FreePort();
         CSyncApp ownerApp = new CSyncApp();
-        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
-        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, ownerApp);
-        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
-        ownerApp.Initialize();
-        acceptor.Go(false, false, false, false);
         CSyncApp proxyApp = new CSyncApp();
-        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
-        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, proxyApp);
-        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
-        proxyApp.Initialize();
-        connector.Go(false, false, false, false);
-        GDsStubManager pAccepted = acceptor.GetAcceptor(false);
-        GDsStubManager pConnected = connector.GetConnector(false);
-        Assert.True(_Pump(delegate { return pAccepted.GetRunningStubMapSize() == 1 && pConnected.GetRunningStubMapSize() == 1; }, ownerApp, proxyApp));
+        GDsStubManager pAccepted, pConnected;
+        _Connect(ownerApp, proxyApp, out pAccepted, out pConnected);
 
         CTestObjEntity owner = new CTestObjEntity();
         owner.SetSyncSystem(ownerApp.m_SyncSystem);
@@ -332,22 +317,10 @@ public class GLibNetworkTests
     [Fact]
     public void RouterAnswersRouteQuery()
     {
-        int iPort = _FreePort();
         CRouterApp acceptorApp = new CRouterApp();
-        GDsStdConnection acceptor = new GDsStdConnection(s_TestConnection);
-        acceptor.Initialize(GDsConnection.GDS_CON_ACCEPTOR, acceptorApp);
-        acceptor.InsertAcceptInfo(new GDsAddress("127.0.0.1", (uint)iPort));
-        acceptorApp.Initialize();
-        acceptor.Go(false, false, false, false);
         CRouterApp connectorApp = new CRouterApp();
-        GDsStdConnection connector = new GDsStdConnection(s_TestConnection);
-        connector.Initialize(GDsConnection.GDS_CON_CONNECTOR, connectorApp);
-        connector.InsertConnectInfo(new GDsAddress("127.0.0.1", (uint)iPort));
-        connectorApp.Initialize();
-        connector.Go(false, false, false, false);
-        GDsStubManager pAccepted = acceptor.GetAcceptor(false);
-        GDsStubManager pConnected = connector.GetConnector(false);
-        Assert.True(_Pump(delegate { return pAccepted.GetRunningStubMapSize() == 1 && pConnected.GetRunningStubMapSize() == 1; }, acceptorApp, connectorApp));
+        GDsStubManager pAccepted, pConnected;
+        _Connect(acceptorApp, connectorApp, out pAccepted, out pConnected);
 
         // the node the acceptor's router holds for its own stub
         GDsStub pAcceptedStub = pAccepted.FirstStub();
