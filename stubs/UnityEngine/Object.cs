@@ -224,8 +224,7 @@ namespace UnityEngine
         public Component[] GetComponents(Type type)
         {
             List<Component> r = new List<Component>();
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
+            AddOwn(this, type, r);
             return Typed(r, type);
         }
         public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
@@ -249,8 +248,7 @@ namespace UnityEngine
         static void CollectChildren(GameObject go, Type type, bool includeInactive, List<Component> r)
         {
             if (!includeInactive && !go.activeInHierarchy) return;
-            foreach (Component c in go.m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
+            AddOwn(go, type, r);
             foreach (Transform t in go.m_Transform.m_Children) CollectChildren(t.m_GameObject, type, includeInactive, r);
         }
 
@@ -267,13 +265,19 @@ namespace UnityEngine
             for (Transform t = m_Transform; t != null; t = t.m_Parent)
             {
                 if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-                foreach (Component c in t.m_GameObject.m_Components)
-                    if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
+                AddOwn(t.m_GameObject, type, r);
             }
             return Typed(r, type);
         }
         public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return Cast<T>(GetComponentsInParent(typeof(T), includeInactive)); }
+
+        // the live components of go that are of type
+        static void AddOwn(GameObject go, Type type, List<Component> r)
+        {
+            foreach (Component c in go.m_Components)
+                if (!c.m_Destroyed && type.IsInstanceOfType(c)) r.Add(c);
+        }
 
         static Component[] Typed(List<Component> r, Type type) { return (Component[])Host.TypedArray(r, type, typeof(Component)); }
 
