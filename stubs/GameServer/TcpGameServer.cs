@@ -63,10 +63,14 @@ namespace GameServer
             get { lock (NetLock) { return new List<string>(m_vReceived); } }
         }
 
+        // the web game server whose accounts these servers share: its player of an account is the account's character
+        internal WebServer m_Web;
+
         // the master login server at 127.0.0.1:port (0 = a free port); the other servers take free ports
-        public static TcpGameServer Start(int port)
+        public static TcpGameServer Start(int port, WebServer web = null)
         {
             TcpGameServer server = new TcpGameServer();
+            server.m_Web = web;
             server.m_iPort = port != 0 ? port : _FreePort();
             lock (NetLock)
             {

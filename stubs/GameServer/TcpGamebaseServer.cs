@@ -128,6 +128,14 @@ namespace GameServer
                     return;
                 }
                 m_StubSessions[pStub] = session;
+                WebGame.Player web = m_Server.m_Web != null && session.m_Account.m_Player == null ? m_Server.m_Web.FindPlayer(session.m_Account.m_sName) : null;
+                if (web != null)
+                {
+                    // the player the account has on the web game server
+                    session.m_Account.m_Player = new TcpGameServer.CPlayer();
+                    session.m_Account.m_Player.m_sName = web.Name;
+                    session.m_Account.m_Player.m_iCardID = web.Cards.Count > 0 ? web.Cards[0].InfoId : 0;
+                }
                 if (session.m_Account.m_Player != null)
                 {
                     // the account's character goes into the world

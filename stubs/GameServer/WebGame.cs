@@ -237,6 +237,8 @@ namespace GameServer
                 // the signed-in account is the one the OAuth code (token) was given to; a Name/DeviceID login has no code
                 string token = args.Count > 2 ? (string)args[2] : null;
                 Account a = m_Accounts.Values.FirstOrDefault(x => !string.IsNullOrEmpty(token) && x.Code == token) ?? _GetAccount(name);
+                // the name the client logged in with (a new guest's device id) names the account from now on too
+                if (FindAccount(name) == null) m_Accounts.Add(name, a);
                 session = m_NextSession++;
                 m_Sessions[session] = a;
                 r["result"] = true; r["account_id"] = a.Id; r["msg"] = "login ok";

@@ -29,6 +29,16 @@ namespace GameServer
         public List<string> Received { get { lock (m_Lock) return new List<string>(m_Received); } }
         readonly List<string> m_Received = new List<string>();
 
+        // the player of the account the client logged in with (the TCP servers share the accounts)
+        public WebGame.Player FindPlayer(string account)
+        {
+            lock (m_Lock)
+            {
+                WebGame.Account a = m_Game.FindAccount(account);
+                return a != null ? a.Player : null;
+            }
+        }
+
         public static WebServer Start(int port)
         {
             WebServer server = new WebServer();

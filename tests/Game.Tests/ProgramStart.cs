@@ -3,7 +3,7 @@ using System.Reflection;
 using Game;
 
 // The process-wide state the game's objects keep between tests, put back as the program has it at its start.
-// Both the web API tests (whose table loading starts the TCP client, as ServerAssist.Update does) and the TCP
+// Both the web API tests (whose player load starts the TCP client, as ServerAssist does) and the TCP
 // client tests make the client singleton and touch the static tables.
 static class ProgramStart
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Example;
@@ -16,17 +14,20 @@ using Xunit;
 public class StartTests : IDisposable
 {
     readonly WebServer m_Server;
+    readonly TcpGameServer m_TcpServer;
 
     public StartTests()
     {
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N") + ".json");
         m_Server = WebServer.Start(0);
+        m_TcpServer = TcpGameServer.Start(0, m_Server);
         NewRun();
     }
 
     public void Dispose()
     {
         EndRun();
+        m_TcpServer.Stop();
         m_Server.Stop();
         File.Delete(PlayerPrefs.FilePath);
     }
@@ -48,13 +49,8 @@ public class StartTests : IDisposable
     void NewRun()
     {
         EndRun();
-        // the TCP client logs in at the LoginServer port: a free one, where no server listens
-        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
-        closed.Start();
-        int noLoginServer = ((IPEndPoint)closed.LocalEndpoint).Port;
-        closed.Stop();
         string config = File.ReadAllText(Path.Combine(Host.ResourcesFolder, "Config", "Client.txt"));
-        Host.RegisterText("Config/Client", config.Replace("http://127.0.0.1:46110/", m_Server.BaseUrl).Replace("Port = 31110;", "Port = " + noLoginServer + ";"));
+        Host.RegisterText("Config/Client", config.Replace("http://127.0.0.1:46110/", m_Server.BaseUrl).Replace("Port = 31110;", "Port = " + m_TcpServer.Port + ";"));
     }
 
     // The player opens the game and waits for the start page.
@@ -64,9 +60,16 @@ public class StartTests : IDisposable
         Assert.True(Play(delegate { return StaticData.Instance.GamePreloadAssetLoaded; }, 900));
     }
 
+    // the TCP client's frames run inside the in-process TCP stand-in's lock
     static bool Play(Func<bool> done, int maxFrames)
     {
-        return Host.PlayUntil(delegate { Thread.Sleep(1); return done(); }, maxFrames);
+        for (int i = 0; i < maxFrames; i++)
+        {
+            Thread.Sleep(1);
+            if (done()) return true;
+            lock (TcpGameServer.NetLock) Host.PlayFrame();
+        }
+        return done();
     }
 
     static GameObject WaitFor(string path)
@@ -156,8 +159,8 @@ public class StartTests : IDisposable
         Assert.NotNull(StaticData.Instance.FindCardInfo(331));
     }
 
-    // J35, J37, J32, J38: a new guest creates a character and reaches the main screen; the next run logs
-    // that guest in again and goes to the main screen directly.
+    // J35, J37, J32, J38, J17-J19: a new guest creates a character and reaches the main screen, and the TCP client
+    // takes that character into its game stage; the next run logs that guest in again and goes to the main screen directly.
     [Fact]
     public void ANewGuestCreatesACharacterAndComesBackToTheMainScreen()
     {
@@ -168,6 +171,8 @@ public class StartTests : IDisposable
         Shows("Tom", "PlayerStatus/Name");
         Shows("1000", "PlayerStatus/SilverCoin");
         Assert.Contains("player/createplayer", m_Server.Received);
+        Assert.True(Play(delegate { CCtGameStage game = CCtClientApp.Inst().GetGameStage(); return game != null && game.GetPlayerSystem().Self != null; }, 6000));
+        Assert.Contains("enterworld Tom", m_TcpServer.Received);
 
         NewRun();
         StartGame();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Game;
 using GameServer;
@@ -110,12 +111,14 @@ public class TcpClientTests : IDisposable
         ServerMsgReciver.Instance.ActiveTimeOutControler(timeOut, 30f);
         ServerAssist.Instance = ServerAssist.Create();
         // what Initialize(ServerMsgReciver.Instance, "tester", EAccountKind.Name, 1001) sets for the connection (without
-        // subscribing to the static CAccount events, which would outlive this test)
-        ServerAssist.Instance.SetAccount("tester", EAccountKind.Name);
+        // subscribing to the static CAccount events, which would outlive this test); the account the player logged in with
         ServerAssist.Instance.SetServerID(1001);
+        FieldInfo account = typeof(CAccount).GetField("m_sAccount", BindingFlags.NonPublic | BindingFlags.Static);
+        account.SetValue(null, "tester");
         // what LoadConfig takes from the LoginServer block of Config/Client
         ServerAssist.Instance.SetLoginIP_Port("127.0.0.1", m_Server.Port);
         ServerAssist.Instance.ConnectToServer();
+        account.SetValue(null, string.Empty);
 
         // the client logs in as the account, picks the server it was given and, having no character yet, is asked for one
         Assert.True(_PlayUntil(delegate { return _Received("playerlist"); }));

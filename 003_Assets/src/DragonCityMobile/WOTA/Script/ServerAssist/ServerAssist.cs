@@ -118,6 +118,8 @@ public class ServerAssist : System.IDisposable
         if (m_App != null)
         {
             m_App.AllTimerRunOnce(false);
+            if (m_App.GetGameStage() != null)
+                ServerMsgReciver.Instance.TimeOutControler.EndTimeOutControler("GameEnter");
         }
         CWebRequestManager.Instance.Update();
 
@@ -290,6 +292,7 @@ public class ServerAssist : System.IDisposable
             if (nvalue == 0)
             {
                 m_GameAdaptor.SelfData.IsSelf = true;
+                ConnectToServer();
                 m_GameAdaptor.OnPlayerEnter();
                 m_GameAdaptor.SelfData.SerializeFromJson(rslt.jsonObject);
 
@@ -435,7 +438,7 @@ public class ServerAssist : System.IDisposable
         TextValueController controller = ServerMsgReciver.Instance.waitingPage.GetComponent<TextValueController>();
         controller.SetValue("Load Table Finish!");
         controller.SetValue("Start Connect to Server!");
-        SetAccount(m_Account, m_AccountKind);
+        SetAccount(CAccount.account, m_AccountKind);
         SetPassword(string.Empty);
         SetServerID(m_ServerID);
         StartConnect();
