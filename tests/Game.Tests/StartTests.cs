@@ -39,6 +39,8 @@ public class StartTests : IDisposable
         typeof(CAccount).GetField("m_eState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, CAccount.eState.none);
         typeof(CAccount).GetField("eventHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Daemon.isQuitting = false;
+        // the requests a logout aborted stay recorded for resending
+        ((System.Collections.IDictionary)typeof(CWebService).GetField("SendMsgRecords", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         ServerAssist.Instance = null;
         ProgramStart.NoClientApp();
         ProgramStart.NoTables();
@@ -173,6 +175,10 @@ public class StartTests : IDisposable
         Assert.Contains("player/createplayer", m_Server.Received);
         Assert.True(Play(delegate { CCtGameStage game = CCtClientApp.Inst().GetGameStage(); return game != null && game.GetPlayerSystem().Self != null; }, 6000));
         Assert.Contains("enterworld Tom", m_TcpServer.Received);
+        // logging out (as the time-out box's way back to the login does) takes the character out of the world too
+        string account = CAccount.account;
+        CAccount.Logout();
+        Assert.True(Play(delegate { return m_TcpServer.Received.Contains("logout " + account); }, 3000));
 
         NewRun();
         StartGame();

@@ -353,7 +353,8 @@ public class CWebRequest : IDisposable
 	{
 		if ( m_request != null ) {
 			relaseAsyncResult();
-			m_request.Abort();
+			// .NET's Abort throws while the request stream is still being opened, after it has aborted it
+			try { m_request.Abort(); } catch ( NullReferenceException ) { }
 			m_asyncResult = null;
 			m_request = null;
 		}

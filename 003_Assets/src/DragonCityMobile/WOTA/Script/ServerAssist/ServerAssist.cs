@@ -92,6 +92,7 @@ public class ServerAssist : System.IDisposable
 	public void Dispose()
 	{
         CAccount.Logout();
+        m_App.DisconnectAll();
 	}
 
 	void Awake()
@@ -439,7 +440,7 @@ public class ServerAssist : System.IDisposable
         controller.SetValue("Load Table Finish!");
         controller.SetValue("Start Connect to Server!");
         SetAccount(CAccount.account, m_AccountKind);
-        SetPassword(string.Empty);
+        SetPassword(m_Password);
         SetServerID(m_ServerID);
         StartConnect();
     }
