@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Example
 {
-    public static class FirstScene
+    public static partial class FirstScene
     {
         // The prefabs the start loads by path and the first scene's objects, not yet active; Activate() is the scene load.
         public static UISceneManager Build()
