@@ -25,6 +25,7 @@ namespace UnityEngine
         static List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
         static readonly List<LevelRequest> s_Levels = new List<LevelRequest>();
         static readonly Dictionary<string, int> s_LevelIndex = new Dictionary<string, int>();
+        static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 
         sealed class LevelRequest
         {
@@ -83,6 +84,7 @@ namespace UnityEngine
             s_Destroys.Clear();
             s_Levels.Clear();
             s_LevelIndex.Clear();
+            s_Scenes.Clear();
             s_Prefabs.Clear();
             s_Texts.Clear();
             Animation.ResetAll();
@@ -113,6 +115,12 @@ namespace UnityEngine
         public static void ApplicationPause(bool paused)
         {
             SendToAll("OnApplicationPause", paused);
+        }
+
+        // What the scene of that name holds: Application.LoadLevel* builds it, as it takes prefabs.
+        public static void RegisterScene(string name, Action build)
+        {
+            s_Scenes[name] = build;
         }
 
         public static void RegisterText(string resourcePath, string text)
@@ -507,6 +515,11 @@ namespace UnityEngine
                         if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
                     Application.SetLevel(r.m_Name, r.m_Index);
                     Time.LevelLoaded();
+                }
+                Action build;
+                if (s_Scenes.TryGetValue(r.m_Name, out build)) build();
+                if (!r.m_Additive)
+                {
                     foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                         if (!mb.m_Destroyed && mb.m_EnabledNow) CallMessage(mb, "OnLevelWasLoaded", r.m_Index);
                 }
