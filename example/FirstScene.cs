@@ -62,8 +62,7 @@ namespace Example
             login.isAccountLoginPagePref = AccountLoginPrefab();
             login.uiMsgBox = msgBox;
             login.announcementRef = AnnouncementPrefab();
-            login.dailyBonusRef = Prefab("DailyBonus");
-            login.dailyBonusRef.AddComponent<CDailyBonus>();
+            login.dailyBonusRef = DailyBonusPrefab();
             startPages.DefaultPage = enterPage;
             startPages.CreatPage = Child(startScreen, "CreatPage");
             Pages(startPages);
@@ -86,6 +85,7 @@ namespace Example
                 sub.mainMenuLabels.Add(Label(menu, "MenuLabel" + (i + 1)));
             }
             sub.background = Child(sub.gameObject, "Background");
+            MainMenuPages(sub, msgBox);
             mainPages.PlayerStatus = status;
             mainPages.MainMenu = menu;
             mainPages.SubWindow = sub;

@@ -76,12 +76,16 @@ namespace GameServer
             public int MailIndex;
             public int Purchases;
             public List<MailRec> Mails = new List<MailRec>();
+            public long GiftDay = -1;
+            public int GiftCount;
         }
 
         // the game's own tables (the files the client downloads): stamina per player level, stamina cost per level, settings
         readonly List<int[]> m_PlayerLevels = new List<int[]>();
         readonly Dictionary<int, int> m_LevelCosts = new Dictionary<int, int>();
         readonly Dictionary<string, int> m_Settings = new Dictionary<string, int>();
+        // the daily log-in gifts, a row a day: [day, AttachmentKind, id, amount]
+        readonly List<int[]> m_OnlineGifts = new List<int[]>();
         readonly Random m_Random = new Random();
 
         public WebGame(string tableRoot)
@@ -91,6 +95,8 @@ namespace GameServer
                 m_PlayerLevels.Add(row.Take(7).Select(c => (int)double.Parse(c, CultureInfo.InvariantCulture)).ToArray());
             foreach (string[] row in ReadTable(Path.Combine(dir, "LevelSetting.tab")))
                 m_LevelCosts[int.Parse(row[0])] = int.Parse(row[5]);
+            foreach (string[] row in ReadTable(Path.Combine(dir, "OnlineGift.tab")))
+                m_OnlineGifts.Add(row.Select(int.Parse).ToArray());
             string misc = Path.Combine(tableRoot, "MiscTable.tab");
             if (File.Exists(misc))
             {
@@ -402,10 +408,15 @@ namespace GameServer
                     break;
                 case "player/onlinegift":
                     {
-                        // the daily gift comes as a mail carrying silver coins
-                        MailRec gift = new MailRec { Index = ++pl.MailIndex, Title = "Online gift", SendTime = Now, Type = 3, Amount = 100 };
+                        // once a day the day's gift of the table comes as a mail; mailindex 0 = already taken today
+                        long today = Now / 86400;
+                        if (pl.GiftDay == today || m_OnlineGifts.Count == 0) { o["mailindex"] = 0; o["step"] = 0; break; }
+                        int step = pl.GiftCount++ % m_OnlineGifts.Count;
+                        int[] g = m_OnlineGifts[step];
+                        pl.GiftDay = today;
+                        MailRec gift = new MailRec { Index = ++pl.MailIndex, Title = "Online gift", SendTime = Now, Type = g[1], Id = g[2], Amount = g[3] };
                         pl.Mails.Add(gift);
-                        o["mailindex"] = gift.Index; o["step"] = pl.Mails.Count;
+                        o["mailindex"] = gift.Index; o["step"] = step;
                     }
                     break;
                 case "mail/inbox":

@@ -290,7 +290,7 @@ public class CDailyBonus : MonoBehaviour
         Collider collider = ConfirmButton.GetComponent<Collider>();
         if (collider != null)
         {
-            collider.enabled = false;
+            collider.enabled = true;
         }
 
         if (OnAnimationFinish != null)

@@ -1,0 +1,189 @@
+// The start, main menu and home (area 7): the main menu's tabs, the cat-house page (Page7), the other menu's page
+// (Page6) with the setting, promo-code and invitation-code pages it opens, and the daily-bonus prefab. Blank
+// GameObjects carrying the project's components, joined through the inspector fields the code reads.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class FirstScene
+    {
+        static void MainMenuPages(SubWindowManager sub, GameObject msgBox)
+        {
+            // each tab label is the button of its page (SubWindowManager.ShowPage1..7)
+            for (int i = 0; i < sub.mainMenuLabels.Count; i++)
+                Button(sub.mainMenuLabels[i], sub.gameObject, "ShowPage" + (i + 1));
+            // the other menu's tab counts the unread mails
+            UIStaterUnit badge = sub.mainMenuLabels[5].AddComponent<UIStaterUnit>();
+            badge.CheckMail = true;
+            badge.StateLabel = Label(sub.mainMenuLabels[5], "Badge").GetComponent<UILabel>();
+            badge.Background = Child(sub.mainMenuLabels[5], "BadgeBack").AddComponent<UISprite>();
+
+            CatHousePage house = sub.Pages[6].AddComponent<CatHousePage>();
+            PageBase(sub.Pages[6], out house.stringManager, out house.uiAnimControler);
+            house.photoShowObject = Child(sub.Pages[6], "PhotoShow");
+            ShowPhotoManager photo = house.photoShowObject.AddComponent<ShowPhotoManager>();
+            photo.photoSprite = Child(house.photoShowObject, "Photo");
+            photo.photoSprite.AddComponent<UISprite>();
+            photo.button = Button(Child(house.photoShowObject, "Button"), house.photoShowObject, "OnButtonClick");
+            house.uiMsgBoxRef = msgBox;
+            sub.catHouseManager = sub.Pages[6];
+
+            OtherListManager other = sub.Pages[5].AddComponent<OtherListManager>();
+            UIPageManager otherPages = sub.Pages[5].AddComponent<UIPageManager>();
+            Pages(otherPages);
+            other.listMenu = Child(sub.Pages[5], "ListMenu");
+            otherPages.DefaultPage = other.listMenu;
+            OtherMenuController menu = other.listMenu.AddComponent<OtherMenuController>();
+            menu.manager = sub.Pages[5];
+            menu.otherMenuRef = OtherMenuPrefab();
+            other.settingPageRef = SettingPagePrefab();
+            other.numberPageRef = NumberPagePrefab();
+            other.invitationCodeRef = InvitationCodePrefab();
+            sub.otherListManager = sub.Pages[5];
+        }
+
+        // the string loaders and the enter/leave animation every page of the menu has
+        static void PageBase(GameObject go, out ObjectStringManager strings, out UIAnimationControler anim)
+        {
+            strings = go.AddComponent<ObjectStringManager>();
+            strings.stringLoaders = new StringLoader[0];
+            anim = go.AddComponent<UIAnimationControler>();
+        }
+
+        static GameObject OtherMenuPrefab()
+        {
+            GameObject go = Prefab("OtherMenu");
+            OtherMenu menu = go.AddComponent<OtherMenu>();
+            PageBase(go, out menu.stringManager, out menu.uiAnimControler);
+            menu.uiGrid = Child(go, "Grid");
+            menu.uiGrid.AddComponent<UIGrid>();
+            string[] buttons = { "Illustration", "Friend", "Mail", "GRConnect", "HelperList", "Setting", "EnterNumber", "InvitationCode", "OpenISURL", "OpenLikeURL" };
+            foreach (string name in buttons)
+                Button(Child(menu.uiGrid, name), go, "On" + name + "Click");
+            menu.grBtn = menu.uiGrid.transform.Find("GRConnect").gameObject;
+            menu.InvitationBarRef = menu.uiGrid.transform.Find("InvitationCode").gameObject;
+            menu.Bindbtn = Button(Child(menu.uiGrid, "BindAccount"), go, "OnBindAccountClick");
+            return go;
+        }
+
+        // a page the other menu opens: its title (and shadow), the board that scales in and a back button
+        static GameObject MenuPage(string name, out GameObject title, out GameObject titleShadow, out GameObject board)
+        {
+            GameObject go = Prefab(name);
+            title = Label(go, "Title");
+            titleShadow = Label(go, "TitleShadow");
+            board = Child(go, "Board");
+            Button(Child(go, "Back"), go, "OnBackBtnClick");
+            return go;
+        }
+
+        static GameObject SettingPagePrefab()
+        {
+            GameObject title, shadow, board;
+            GameObject go = MenuPage("SettingPage", out title, out shadow, out board);
+            SettingPage page = go.AddComponent<SettingPage>();
+            page.title = title;
+            page.titleShadow = shadow;
+            page.tweenObject = board;
+            PageBase(go, out page.stringManager, out page.uiAnimControler);
+            page.btnMusicOn = SettingButton(board, go, "MusicOn");
+            page.btnMusicOff = SettingButton(board, go, "MusicOff");
+            page.btnAudioOn = SettingButton(board, go, "AudioOn");
+            page.btnAudioOff = SettingButton(board, go, "AudioOff");
+            page.btnPushNotificationOn = SettingButton(board, go, "PushNotificationOn");
+            page.btnPushNotificationOff = SettingButton(board, go, "PushNotificationOff");
+            return go;
+        }
+
+        // a switch shows grey (and takes no tap) while it is the state already set
+        static GameObject SettingButton(GameObject board, GameObject page, string name)
+        {
+            GameObject go = Button(Child(board, name), page, "On" + name);
+            go.AddComponent<BoxCollider>();
+            Child(go, "Sprite").AddComponent<UISprite>();
+            return go;
+        }
+
+        static GameObject NumberPagePrefab()
+        {
+            GameObject title, shadow, board;
+            GameObject go = MenuPage("NumberPage", out title, out shadow, out board);
+            NumberPage page = go.AddComponent<NumberPage>();
+            page.title = title;
+            page.titleShadow = shadow;
+            page.tweenObject = board;
+            PageBase(go, out page.stringManager, out page.uiAnimControler);
+            page.SNumber = Input(board, "Number");
+            Button(Child(board, "Send"), go, "OnSendNumber");
+            return go;
+        }
+
+        static GameObject InvitationCodePrefab()
+        {
+            GameObject title, shadow, board;
+            GameObject go = MenuPage("InvitationCodePage", out title, out shadow, out board);
+            InvitationCodeManager page = go.AddComponent<InvitationCodeManager>();
+            page.tweenObject = board;
+            PageBase(go, out page.stringManager, out page.uiAnimControler);
+            page.InputLabel = Input(board, "Code").GetComponent<UIInput>();
+            Button(Child(board, "OK"), go, "OnOkBtnClick");
+            page.WarningBar = Child(go, "Warning");
+            page.WarningBar.AddComponent<CreatConfirmName>().tweenObject = page.WarningBar;
+            page.WarningTitle = Label(page.WarningBar, "Title").GetComponent<UILabel>();
+            page.WarningInfo = Label(page.WarningBar, "Info").GetComponent<UILabel>();
+            page.WarnBtnRef = Button(Child(page.WarningBar, "OK"), go, "OnErrorBtnClick");
+            return go;
+        }
+
+        // one stamp and one gift icon a day of the OnlineGift table (its rows)
+        const int DailyGifts = 5;
+
+        static GameObject DailyBonusPrefab()
+        {
+            GameObject go = Prefab("DailyBonus");
+            CDailyBonus bonus = go.AddComponent<CDailyBonus>();
+            bonus.Nikes = new UISprite[DailyGifts];
+            bonus.GiftItems = new SPHeadIcon[DailyGifts];
+            for (int i = 0; i < DailyGifts; i++)
+            {
+                GameObject day = Child(go, "Day" + (i + 1));
+                day.AddComponent<TweenScale>().enabled = false;
+                bonus.GiftItems[i] = HeadIcon(day, "Gift");
+                bonus.Nikes[i] = Child(day, "Stamp").AddComponent<UISprite>();
+            }
+            GameObject box = Child(go, "MessageBox");
+            box.AddComponent<UIPanelAlpha>();
+            bonus.MessageBox = box.AddComponent<CDailyBonusMessageBox>();
+            bonus.MessageBox.Icon = HeadIcon(box, "Icon");
+            bonus.MessageBox.MessageLabel = Label(box, "Message").GetComponent<UILabel>();
+            bonus.ConfirmButton = Button(Label(go, "OK"), go, "GetDailyBonus");
+            bonus.ConfirmButton.AddComponent<BoxCollider>();
+            bonus.ConfirmButton.AddComponent<NGUIControlLabel>();
+            return go;
+        }
+
+        static SPHeadIcon HeadIcon(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            SPHeadIcon icon = go.AddComponent<SPHeadIcon>();
+            icon.cardIcon = Sprite(go, "Icon");
+            icon.cardElement = Sprite(go, "Element");
+            icon.cardLVMax = Sprite(go, "LvMax");
+            icon.lvLabel = Sprite(go, "Lv");
+            icon.noIcon = Sprite(go, "NoIcon");
+            icon.enableSprite = Sprite(go, "Enable");
+            icon.cardRank = new List<GameObject>();
+            for (int i = 0; i < 6; i++) icon.cardRank.Add(Sprite(go, "Rank" + i));
+            icon.cardLV = new List<GameObject> { Sprite(go, "Lv0"), Sprite(go, "Lv1") };
+            return icon;
+        }
+
+        static GameObject Sprite(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<UISprite>();
+            return go;
+        }
+    }
+}

@@ -1,0 +1,150 @@
+using Game;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Area 7, main menu and home (J39-J52): from the main screen a new guest reaches, through the tabs and the other menu.
+public class MainMenuTests : GameRun
+{
+    static Color Chosen = new Color(1f, 0.8f, 0f, 1f);
+
+    // a new guest on the main screen, once its tabs take taps again (UIAnimationControler.TitleLeftMoveTime after a page change)
+    void ToHome(string name)
+    {
+        ToMainScreen(name);
+        Play(delegate { return false; }, 15);
+    }
+
+    // the other menu's page opens the named page; it shows once its board has scaled in
+    static void OpenFromOtherMenu(string button)
+    {
+        Tap("MenuLabel6");
+        Tap("OtherMenu(Clone)/Grid/" + button);
+    }
+
+    // J39, J41, J40: the main screen opens on the cat house with its photo show; the tabs switch between it and the
+    // other menu, colouring the chosen tab, and the other menu's tab counts the unread mails.
+    [Fact]
+    public void TheTabsSwitchBetweenTheCatHouseAndTheOtherMenu()
+    {
+        ToHome("Tom");
+
+        Assert.Equal("5", GameObject.Find("Page7/PhotoShow/Photo").GetComponent<UISprite>().spriteName);
+        Assert.Equal(Chosen, GameObject.Find("MenuLabel7").GetComponent<UILabel>().color);
+        Tap("MenuLabel6");
+
+        WaitFor("Page6/ListMenu/OtherMenu(Clone)/Grid/Setting");
+        Assert.Null(GameObject.Find("SubWindows/Page7"));
+        Assert.Equal(Chosen, GameObject.Find("MenuLabel6").GetComponent<UILabel>().color);
+        Assert.Equal(Color.white, GameObject.Find("MenuLabel7").GetComponent<UILabel>().color);
+        Tap("MenuLabel7");
+        Assert.True(Play(MainScreenShown, 300));
+        Assert.Null(GameObject.Find("SubWindows/Page6"));
+    }
+
+    // J44, J45: a player past the tutorial logs in to the announcements, then the day's log-in gift (a mail of the
+    // OnlineGift table's first day) with its message and stamp, then the main screen; the same day's next log-in gets no gift.
+    [Fact]
+    public void AReturningPlayerReadsTheAnnouncementsAndGetsTheDailyBonusOnceADay()
+    {
+        ToMainScreen("Tom");
+        string account = CAccount.account;
+        NewRun();
+        // the tutorial is done (a quit in the middle of it keeps it for the next run)
+        PlayerPrefs.DeleteKey("NewPlayer");
+        StartGame();
+        Tap("Sprite (EnterPage)");
+
+        Shows("Welcome to Combat Kitty!\nNew cats come every week.\n\n", "Announcement(Clone)/Board/Text");
+        Tap("Announcement(Clone)/Board/OK");
+        Shows("Daily bonus:\nyou got 100 silver coins!", "DailyBonus(Clone)/MessageBox/Message");
+        UIPanelAlpha box = GameObject.Find("DailyBonus(Clone)/MessageBox").GetComponent<UIPanelAlpha>();
+        Assert.True(Play(delegate { return box.alpha >= 1; }, 300));
+        Tap("DailyBonus(Clone)/MessageBox");
+        Shows("OK", "DailyBonus(Clone)/OK");
+        Assert.Equal(Color.white, GameObject.Find("DailyBonus(Clone)/Day1/Stamp").GetComponent<UISprite>().color);
+        Tap("DailyBonus(Clone)/OK");
+        Assert.True(Play(MainScreenShown, 300));
+        WebGame.MailRec gift = m_Server.Game.FindAccount(account).Player.Mails[0];
+        Assert.Equal(3, gift.Type);
+        Assert.Equal(100, gift.Amount);
+
+        NewRun();
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Tap("Announcement(Clone)/Board/OK");
+        Assert.True(Play(MainScreenShown, 600));
+        Assert.Single(m_Server.Game.FindAccount(account).Player.Mails);
+    }
+
+    // J47, J46: the other menu opens the settings; music off mutes the music, push notifications off is kept, and back
+    // leads to the other menu again.
+    [Fact]
+    public void TheSettingsPageMutesTheMusicAndTurnsOffPushNotifications()
+    {
+        ToHome("Tom");
+        OpenFromOtherMenu("Setting");
+
+        Shows("Settings", "SettingPage(Clone)/Title");
+        Tap("SettingPage(Clone)/Board/MusicOff");
+        Tap("SettingPage(Clone)/Board/PushNotificationOff");
+        Assert.Equal(0f, CGameAudioManager.MusicVolume);
+        Assert.Equal(0, PlayerPrefs.GetInt("PushNotification", 1));
+        Assert.Equal(Color.gray, GameObject.Find("SettingPage(Clone)/Board/MusicOff/Sprite").GetComponent<UISprite>().color);
+        Tap("SettingPage(Clone)/Board/MusicOn");
+        Tap("SettingPage(Clone)/Back");
+        WaitFor("OtherMenu(Clone)/Grid/Setting");
+        Assert.Null(GameObject.Find("SettingPage(Clone)"));
+        Assert.NotEqual(0f, CGameAudioManager.MusicVolume);
+    }
+
+    // J49: a promo code the operator handed out gives its gold once.
+    [Fact]
+    public void APromoCodeIsRedeemed()
+    {
+        ToHome("Tom");
+        OpenFromOtherMenu("EnterNumber");
+
+        Shows("Promo code", "NumberPage(Clone)/Title");
+        Type("NumberPage(Clone)/Board/Number", "KITTY2013");
+        Tap("NumberPage(Clone)/Board/Send");
+        Shows("The promo code was redeemed.", "MessageBox(Clone)/Information");
+        Assert.Equal(15, m_Server.Game.FindAccount(CAccount.account).Player.GoldCoin);
+    }
+
+    // J49: a code nobody handed out is not correct.
+    [Fact]
+    public void AnUnknownPromoCodeIsNotCorrect()
+    {
+        ToHome("Tom");
+        OpenFromOtherMenu("EnterNumber");
+        Type("NumberPage(Clone)/Board/Number", "NOSUCHCODE");
+        Tap("NumberPage(Clone)/Board/Send");
+
+        Shows("This promo code is not correct.", "MessageBox(Clone)/Information");
+        Assert.Equal(10, m_Server.Game.FindAccount(CAccount.account).Player.GoldCoin);
+    }
+
+    // J50: a friend's invitation code is taken and the invitation bar goes; a code nobody has is refused.
+    [Fact]
+    public void OnlyAFriendsInvitationCodeIsTakenFromTheOtherMenu()
+    {
+        int session = 0;
+        m_Server.Game.Handle("login/login", "[\"0\",\"ann\",\"\"]", ref session);
+        m_Server.Game.Handle("player/createplayer", "{\"name\":\"416E6E\",\"element\":0}", ref session);
+        ToHome("Tom");
+        OpenFromOtherMenu("InvitationCode");
+        Type("InvitationCodePage(Clone)/Board/Code", "IC9999");
+        Tap("InvitationCodePage(Clone)/Board/OK");
+
+        Shows("This invitation code cannot be used.", "InvitationCodePage(Clone)/Warning/Info");
+        Tap("InvitationCodePage(Clone)/Warning/OK");
+        Type("InvitationCodePage(Clone)/Board/Code", "\b\b\b\b\b\bIC" + m_Server.Game.FindAccount("ann").Id);
+        Tap("InvitationCodePage(Clone)/Board/OK");
+        Shows("Your friend's invitation was recorded.", "InvitationCodePage(Clone)/Warning/Info");
+        Tap("InvitationCodePage(Clone)/Warning/OK");
+        WaitFor("OtherMenu(Clone)/Grid/Setting");
+        Assert.Null(GameObject.Find("OtherMenu(Clone)/Grid/InvitationCode"));
+        Assert.Equal("IC" + m_Server.Game.FindAccount("ann").Id, m_Server.Game.FindAccount(CAccount.account).Player.InviteCodeUsed);
+    }
+}
