@@ -36,7 +36,7 @@ namespace Example
             GameObject uiManagerObject = Child(root, "UIManager");
             UIManager uiManager = uiManagerObject.AddComponent<UIManager>();
             uiManager.catHouseSceneRootRef = Prefab("CatHouseSceneRoot");
-            uiManager.catHouseSceneRootRef.AddComponent<CCatHouseSceneHandler>();
+            CatHouseSceneRoot(uiManager.catHouseSceneRootRef);
             uiManager.grLoadingRef = Prefab("GRLoading");
             uiManager.grLoadingRef.AddComponent<GRLoadingScreen>();
             uiManager.stringManager = uiManagerObject.AddComponent<UIStringManager>();

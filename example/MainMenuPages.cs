@@ -185,5 +185,28 @@ namespace Example
             go.AddComponent<UISprite>();
             return go;
         }
+
+        // The 3D cat house: the root UIManager instantiates, the camera it puts into the scene sp_06, and that scene
+        // (loaded additively by CCatHouseSceneHandler.Start): its root, the four camera anchors and the four cat anchors.
+        static void CatHouseSceneRoot(GameObject root)
+        {
+            CCatHouseSceneHandler house = root.AddComponent<CCatHouseSceneHandler>();
+            house.MainCameraRootRef = Prefab("CatHouseCameraRoot");
+            house.MainCameraRootRef.AddComponent<TweenTransform>().enabled = false;
+            GameObject camera = Child(house.MainCameraRootRef, "Camera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<CCatHouseSceneCameraWindow>().CatHouseSceneCameraRoot = house.MainCameraRootRef;
+            house.MainCameraPosRef = Prefab("CatHouseCameraPos");
+            house.Blob = Prefab("Blob");
+            Host.RegisterScene("sp_06", delegate
+            {
+                GameObject scene = new GameObject("SP_scene06");
+                for (int i = 1; i <= 4; i++)
+                {
+                    Child(scene, "0" + i + "Camera");
+                    Child(scene, "SP06_cat0" + i);
+                }
+            });
+        }
     }
 }

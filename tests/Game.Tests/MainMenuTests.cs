@@ -42,6 +42,22 @@ public class MainMenuTests : GameRun
         Assert.Null(GameObject.Find("SubWindows/Page6"));
     }
 
+    // J42: behind the home page the cat house scene sp_06 is loaded into the scene root, its camera put at the first
+    // of its five positions (the root's and the four camera anchors) and the four cat anchors mapped.
+    [Fact]
+    public void TheCatHouseSceneIsLoadedBehindTheHomePage()
+    {
+        ToMainScreen("Tom");
+        CCatHouseSceneHandler house = UIManager.Instance.CatHouse;
+
+        Assert.True(Play(delegate { return house.SceneCamera != null && house.SceneCamera.enabled; }, 300));
+        Assert.Equal("SP_scene06", house.transform.GetChild(0).name);
+        Assert.Equal(5, house.CameraRootPositions.Length);
+        Assert.Equal("SP06_cat04", house.CatPositionReferences[3].name);
+        Assert.Same(house.CameraRootPositions[0], house.CameraRoot.to);
+        Assert.Equal(0, house.CameraRootPositionID);
+    }
+
     // J44, J45: a player past the tutorial logs in to the announcements, then the day's log-in gift (a mail of the
     // OnlineGift table's first day) with its message and stamp, then the main screen; the same day's next log-in gets no gift.
     [Fact]
