@@ -40,6 +40,7 @@ namespace Example
             other.settingPageRef = SettingPagePrefab();
             other.numberPageRef = NumberPagePrefab();
             other.invitationCodeRef = InvitationCodePrefab();
+            other.HelperPageRef = HelperPagePrefab();
             sub.otherListManager = sub.Pages[5];
         }
 
@@ -207,6 +208,34 @@ namespace Example
                     Child(scene, "SP06_cat0" + i);
                 }
             });
+        }
+
+        // help: a menu of topics, a menu of a topic's questions, a page of the answer
+        static GameObject HelperPagePrefab()
+        {
+            GameObject go = Prefab("HelperPage");
+            HelperPageManager page = go.AddComponent<HelperPageManager>();
+            GameObject title, shadow, board;
+            page.helperMenuRef = MenuPage("HelperMenu", out title, out shadow, out board);
+            HelperMenu menu = page.helperMenuRef.AddComponent<HelperMenu>();
+            menu.titleLabel = title;
+            menu.titleShadow = shadow;
+            menu.uiGrid = board;
+            board.AddComponent<UIGrid>();
+            PageBase(page.helperMenuRef, out menu.stringManager, out menu.uiAnimControler);
+            menu.menuBtnRef = Prefab("MenuButton");
+            MenuButton button = menu.menuBtnRef.AddComponent<MenuButton>();
+            button.menuLabel = Label(menu.menuBtnRef, "Label");
+            button.animObject = menu.menuBtnRef;
+
+            page.helperInforationRef = MenuPage("HelperInformation", out title, out shadow, out board);
+            HelperInforation info = page.helperInforationRef.AddComponent<HelperInforation>();
+            info.titleLabel = title;
+            info.titleShadow = shadow;
+            info.tweenObject = board;
+            info.infoLabel = Label(board, "Info");
+            PageBase(page.helperInforationRef, out info.stringManager, out info.uiAnimControler);
+            return go;
         }
     }
 }

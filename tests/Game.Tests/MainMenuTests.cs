@@ -163,4 +163,29 @@ public class MainMenuTests : GameRun
         Assert.Null(GameObject.Find("OtherMenu(Clone)/Grid/InvitationCode"));
         Assert.Equal("IC" + m_Server.Game.FindAccount("ann").Id, m_Server.Game.FindAccount(CAccount.account).Player.InviteCodeUsed);
     }
+
+    // J48: help lists its topics, a topic its questions, a question its answer; back leads up the same way to the other menu.
+    [Fact]
+    public void HelpLeadsFromTopicsToQuestionsToAnswers()
+    {
+        ToHome("Tom");
+        OpenFromOtherMenu("HelperList");
+
+        Shows("Help", "HelperMenu(Clone)/Title");
+        GameObject topics = GameObject.Find("HelperMenu(Clone)/Board");
+        Assert.Equal("Cards", topics.transform.GetChild(1).Find("Label").GetComponent<UILabel>().text);
+        Tap("HelperMenu(Clone)/Board/MenuButton(Clone)");
+        Shows("Battles", "HelperMenu(Clone)/Title");
+        Shows("How do I attack?", "HelperMenu(Clone)/Board/MenuButton(Clone)/Label");
+        Tap("HelperMenu(Clone)/Board/MenuButton(Clone)");
+        Shows("Match three jewels of a colour:\nthe cats of that colour attack.", "HelperInformation(Clone)/Board/Info");
+        Shows("How do I attack?", "HelperInformation(Clone)/Title");
+        Tap("HelperInformation(Clone)/Back");
+        Shows("Battles", "HelperMenu(Clone)/Title");
+        Tap("HelperMenu(Clone)/Back");
+        Shows("Help", "HelperMenu(Clone)/Title");
+        Tap("HelperMenu(Clone)/Back");
+        WaitFor("OtherMenu(Clone)/Grid/Setting");
+        Assert.Null(GameObject.Find("HelperPage(Clone)"));
+    }
 }
