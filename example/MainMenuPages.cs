@@ -8,7 +8,7 @@ namespace Example
 {
     public static partial class FirstScene
     {
-        static void MainMenuPages(SubWindowManager sub, GameObject msgBox)
+        static void MainMenuPages(UIManager uiManager, SubWindowManager sub, GameObject msgBox)
         {
             // each tab label is the button of its page (SubWindowManager.ShowPage1..7)
             for (int i = 0; i < sub.mainMenuLabels.Count; i++)
@@ -41,7 +41,9 @@ namespace Example
             other.numberPageRef = NumberPagePrefab();
             other.invitationCodeRef = InvitationCodePrefab();
             other.HelperPageRef = HelperPagePrefab();
+            other.GRConnectRef = GRConnectPrefab();
             sub.otherListManager = sub.Pages[5];
+            uiManager.otherListManager = other;
         }
 
         // the string loaders and the enter/leave animation every page of the menu has
@@ -236,6 +238,49 @@ namespace Example
             info.infoLabel = Label(board, "Info");
             PageBase(page.helperInforationRef, out info.stringManager, out info.uiAnimControler);
             return go;
+        }
+
+        // GR account connect: the info page (account id, bound name), the page that makes an account, the reward page
+        static GameObject GRConnectPrefab()
+        {
+            GameObject go = Prefab("GRConnect");
+            GRConnectPageController page = go.AddComponent<GRConnectPageController>();
+
+            page.grConnectInfoRef = Prefab("GRConnectInfo");
+            GRConnectInfo info = page.grConnectInfoRef.AddComponent<GRConnectInfo>();
+            info.stringManager = GRPage(page.grConnectInfoRef, "OnBackClick");
+            info.grConnectNum = Label(page.grConnectInfoRef, "AccountID");
+            info.grConnectName = Label(page.grConnectInfoRef, "BindName");
+            info.grConnectInfo1 = Label(page.grConnectInfoRef, "Info1");
+            info.grConnectInfo2 = Label(page.grConnectInfoRef, "Info2");
+            info.sprite1 = Child(page.grConnectInfoRef, "Sprite1");
+            info.sprite1.AddComponent<UISpriteAnimation>();
+            info.sprite2 = Child(page.grConnectInfoRef, "Sprite2");
+            info.sprite2.AddComponent<UISpriteAnimation>();
+            info.button = Child(page.grConnectInfoRef, "Linked");
+            info.registerButton = Button(Child(page.grConnectInfoRef, "Register"), page.grConnectInfoRef, "OnRegisterClick");
+
+            page.grAccountCreatRef = Prefab("GRAccountCreat");
+            GRAccountCreat creat = page.grAccountCreatRef.AddComponent<GRAccountCreat>();
+            creat.stringManager = GRPage(page.grAccountCreatRef, "OnBackClick");
+            creat.account = Input(page.grAccountCreatRef, "Account").GetComponent<UIInput>().label;
+            creat.password = Input(page.grAccountCreatRef, "Password").GetComponent<UIInput>().label;
+            creat.passwordConfirm = Input(page.grAccountCreatRef, "PasswordConfirm").GetComponent<UIInput>().label;
+            Button(Child(page.grAccountCreatRef, "Register"), page.grAccountCreatRef, "OnRegisterClick");
+
+            page.grAccountRewardRef = Prefab("GRConnectReward");
+            GRConnectReward reward = page.grAccountRewardRef.AddComponent<GRConnectReward>();
+            reward.stringManager = GRPage(page.grAccountRewardRef, "OnBackClick");
+            reward.rewardCoin = Label(page.grAccountRewardRef, "Reward");
+            return go;
+        }
+
+        static ObjectStringManager GRPage(GameObject go, string back)
+        {
+            Button(Child(go, "Back"), go, back);
+            ObjectStringManager strings = go.AddComponent<ObjectStringManager>();
+            strings.stringLoaders = new StringLoader[0];
+            return strings;
         }
     }
 }

@@ -78,6 +78,7 @@ namespace GameServer
             public List<MailRec> Mails = new List<MailRec>();
             public long GiftDay = -1;
             public int GiftCount;
+            public string BindName = "";
         }
 
         // the game's own tables (the files the client downloads): stamina per player level, stamina cost per level, settings
@@ -467,7 +468,7 @@ namespace GameServer
                     o["time"] = Now;
                     break;
                 case "player/getbindinfo":
-                    o["outerName"] = ""; o["reward"] = 0;
+                    o["outerName"] = pl.BindName; o["reward"] = 0;
                     break;
                 case "player/getcardalbum":
                     {
@@ -581,11 +582,19 @@ namespace GameServer
                     o["found"] = false;
                     break;
                 case "player/unbind":
-                case "level/creategraccount":
                 case "level/loselevel":
                 case "player/clientcmd":
                 case "player/getSocialNetworkReward":
                     // nothing to change in this plain stand-in: the request is taken
+                    break;
+                case "level/creategraccount":
+                    {
+                        // a new sign-in account bound to this player; -3 = the account is taken
+                        string name = Str(req, "account");
+                        if (string.IsNullOrEmpty(name) || FindAccount(name) != null) { o["errorcode"] = -3; break; }
+                        m_Accounts.Add(name, new Account { Id = ++m_NextAccount, Name = name, Password = Str(req, "password"), Player = pl });
+                        pl.BindName = name;
+                    }
                     break;
                 default:
                     return null;

@@ -188,4 +188,31 @@ public class MainMenuTests : GameRun
         WaitFor("OtherMenu(Clone)/Grid/Setting");
         Assert.Null(GameObject.Find("HelperPage(Clone)"));
     }
+
+    // J51: the GR connect page (the mission and gacha boxes open it through UIManager.ShowGRConnect) shows the account
+    // and that none is linked; an account name already taken is refused back to the create page; a new one is linked
+    // to the player and shows the reward.
+    [Fact]
+    public void ANewGRAccountIsLinkedAndATakenOneRefused()
+    {
+        Register("ann@example.com", "secret12");
+        ToHome("Tom");
+        UIManager.Instance.ShowGRConnect();
+
+        Shows("Not linked", "GRConnectInfo(Clone)/BindName");
+        Shows(m_Server.Game.FindAccount(CAccount.account).Id.ToString(), "GRConnectInfo(Clone)/AccountID");
+        Tap("GRConnectInfo(Clone)/Register");
+        Type("GRAccountCreat(Clone)/Account", "ann@example.com");
+        Type("GRAccountCreat(Clone)/Password", "secret34");
+        Tap("GRAccountCreat(Clone)/Register");
+        Shows("This account is already taken.", "MessageBox(Clone)/Information");
+        Tap("MessageBox(Clone)/SingleButton");
+        Type("GRAccountCreat(Clone)/Account", "tom@example.com");
+        Type("GRAccountCreat(Clone)/Password", "secret34");
+        Tap("GRAccountCreat(Clone)/Register");
+
+        Shows("You got 100 coins for linking!", "GRConnectReward(Clone)/Reward");
+        Assert.Equal("tom@example.com", m_Server.Game.FindAccount(CAccount.account).Player.BindName);
+        Assert.Same(m_Server.Game.FindAccount(CAccount.account).Player, m_Server.Game.FindAccount("tom@example.com").Player);
+    }
 }
