@@ -28,6 +28,10 @@ namespace Example
             photo.button = Button(Child(house.photoShowObject, "Button"), house.photoShowObject, "OnButtonClick");
             house.uiMsgBoxRef = msgBox;
             sub.catHouseManager = sub.Pages[6];
+            // the invitation icon opens the invitation info (SubWindowManager's eighth page)
+            GameObject invitation = Button(Child(sub.Pages[6], "InvitationIcon"), sub.gameObject, "ShowPageInvitationInfo");
+            invitation.AddComponent<InvitationIconManager>();
+            sub.InvitationInfoRef = InvitationInfoPrefab();
 
             OtherListManager other = sub.Pages[5].AddComponent<OtherListManager>();
             UIPageManager otherPages = sub.Pages[5].AddComponent<UIPageManager>();
@@ -49,9 +53,15 @@ namespace Example
         // the string loaders and the enter/leave animation every page of the menu has
         static void PageBase(GameObject go, out ObjectStringManager strings, out UIAnimationControler anim)
         {
-            strings = go.AddComponent<ObjectStringManager>();
-            strings.stringLoaders = new StringLoader[0];
+            strings = Strings(go);
             anim = go.AddComponent<UIAnimationControler>();
+        }
+
+        static ObjectStringManager Strings(GameObject go)
+        {
+            ObjectStringManager strings = go.AddComponent<ObjectStringManager>();
+            strings.stringLoaders = new StringLoader[0];
+            return strings;
         }
 
         static GameObject OtherMenuPrefab()
@@ -248,7 +258,7 @@ namespace Example
 
             page.grConnectInfoRef = Prefab("GRConnectInfo");
             GRConnectInfo info = page.grConnectInfoRef.AddComponent<GRConnectInfo>();
-            info.stringManager = GRPage(page.grConnectInfoRef, "OnBackClick");
+            info.stringManager = GRPage(page.grConnectInfoRef);
             info.grConnectNum = Label(page.grConnectInfoRef, "AccountID");
             info.grConnectName = Label(page.grConnectInfoRef, "BindName");
             info.grConnectInfo1 = Label(page.grConnectInfoRef, "Info1");
@@ -262,7 +272,7 @@ namespace Example
 
             page.grAccountCreatRef = Prefab("GRAccountCreat");
             GRAccountCreat creat = page.grAccountCreatRef.AddComponent<GRAccountCreat>();
-            creat.stringManager = GRPage(page.grAccountCreatRef, "OnBackClick");
+            creat.stringManager = GRPage(page.grAccountCreatRef);
             creat.account = Input(page.grAccountCreatRef, "Account").GetComponent<UIInput>().label;
             creat.password = Input(page.grAccountCreatRef, "Password").GetComponent<UIInput>().label;
             creat.passwordConfirm = Input(page.grAccountCreatRef, "PasswordConfirm").GetComponent<UIInput>().label;
@@ -270,17 +280,51 @@ namespace Example
 
             page.grAccountRewardRef = Prefab("GRConnectReward");
             GRConnectReward reward = page.grAccountRewardRef.AddComponent<GRConnectReward>();
-            reward.stringManager = GRPage(page.grAccountRewardRef, "OnBackClick");
+            reward.stringManager = GRPage(page.grAccountRewardRef);
             reward.rewardCoin = Label(page.grAccountRewardRef, "Reward");
             return go;
         }
 
-        static ObjectStringManager GRPage(GameObject go, string back)
+        static ObjectStringManager GRPage(GameObject go)
         {
-            Button(Child(go, "Back"), go, back);
-            ObjectStringManager strings = go.AddComponent<ObjectStringManager>();
-            strings.stringLoaders = new StringLoader[0];
-            return strings;
+            Button(Child(go, "Back"), go, "OnBackClick");
+            return Strings(go);
+        }
+
+        // my invitation code, how many joined with it, and the reward tiers it earns
+        static GameObject InvitationInfoPrefab()
+        {
+            GameObject go = Prefab("InvitationInfo");
+            InvitationInfoManager info = go.AddComponent<InvitationInfoManager>();
+            info.stringManager = Strings(go);
+            // ShowPageInvitationInfo points the back button at the home tab
+            info.BackBtnRef = Child(go, "Back");
+            info.BackBtnRef.AddComponent<UIButtonMessage>();
+            go.AddComponent<UIAnimationControler>();
+            info.CardTexture = Child(go, "Card").AddComponent<UITexture>();
+            info.sInviteCodeRef = Label(go, "InviteCode").GetComponent<UILabel>();
+            info.iInvitePlayerCountsRef = Label(go, "InvitePlayerCounts").GetComponent<UILabel>();
+            Button(Child(go, "Rewards"), go, "ShowRewardInfo");
+
+            info.RewardInfoRef = Prefab("InvitationReward");
+            InvitationRewordManager reward = info.RewardInfoRef.AddComponent<InvitationRewordManager>();
+            reward.stringManager = Strings(info.RewardInfoRef);
+            reward.tweenObject = Child(info.RewardInfoRef, "Board");
+            reward.tweenObject.AddComponent<TweenScale>().enabled = false;
+            Button(Child(reward.tweenObject, "OK"), info.RewardInfoRef, "OnOkClick");
+            reward.RewardInfo = Child(reward.tweenObject, "Tiers");
+            RewardIconInfo tiers = reward.RewardInfo.AddComponent<RewardIconInfo>();
+            tiers.RewardIconInfoRef = new List<SPHeadIcon>();
+            tiers.RewardLabelRef = new List<UILabel>();
+            tiers.RewardNikeRef = new List<UISprite>();
+            for (int i = 0; i < 10; i++)
+            {
+                GameObject tier = Child(reward.RewardInfo, "Tier" + i);
+                tiers.RewardIconInfoRef.Add(HeadIcon(tier, "Icon"));
+                tiers.RewardLabelRef.Add(Label(tier, "Label").GetComponent<UILabel>());
+                tiers.RewardNikeRef.Add(Sprite(tier, "Got").GetComponent<UISprite>());
+            }
+            return go;
         }
     }
 }

@@ -215,4 +215,32 @@ public class MainMenuTests : GameRun
         Assert.Equal("tom@example.com", m_Server.Game.FindAccount(CAccount.account).Player.BindName);
         Assert.Same(m_Server.Game.FindAccount(CAccount.account).Player, m_Server.Game.FindAccount("tom@example.com").Player);
     }
+
+    // J50: the home page's invitation icon shows my invitation code and how many joined with it (asked again each time
+    // the home tab is tapped); its reward tiers tick those the count reached; back leads home.
+    [Fact]
+    public void TheInvitationInfoShowsMyCodeAndTheRewardTiersReached()
+    {
+        ToHome("Tom");
+        string code = m_Server.Game.FindAccount(CAccount.account).Player.InviteCode;
+        int session = 0;
+        m_Server.Game.Handle("login/login", "[\"0\",\"ann\",\"\"]", ref session);
+        m_Server.Game.Handle("player/createplayer", "{\"name\":\"416E6E\",\"element\":0,\"invitecode\":\"" + code + "\"}", ref session);
+        Tap("MenuLabel7");
+        Assert.True(Play(delegate { return m_Server.Received.FindAll(a => a == "player/getInviteCode").Count == 2; }, 300));
+        Tap("InvitationIcon");
+
+        Shows(code, "InvitationInfo(Clone)/InviteCode");
+        Shows("1/30", "InvitationInfo(Clone)/InvitePlayerCounts");
+        Tap("InvitationInfo(Clone)/Rewards");
+        RewardIconInfo tiers = WaitFor("InvitationReward(Clone)/Board/Tiers").GetComponent<RewardIconInfo>();
+        Assert.False(tiers.RewardNikeRef[0].enabled);
+        Assert.True(tiers.RewardNikeRef[1].enabled);
+        Assert.False(tiers.RewardNikeRef[2].enabled);
+        Assert.Equal(new Color(0, 0.6f, 0, 1), tiers.RewardLabelRef[1].color);
+        Tap("InvitationReward(Clone)/Board/OK");
+        Tap("InvitationInfo(Clone)/Back");
+        Assert.True(Play(delegate { return MainScreenShown() && GameObject.Find("InvitationInfo(Clone)") == null; }, 300));
+        Assert.Contains("player/checkInviteCodeReward", m_Server.Received);
+    }
 }
