@@ -27,6 +27,7 @@ namespace Example
             photo.photoSprite.AddComponent<UISprite>();
             photo.button = Button(Child(house.photoShowObject, "Button"), house.photoShowObject, "OnButtonClick");
             house.uiMsgBoxRef = msgBox;
+            house.explorePageRef = ExplorePagePrefab();
             sub.catHouseManager = sub.Pages[6];
             // the invitation icon opens the invitation info (SubWindowManager's eighth page)
             GameObject invitation = Button(Child(sub.Pages[6], "InvitationIcon"), sub.gameObject, "ShowPageInvitationInfo");
@@ -324,6 +325,56 @@ namespace Example
                 tiers.RewardLabelRef.Add(Label(tier, "Label").GetComponent<UILabel>());
                 tiers.RewardNikeRef.Add(Sprite(tier, "Got").GetComponent<UISprite>());
             }
+            return go;
+        }
+
+        // explore (level 10 on): the button with the area and its stamina cost, the explore picture with the seven
+        // role shows of its events, then the rewards one screen a tap
+        static GameObject ExplorePagePrefab()
+        {
+            GameObject go = Prefab("ExplorePage");
+            ExplorePageManager page = go.AddComponent<ExplorePageManager>();
+            page.screenButton = Button(Child(go, "Screen"), go, "OnScreenClick");
+            page.exploreButton = Child(go, "ExploreButton");
+            ExploreButton button = page.exploreButton.AddComponent<ExploreButton>();
+            Button(page.exploreButton, page.exploreButton, "OnButtonClick");
+            button.exploreTitle = Label(page.exploreButton, "Title");
+            button.exploreLevel = Label(page.exploreButton, "Level");
+            button.exploreCost = Label(page.exploreButton, "Cost");
+            button.exploreBtnLabel = Label(page.exploreButton, "Label");
+            button.exploreBtnHider = Child(page.exploreButton, "Hider");
+            page.centerPoint = Child(go, "Center").transform;
+            page.leftPoint = Child(go, "Left").transform;
+            page.rightPoint = Child(go, "Right").transform;
+            page.btnUpPoint = Child(go, "ButtonUp").transform;
+            page.btnDownPoint = Child(go, "ButtonDown").transform;
+
+            page.explorePlayerInfoRef = Prefab("ExplorePlayerInfo");
+            ExplorePlayerInfo player = page.explorePlayerInfoRef.AddComponent<ExplorePlayerInfo>();
+            player.expIngo = Label(page.explorePlayerInfoRef, "Exp");
+            player.moneyInfo = Label(page.explorePlayerInfoRef, "Coin");
+            player.lvUpSprite = Sprite(page.explorePlayerInfoRef, "LevelUp");
+
+            page.explorePicRef = Prefab("ExplorePic");
+            ExplorePic pic = page.explorePicRef.AddComponent<ExplorePic>();
+            pic.bg = Child(page.explorePicRef, "Background");
+            pic.bg.AddComponent<TweenColor>().enabled = false;
+            pic.ExploreTransformText = Child(page.explorePicRef, "Text");
+            pic.ExploreTransformText.AddComponent<TweenTransform>().enabled = false;
+            pic.ExploreTexture = Child(page.explorePicRef, "Picture");
+            pic.ExploreTexture.AddComponent<UITexture>();
+            pic.TransformLeftRef = Child(page.explorePicRef, "Left");
+            pic.TransformRightRef = Child(page.explorePicRef, "Right");
+            pic.TransformCenterRef = Child(page.explorePicRef, "Center");
+            pic.RoleShow = new List<GameObject>();
+            for (int i = 1; i <= 7; i++)
+            {
+                GameObject role = Child(page.explorePicRef, "Role" + i);
+                role.AddComponent<TweenTransform>().enabled = false;
+                role.SetActive(false);
+                pic.RoleShow.Add(role);
+            }
+            pic.InfoLabel = Label(page.explorePicRef, "Info").GetComponent<UILabel>();
             return go;
         }
     }

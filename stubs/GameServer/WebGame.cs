@@ -330,7 +330,9 @@ namespace GameServer
                         }
                         pl.LevelInstance = 0;
                         o["result"] = ok; o["levelid"] = id; o["rank"] = rank;
-                        o["catcoin"] = pl.CatCoin; o["expgain"] = ok ? 10 : 0; o["coingain"] = ok ? 100 : 0; o["bindresult"] = 0; o["eventid"] = 0;
+                        o["catcoin"] = pl.CatCoin; o["expgain"] = ok ? 10 : 0; o["coingain"] = ok ? 100 : 0; o["bindresult"] = 0;
+                        // what the explorer met on the way (ExplorePic's events 1-7); a mission has none
+                        o["eventid"] = action == "level/explorelevel" ? m_Random.Next(1, 8) : 0;
                         o["cardlist"] = new JsonArray();
                         o["detail"] = PlayerJson(acct);
                     }

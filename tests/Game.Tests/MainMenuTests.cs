@@ -8,11 +8,35 @@ public class MainMenuTests : GameRun
 {
     static Color Chosen = new Color(1f, 0.8f, 0f, 1f);
 
-    // a new guest on the main screen, once its tabs take taps again (UIAnimationControler.TitleLeftMoveTime after a page change)
+    // half a second, as a player looks before the next tap (pages take taps again UIAnimationControler.TitleLeftMoveTime
+    // after they change)
+    static void Pause()
+    {
+        Play(delegate { return false; }, 15);
+    }
+
+    // a new guest on the main screen, once its tabs take taps
     void ToHome(string name)
     {
         ToMainScreen(name);
-        Play(delegate { return false; }, 15);
+        Pause();
+    }
+
+    // a player past the tutorial, whom the stand-in has at the given level and who got today's gift, logs in again
+    // (announcements, no gift) to the home page
+    void ReturnAtLevel(int level)
+    {
+        ToMainScreen("Tom");
+        WebGame.Player player = m_Server.Game.FindAccount(CAccount.account).Player;
+        player.Level = level;
+        player.GiftDay = WebGame.Now / 86400;
+        NewRun();
+        PlayerPrefs.DeleteKey("NewPlayer");
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Tap("Announcement(Clone)/Board/OK");
+        Assert.True(Play(MainScreenShown, 600));
+        Pause();
     }
 
     // the other menu's page opens the named page; it shows once its board has scaled in
@@ -242,5 +266,39 @@ public class MainMenuTests : GameRun
         Tap("InvitationInfo(Clone)/Back");
         Assert.True(Play(delegate { return MainScreenShown() && GameObject.Find("InvitationInfo(Clone)") == null; }, 300));
         Assert.Contains("player/checkInviteCodeReward", m_Server.Received);
+    }
+
+    // J43, J41: from level 10 the home page offers to explore the second-last open area (Forest at the cost of its
+    // cheapest level); exploring sends a level of it, plays the explore picture, then shows the exp and coins gained.
+    // From level 8 the home page also asks once for a rating: rating is rewarded (the promotion gift AndroidMarket).
+    [Fact]
+    public void ALevel10PlayerExploresAnAreaAndIsAskedForARating()
+    {
+        ReturnAtLevel(10);
+
+        Shows("Area: Forest", "ExplorePage(Clone)/ExploreButton/Level");
+        Shows("Stamina 3", "ExplorePage(Clone)/ExploreButton/Cost");
+        Shows("Do you like Combat Kitty? Rate it and get a gift!", "MessageBox(Clone)/Information");
+        Tap("MessageBox(Clone)/OKButton");
+        Assert.True(Play(delegate { return m_Server.Received.Contains("player/givePromotionGift"); }, 300));
+        Tap("ExplorePage(Clone)/ExploreButton");
+        Shows("Exp +10", "ExplorePlayerInfo(Clone)/Exp");
+        Shows("Coins +100", "ExplorePlayerInfo(Clone)/Coin");
+        Assert.Contains("level/explorelevel", m_Server.Received);
+        Pause();
+        Tap("ExplorePage(Clone)/Screen");
+        Assert.True(Play(delegate { return GameObject.Find("ExplorePlayerInfo(Clone)") == null && GameObject.Find("ExplorePage(Clone)/Screen") == null; }, 300));
+        Shows("1100", "PlayerStatus/SilverCoin");
+    }
+
+    // J43, J41: below level 10 there is nothing to explore, and below level 8 no rating is asked.
+    [Fact]
+    public void ALevel7PlayerHasNoExploreAndNoRating()
+    {
+        ReturnAtLevel(7);
+
+        Assert.NotNull(GameObject.Find("Page7/PhotoShow"));
+        Assert.Null(GameObject.Find("ExplorePage(Clone)"));
+        Assert.Null(GameObject.Find("MessageBox(Clone)"));
     }
 }
