@@ -39,6 +39,14 @@ namespace Example
             Pages(otherPages);
             other.listMenu = Child(sub.Pages[5], "ListMenu");
             otherPages.DefaultPage = other.listMenu;
+            // the hint that scrolls through the main screen's marquee while the other menu shows
+            GameObject marquee = Child(sub.transform.parent.gameObject, "Marquee");
+            MarqueeManager hints = marquee.AddComponent<MarqueeManager>();
+            hints.LabelRef = Label(marquee, "Hint");
+            hints.from = new Vector3(400f, 0f, 0f);
+            PageEnableWork hint = other.listMenu.AddComponent<PageEnableWork>();
+            hint.marqueeManager = marquee;
+            hint.marqueeStringID = 6010;
             OtherMenuController menu = other.listMenu.AddComponent<OtherMenuController>();
             menu.manager = sub.Pages[5];
             menu.otherMenuRef = OtherMenuPrefab();
@@ -73,8 +81,18 @@ namespace Example
             menu.uiGrid = Child(go, "Grid");
             menu.uiGrid.AddComponent<UIGrid>();
             string[] buttons = { "Illustration", "Friend", "Mail", "GRConnect", "HelperList", "Setting", "EnterNumber", "InvitationCode", "OpenISURL", "OpenLikeURL" };
-            foreach (string name in buttons)
-                Button(Child(menu.uiGrid, name), go, "On" + name + "Click");
+            // the labels of the pages this area opens, filled from the string table when the menu shows
+            int[] names = { 0, 0, 0, 0, 706, 102, 796, 6011, 0, 0 };
+            List<StringLoader> loaders = new List<StringLoader>();
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                GameObject button = Button(Child(menu.uiGrid, buttons[i]), go, "On" + buttons[i] + "Click");
+                if (names[i] == 0) continue;
+                StringLoader loader = Label(button, "Label").AddComponent<StringLoader>();
+                loader.stringID = names[i];
+                loaders.Add(loader);
+            }
+            menu.stringManager.stringLoaders = loaders.ToArray();
             menu.grBtn = menu.uiGrid.transform.Find("GRConnect").gameObject;
             menu.InvitationBarRef = menu.uiGrid.transform.Find("InvitationCode").gameObject;
             menu.Bindbtn = Button(Child(menu.uiGrid, "BindAccount"), go, "OnBindAccountClick");

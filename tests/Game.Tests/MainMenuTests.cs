@@ -46,8 +46,8 @@ public class MainMenuTests : GameRun
         Tap("OtherMenu(Clone)/Grid/" + button);
     }
 
-    // J39, J41, J40: the main screen opens on the cat house with its photo show; the tabs switch between it and the
-    // other menu, colouring the chosen tab, and the other menu's tab counts the unread mails.
+    // J39, J41, J44, J52: the main screen opens on the cat house with its photo show; the tabs switch between it and
+    // the other menu (its buttons named from the string table, a hint in the marquee), colouring the chosen tab.
     [Fact]
     public void TheTabsSwitchBetweenTheCatHouseAndTheOtherMenu()
     {
@@ -57,7 +57,8 @@ public class MainMenuTests : GameRun
         Assert.Equal(Chosen, GameObject.Find("MenuLabel7").GetComponent<UILabel>().color);
         Tap("MenuLabel6");
 
-        WaitFor("Page6/ListMenu/OtherMenu(Clone)/Grid/Setting");
+        Shows("Settings", "Page6/ListMenu/OtherMenu(Clone)/Grid/Setting/Label");
+        Shows("Invite your friends: you both get rewards!", "Marquee/Hint");
         Assert.Null(GameObject.Find("SubWindows/Page7"));
         Assert.Equal(Chosen, GameObject.Find("MenuLabel6").GetComponent<UILabel>().color);
         Assert.Equal(Color.white, GameObject.Find("MenuLabel7").GetComponent<UILabel>().color);
@@ -83,7 +84,8 @@ public class MainMenuTests : GameRun
     }
 
     // J44, J45: a player past the tutorial logs in to the announcements, then the day's log-in gift (a mail of the
-    // OnlineGift table's first day) with its message and stamp, then the main screen; the same day's next log-in gets no gift.
+    // OnlineGift table's first day) with its message and stamp, then the main screen, where the other menu's tab counts
+    // the unread gift mail (J40); the same day's next log-in gets no gift.
     [Fact]
     public void AReturningPlayerReadsTheAnnouncementsAndGetsTheDailyBonusOnceADay()
     {
@@ -105,6 +107,7 @@ public class MainMenuTests : GameRun
         Assert.Equal(Color.white, GameObject.Find("DailyBonus(Clone)/Day1/Stamp").GetComponent<UISprite>().color);
         Tap("DailyBonus(Clone)/OK");
         Assert.True(Play(MainScreenShown, 300));
+        Shows("1", "MenuLabel6/Badge");
         WebGame.MailRec gift = m_Server.Game.FindAccount(account).Player.Mails[0];
         Assert.Equal(3, gift.Type);
         Assert.Equal(100, gift.Amount);
@@ -117,13 +120,18 @@ public class MainMenuTests : GameRun
         Assert.Single(m_Server.Game.FindAccount(account).Player.Mails);
     }
 
-    // J47, J46: the other menu opens the settings; music off mutes the music, push notifications off is kept, and back
-    // leads to the other menu again.
+    // J47, J46: the other menu's fan-page link (a browser: no device here, the request is logged) gives its promotion
+    // gift once; the menu opens the settings; music off mutes the music, push notifications off is kept, and back leads
+    // to the other menu again.
     [Fact]
     public void TheSettingsPageMutesTheMusicAndTurnsOffPushNotifications()
     {
         ToHome("Tom");
-        OpenFromOtherMenu("Setting");
+        OpenFromOtherMenu("OpenLikeURL");
+        Assert.True(Play(delegate { return m_Server.Received.Contains("player/givePromotionGift"); }, 300));
+        Pause();
+        Tap("OtherMenu(Clone)/Grid/OpenLikeURL");
+        Tap("OtherMenu(Clone)/Grid/Setting");
 
         Shows("Settings", "SettingPage(Clone)/Title");
         Tap("SettingPage(Clone)/Board/MusicOff");
@@ -136,6 +144,7 @@ public class MainMenuTests : GameRun
         WaitFor("OtherMenu(Clone)/Grid/Setting");
         Assert.Null(GameObject.Find("SettingPage(Clone)"));
         Assert.NotEqual(0f, CGameAudioManager.MusicVolume);
+        Assert.Single(m_Server.Received.FindAll(a => a == "player/givePromotionGift"));
     }
 
     // J49: a promo code the operator handed out gives its gold once.
