@@ -85,7 +85,7 @@ namespace Example
                 sub.mainMenuLabels.Add(Label(menu, "MenuLabel" + (i + 1)));
             }
             sub.background = Child(sub.gameObject, "Background");
-            MainMenuPages(uiManager, sub, msgBox);
+            MainMenuPages(uiManager, sub, status, msgBox);
             mainPages.PlayerStatus = status;
             mainPages.MainMenu = menu;
             mainPages.SubWindow = sub;

@@ -8,8 +8,19 @@ namespace Example
 {
     public static partial class FirstScene
     {
-        static void MainMenuPages(UIManager uiManager, SubWindowManager sub, GameObject msgBox)
+        static void MainMenuPages(UIManager uiManager, SubWindowManager sub, GameObject status, GameObject msgBox)
         {
+            // the status bar's exp and stamina gauges and the account id
+            PlayerStatusManager bar = status.GetComponent<PlayerStatusManager>();
+            bar.ExpBar = Child(status, "ExpBar");
+            bar.ExpBar.AddComponent<UISlider>();
+            bar.Rank.PercentValue = Label(status, "ExpPercent");
+            bar.StaminaBar = Child(status, "StaminaBar");
+            bar.StaminaBar.AddComponent<UISlider>();
+            // the stamina label shows "now<$t>max" with the <$t> taken out
+            bar.StaminaCount.Value.GetComponent<UILabel>().text = "/<$t>";
+            bar.IDstring = Label(status, "ID").GetComponent<UILabel>();
+
             // each tab label is the button of its page (SubWindowManager.ShowPage1..7)
             for (int i = 0; i < sub.mainMenuLabels.Count; i++)
                 Button(sub.mainMenuLabels[i], sub.gameObject, "ShowPage" + (i + 1));

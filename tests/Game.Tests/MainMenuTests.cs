@@ -22,13 +22,13 @@ public class MainMenuTests : GameRun
         Pause();
     }
 
-    // a player past the tutorial, whom the stand-in has at the given level and who got today's gift, logs in again
+    // a player past the tutorial, whose data the stand-in changed (and who got today's gift), logs in again
     // (announcements, no gift) to the home page
-    void ReturnAtLevel(int level)
+    void Return(System.Action<WebGame.Player> change)
     {
         ToMainScreen("Tom");
         WebGame.Player player = m_Server.Game.FindAccount(CAccount.account).Player;
-        player.Level = level;
+        change(player);
         player.GiftDay = WebGame.Now / 86400;
         NewRun();
         PlayerPrefs.DeleteKey("NewPlayer");
@@ -283,7 +283,7 @@ public class MainMenuTests : GameRun
     [Fact]
     public void ALevel10PlayerExploresAnAreaAndIsAskedForARating()
     {
-        ReturnAtLevel(10);
+        Return(p => p.Level = 10);
 
         Shows("Area: Forest", "ExplorePage(Clone)/ExploreButton/Level");
         Shows("Stamina 3", "ExplorePage(Clone)/ExploreButton/Cost");
@@ -304,10 +304,29 @@ public class MainMenuTests : GameRun
     [Fact]
     public void ALevel7PlayerHasNoExploreAndNoRating()
     {
-        ReturnAtLevel(7);
+        Return(p => p.Level = 7);
 
         Assert.NotNull(GameObject.Find("Page7/PhotoShow"));
         Assert.Null(GameObject.Find("ExplorePage(Clone)"));
         Assert.Null(GameObject.Find("MessageBox(Clone)"));
+    }
+
+    // J40: the status bar shows the player, the exp gauge, stamina now/max with the time to the next point counting
+    // down, and the account id.
+    [Fact]
+    public void TheStatusBarCountsDownToTheNextStaminaPoint()
+    {
+        Return(p => { p.Stamina = 15; p.StaminaTime = WebGame.Now - 60; });
+
+        Shows("15/20", "PlayerStatus/StaminaCount");
+        Shows("0%", "PlayerStatus/ExpPercent");
+        Shows("ID: " + m_Server.Game.FindAccount(CAccount.account).Id, "PlayerStatus/ID");
+        UILabel cooldown = GameObject.Find("PlayerStatus/StaminaCoolDown").GetComponent<UILabel>();
+        string first = cooldown.text;
+        Assert.Matches("^Next stamina in 0[34]:[0-5][0-9]$", first);
+        // the time left is the wall clock's: a second passes
+        System.Threading.Thread.Sleep(1000);
+        Assert.True(Play(delegate { return cooldown.text != first; }, 60));
+        Assert.Matches("^Next stamina in 0[34]:[0-5][0-9]$", cooldown.text);
     }
 }
