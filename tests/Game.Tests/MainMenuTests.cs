@@ -300,6 +300,27 @@ public class MainMenuTests : GameRun
         Shows("1100", "PlayerStatus/SilverCoin");
     }
 
+    // J43, J41: with less stamina than the area costs, exploring offers to recover it all for gold (a player who has
+    // rated the game is not asked again); recovering fills the stamina.
+    [Fact]
+    public void ExploringWithoutStaminaOffersToRecoverItForGold()
+    {
+        Return(p =>
+        {
+            p.Level = 10;
+            p.Stamina = 2;
+            p.StaminaTime = WebGame.Now;
+            PlayerPrefs.SetInt(m_Server.Game.FindAccount(CAccount.account).Id + "AppRater_Rewarded", -100);
+        });
+        Tap("ExplorePage(Clone)/ExploreButton");
+
+        Shows("Recover all your stamina for 1 gold?", "MessageBox(Clone)/Information");
+        Tap("MessageBox(Clone)/OKButton");
+        Shows("38/38", "PlayerStatus/StaminaCount");
+        Shows("9", "PlayerStatus/Gold");
+        Assert.DoesNotContain("level/explorelevel", m_Server.Received);
+    }
+
     // J43, J41: below level 10 there is nothing to explore, and below level 8 no rating is asked.
     [Fact]
     public void ALevel7PlayerHasNoExploreAndNoRating()
