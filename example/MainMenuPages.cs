@@ -1,5 +1,6 @@
-// The start, main menu and home (area 7): the main menu's tabs, the cat-house page (Page7), the other menu's page
-// (Page6) with the setting, promo-code and invitation-code pages it opens, and the daily-bonus prefab. Blank
+// The start, main menu and home (area 7): the status bar's gauges, the main menu's tabs, the home page (Page7: photo
+// show, explore, invitation info) and the 3D cat house scene behind it, the other menu's page (Page6) with the pages it
+// opens (settings, promo code, invitation code, help, GR connect), the marquee and the daily-bonus prefab. Blank
 // GameObjects carrying the project's components, joined through the inspector fields the code reads.
 using System.Collections.Generic;
 using UnityEngine;
