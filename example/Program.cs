@@ -45,7 +45,7 @@ namespace Example
             if (line == "labels")
             {
                 foreach (UILabel label in (UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
-                    if (!string.IsNullOrEmpty(label.text)) Console.WriteLine("  [" + label.name + "] " + label.text);
+                    if (label.enabled && !string.IsNullOrEmpty(label.text)) Console.WriteLine("  [" + label.name + "] " + label.text);
                 return;
             }
             int space = line.IndexOf(' ');
