@@ -3,7 +3,8 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Area 7, main menu and home (J39-J52): from the main screen a new guest reaches, through the tabs and the other menu.
+// Area 7, main menu and home (J39-J52): the pages a player reaches from the main screen, through its tabs and the
+// other menu, as the example builds them, with the game servers' stand-in in-process.
 public class MainMenuTests : GameRun
 {
     static Color Chosen = new Color(1f, 0.8f, 0f, 1f);
@@ -39,7 +40,7 @@ public class MainMenuTests : GameRun
         Pause();
     }
 
-    // the other menu's page opens the named page; it shows once its board has scaled in
+    // the other tab, then the named button of its menu
     static void OpenFromOtherMenu(string button)
     {
         Tap("MenuLabel6");
