@@ -76,6 +76,7 @@ namespace GameServer
             public int MailIndex;
             public int Purchases;
             public List<MailRec> Mails = new List<MailRec>();
+            public HashSet<string> Orders = new HashSet<string>();
         }
 
         // the game's own tables (the files the client downloads): stamina per player level, stamina cost per level, settings
@@ -99,6 +100,9 @@ namespace GameServer
                     string[] kv = line.Trim().Split(new string[] { "\"," }, StringSplitOptions.None);
                     int v;
                     if (kv.Length == 2 && int.TryParse(kv[1].Trim(), out v)) m_Settings[kv[0].Trim('"')] = v;
+                    // a price by count ({"1":5,"11":50}) is kept as name.count
+                    else if (kv.Length == 2 && kv[1].Trim().StartsWith("{"))
+                        foreach (KeyValuePair<string, JsonNode> price in JsonNode.Parse(kv[1].Trim()).AsObject()) m_Settings[kv[0].Trim('"') + "." + price.Key] = (int)price.Value;
                 }
             }
         }
@@ -143,7 +147,7 @@ namespace GameServer
             p.Stamina = stamina;
         }
 
-        public readonly Dictionary<string, int> GoldPacks = new Dictionary<string, int> { { "gold_6", 6 }, { "gold_30", 30 }, { "gold_68", 68 } };
+        public readonly Dictionary<string, int> GoldPacks = new Dictionary<string, int> { { "cc10201", 6 }, { "cc10202", 30 }, { "cc10203", 82 }, { "cc10204", 227 }, { "cc10205", 315 }, { "cc10206", 425 }, { "cc10207", 649 }, { "cc10208", 734 } };
 
         // promo codes the operator handed out, and the gold each gives
         public readonly Dictionary<string, int> PromoCodes = new Dictionary<string, int> { { "KITTY2013", 5 } };
@@ -331,10 +335,10 @@ namespace GameServer
                 case "card/getGacha":
                     {
                         int type = Int(req, "gachatype"), num = Math.Max(1, Int(req, "num"));
-                        int charge = type == 1 ? Setting("GachaCash") * num : type == 2 ? Setting("GRGacha") * num : Setting("GachaFree") * num;
-                        int have = type == 1 ? pl.GoldCoin : type == 2 ? pl.GoldCoin : pl.FriendshipValue;
-                        if (have < charge) return Answer(2, "not enough coins");
-                        if (type == 0) pl.FriendshipValue -= charge; else pl.GoldCoin -= charge;
+                        int charge = type == 1 ? Setting("GachaCash." + num) : type == 2 ? Setting("GRGacha." + num) : Setting("GachaFree") * num;
+                        int have = type == 1 ? pl.GoldCoin : type == 2 ? pl.CatCoin : pl.FriendshipValue;
+                        if (charge <= 0 || have < charge) return Answer(2, "not enough coins");
+                        if (type == 0) pl.FriendshipValue -= charge; else if (type == 1) pl.GoldCoin -= charge; else pl.CatCoin -= charge;
                         JsonArray list = new JsonArray();
                         int[] pool = { 5, 331, 405 };
                         for (int i = 0; i < num; ++i) list.Add(CardJson(NewCard(pl, pool[m_Random.Next(pool.Length)])));
@@ -536,8 +540,18 @@ namespace GameServer
                     }
                     break;
                 case "store/verify":
-                    // no store can confirm a receipt here: every purchase stays unpaid
-                    o["success"] = false; o["number"] = 0;
+                    {
+                        // the store's receipt (base64 JSON): a pack on sale and an order not credited before gives its gold
+                        // (only a store stand-in set paid by a test sends one)
+                        JsonObject receipt = null;
+                        try { receipt = JsonNode.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(Str(req, "code")))) as JsonObject; }
+                        catch (Exception) { }
+                        string product = Str(receipt, "productId"), order = Str(receipt, "orderId") + Str(receipt, "transID");
+                        int gold;
+                        bool ok = GoldPacks.TryGetValue(product, out gold) && order.Length > 0 && pl.Orders.Add(order);
+                        if (ok) { pl.GoldCoin += gold; pl.Purchases++; }
+                        o["success"] = ok; o["number"] = ok ? gold : 0;
+                    }
                     break;
                 case "store/historyCount":
                     o["count"] = pl.Purchases;

@@ -261,7 +261,8 @@ namespace UnityEngine
         {
             Type t;
             if (!m_Types.TryGetValue(name, out t)) return null;
-            return t == typeof(GameObject) ? Host.CreatePrefab("AssetBundles/" + name) : Load(name, t);
+            // a GameObject is the prefab the host registered for this bundle asset (else a blank one)
+            return t == typeof(GameObject) ? Resources.Load("AssetBundles/" + name, t) : Load(name, t);
         }
         public Object Load(string name, Type type) { return Resources.Placeholder(name, type); }
         public AssetBundleRequest LoadAsync(string name, Type type)
