@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Area 9: the gacha page and the shop page that the main menu opens, from a new guest's main screen.
+public class GachaShopTests : GameRun
+{
+    static readonly Dictionary<int, string> s_CatNames = new Dictionary<int, string> { { 5, "Fire Kitty" }, { 331, "Water Kitty" }, { 405, "Wood Kitty" } };
+
+    WebGame.Player Me()
+    {
+        return m_Server.FindPlayer(CAccount.account);
+    }
+
+    int Sent(string action)
+    {
+        return m_Server.Received.FindAll(delegate(string a) { return a == action; }).Count;
+    }
+
+    // a main menu tab, once the page change before it has played (SubWindowManager.ChangePageEnable)
+    static void TapTab(string tab)
+    {
+        Play(delegate { return false; }, 15);
+        Tap("MainMenu/" + tab);
+    }
+
+    // the program starts again and the saved guest logs in to the main screen (with what the server now holds)
+    void LogInAgain()
+    {
+        NewRun();
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Assert.True(Play(MainScreenShown, 900));
+    }
+
+    // J65, J66: the gold gacha shows price and balance, buys one card, the capsule opens and the card is revealed.
+    [Fact]
+    public void TheGoldGachaBuysACardThatTheCapsuleReveals()
+    {
+        ToMainScreen("Tom");
+        TapTab("Gacha");
+        Tap("GachaMenu(Clone)/Gold");
+        Shows("Your gold: 10", "BuyGacha(Clone)/Value");
+        Shows("Draw 1 for 5 gold", "BuyGacha(Clone)/BuyOne/Label");
+
+        Tap("BuyGacha(Clone)/BuyOne");
+        Tap("BuyGacha(Clone)/Carton/Capsule3(Clone)");
+
+        WebGame.CardRec card = Me().Cards[Me().Cards.Count - 1];
+        Shows(s_CatNames[card.InfoId], "CardReveal(Clone)/Name");
+        Shows("5", "PlayerStatus/Gold");
+        Assert.Equal(5, Me().GoldCoin);
+        Assert.Equal(2, Me().Cards.Count);
+    }
+
+    // J65, J67: gold short of ten draws and friendship points short of one draw stop the buy with a box; a full card box
+    // shows the card-box page; the friendship gacha draws once the player has the points.
+    [Fact]
+    public void AGachaNeedsItsPriceAndRoomInTheCardBox()
+    {
+        ToMainScreen("Tom");
+        TapTab("Gacha");
+        Tap("GachaMenu(Clone)/Gold");
+        Tap("BuyGacha(Clone)/BuyMulti");
+        Shows("It costs 50 gold.\nYour gold: 10", "BuyGacha(Clone)/MessageBox(Clone)/Information");
+        Tap("BuyGacha(Clone)/Back");
+        Tap("GachaMenu(Clone)/FriendShip");
+        Shows("Friendship points: 0 / 10000", "BuyGacha(Clone)/Value");
+        Tap("BuyGacha(Clone)/BuyOne");
+        Shows("It costs 200 points.\nYou have 0 of 10000", "BuyGacha(Clone)/MessageBox(Clone)/Information");
+        Assert.Equal(0, Sent("card/getGacha"));
+
+        Me().FriendshipValue = 200;
+        for (int i = 0; i < 50; i++) WebGame.NewCard(Me(), 5);
+        LogInAgain();
+        TapTab("Gacha");
+        Shows("Card box full", "WarehouseNotEnough(Clone)/Menu/Title");
+        Shows("You have 1 cards more than your card box holds.", "WarehouseNotEnough(Clone)/Menu/Info");
+
+        Me().Cards.RemoveRange(1, 50);
+        LogInAgain();
+        TapTab("Gacha");
+        Tap("GachaMenu(Clone)/FriendShip");
+        Tap("BuyGacha(Clone)/BuyOne");
+        Tap("BuyGacha(Clone)/Carton/Capsule1(Clone)");
+        Shows(s_CatNames[Me().Cards[1].InfoId], "CardReveal(Clone)/Name");
+        Assert.Equal(0, Me().FriendshipValue);
+    }
+
+    // J68: the shop sells card space for gold: the box tells the price, OK buys it and the box shows the new size.
+    [Fact]
+    public void TheShopSellsCardSpace()
+    {
+        ToMainScreen("Tom");
+        TapTab("Shop");
+        Tap("ShopMenu(Clone)/CardSpace");
+        Shows("Pay 1 gold for 5 more card spaces?", "BuyCardSpace(Clone)/MessageBox(Clone)/Information");
+        Tap("BuyCardSpace(Clone)/MessageBox(Clone)/OKButton");
+
+        Shows("Card spaces now: 55", "BuyCardSpace(Clone)/MessageBox(Clone)/CheckInfo");
+        Shows("9", "PlayerStatus/Gold");
+        Assert.Equal(1, Me().MaxCard);
+        Assert.Equal(9, Me().GoldCoin);
+    }
+
+    // J70: full stamina is not bought again; spent stamina is recovered for gold.
+    [Fact]
+    public void TheShopRecoversSpentStamina()
+    {
+        ToMainScreen("Tom");
+        TapTab("Shop");
+        Tap("ShopMenu(Clone)/RecoverStamina");
+        Shows("Recover all your stamina for 1 gold?", "RecoverStamina(Clone)/MessageBox(Clone)/Information");
+        Tap("RecoverStamina(Clone)/MessageBox(Clone)/OKButton");
+        Shows("Your stamina is already full.", "RecoverStamina(Clone)/MessageBox(Clone)/Information");
+        Assert.Equal(0, Sent("player/purchaseProduct"));
+
+        Me().Stamina = 0;
+        LogInAgain();
+        TapTab("Shop");
+        Tap("ShopMenu(Clone)/RecoverStamina");
+        Tap("RecoverStamina(Clone)/MessageBox(Clone)/OKButton");
+        Shows("Your stamina is full again.", "RecoverStamina(Clone)/MessageBox(Clone)/Information");
+        Assert.Equal(20, m_Server.Game.StaminaNow(Me()));
+        Assert.Equal(9, Me().GoldCoin);
+    }
+
+    // J69, J71: the gold packs are listed; a pack the store answers unpaid gives nothing; the same pack paid (set by
+    // this test on the store stand-in) is verified by the server and its gold shows; the offer wall opens (shows
+    // nothing) and coming back to the game claims the offer wall's coins.
+    [Fact]
+    public void GoldIsBoughtOnlyWhenTheStorePurchaseIsPaid()
+    {
+        ToMainScreen("Tom");
+        TapTab("Shop");
+        Tap("ShopMenu(Clone)/BuyGold");
+        Shows("6", "BuyGoldList(Clone)/Grid/GoldButton(Clone)/Gold");
+
+        Tap("BuyGoldList(Clone)/Grid/GoldButton(Clone)");
+        Play(delegate { return false; }, 30);
+        Assert.Equal(0, Sent("store/verify"));
+        Assert.Equal(10, Me().GoldCoin);
+
+        GooglePlayIAB.PaidProductForTest = "cc10201";
+        Tap("BuyGoldList(Clone)/Grid/GoldButton(Clone)");
+        Shows("You got 6 gold.", "MessageBox(Clone)/Information");
+        Shows("16", "PlayerStatus/Gold");
+        Assert.Equal(16, Me().GoldCoin);
+        Assert.Equal(1, Me().Purchases);
+
+        int claims = Sent("store/getRewardCoins");
+        Tap("BuyGoldList(Clone)/Grid/OfferWallButton(Clone)");
+        Host.ApplicationPause(true);
+        Host.ApplicationPause(false);
+        Assert.True(Play(delegate { return Sent("store/getRewardCoins") == claims + 1; }, 300));
+    }
+}
