@@ -25,6 +25,7 @@ namespace Example
             gacha.gachaMenuRef = GachaMenuPrefab();
             gacha.buyGachaRef = BuyGachaPrefab(msgBox);
             gacha.cardRevealRef = CardRevealPrefab();
+            gacha.animation2DRef = Animation2DPrefab();
             gacha.warehouseScreen = WarehousePrefab(msgBox);
             ShowCatPrefabs();
 
@@ -125,6 +126,23 @@ namespace Example
             reveal.rankSprite.AddComponent<UISprite>();
             reveal.rankSpriteRef = Prefab("RankStar");
             reveal.rankSpriteRef.AddComponent<UISprite>();
+            return go;
+        }
+
+        // the cards of a many-card draw, each turned up with a scale tween; a tap on the panel ends it
+        static GameObject Animation2DPrefab()
+        {
+            GameObject go = Prefab("GachaAnimation2D");
+            GachaAnimation2D anim = go.AddComponent<GachaAnimation2D>();
+            anim.gacha2Ds = new List<GameObject>();
+            for (int i = 0; i < 11; i++)
+            {
+                GameObject card = Child(go, "Card" + i);
+                card.AddComponent<TweenScale>().enabled = false;
+                Child(card, "Texture").AddComponent<UITexture>();
+                anim.gacha2Ds.Add(card);
+            }
+            Button(go, go, "OnPanelClick");
             return go;
         }
 

@@ -88,6 +88,25 @@ public class GachaShopTests : GameRun
         Assert.Equal(0, Me().FriendshipValue);
     }
 
+    // J65, J66: ten gold draws (eleven cards) come in the capsule and turn up as eleven cards.
+    [Fact]
+    public void ElevenGoldCardsTurnUpTogether()
+    {
+        ToMainScreen("Tom");
+        Me().GoldCoin = 50;
+        LogInAgain();
+        TapTab("Gacha");
+        Tap("GachaMenu(Clone)/Gold");
+        Tap("BuyGacha(Clone)/BuyMulti");
+        Tap("BuyGacha(Clone)/Carton/Capsule3(Clone)");
+
+        GameObject cards = WaitFor("GachaAnimation2D(Clone)");
+        Assert.True(Play(delegate { return cards.GetComponentsInChildren<UITexture>().Length == 11 && System.Array.TrueForAll(cards.GetComponentsInChildren<UITexture>(), t => t.enabled); }, 300));
+        Assert.Equal(12, Me().Cards.Count);
+        Assert.Equal(0, Me().GoldCoin);
+        Shows("0", "PlayerStatus/Gold");
+    }
+
     // J68: the shop sells card space for gold: the box tells the price, OK buys it and the box shows the new size.
     [Fact]
     public void TheShopSellsCardSpace()
