@@ -54,8 +54,9 @@ public class GachaShopTests : GameRun
         Assert.Equal(2, Me().Cards.Count);
     }
 
-    // J65, J67: gold short of ten draws and friendship points short of one draw stop the buy with a box; a full card box
-    // shows the card-box page; the friendship gacha draws once the player has the points.
+    // J65, J67: gold short of ten draws stops the buy with a box whose OK opens the shop's gold packs; friendship points
+    // short of one draw stop it too; a full card box shows the card-box page; the friendship gacha draws once the player
+    // has the points.
     [Fact]
     public void AGachaNeedsItsPriceAndRoomInTheCardBox()
     {
@@ -64,7 +65,9 @@ public class GachaShopTests : GameRun
         Tap("GachaMenu(Clone)/Gold");
         Tap("BuyGacha(Clone)/BuyMulti");
         Shows("It costs 50 gold.\nYour gold: 10", "BuyGacha(Clone)/MessageBox(Clone)/Information");
-        Tap("BuyGacha(Clone)/Back");
+        Tap("BuyGacha(Clone)/MessageBox(Clone)/OKButton");
+        Shows("6", "BuyGoldList(Clone)/Grid/GoldButton(Clone)/Gold");
+        TapTab("Gacha");
         Tap("GachaMenu(Clone)/FriendShip");
         Shows("Friendship points: 0 / 10000", "BuyGacha(Clone)/Value");
         Tap("BuyGacha(Clone)/BuyOne");
@@ -107,9 +110,9 @@ public class GachaShopTests : GameRun
         Shows("0", "PlayerStatus/Gold");
     }
 
-    // J68: the shop sells card space for gold: the box tells the price, OK buys it and the box shows the new size.
+    // J68: the shop sells card and friend space for gold: the box tells the price, OK buys it and shows the new size.
     [Fact]
-    public void TheShopSellsCardSpace()
+    public void TheShopSellsCardAndFriendSpace()
     {
         ToMainScreen("Tom");
         TapTab("Shop");
@@ -119,8 +122,13 @@ public class GachaShopTests : GameRun
 
         Shows("Card spaces now: 55", "BuyCardSpace(Clone)/MessageBox(Clone)/CheckInfo");
         Shows("9", "PlayerStatus/Gold");
+        Tap("BuyCardSpace(Clone)/MessageBox(Clone)/SingleButton");
+        Tap("ShopMenu(Clone)/FriendSpace");
+        Tap("BuyFriendSpace(Clone)/MessageBox(Clone)/OKButton");
+        Shows("Friend spaces now: 15", "BuyFriendSpace(Clone)/MessageBox(Clone)/CheckInfo");
         Assert.Equal(1, Me().MaxCard);
-        Assert.Equal(9, Me().GoldCoin);
+        Assert.Equal(1, Me().MaxFriend);
+        Assert.Equal(8, Me().GoldCoin);
     }
 
     // J70: full stamina is not bought again; spent stamina is recovered for gold.
