@@ -86,6 +86,7 @@ namespace Example
             }
             sub.background = Child(sub.gameObject, "Background");
             MainMenuPages(uiManager, sub, status, msgBox);
+            GachaShopPages(uiManager, sub, msgBox);
             mainPages.PlayerStatus = status;
             mainPages.MainMenu = menu;
             mainPages.SubWindow = sub;
@@ -353,6 +354,14 @@ namespace Example
             pages.Pages = new GameObject[0];
             pages.FloatingPages = new GameObject[0];
             pages.PopOut = new GameObject[0];
+        }
+
+        // a page's string setter, with no loaders of its own
+        static ObjectStringManager Strings(GameObject go)
+        {
+            ObjectStringManager strings = go.AddComponent<ObjectStringManager>();
+            strings.stringLoaders = new StringLoader[0];
+            return strings;
         }
 
         static GameObject Child(GameObject parent, string name)

@@ -78,13 +78,6 @@ namespace Example
             anim = go.AddComponent<UIAnimationControler>();
         }
 
-        static ObjectStringManager Strings(GameObject go)
-        {
-            ObjectStringManager strings = go.AddComponent<ObjectStringManager>();
-            strings.stringLoaders = new StringLoader[0];
-            return strings;
-        }
-
         static GameObject OtherMenuPrefab()
         {
             GameObject go = Prefab("OtherMenu");
