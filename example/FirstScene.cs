@@ -91,6 +91,7 @@ namespace Example
             mainPages.SubWindow = sub;
             uiManager.MainScreen = mainPages;
             uiManager.subWindows = sub;
+            ContactMailPages(sub);
             SystemPageManager system = Child(panel, "SystemScreen").AddComponent<SystemPageManager>();
             Pages(system);
             uiManager.SystemScreen = system;

@@ -76,6 +76,8 @@ namespace GameServer
             public int MailIndex;
             public int Purchases;
             public List<MailRec> Mails = new List<MailRec>();
+            public List<int> Friends = new List<int>();
+            public List<int> Inviters = new List<int>();
         }
 
         // the game's own tables (the files the client downloads): stamina per player level, stamina cost per level, settings
@@ -558,16 +560,58 @@ namespace GameServer
                     }
                     break;
                 case "contact/contactlist":
-                    // nobody has friends or inviters in this plain stand-in yet: both lists come empty
+                    // CContactSystem.EContactType: 1 friends, 2 inviters (who asked this player)
                     o["TypeCount"] = 2;
-                    o["PackData"] = new JsonArray(new JsonObject { ["TypeID"] = 1, ["List"] = new JsonArray() }, new JsonObject { ["TypeID"] = 2, ["List"] = new JsonArray() });
+                    o["PackData"] = new JsonArray(ContactList(1, pl.Friends), ContactList(2, pl.Inviters));
                     break;
                 case "contact/helperlist":
-                    // nobody has helpers in this plain stand-in yet
-                    o["TypeCount"] = 0; o["PackData"] = new JsonArray();
+                    {
+                        // friends, and up to 10 other players (4 = strangers)
+                        List<int> strangers = Players().Where(a => a.Player != pl && !pl.Friends.Contains(a.Id)).Select(a => a.Id).Take(10).ToList();
+                        o["TypeCount"] = 2;
+                        o["PackData"] = new JsonArray(ContactList(1, pl.Friends), ContactList(4, strangers));
+                    }
                     break;
                 case "contact/search":
-                    o["found"] = false;
+                    {
+                        Account found = Contact(Int(req, "param"));
+                        o["found"] = found != null && found.Player != pl;
+                        if (found != null && found.Player != pl) o["contactinfo"] = ContactJson(found);
+                    }
+                    break;
+                case "contact/invite":
+                    {
+                        Account invitee = Contact(Int(req, "invitee"));
+                        if (invitee == null || invitee.Player == pl) return Answer(Unkonw, "no such player");
+                        if (!pl.Friends.Contains(invitee.Id) && !invitee.Player.Inviters.Contains(acct.Id)) invitee.Player.Inviters.Add(acct.Id);
+                    }
+                    break;
+                case "contact/replyinvite":
+                    {
+                        // EReplyInviterResult: 0 failure, 1 success, 2 the inviter's friend list is full, 3 this player's list is full
+                        int id = Int(req, "inviter");
+                        bool accept = Str(req, "accept") == "true";
+                        Account inviter = Contact(id);
+                        int result = inviter == null || !pl.Inviters.Contains(id) ? 0
+                            : !accept ? 1
+                            : pl.Friends.Count >= MaxFriends(pl) ? 3
+                            : inviter.Player.Friends.Count >= MaxFriends(inviter.Player) ? 2 : 1;
+                        if (result == 1)
+                        {
+                            pl.Inviters.Remove(id);
+                            if (accept) { pl.Friends.Add(id); inviter.Player.Friends.Add(acct.Id); }
+                        }
+                        o["result"] = result; o["inviter"] = id; o["accept"] = accept;
+                    }
+                    break;
+                case "contact/delete":
+                    {
+                        int id = Int(req, "contactid");
+                        Account friend = Contact(id);
+                        bool success = friend != null && pl.Friends.Remove(id);
+                        if (success) friend.Player.Friends.Remove(acct.Id);
+                        o["contactid"] = id.ToString(); o["success"] = success;
+                    }
                     break;
                 case "player/unbind":
                 case "level/creategraccount":
@@ -583,6 +627,48 @@ namespace GameServer
         }
 
         public const int Unkonw = 4;
+
+        // every account with a player once (an account is kept under each name it logged in with)
+        IEnumerable<Account> Players()
+        {
+            return m_Accounts.Values.Distinct().Where(a => a.Player != null);
+        }
+
+        Account Contact(int id)
+        {
+            return Players().FirstOrDefault(a => a.Id == id);
+        }
+
+        // PlayerData.MaxFriendNum: the level's friend count plus the bought extensions
+        int MaxFriends(Player p)
+        {
+            return (m_PlayerLevels.Count == 0 ? 10 : LevelData(p)[5]) + Setting("FriendCapacityExtension") * p.MaxFriend;
+        }
+
+        // the fields CContactInfo reads; the leading card is the first of the team
+        static JsonObject ContactJson(Account a)
+        {
+            Player p = a.Player;
+            CardRec lead = p.Cards.Find(c => p.CardGroup.Count > 0 && c.Id == p.CardGroup[0]) ?? p.Cards.FirstOrDefault();
+            JsonObject card = new JsonObject();
+            card["infoID"] = lead == null ? 0 : lead.InfoId; card["level"] = lead == null ? 0 : lead.Level;
+            JsonObject o = new JsonObject();
+            o["contactid"] = a.Id.ToString(); o["name"] = p.Name; o["level"] = p.Level;
+            o["offlinetime"] = Now; o["lasthiretime"] = 0; o["isnew"] = false; o["card"] = card;
+            return o;
+        }
+
+        // one list of CContactInfoListPack's PackData
+        JsonObject ContactList(int type, List<int> ids)
+        {
+            JsonArray list = new JsonArray();
+            foreach (int id in ids)
+            {
+                Account a = Contact(id);
+                if (a != null) list.Add(ContactJson(a));
+            }
+            return new JsonObject { ["TypeID"] = type, ["List"] = list };
+        }
 
         static string Answer(int error)
         {

@@ -94,6 +94,8 @@ public class CGameMailBox : MonoBehaviour
     {
         if(UIMailBoxMainControl.Instance == null)
             return;
+        if(UIMailBoxMainControl.Instance.gameObject.activeInHierarchy)
+            UIMailBoxMainControl.Instance.OnSyncMailList();
         UIStaterUnit.RefreshAll();
     }
 

@@ -33,6 +33,8 @@ public class UISharePageProperty : MonoBehaviour
 
     void OnPageShow()
     {
+        // the id friends search this player by
+        InviteID = UIPlayerManager.Instance.SelfData.AccountID;
         // play animation
         this.uiAnimControler.PlayUIAnimation(true);
     }

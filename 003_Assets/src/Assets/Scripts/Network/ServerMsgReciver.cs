@@ -1049,6 +1049,8 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 			{
 				CGameMailBox.Instance.OnGotAttachmentResult(getAttar.m_Result == AttachmentResult.OK, getAttar.m_MailIndex, getAttar.m_Card);
 				Mail m = UIPlayerManager.Instance.SelfData.Inbox[getAttar.m_MailIndex];
+				// only what the server gave is credited
+				if(getAttar.m_Result == AttachmentResult.OK)
 				switch((AttachmentKind)m.m_Attachment.m_Type)
 				{
 				case AttachmentKind.SilverCoin:

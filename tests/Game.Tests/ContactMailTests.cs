@@ -1,0 +1,210 @@
+using System.Linq;
+using Game;
+using Game.Contact;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Area 10, friends, helpers and mail (J72-J77): the contact page and the mailbox of the other menu, and the
+// helper list a mission opens, with other players known to the stand-in.
+public class ContactMailTests : GameRun
+{
+    // another player, as its own client would make it on the stand-in; its session acts for it
+    int NewPlayer(string name, out int session)
+    {
+        session = 0;
+        m_Server.Game.Handle("login/login", "[\"0\",\"" + name + "\",\"\"]", ref session);
+        m_Server.Game.Handle("player/createplayer", "{\"name\":\"" + name + "\",\"element\":1}", ref session);
+        return m_Server.Game.FindAccount(name).Id;
+    }
+
+    WebGame.Player Self
+    {
+        get { return m_Server.Game.FindAccount(CAccount.account).Player; }
+    }
+
+    static int SelfId
+    {
+        get { return int.Parse(UIPlayerManager.Instance.SelfData.AccountID); }
+    }
+
+    // the friend notification's way in (SendMessage ShowFriendPage) shows the friend requests; back leads to the contact page
+    static void ShowContactPage()
+    {
+        GameObject.Find("SubWindows").SendMessage("ShowFriendPage");
+        Tap("InviterPage/Back");
+        WaitFor("ContactPage/Default");
+    }
+
+    // J72, J74: search a player by id and invite him; an id nobody has finds no one.
+    [Fact]
+    public void APlayerFoundByIdIsInvited()
+    {
+        int amySession;
+        int amy = NewPlayer("Amy", out amySession);
+        ToMainScreen("Tom");
+        ShowContactPage();
+
+        Type("Search/Box/ID", "9999");
+        Tap("Search/Box/OK");
+        Shows("No player has this ID.", "Search/Fail/Message");
+        Tap("Search/Fail/OK");
+
+        Type("Search/Box/ID", "\b\b\b\b" + amy);
+        Tap("Search/Box/OK");
+        Shows("Amy", "Search/Found/Contact/Name");
+        Shows("Lv1", "Search/Found/Contact/Level");
+        Tap("Search/Found/Invite");
+
+        Assert.True(Play(delegate { return m_Server.Game.FindAccount("Amy").Player.Inviters.Contains(SelfId); }, 300));
+        Assert.Null(GameObject.Find("Search/Found"));
+    }
+
+    // J73, J75: the program opens the friend requests (SendMessage ShowFriendPage): the player's own id and who asked;
+    // accepting makes both friends; with a full friend list the request stays; refusing takes it away.
+    [Fact]
+    public void AFriendRequestIsAcceptedUnlessTheFriendListIsFullOrRefused()
+    {
+        int amySession, bobSession;
+        NewPlayer("Amy", out amySession);
+        NewPlayer("Bob", out bobSession);
+        ToMainScreen("Tom");
+        string tom = UIPlayerManager.Instance.SelfData.AccountID;
+        m_Server.Game.Handle("contact/invite", "{\"invitee\":\"" + tom + "\"}", ref amySession);
+        m_Server.Game.Handle("contact/invite", "{\"invitee\":\"" + tom + "\"}", ref bobSession);
+        CGameContactManager.Instance.SyncData();
+        Assert.True(Play(delegate { return CGameContactManager.Instance.SortedInviterList.Count == 2; }, 300));
+
+        GameObject.Find("SubWindows").SendMessage("ShowFriendPage");
+        Shows(tom, "InviterPage/InviteID");
+        Shows("2", "InviterPage/Count");
+        string first = WaitFor("InviterPage/DragPanel/List/Grid/0_0/Name").GetComponent<UILabel>().text;
+        Tap("InviterPage/DragPanel/List/Grid/0_0/Add");
+        Shows("New friend", "InviterPage/Result/Title");
+        Assert.Contains(m_Server.Game.FindAccount(first).Id, Self.Friends);
+        Assert.Contains(SelfId, m_Server.Game.FindAccount(first).Player.Friends);
+        Shows("1", "InviterPage/Count");
+
+        // ten friends fill a first-rank player's list
+        for (int i = 0; i < 9; i++) Self.Friends.Add(100000 + i);
+        Tap("InviterPage/Result/OK");
+        Tap("InviterPage/DragPanel/List/Grid/0_0/Add");
+        Shows("Friend list full", "InviterPage/Result/Title");
+        Shows("Your friend list is full.", "InviterPage/Result/Description");
+        Assert.Single(Self.Inviters);
+
+        // refusing takes the request away
+        Tap("InviterPage/Result/OK");
+        Tap("InviterPage/DragPanel/List/Grid/0_0/Remove");
+        Shows("Refuse this friend request?", "InviterPage/Confirm/Description");
+        Tap("InviterPage/Confirm/OK");
+        Shows("0", "InviterPage/Count");
+        Assert.Empty(Self.Inviters);
+        Assert.Equal(10, Self.Friends.Count);
+    }
+
+    // J74: the friend list sorted by element, then by attack; a friend is deleted on both sides.
+    [Fact]
+    public void FriendsAreSortedAndDeleted()
+    {
+        int amySession, bobSession;
+        int amy = NewPlayer("Amy", out amySession);
+        int bob = NewPlayer("Bob", out bobSession);
+        // Bob's cat is the fire starter (element 0, attack 30), Amy's the water one (element 1, attack 28)
+        m_Server.Game.FindAccount("Bob").Player.Cards[0].InfoId = 5;
+        ToMainScreen("Tom");
+        foreach (string name in new string[] { "Amy", "Bob" })
+        {
+            Self.Friends.Add(m_Server.Game.FindAccount(name).Id);
+            m_Server.Game.FindAccount(name).Player.Friends.Add(SelfId);
+        }
+        CGameContactManager.Instance.SyncData();
+        Assert.True(Play(delegate { return CGameContactManager.Instance.SortedFriendList.Count == 2; }, 300));
+        ShowContactPage();
+
+        Tap("Default/FriendList");
+        Shows("Element", "FriendPage/Sort/Label");
+        Shows("2/10", "FriendPage/Count");
+        Shows("Amy", "FriendPage/DragPanel/List/Grid/0_0/Name");
+        Shows("Bob", "FriendPage/DragPanel/List/Grid/1_1/Name");
+        Tap("FriendPage/Sort");
+        Shows("Attack", "FriendPage/Sort/Label");
+        Shows("Bob", "FriendPage/DragPanel/List/Grid/0_0/Name");
+        Shows("30", "FriendPage/DragPanel/List/Grid/0_0/Value");
+
+        Tap("FriendPage/DragPanel/List/Grid/0_0/Remove");
+        Shows("Delete this friend?", "FriendPage/Confirm/Description");
+        Tap("FriendPage/Confirm/OK");
+        Shows("Friend deleted", "FriendPage/Result/Title");
+        Assert.Equal(new int[] { amy }, Self.Friends.ToArray());
+        Assert.Empty(m_Server.Game.FindAccount("Bob").Player.Friends);
+        Shows("1/10", "FriendPage/Count");
+    }
+
+    // J76: the helper list a mission opens: friends and other players, with the friendship points each gives;
+    // the pick is handed on.
+    [Fact]
+    public void AHelperIsPickedFromFriendsAndOtherPlayers()
+    {
+        int amySession, bobSession;
+        int amy = NewPlayer("Amy", out amySession);
+        NewPlayer("Bob", out bobSession);
+        ToMainScreen("Tom");
+        Self.Friends.Add(amy);
+
+        GameObject page = NGUITools.AddChild(GameObject.Find("SubWindows/Page1"), Example.FirstScene.SupportListPrefab());
+        SupportList list = page.GetComponent<SupportList>();
+        CContactInfo picked = null;
+        CContactSystem.EContactType pickedType = CContactSystem.EContactType.undefined;
+        list.OnSupportSelected = delegate(CContactInfo info, CContactSystem.EContactType type) { picked = info; pickedType = type; };
+        list.ShowSupportList("Forest");
+
+        Assert.True(Play(delegate { return list.list.GetComponent<ListManager>().Items.Count == 2; }, 300));
+        SupportButton[] buttons = page.GetComponentsInChildren<SupportButton>();
+        SupportButton friend = buttons.Single(b => b.supportName.GetComponent<UILabel>().text == "Amy");
+        SupportButton stranger = buttons.Single(b => b.supportName.GetComponent<UILabel>().text == "Bob");
+        Assert.Equal("Friend", friend.supportType.GetComponent<UILabel>().text);
+        Assert.Equal("Friendship +10", friend.supportPoint.GetComponent<UILabel>().text);
+        Assert.Equal("Stranger", stranger.supportType.GetComponent<UILabel>().text);
+        Assert.Equal("Friendship +5", stranger.supportPoint.GetComponent<UILabel>().text);
+
+        friend.gameObject.SendMessage("OnClick");
+        Assert.True(Play(delegate { return picked != null; }, 300));
+        Assert.Equal(amy.ToString(), picked.ContactID);
+        Assert.Equal(CContactSystem.EContactType.Friend, pickedType);
+    }
+
+    // J77: the mailbox lists the mails; a mail is read and its attachment taken once; leaving deletes taken mails.
+    [Fact]
+    public void AMailIsReadItsAttachmentTakenOnceAndDeleted()
+    {
+        ToMainScreen("Tom");
+        Self.Mails.Add(new WebGame.MailRec { Index = ++Self.MailIndex, Title = "Welcome", SendTime = WebGame.Now, Type = 3, Amount = 100 });
+        Self.Mails.Add(new WebGame.MailRec { Index = ++Self.MailIndex, Title = "News", SendTime = WebGame.Now });
+
+        GameObject.Find("SubWindows").SendMessage("ShowMailPage");
+        Shows("2", "MailPage/Inbox/Count");
+        GameObject welcome = WaitFor("MailPage/Inbox/DragPanel/List/Grid/1_1");
+        Shows("Welcome", "MailPage/Inbox/DragPanel/List/Grid/1_1/Title");
+        Shows("System", "MailPage/Inbox/DragPanel/List/Grid/1_1/Sender");
+
+        Tap("MailPage/Inbox/DragPanel/List/Grid/1_1/Read");
+        Shows("Welcome", "MailPage/Content/Title");
+        Assert.True(Self.Mails[0].Readed);
+        Tap("MailPage/Content/Take");
+        Shows("1100", "PlayerStatus/SilverCoin");
+        Assert.Equal(1100, Self.SilverCoin);
+        Assert.True(Self.Mails[0].AttachmentGot);
+
+        // taken already: the stand-in refuses a second time and nothing more is credited
+        Tap("MailPage/Inbox/DragPanel/List/Grid/1_1/Read");
+        Tap("MailPage/Content/Take");
+        Assert.True(Play(delegate { return m_Server.Received.Count(a => a == "mail/getattachment") == 2; }, 300));
+        Play(delegate { return false; }, 30);
+        Shows("1100", "PlayerStatus/SilverCoin");
+
+        Tap("MailPage/Back");
+        Assert.True(Play(delegate { return Self.Mails.Count == 1; }, 300));
+        Assert.Equal("News", Self.Mails[0].Title);
+    }
+}
