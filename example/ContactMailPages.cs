@@ -22,6 +22,18 @@ namespace Example
             if (pages.Pages.Length < 2) System.Array.Resize(ref pages.Pages, 2);
             pages.Pages[0] = ContactPage(other);
             pages.Pages[(int)eUIPage.Mail] = MailPage(other);
+
+            // the home page's ways in, with the counts of unread mails and friend requests
+            Badge(Button(Child(sub.Pages[6], "Mail"), sub.gameObject, "ShowMailPage")).CheckMail = true;
+            Badge(Button(Child(sub.Pages[6], "Friends"), sub.gameObject, "ShowFriendPage")).CheckInviter = true;
+        }
+
+        static UIStaterUnit Badge(GameObject go)
+        {
+            UIStaterUnit badge = go.AddComponent<UIStaterUnit>();
+            badge.StateLabel = Label(go, "Count").GetComponent<UILabel>();
+            badge.Background = Sprite(go, "Badge").GetComponent<UISprite>();
+            return badge;
         }
 
         // The contact page: the default page (friend list, inviter list, search by id), the friend page and the
@@ -216,8 +228,8 @@ namespace Example
             GameObject go = Child(parent, "MailPage");
             go.SetActive(false);
             UIPageManagerControl pages = go.AddComponent<UIPageManagerControl>();
-            UIMailBoxMainProperty property = go.AddComponent<UIMailBoxMainProperty>();
             UIMailBoxMainControl main = go.AddComponent<UIMailBoxMainControl>();
+            UIMailBoxMainProperty property = go.AddComponent<UIMailBoxMainProperty>();
             main.mainPageManager = parent;
             main.uiAnimControler = go.AddComponent<UIAnimationControler>();
             Button(Child(go, "Back"), go, "ClosePage");
@@ -254,8 +266,8 @@ namespace Example
         static GameObject MailBarPrefab()
         {
             GameObject go = Prefab("MailBar");
-            UIMailBarProperty bar = go.AddComponent<UIMailBarProperty>();
             go.AddComponent<UIMailBarControl>();
+            UIMailBarProperty bar = go.AddComponent<UIMailBarProperty>();
             bar.HeadIconRef = HeadIcon(go);
             bar.IsNewSprite = Sprite(go, "New");
             bar.ReceivedButton = Child(go, "Received");

@@ -48,6 +48,7 @@ namespace GameServer
             public int Type;
             public int Id;
             public int Amount;
+            public string Sender = "";
         }
 
         public class Player
@@ -416,7 +417,7 @@ namespace GameServer
                         foreach (MailRec m in pl.Mails)
                         {
                             JsonObject mail = new JsonObject();
-                            mail["mailindex"] = m.Index; mail["sender"] = ""; mail["title"] = m.Title; mail["context"] = "";
+                            mail["mailindex"] = m.Index; mail["sender"] = m.Sender; mail["title"] = m.Title; mail["context"] = "";
                             mail["sendtime"] = m.SendTime; mail["readed"] = m.Readed; mail["attachmentgot"] = m.AttachmentGot;
                             if (m.Type != 0)
                             {
@@ -599,7 +600,12 @@ namespace GameServer
                         if (result == 1)
                         {
                             pl.Inviters.Remove(id);
-                            if (accept) { pl.Friends.Add(id); inviter.Player.Friends.Add(acct.Id); }
+                            if (accept)
+                            {
+                                pl.Friends.Add(id); inviter.Player.Friends.Add(acct.Id);
+                                // the inviter hears of it by mail, with friendship points (2 = friendship)
+                                inviter.Player.Mails.Add(new MailRec { Index = ++inviter.Player.MailIndex, Sender = pl.Name, Title = pl.Name + " is your friend now", SendTime = Now, Type = 2, Amount = 10 });
+                            }
                         }
                         o["result"] = result; o["inviter"] = id; o["accept"] = accept;
                     }

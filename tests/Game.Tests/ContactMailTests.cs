@@ -60,7 +60,8 @@ public class ContactMailTests : GameRun
         Assert.Null(GameObject.Find("Search/Found"));
     }
 
-    // J73, J75: the program opens the friend requests (SendMessage ShowFriendPage): the player's own id and who asked;
+    // J73, J75: the home page counts the new friend requests; the program opens them (SendMessage ShowFriendPage):
+    // the player's own id and who asked;
     // accepting makes both friends; with a full friend list the request stays; refusing takes it away.
     [Fact]
     public void AFriendRequestIsAcceptedUnlessTheFriendListIsFullOrRefused()
@@ -69,11 +70,13 @@ public class ContactMailTests : GameRun
         NewPlayer("Amy", out amySession);
         NewPlayer("Bob", out bobSession);
         ToMainScreen("Tom");
+        // the contacts synced as the player entered
+        Assert.True(Play(delegate { return CGameContactManager.Instance.SortedInviterList != null; }, 300));
         string tom = UIPlayerManager.Instance.SelfData.AccountID;
         m_Server.Game.Handle("contact/invite", "{\"invitee\":\"" + tom + "\"}", ref amySession);
         m_Server.Game.Handle("contact/invite", "{\"invitee\":\"" + tom + "\"}", ref bobSession);
         CGameContactManager.Instance.SyncData();
-        Assert.True(Play(delegate { return CGameContactManager.Instance.SortedInviterList.Count == 2; }, 300));
+        Shows("2", "SubWindows/Page7/Friends/Count");
 
         GameObject.Find("SubWindows").SendMessage("ShowFriendPage");
         Shows(tom, "InviterPage/InviteID");
@@ -174,7 +177,7 @@ public class ContactMailTests : GameRun
         Assert.Equal(CContactSystem.EContactType.Friend, pickedType);
     }
 
-    // J77: the mailbox lists the mails; a mail is read and its attachment taken once; leaving deletes taken mails.
+    // J77: the mailbox lists the mails; a mail is read and its attachment taken once; leaving for the home page deletes taken mails.
     [Fact]
     public void AMailIsReadItsAttachmentTakenOnceAndDeleted()
     {
@@ -204,6 +207,8 @@ public class ContactMailTests : GameRun
         Shows("1100", "PlayerStatus/SilverCoin");
 
         Tap("MailPage/Back");
+        WaitFor("SubWindows/Page7/Mail");
+        Assert.Null(GameObject.Find("MailPage"));
         Assert.True(Play(delegate { return Self.Mails.Count == 1; }, 300));
         Assert.Equal("News", Self.Mails[0].Title);
     }

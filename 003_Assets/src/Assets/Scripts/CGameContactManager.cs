@@ -557,8 +557,10 @@ public class CGameContactManager : MonoBehaviour, CContactSystem.IInterface
         if( this.m_StoredContactsPack != null )
         {
             JSONObject json = new JSONObject();
-            this.m_StoredContactsPack.FlagAll(false);
-            this.m_StoredContactsPack.SerializeToJSON(ref json);
+            // a copy: the sorted lists share the stored contacts and keep their new flags for the counts
+            CContactInfoListPack stored = new CContactInfoListPack(this.m_StoredContactsPack);
+            stored.FlagAll(false);
+            stored.SerializeToJSON(ref json);
             string s = json.ToString();
             PlayerPrefs.SetString(this.m_sStoredContactsKey, s);
         }
