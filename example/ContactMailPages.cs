@@ -43,7 +43,7 @@ namespace Example
             GameObject go = Child(parent, "ContactPage");
             go.SetActive(false);
             UIPageManagerControl pages = go.AddComponent<UIPageManagerControl>();
-            UIContactMainControl main = go.AddComponent<UIContactMainControl>();
+            go.AddComponent<UIContactMainControl>();
             UIContactMainProperty property = go.AddComponent<UIContactMainProperty>();
             GameObject bar = ContactBarPrefab();
 
