@@ -106,7 +106,7 @@ public class ContactMailTests : GameRun
         Assert.Equal(10, Self.Friends.Count);
     }
 
-    // J74: the friend list sorted by element, then by attack; a friend is deleted on both sides.
+    // J74: the friend list sorted in turn by element, attack, HP and recovery; a friend is deleted on both sides.
     [Fact]
     public void FriendsAreSortedAndDeleted()
     {
@@ -134,6 +134,18 @@ public class ContactMailTests : GameRun
         Shows("Attack", "FriendPage/Sort/Label");
         Shows("Bob", "FriendPage/DragPanel/List/Grid/0_0/Name");
         Shows("30", "FriendPage/DragPanel/List/Grid/0_0/Value");
+        Tap("FriendPage/Sort");
+        Shows("HP", "FriendPage/Sort/Label");
+        Shows("Amy", "FriendPage/DragPanel/List/Grid/0_0/Name");
+        Tap("FriendPage/Sort");
+        Shows("Recovery", "FriendPage/Sort/Label");
+        // both recover 10: the element decides
+        Shows("10", "FriendPage/DragPanel/List/Grid/1_1/Value");
+        Shows("Bob", "FriendPage/DragPanel/List/Grid/1_1/Name");
+        Tap("FriendPage/Sort");
+        Shows("Element", "FriendPage/Sort/Label");
+        Shows("Amy", "FriendPage/DragPanel/List/Grid/0_0/Name");
+        Tap("FriendPage/Sort");
 
         Tap("FriendPage/DragPanel/List/Grid/0_0/Remove");
         Shows("Delete this friend?", "FriendPage/Confirm/Description");
