@@ -92,6 +92,7 @@ namespace Example
             mainPages.SubWindow = sub;
             uiManager.MainScreen = mainPages;
             uiManager.subWindows = sub;
+            ContactMailPages(sub);
             SystemPageManager system = Child(panel, "SystemScreen").AddComponent<SystemPageManager>();
             Pages(system);
             uiManager.SystemScreen = system;
@@ -362,6 +363,13 @@ namespace Example
             ObjectStringManager strings = go.AddComponent<ObjectStringManager>();
             strings.stringLoaders = new StringLoader[0];
             return strings;
+        }
+
+        static GameObject Sprite(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<UISprite>();
+            return go;
         }
 
         static GameObject Child(GameObject parent, string name)

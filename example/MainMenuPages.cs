@@ -216,13 +216,6 @@ namespace Example
             return icon;
         }
 
-        static GameObject Sprite(GameObject parent, string name)
-        {
-            GameObject go = Child(parent, name);
-            go.AddComponent<UISprite>();
-            return go;
-        }
-
         // The 3D cat house: the root UIManager instantiates, the camera it puts into the scene sp_06, and that scene
         // (loaded additively by CCatHouseSceneHandler.Start): its root, the four camera anchors and the four cat anchors.
         static void CatHouseSceneRoot(GameObject root)

@@ -35,7 +35,8 @@ public abstract class GameRun : IDisposable
     // The program ends (its process would): its objects and the game's statics go.
     protected static void EndRun()
     {
-        Host.Reset();
+        // its objects' OnDestroy logs the TCP client out, inside the in-process TCP stand-in's lock as its frames are
+        lock (TcpGameServer.NetLock) Host.Reset();
         typeof(CAccount).GetField("m_eState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, CAccount.eState.none);
         typeof(CAccount).GetField("eventHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Daemon.isQuitting = false;
