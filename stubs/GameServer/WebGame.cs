@@ -571,8 +571,15 @@ namespace GameServer
                     break;
                 case "player/unbind":
                 case "level/creategraccount":
-                case "level/loselevel":
                 case "player/clientcmd":
+                    {
+                        // the cheat console: "addcard <card info id> <level> <count>" gives the player cards; other commands are taken
+                        List<string> cmd = StrList(req, "cmdlist");
+                        if (cmd.Count == 4 && cmd[0] == "addcard")
+                            for (int i = 0; i < int.Parse(cmd[3]); i++) NewCard(pl, int.Parse(cmd[1])).Level = int.Parse(cmd[2]);
+                    }
+                    break;
+                case "level/loselevel":
                 case "player/getSocialNetworkReward":
                     // nothing to change in this plain stand-in: the request is taken
                     break;

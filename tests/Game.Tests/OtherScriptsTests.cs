@@ -1,0 +1,129 @@
+using System.Linq;
+using System.Reflection;
+using Game;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Area 12, other scripts: the audio host, the persistent singleton host, the cheat console, the device bridge,
+// Facebook, and the small scripts a scene holds (progress bars, delays, scene switching).
+public class OtherScriptsTests : GameRun
+{
+    // J104: on the main screen the player opens the cheat console, types "addallcard" and presses OK: the server
+    // gives one card of each card of the table; a command with arguments goes to the server as it was typed.
+    [Fact]
+    public void TheCheatConsoleGivesThePlayerEveryCardOfTheTable()
+    {
+        ToMainScreen("Cheater");
+        WebGame.Player player = m_Server.FindPlayer(CAccount.account);
+        int had = player.Cards.Count;
+
+        Tap("CommandBox/Show");
+        Type("CommandBox/Box/Input", "addallcard");
+        Tap("CommandBox/Box/OK");
+        int tableCards = StaticData.Instance.GetCardInfoIDList().Count;
+        Assert.True(Play(delegate { return player.Cards.Count == had + tableCards; }, 600));
+        Assert.Equal(StaticData.Instance.GetCardInfoIDList().OrderBy(id => id), player.Cards.Skip(had).Select(c => c.InfoId).OrderBy(id => id));
+
+        Type("CommandBox/Box/Input", "\b\b\b\b\b\b\b\b\b\baddcard 6 3 2");
+        Tap("CommandBox/Box/OK");
+        Assert.True(Play(delegate { return player.Cards.Count == had + tableCards + 2; }, 600));
+        Assert.True(player.Cards.Skip(had + tableCards).All(c => c.InfoId == 6 && c.Level == 3));
+    }
+
+    // J96, J103: the UI scene starts the audio host (kept over scene loads) on the UI camera's listener; a new guest
+    // picking a cat hears its cry on the host's sound player at the saved sound volume; the store SDK sits on the
+    // persistent #Daemon, which a scene switch (SceneLoader, J98) keeps while the UI scene goes.
+    [Fact]
+    public void TheAudioHostAndTheDaemonOutliveTheUIScene()
+    {
+        // a new run reads the saved volume again
+        typeof(CGameAudioManager).GetField("m_SLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        PlayerPrefs.SetFloat("CGameSound", 0.5f);
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Tap("LoginPage(Clone)/Content/FastLogin");
+        Type("InputName/Name", "Kit");
+        Tap("InputName/OK");
+        Tap("NullInvitation/Skip");
+        Tap("ConfirmName/OK");
+        Tap("CardSelect/Card1");
+        AudioSource sound = WaitFor("_CGameAudioManager/_ManagerSoundPlayer").GetComponent<AudioSource>();
+        Assert.Equal(0.5f, sound.volume);
+        Assert.NotNull(CGameAudioManager.Listener);
+        Assert.NotNull(GameObject.Find("#Daemon").GetComponent<GooglePlayIAB>());
+
+        Host.RegisterScene("Sample", delegate { new GameObject("SampleRoot"); });
+        GameObject go = new GameObject("SceneButton");
+        go.AddComponent<SceneLoader>().SceneName = "Sample";
+        UIButtonMessage button = go.AddComponent<UIButtonMessage>();
+        button.target = go;
+        button.functionName = "OnLoadScene";
+        Tap("SceneButton");
+        WaitFor("SampleRoot");
+        Assert.Null(GameObject.Find("UISceneManager"));
+        Assert.NotNull(GameObject.Find("_CGameAudioManager/_ManagerSoundPlayer"));
+        Assert.NotNull(GameObject.Find("#Daemon").GetComponent<GooglePlayIAB>());
+    }
+
+    // J105: the sign-up page's contract opens the device's dialog box (no device here: the box goes at once); a box
+    // with buttons waits for the device's answer (_ClickEventResult) and calls the button's handler.
+    [Fact]
+    public void TheContractGoesToTheDevicesDialogBox()
+    {
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Tap("LoginPage(Clone)/Content/CreateAccount");
+        Tap("CreatAccountPage(Clone)/Content/GameContract");
+        Play(delegate { return false; }, 2);
+        Assert.Null(GameObject.Find("_UIAndroidDialogBox"));
+
+        bool positive = false;
+        UIAndroidDialogBox.Instance.ShowDialogBox("Rate", "Rate the game?", "OK", "Later");
+        UIAndroidDialogBox.Instance.OnPositiveClick = delegate { positive = true; };
+        WaitFor("_UIAndroidDialogBox").SendMessage("_ClickEventResult", "-1");
+        Play(delegate { return false; }, 2);
+        Assert.True(positive);
+        Assert.Null(GameObject.Find("_UIAndroidDialogBox"));
+    }
+
+    // J106: sharing a card with nobody logged in to Facebook asks to log in, and the share ends with the login's error.
+    [Fact]
+    public void SharingWithNobodyLoggedInToFacebookEndsWithTheLoginError()
+    {
+        StartGame();
+        string error = null;
+        FacebookInterface.ShareWithScreenshot("my cat", delegate(string e) { error = e; });
+        Assert.False(string.IsNullOrEmpty(error));
+    }
+
+    // J98: a progress bar (DataLoader) fills over frames and, once full, plays its tween and calls back;
+    // a delay (Delayer) calls back after its seconds.
+    [Fact]
+    public void AProgressBarFillsAndADelayCallsBack()
+    {
+        GameObject bar = new GameObject("ProgressBar");
+        UISlider slider = bar.AddComponent<UISlider>();
+        bar.AddComponent<TweenScale>().enabled = false;
+        bar.AddComponent<UITweenPlayer>();
+        DataLoader loader = new GameObject("Loader").AddComponent<DataLoader>();
+        bool loaded = false;
+        loader.OnLoaderFinished = delegate { loaded = true; };
+        loader.EmbedProgressBar(bar);
+        loader.LoadSample();
+        Play(delegate { return false; }, 30);
+        Assert.InRange(slider.sliderValue, 0.01f, 0.5f);
+        Assert.False(loaded);
+        Assert.True(Play(delegate { return loaded; }, 600));
+        Assert.Equal(1f, slider.sliderValue);
+
+        Delayer delayer = new GameObject("Delay").AddComponent<Delayer>();
+        bool delayed = false;
+        delayer.OnDelayerFinished = delegate { delayed = true; };
+        delayer.DelaySeconds = 1f;
+        delayer.ExecuteDelay();
+        float start = Time.time;
+        Assert.True(Play(delegate { return delayed; }, 100));
+        Assert.True(Time.time - start >= 1f);
+    }
+}
