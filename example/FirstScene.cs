@@ -91,7 +91,7 @@ namespace Example
             mainPages.SubWindow = sub;
             uiManager.MainScreen = mainPages;
             uiManager.subWindows = sub;
-            OtherScripts(root, mainScreen);
+            OtherScripts(root, mainScreen, uiManager.grLoadingRef, loading);
             SystemPageManager system = Child(panel, "SystemScreen").AddComponent<SystemPageManager>();
             Pages(system);
             uiManager.SystemScreen = system;

@@ -1,4 +1,5 @@
-// The start, other scripts: what the UI scene holds for the game's audio and its cheat console.
+// The start, other scripts: what the UI scene holds for the game's audio and its cheat console, the loading
+// screens (the GR loading prefab, a tip on the loading bar) and the relay scene between the UI and the battle.
 using UnityEngine;
 
 namespace Example
@@ -7,7 +8,7 @@ namespace Example
     {
         // The UI camera carries the scene's audio listener (CGameAudioManager plays only where one is);
         // the main screen carries the cheat console (CommandBox): its button shows the box, whose OK sends the typed command.
-        static void OtherScripts(GameObject root, GameObject mainScreen)
+        static void OtherScripts(GameObject root, GameObject mainScreen, GameObject grLoading, GameObject loadingBar)
         {
             GameObject camera = Child(root, "Camera");
             camera.AddComponent<Camera>();
@@ -19,6 +20,45 @@ namespace Example
             command.box = Child(go, "Box");
             command.input = Input(command.box, "Input").GetComponent<UIInput>();
             Button(Child(command.box, "OK"), go, "OnOK");
+
+            TipsControl tips = loadingBar.AddComponent<TipsControl>();
+            tips.titleObj = Label(loadingBar, "TipTitle");
+            tips.infoObj = Label(loadingBar, "Tip");
+
+            GRLoadingPrefab(grLoading);
+            Host.RegisterScene("UIRelayScene", delegate { RelayScene(grLoading); });
+        }
+
+        // The GR loading screen: the level's name, the loading art with its title and tip, "Loading..." and "continue".
+        static void GRLoadingPrefab(GameObject go)
+        {
+            GRLoadingScreen screen = go.GetComponent<GRLoadingScreen>();
+            screen.content = Child(go, "Content");
+            screen.titleObject = Label(screen.content, "Title");
+            screen.titleObject.AddComponent<StringLoader>();
+            screen.grLogo = Child(screen.content, "Logo");
+            Child(screen.grLogo, "Sprite").AddComponent<UISprite>();
+            screen.grPicObject = Child(screen.content, "Art");
+            screen.grPicSprite = Child(screen.grPicObject, "Sprite");
+            screen.grPicSprite.AddComponent<UISprite>();
+            screen.labelTitle = Label(screen.content, "ArtTitle");
+            screen.teachingScreen = Child(screen.content, "Tip");
+            screen.teachingScreen.AddComponent<TechingLabelScreen>().techingLabel = Label(screen.teachingScreen, "Label");
+            screen.loadingCat = Child(screen.content, "LoadingCat");
+            screen.loadingLabel = Label(screen.content, "Loading");
+            screen.continuSprite = Child(screen.content, "Continue");
+            screen.continuSprite.AddComponent<UISprite>();
+            screen.stringManager = go.AddComponent<ObjectStringManager>();
+            screen.stringManager.stringLoaders = new StringLoader[0];
+        }
+
+        // The relay scene: its root goes on into the battle scene (which removes it once its camera is on).
+        static void RelayScene(GameObject grLoading)
+        {
+            GameObject root = new GameObject("UIRelaySceneObject");
+            root.AddComponent<UIRoot>();
+            Child(root, "Camera").AddComponent<Camera>();
+            Child(root, "Loader").AddComponent<UIRelaySceneLoader>().grLoadingRef = grLoading;
         }
     }
 }

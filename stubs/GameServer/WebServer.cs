@@ -98,6 +98,11 @@ namespace GameServer
                     // the asset map and bundle table are data; every bundle is blank art
                     ServeFile(ctx, Path.Combine(m_TableRoot, path), true);
                 }
+                else if (path.StartsWith("GRLoadingArt/"))
+                {
+                    // the loading screens' art: blank
+                    Reply(ctx, 200, "image/png", new byte[0]);
+                }
                 else if (path.StartsWith("oauth/"))
                 {
                     Dictionary<string, string> form = ParseForm(Encoding.UTF8.GetString(body));

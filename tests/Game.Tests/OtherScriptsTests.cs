@@ -126,4 +126,32 @@ public class OtherScriptsTests : GameRun
         Assert.True(Play(delegate { return delayed; }, 100));
         Assert.True(Time.time - start >= 1f);
     }
+
+    // J97: entering a level loads the relay scene (the mission's SceneLoader): it shows the GR loading screen with a
+    // loading art of the table (fetched from the server), preloads the level's assets and then loads the battle scene,
+    // keeping its own root; after the battle the relay scene takes the player back to the UI scene.
+    [Fact]
+    public void TheRelaySceneShowsTheLoadingArtAndGoesOnToTheBattle()
+    {
+        ToMainScreen("Relay");
+        UIPlayerManager.Instance.MissionResult = new Level { m_InfoID = 1001 };
+        StageInfo stage = new StageInfo { mineGenerals = new General[0], enemyGenerals = new General[0][] };
+        CrossSceneDataModel.Instance.objectTable["StageInfo"] = stage;
+        Host.RegisterScene("GameScene", delegate { new GameObject("BattleRoot"); });
+        Host.RegisterScene("UIScene2", delegate { new GameObject("UIRoot2"); });
+
+        Application.LoadLevel("UIRelayScene");
+        Play(delegate { return GameObject.Find("GRLoading(Clone)/Content/ArtTitle") != null; }, 300);
+        string title = GameObject.Find("GRLoading(Clone)/Content/ArtTitle").GetComponent<UILabel>().text;
+        GRLoadingInfo art = StaticData.Instance.GetGRLoadingIDList().Select(id => StaticData.Instance.FindGRLoadIngInfo(id)).First(i => i.title == title);
+        Shows(art.content, "GRLoading(Clone)/Content/Tip/Label");
+        Assert.True(AssetModel.Instance.IsAssetExisted(art.picNamae));
+
+        WaitFor("BattleRoot");
+        Assert.NotNull(GameObject.Find("UIRelaySceneObject"));
+        Assert.Null(GameObject.Find("UISceneManager"));
+
+        Application.LoadLevel("UIRelayScene");
+        WaitFor("UIRoot2");
+    }
 }
