@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Game;
@@ -153,5 +154,83 @@ public class OtherScriptsTests : GameRun
 
         Application.LoadLevel("UIRelayScene");
         WaitFor("UIRoot2");
+    }
+
+    // J99: a new guest's cards bring their body textures from the asset bundles under the loading bar; the versions
+    // cached are saved (AssetKey) for the next run to compare.
+    [Fact]
+    public void TheCardsBodyTexturesAreCachedWithTheirVersions()
+    {
+        ToMainScreen("Painter");
+        string[] cached = PlayerPrefs.GetString("AssetKey").Split('\n');
+        Assert.True(cached.Length > 2);
+        for (int i = 0; i + 1 < cached.Length; i += 2)
+        {
+            Assert.True(AssetModel.Instance.GetAsset(cached[i]) is Texture2D);
+            Assert.Equal(AssetModel.Instance.versionMap[cached[i]].ToString(), cached[i + 1]);
+        }
+    }
+
+    // J100, J101: a scene's relays and flip-books run on NGUI's and Unity's messages: a tab (UIIntParameterMessage)
+    // plays its tween group, a long press (UIButtonMessageEx) reaches its target once held, a flip-book
+    // (TextureAnimation) turns its pages, an AnimationManager sends its message when enabled.
+    [Fact]
+    public void RelaysAndFlipBooksRunOnTheirMessages()
+    {
+        GameObject panel = new GameObject("Panel");
+        TweenScale group1 = panel.AddComponent<TweenScale>();
+        group1.tweenGroup = 1;
+        group1.enabled = false;
+        TweenScale group2 = panel.AddComponent<TweenScale>();
+        group2.tweenGroup = 2;
+        group2.enabled = false;
+        panel.AddComponent<UITweenPlayer>();
+        UIIntParameterMessage tab = new GameObject("Tab").AddComponent<UIIntParameterMessage>();
+        tab.target = panel;
+        tab.functionName = "PlayTweenGroup";
+        tab.functionParameter = 1;
+        Tap("Tab");
+        Assert.True(group1.enabled);
+        Assert.False(group2.enabled);
+
+        GameObject doomed = new GameObject("Doomed");
+        doomed.AddComponent<selfDestroy>();
+        UIButtonMessageEx hold = new GameObject("Hold").AddComponent<UIButtonMessageEx>();
+        hold.trigger = UIButtonMessageEx.Trigger.OnLongPress;
+        hold.target = doomed;
+        hold.functionName = "Kill";
+        hold.SendMessage("OnPress", true);
+        Play(delegate { return false; }, 15);
+        Assert.NotNull(GameObject.Find("Doomed"));
+        Assert.True(Play(delegate { return GameObject.Find("Doomed") == null; }, 30));
+
+        TextureAnimation book = new GameObject("FlipBook").AddComponent<TextureAnimation>();
+        book.showText = book.gameObject.AddComponent<UITexture>();
+        book.textList = new List<Texture> { new Texture2D(1, 1), new Texture2D(1, 1) };
+        Play(delegate { return false; }, 2);
+        Assert.Same(book.textList[0], book.showText.mainTexture);
+        Assert.True(Play(delegate { return book.showText.mainTexture == book.textList[1]; }, 15));
+
+        AnimationManager animation = new GameObject("Animation").AddComponent<AnimationManager>();
+        animation.target = panel;
+        animation.functionName = "PlayTweenGroup";
+        animation.functionParameter = 2;
+        Play(delegate { return false; }, 2);
+        Assert.True(group2.enabled);
+    }
+
+    // J102: the IMGUI toolkit lays out on Update: the root scales to the screen's pixels, a grid places its children.
+    [Fact]
+    public void TheIMGUIRootAndGridLayOutOnUpdate()
+    {
+        PureUIRoot root = new GameObject("PureRoot").AddComponent<PureUIRoot>();
+        PureUIGrid grid = new GameObject("PureGrid").AddComponent<PureUIGrid>();
+        for (int i = 0; i < 3; i++) new GameObject("Cell" + i).transform.parent = grid.transform;
+        grid.Maximum = 2;
+        grid.RepositionNow = true;
+        Play(delegate { return false; }, 2);
+        Assert.Equal(2f / Screen.height, root.transform.localScale.y, 5);
+        Assert.Equal(new Vector3(100, 0, 0), grid.transform.GetChild(1).localPosition);
+        Assert.Equal(new Vector3(0, -100, 0), grid.transform.GetChild(2).localPosition);
     }
 }
