@@ -233,4 +233,20 @@ public class OtherScriptsTests : GameRun
         Assert.Equal(new Vector3(100, 0, 0), grid.transform.GetChild(1).localPosition);
         Assert.Equal(new Vector3(0, -100, 0), grid.transform.GetChild(2).localPosition);
     }
+
+    // J104: a debug scene's switches act at Start: DisableDebugMsg turns the debug messages off (and on again),
+    // DeletePlayerPref wipes what the game saved.
+    [Fact]
+    public void TheDebugSwitchesActAtStart()
+    {
+        PlayerPrefs.SetString("AssetKey", "6\n1\n");
+        new GameObject("Quiet").AddComponent<DisableDebugMsg>().disable = true;
+        Play(delegate { return false; }, 1);
+        Assert.True(DisableDebugMsg.MsgDisable);
+        new GameObject("Loud").AddComponent<DisableDebugMsg>();
+        new GameObject("Wipe").AddComponent<DeletePlayerPref>();
+        Play(delegate { return false; }, 1);
+        Assert.False(DisableDebugMsg.MsgDisable);
+        Assert.False(PlayerPrefs.HasKey("AssetKey"));
+    }
 }
