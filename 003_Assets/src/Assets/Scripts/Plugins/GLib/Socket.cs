@@ -106,7 +106,15 @@ namespace GLib
 		public int Send(byte[] pcData, int iStart, int iLen)
 		{
 			SocketError err;
-			int iSent = m_Socket.Send(pcData, iStart, iLen, SocketFlags.None, out err);
+			int iSent;
+			try
+			{
+				iSent = m_Socket.Send(pcData, iStart, iLen, SocketFlags.None, out err);
+			}
+			catch (System.ObjectDisposedException)
+			{
+				return -1;
+			}
 			if (err == SocketError.WouldBlock)
 				return 0;
 			if (err != SocketError.Success)
@@ -120,7 +128,16 @@ namespace GLib
 			if (iMaxLen <= 0)
 				return 0;
 			SocketError err;
-			int iReceived = m_Socket.Receive(pcData, iStart, iMaxLen, SocketFlags.None, out err);
+			int iReceived;
+			try
+			{
+				iReceived = m_Socket.Receive(pcData, iStart, iMaxLen, SocketFlags.None, out err);
+			}
+			catch (System.ObjectDisposedException)
+			{
+				// closed meanwhile (a link collected on the finalizer thread closes its socket)
+				return -1;
+			}
 			if (err == SocketError.WouldBlock)
 				return 0;
 			if (err != SocketError.Success || iReceived == 0)
