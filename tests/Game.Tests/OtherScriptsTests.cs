@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Example;
 using Game;
 using GameServer;
 using UnityEngine;
@@ -128,13 +129,19 @@ public class OtherScriptsTests : GameRun
         Assert.True(Time.time - start >= 1f);
     }
 
-    // J97: entering a level loads the relay scene (the mission's SceneLoader): it shows the GR loading screen with a
-    // loading art of the table (fetched from the server), preloads the level's assets and then loads the battle scene,
-    // keeping its own root; after the battle the relay scene takes the player back to the UI scene.
+    // J97: the boot's loading bar shows a game tip; entering a level loads the relay scene (the mission's SceneLoader):
+    // it shows the GR loading screen with a loading art of the table (fetched from the server), preloads the level's
+    // assets and then loads the battle scene, keeping its own root; after the battle it takes the player back to the UI scene.
     [Fact]
     public void TheRelaySceneShowsTheLoadingArtAndGoesOnToTheBattle()
     {
-        ToMainScreen("Relay");
+        FirstScene.Activate(FirstScene.Build());
+        UILabel tip = WaitFor("LoadingBar(Clone)/Tip").GetComponent<UILabel>();
+        Play(delegate { return false; }, 1);
+        Assert.Equal(StaticData.Instance.FindTipString(1).content, tip.text);
+        Assert.True(Play(delegate { return StaticData.Instance.GamePreloadAssetLoaded; }, 900));
+        CreateGuestCharacter("Relay");
+        Assert.True(Play(MainScreenShown, 900));
         UIPlayerManager.Instance.MissionResult = new Level { m_InfoID = 1001 };
         StageInfo stage = new StageInfo { mineGenerals = new General[0], enemyGenerals = new General[0][] };
         CrossSceneDataModel.Instance.objectTable["StageInfo"] = stage;
