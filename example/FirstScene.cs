@@ -234,8 +234,8 @@ namespace Example
             Label(page.okBtn, "Label");
             page.cancelBtn = Child(page.contentScreen, "Cancel");
             Label(page.cancelBtn, "Label");
-            page.gameContractBtn = Button(Child(page.contentScreen, "GameContract"), go, "OnGameContract");
-            page.memberContractBtn = Button(Child(page.contentScreen, "MemberContract"), go, "OnMemberContract");
+            page.gameContractBtn = Child(page.contentScreen, "GameContract");
+            page.memberContractBtn = Child(page.contentScreen, "MemberContract");
             page.marks = new List<GameObject>();
             for (int i = 0; i < 4; i++)
             {

@@ -68,15 +68,20 @@ public class OtherScriptsTests : GameRun
         Assert.NotNull(GameObject.Find("#Daemon").GetComponent<GooglePlayIAB>());
     }
 
-    // J105: the sign-up page's contract opens the device's dialog box (no device here: the box goes at once); a box
-    // with buttons waits for the device's answer (_ClickEventResult) and calls the button's handler.
+    // J105: with no device the bridge answers English, so the sign-up page hides the contracts (shown in Chinese only);
+    // a native message box (ServerInterface.MessageBox, as the cat house thanks a rating player) goes to the device's
+    // dialog box, gone at once with no device; a box with buttons waits for the device's answer (_ClickEventResult).
     [Fact]
-    public void TheContractGoesToTheDevicesDialogBox()
+    public void TheNativeDialogBoxGoesToTheDevice()
     {
         StartGame();
         Tap("Sprite (EnterPage)");
         Tap("LoginPage(Clone)/Content/CreateAccount");
-        Tap("CreatAccountPage(Clone)/Content/GameContract");
+        WaitFor("CreatAccountPage(Clone)/Content/NameInput");
+        Play(delegate { return false; }, 3);
+        Assert.Null(GameObject.Find("CreatAccountPage(Clone)/Content/GameContract"));
+
+        ServerInterface.MessageBox(string.Empty, "Thank you!");
         Play(delegate { return false; }, 2);
         Assert.Null(GameObject.Find("_UIAndroidDialogBox"));
 
