@@ -231,10 +231,14 @@ public class OtherScriptsTests : GameRun
         Assert.True(group2.enabled);
     }
 
-    // J102: the IMGUI toolkit lays out on Update: the root scales to the screen's pixels, a grid places its children.
+    // J102, J99: the IMGUI toolkit lays out on Update: the root scales to the screen's pixels, a grid places its
+    // children; a textured quad (AutoSizeTextureScale) takes its texture's proportions at Start.
     [Fact]
     public void TheIMGUIRootAndGridLayOutOnUpdate()
     {
+        GameObject quad = new GameObject("Quad");
+        quad.AddComponent<MeshRenderer>().material.mainTexture = new Texture2D(1024, 256);
+        quad.AddComponent<AutoSizeTextureScale>();
         PureUIRoot root = new GameObject("PureRoot").AddComponent<PureUIRoot>();
         PureUIGrid grid = new GameObject("PureGrid").AddComponent<PureUIGrid>();
         for (int i = 0; i < 3; i++) new GameObject("Cell" + i).transform.parent = grid.transform;
@@ -244,6 +248,7 @@ public class OtherScriptsTests : GameRun
         Assert.Equal(2f / Screen.height, root.transform.localScale.y, 5);
         Assert.Equal(new Vector3(100, 0, 0), grid.transform.GetChild(1).localPosition);
         Assert.Equal(new Vector3(0, -100, 0), grid.transform.GetChild(2).localPosition);
+        Assert.Equal(new Vector3(2, 1, 0.5f), quad.transform.localScale);
     }
 
     // J104: a debug scene's switches act at Start: DisableDebugMsg turns the debug messages off (and on again),
