@@ -184,8 +184,8 @@ public class OtherScriptsTests : GameRun
     }
 
     // J100, J101: a scene's relays and flip-books run on NGUI's and Unity's messages: a tab (UIIntParameterMessage)
-    // plays its tween group, a long press (UIButtonMessageEx) reaches its target once held, a flip-book
-    // (TextureAnimation) turns its pages, an AnimationManager sends its message when enabled.
+    // plays its tween group, a long press (UIButtonMessageEx) reaches its target once held, the flip-books
+    // (TextureAnimation, SpriteManager) turn their pages, an AnimationManager sends its message when enabled.
     [Fact]
     public void RelaysAndFlipBooksRunOnTheirMessages()
     {
@@ -222,6 +222,12 @@ public class OtherScriptsTests : GameRun
         Play(delegate { return false; }, 2);
         Assert.Same(book.textList[0], book.showText.mainTexture);
         Assert.True(Play(delegate { return book.showText.mainTexture == book.textList[1]; }, 15));
+
+        SpriteManager sprite = new GameObject("Sprite").AddComponent<SpriteManager>();
+        sprite.gameObject.AddComponent<MeshRenderer>();
+        sprite.photo = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1) };
+        Assert.True(Play(delegate { return sprite.renderer.material.mainTexture == sprite.photo[0]; }, 10));
+        Assert.True(Play(delegate { return sprite.renderer.material.mainTexture == sprite.photo[1]; }, 10));
 
         AnimationManager animation = new GameObject("Animation").AddComponent<AnimationManager>();
         animation.target = panel;
