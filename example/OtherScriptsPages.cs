@@ -56,8 +56,6 @@ namespace Example
         static void RelayScene(GameObject grLoading)
         {
             GameObject root = new GameObject("UIRelaySceneObject");
-            root.AddComponent<UIRoot>();
-            Child(root, "Camera").AddComponent<Camera>();
             Child(root, "Loader").AddComponent<UIRelaySceneLoader>().grLoadingRef = grLoading;
         }
     }
