@@ -53,7 +53,8 @@ public class OtherScriptsTests : GameRun
         AudioSource sound = WaitFor("_CGameAudioManager/_ManagerSoundPlayer").GetComponent<AudioSource>();
         Assert.Equal(0.5f, sound.volume);
         Assert.NotNull(CGameAudioManager.Listener);
-        Assert.NotNull(GameObject.Find("#Daemon").GetComponent<GooglePlayIAB>());
+        GooglePlayIAB store = Daemon.Instance.GetComponent<GooglePlayIAB>();
+        Assert.NotNull(store);
 
         Host.RegisterScene("Sample", delegate { new GameObject("SampleRoot"); });
         GameObject go = new GameObject("SceneButton");
@@ -65,7 +66,7 @@ public class OtherScriptsTests : GameRun
         WaitFor("SampleRoot");
         Assert.Null(GameObject.Find("UISceneManager"));
         Assert.NotNull(GameObject.Find("_CGameAudioManager/_ManagerSoundPlayer"));
-        Assert.NotNull(GameObject.Find("#Daemon").GetComponent<GooglePlayIAB>());
+        Assert.True(store != null && store == Daemon.Instance.GetComponent<GooglePlayIAB>());
     }
 
     // J105: with no device the bridge answers English, so the sign-up page hides the contracts (shown in Chinese only);
