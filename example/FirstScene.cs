@@ -93,6 +93,7 @@ namespace Example
             uiManager.MainScreen = mainPages;
             uiManager.subWindows = sub;
             ContactMailPages(sub);
+            OtherScripts(root, mainScreen, uiManager.grLoadingRef, loading);
             SystemPageManager system = Child(panel, "SystemScreen").AddComponent<SystemPageManager>();
             Pages(system);
             uiManager.SystemScreen = system;

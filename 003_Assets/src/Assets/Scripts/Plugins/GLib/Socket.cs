@@ -111,7 +111,7 @@ namespace GLib
 			{
 				iSent = m_Socket.Send(pcData, iStart, iLen, SocketFlags.None, out err);
 			}
-			catch (System.ObjectDisposedException)	// closed meanwhile (GLib's finalizers close sockets on their own thread)
+			catch (System.ObjectDisposedException)
 			{
 				return -1;
 			}
@@ -133,8 +133,9 @@ namespace GLib
 			{
 				iReceived = m_Socket.Receive(pcData, iStart, iMaxLen, SocketFlags.None, out err);
 			}
-			catch (System.ObjectDisposedException)	// closed meanwhile
+			catch (System.ObjectDisposedException)
 			{
+				// closed meanwhile (a link collected on the finalizer thread closes its socket)
 				return -1;
 			}
 			if (err == SocketError.WouldBlock)
