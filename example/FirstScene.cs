@@ -86,6 +86,7 @@ namespace Example
                 sub.mainMenuLabels.Add(Label(menu, "MenuLabel" + (i + 1)));
             }
             sub.background = Child(sub.gameObject, "Background");
+            CardPage(sub, uiManager, menu);
             mainPages.PlayerStatus = status;
             mainPages.MainMenu = menu;
             mainPages.SubWindow = sub;

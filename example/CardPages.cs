@@ -1,0 +1,167 @@
+// The card page (the main menu's second tab) and the prefabs its pages load: blank GameObjects carrying the
+// project's components, joined through the inspector fields the code reads.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class FirstScene
+    {
+        // SubWindows/Page2 is the card page manager: its default page holds the card menu, its pages are the
+        // card sub-pages in MenuType's order (team, rank-up, warehouse, sale, training).
+        static void CardPage(SubWindowManager sub, UIManager uiManager, GameObject menu)
+        {
+            GameObject page = sub.Pages[1];
+            UIPageManager pages = page.AddComponent<UIPageManager>();
+            Pages(pages);
+            pages.DefaultPage = Child(page, "Menu");
+            UIPageManager menuPage = pages.DefaultPage.AddComponent<UIPageManager>();
+            Pages(menuPage);
+            menuPage.DefaultPage = Child(pages.DefaultPage, "CardMenuControler");
+            CardMenuControler controler = menuPage.DefaultPage.AddComponent<CardMenuControler>();
+            controler.manager = page;
+            controler.cardMenuRef = CardMenuPrefab();
+            pages.Pages = new GameObject[5];
+            pages.Pages[(int)MenuType.CARD_GROUP] = Child(page, "Team");
+            pages.Pages[(int)MenuType.CARD_RANKUP] = Child(page, "RankUp");
+            pages.Pages[(int)MenuType.CARD_SPACE] = Child(page, "Warehouse");
+            pages.Pages[(int)MenuType.CARD_TRAINING] = Child(page, "Training");
+
+            SaleCardManager sale = Child(page, "Sale").AddComponent<SaleCardManager>();
+            pages.Pages[(int)MenuType.CARD_SALE] = sale.gameObject;
+            sale.CardPageManager = page;
+            sale.mSelectCardPageRef = MultiSelectPrefab("SaleSelect");
+            sale.SaleConfirmPageRef = SellingPrefab();
+
+            foreach (GameObject p in pages.Pages) p.SetActive(false);
+            sub.cardPageManager = page;
+            uiManager.soldierPageManager = pages;
+            Button(Child(menu, "CardTab"), sub.gameObject, "ShowPage2");
+        }
+
+        static GameObject CardMenuPrefab()
+        {
+            GameObject go = Prefab("CardMenu");
+            CardMenu menu = go.AddComponent<CardMenu>();
+            menu.uiAnimControler = go.AddComponent<UIAnimationControler>();
+            foreach (string button in new string[] { "Group", "Training", "RankUp", "Sale", "Space" })
+                menu.uiAnimControler.menuBtns.Add(Button(Child(go, button), go, "OnCard" + button + "Click"));
+            menu.stringManager = go.AddComponent<ObjectStringManager>();
+            menu.stringManager.stringLoaders = new StringLoader[0];
+            return go;
+        }
+
+        // A page of the player's cards to pick several from: the card grid (UICardPageManager, 7 levels under
+        // SubWindows as UICardPage looks it up), counters, sort, paging, OK and back.
+        static GameObject MultiSelectPrefab(string name)
+        {
+            GameObject go = Prefab(name);
+            go.AddComponent<BoxCollider>();
+            MultiSelectCardPage page = go.AddComponent<MultiSelectCardPage>();
+            SelectPage(page, go);
+            page.infoLabel = new List<GameObject>();
+            page.infoValue = new List<GameObject>();
+            for (int i = 0; i < 3; i++)
+            {
+                page.infoLabel.Add(Label(go, "Info" + i));
+                page.infoValue.Add(Label(go, "Value" + i));
+            }
+            page.titleLabel = Label(go, "Title");
+            page.titleShadow = Label(go, "TitleShadow");
+            page.btnLabel = Label(Button(Child(go, "OK"), go, "OnSelectOK"), "Label");
+            page.btnShadow = Label(page.btnLabel.transform.parent.gameObject, "Shadow");
+            Button(Child(go, "Clean"), go, "OnSelectCardsClean");
+            page.selectInfo = Child(go, "SelectInfo");
+            page.uiAnimControler = go.AddComponent<UIAnimationControler>();
+            page.stringManager = go.AddComponent<ObjectStringManager>();
+            page.stringManager.stringLoaders = new StringLoader[0];
+            return go;
+        }
+
+        static void SelectPage(SelectCardPage page, GameObject go)
+        {
+            GameObject grid = Child(Child(Child(go, "Content"), "Frame"), "Cards");
+            page.target = grid.AddComponent<UICardPageManager>();
+            page.target.CardPrefabRef = CardCellPrefab();
+            page.Counter = Label(go, "Counter");
+            page.sortLabel = Label(Button(Child(go, "Sort"), go, "OnSortButtonClick"), "Label");
+            GameObject count = Label(go, "PageCount");
+            GameObject next = Button(Child(go, "Next"), go, "OnNextClick");
+            GameObject prev = Button(Child(go, "Prev"), go, "OnPrevClick");
+            Button(Child(go, "Back"), go, "OnBackClick");
+            MultiSelectCardPage multi = page as MultiSelectCardPage;
+            if (multi != null)
+            {
+                multi.countLabel = count;
+                multi.nextPageBtn = next;
+                multi.prevPageBtn = prev;
+            }
+        }
+
+        // One card of a grid: head icon, element ring, rank stars, level digits, marks.
+        static GameObject CardCellPrefab()
+        {
+            GameObject go = Prefab("CardCell");
+            go.AddComponent<CardSelectMessage>();
+            CardStaterButton cell = go.AddComponent<CardStaterButton>();
+            cell.head = Sprite(go, "Head");
+            cell.circle = Sprite(go, "Element");
+            cell.Label = Label(go, "Label");
+            cell.GroupState = Sprite(go, "Team");
+            cell.cardRank = new List<GameObject>();
+            for (int i = 0; i < 5; i++) cell.cardRank.Add(Sprite(go, "Star" + i));
+            cell.cardLVMax = Sprite(go, "Max");
+            cell.lvLabel = Sprite(go, "LV");
+            cell.valueLabel = new List<GameObject> { Sprite(go, "Digit0"), Sprite(go, "Digit1") };
+            cell.noSprite = Sprite(go, "No");
+            cell.removeLabel = Label(go, "Remove");
+            cell.Stater = Child(go, "Stater");
+            StaterController stater = cell.Stater.AddComponent<StaterController>();
+            stater.StaterIcon = Sprite(cell.Stater, "Icon");
+            stater.StaterLabel = Label(cell.Stater, "Number");
+            stater.newIcon = Sprite(cell.Stater, "New");
+            stater.valueableIcon = Sprite(cell.Stater, "Valuable");
+            return go;
+        }
+
+        static GameObject Sprite(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<UISprite>();
+            return go;
+        }
+
+        static SPHeadIcon HeadIcon(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            SPHeadIcon icon = go.AddComponent<SPHeadIcon>();
+            icon.cardIcon = Sprite(go, "Head");
+            icon.cardElement = Sprite(go, "Element");
+            icon.cardRank = new List<GameObject>();
+            for (int i = 0; i < 5; i++) icon.cardRank.Add(Sprite(go, "Star" + i));
+            icon.cardLVMax = Sprite(go, "Max");
+            icon.lvLabel = Sprite(go, "LV");
+            icon.cardLV = new List<GameObject> { Sprite(go, "Digit0"), Sprite(go, "Digit1") };
+            icon.background = Sprite(go, "Background");
+            icon.noIcon = Sprite(go, "No");
+            icon.enableSprite = Sprite(go, "Enable");
+            return icon;
+        }
+
+        // The sale confirmation: the cards' heads, the price, a warning for rare cards.
+        static GameObject SellingPrefab()
+        {
+            GameObject go = Prefab("SellingInfo");
+            SellingInfoManager info = go.AddComponent<SellingInfoManager>();
+            info.tweenObject = Child(go, "Board");
+            info.headIcons = new List<SPHeadIcon>();
+            for (int i = 0; i < 10; i++) info.headIcons.Add(HeadIcon(info.tweenObject, "Head" + i));
+            info.saleTitle = Label(info.tweenObject, "Title");
+            info.saleMoney = Label(info.tweenObject, "Money");
+            info.saleInfo = Label(info.tweenObject, "Info");
+            Button(Child(info.tweenObject, "Sell"), go, "OnSelling");
+            Button(Child(info.tweenObject, "Cancel"), go, "OnCancel");
+            return go;
+        }
+    }
+}

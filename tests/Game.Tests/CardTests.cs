@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using Game;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Area 8, cards (J53-J64): the player's cards loaded at login, on the card page (SubWindows/Page2) as the example builds it.
+public class CardTests : GameRun
+{
+    // A guest with the starter cat in the team and more cats (card info ids) in the box, logged in again so the
+    // client loads them.
+    void ToMainScreenWithCards(string name, params int[] infoIds)
+    {
+        ToMainScreen(name);
+        WebGame.Player player = m_Server.FindPlayer(CAccount.account);
+        foreach (int id in infoIds) WebGame.NewCard(player, id);
+        NewRun();
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Assert.True(Play(MainScreenShown, 900));
+    }
+
+    // The card page opens on its menu (the main menu's card tab; UIManager.ShowTrainPage/ShowSellingPage open it so too).
+    static void OpenCardMenu()
+    {
+        UIManager.Instance.subWindows.ShowPageDirectly(1);
+        WaitFor("CardMenu(Clone)");
+    }
+
+    // a tap on a card of a grid is NGUI's press and release
+    static void TapCard(string path)
+    {
+        GameObject card = WaitFor(path);
+        Play(delegate { return false; }, 3);
+        card.SendMessage("OnPress", true);
+        card.SendMessage("OnPress", false);
+    }
+
+    // J53, J63, J54-J56: the card menu leads to the sale page; the grid shows the team card first and disabled,
+    // a picked card is sold after the confirmation and the page shows the box as the answer left it.
+    [Fact]
+    public void ACardIsSoldFromTheCardMenu()
+    {
+        ToMainScreenWithCards("Sam", 331);
+        OpenCardMenu();
+        Tap("CardMenu(Clone)/Sale");
+
+        Shows("2/" + UIPlayerManager.Instance.SelfData.MaxCardCapacity, "SaleSelect(Clone)/Value2");
+        Shows("1/1", "SaleSelect(Clone)/PageCount");
+        TapCard("SaleSelect(Clone)/Content/Frame/Cards/Page0/0");
+        Shows("0/10", "SaleSelect(Clone)/Value1");
+        TapCard("SaleSelect(Clone)/Content/Frame/Cards/Page0/1");
+        Shows("1/10", "SaleSelect(Clone)/Value1");
+        Shows("50", "SaleSelect(Clone)/Value0");
+        Tap("SaleSelect(Clone)/OK");
+        Tap("SellingInfo(Clone)/Board/Sell");
+
+        Shows("1/" + UIPlayerManager.Instance.SelfData.MaxCardCapacity, "SaleSelect(Clone)/Value2");
+        Assert.Contains("card/soldCard", m_Server.Received);
+        Assert.Single(m_Server.FindPlayer(CAccount.account).Cards);
+        Shows("1050", "PlayerStatus/SilverCoin");
+    }
+}
