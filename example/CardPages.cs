@@ -33,6 +33,12 @@ namespace Example
             sale.mSelectCardPageRef = MultiSelectPrefab("SaleSelect");
             sale.SaleConfirmPageRef = SellingPrefab();
 
+            UICardGroupManager team = pages.Pages[(int)MenuType.CARD_GROUP].AddComponent<UICardGroupManager>();
+            team.cardPageManager = page;
+            team.cardGroupInfoRef = CardGroupPrefab();
+            team.mSelectCardPageRef = MultiSelectPrefab("TeamSelect");
+            team.techingScreenPanel = uiManager.teachingScreenPanel;
+
             foreach (GameObject p in pages.Pages) p.SetActive(false);
             sub.cardPageManager = page;
             uiManager.soldierPageManager = pages;
@@ -146,6 +152,20 @@ namespace Example
             icon.noIcon = Sprite(go, "No");
             icon.enableSprite = Sprite(go, "Enable");
             return icon;
+        }
+
+        // The team: five head icons (the first leads), the leading value, edit and back.
+        static GameObject CardGroupPrefab()
+        {
+            GameObject go = Prefab("CardGroupInfo");
+            CardGroupInfo info = go.AddComponent<CardGroupInfo>();
+            info.uiAnimControler = go.AddComponent<UIAnimationControler>();
+            info.groupHeadIcons = new GameObject[5];
+            for (int i = 0; i < 5; i++) info.groupHeadIcons[i] = Button(HeadIcon(go, "Member" + i).gameObject, go, "OnGroupCardClick");
+            info.leadingLabel = Label(go, "Leading");
+            Button(Child(go, "Edit"), go, "OnEditClick");
+            Button(Child(go, "Back"), go, "OnBackClick");
+            return go;
         }
 
         // The sale confirmation: the cards' heads, the price, a warning for rare cards.

@@ -468,12 +468,13 @@ namespace GameServer
                 case "player/getlevelinstance":
                     break;
                 case "player/getcardgroup":
-                    o["cardlist"] = new JsonArray(pl.CardGroup.Select(s => (JsonNode)JsonValue.Create(s)).ToArray());
+                    // a team has five places, empty ones as ""
+                    o["cardlist"] = new JsonArray(pl.CardGroup.Concat(Enumerable.Repeat("", 5)).Take(5).Select(s => (JsonNode)JsonValue.Create(s)).ToArray());
                     break;
                 case "player/cardformgroup":
                     {
                         List<string> ids = StrList(req, "cardlist");
-                        if (ids.All(id => pl.Cards.Any(c => c.Id == id))) pl.CardGroup = ids;
+                        if (ids.All(id => id == "" || pl.Cards.Any(c => c.Id == id))) pl.CardGroup = ids;
                         else o["errorcode"] = Unkonw;
                     }
                     break;

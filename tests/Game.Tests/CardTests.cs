@@ -60,4 +60,22 @@ public class CardTests : GameRun
         Assert.Single(m_Server.FindPlayer(CAccount.account).Cards);
         Shows("1050", "PlayerStatus/SilverCoin");
     }
+
+    // J60: the team page shows the team's leading value; editing it picks a second cat and the server keeps the new team.
+    [Fact]
+    public void TheTeamIsEditedInTheCardGrid()
+    {
+        ToMainScreenWithCards("Ann", 331);
+        OpenCardMenu();
+        Tap("CardMenu(Clone)/Group");
+        int starter = StaticData.Instance.FindCardInfo(5).m_LeadingValue, max = UIPlayerManager.Instance.SelfData.MaxLeadingValue;
+        Shows(starter + "/" + max, "CardGroupInfo(Clone)/Leading");
+        Tap("CardGroupInfo(Clone)/Edit");
+        TapCard("TeamSelect(Clone)/Content/Frame/Cards/Page0/1");
+        Tap("TeamSelect(Clone)/OK");
+
+        Shows(starter + StaticData.Instance.FindCardInfo(331).m_LeadingValue + "/" + max, "CardGroupInfo(Clone)/Leading");
+        Assert.Contains("player/cardformgroup", m_Server.Received);
+        Assert.Equal(2, m_Server.FindPlayer(CAccount.account).CardGroup.FindAll(id => id != "").Count);
+    }
 }
