@@ -23,9 +23,16 @@ namespace Example
             controler.cardMenuRef = CardMenuPrefab();
             pages.Pages = new GameObject[5];
             pages.Pages[(int)MenuType.CARD_GROUP] = Child(page, "Team");
-            pages.Pages[(int)MenuType.CARD_RANKUP] = Child(page, "RankUp");
-            pages.Pages[(int)MenuType.CARD_SPACE] = Child(page, "Warehouse");
-            pages.Pages[(int)MenuType.CARD_TRAINING] = Child(page, "Training");
+            // the warehouse page: pick a card, its detail page marks it valuable or leads on to training or rank-up
+            GameObject warehouseObject = Child(page, "Warehouse");
+            pages.Pages[(int)MenuType.CARD_RANKUP] = pages.Pages[(int)MenuType.CARD_SPACE] = pages.Pages[(int)MenuType.CARD_TRAINING] = warehouseObject;
+            WarehouseManager warehouse = warehouseObject.AddComponent<WarehouseManager>();
+            warehouse.cardPageManager = page;
+            warehouse.sSelectCardPageRef = SingleSelectPrefab("CardSelect");
+            warehouse.cardDetialRef = DetailPrefab();
+            uiManager.trainingManager = warehouseObject.AddComponent<TrainingManager>();
+            uiManager.trainingManager.cardPageManager = page;
+            warehouseObject.AddComponent<RankUpManager>();
 
             SaleCardManager sale = Child(page, "Sale").AddComponent<SaleCardManager>();
             pages.Pages[(int)MenuType.CARD_SALE] = sale.gameObject;
@@ -84,6 +91,46 @@ namespace Example
             return go;
         }
 
+        // A page of the player's cards to pick one from.
+        static GameObject SingleSelectPrefab(string name)
+        {
+            GameObject go = Prefab(name);
+            go.AddComponent<BoxCollider>();
+            SingleSelectCardPage page = go.AddComponent<SingleSelectCardPage>();
+            SelectPage(page, go);
+            page.target.SelfInitialize = true;
+            page.titleLabel = Label(go, "Title");
+            page.titleShadow = Label(go, "TitleShadow");
+            page.uiAnimControler = go.AddComponent<UIAnimationControler>();
+            page.stringManager = go.AddComponent<ObjectStringManager>();
+            page.stringManager.stringLoaders = new StringLoader[0];
+            return go;
+        }
+
+        // A picked card: its head and name; buttons information, training, rank-up, OK.
+        static GameObject DetailPrefab()
+        {
+            GameObject go = Prefab("CardDetail");
+            DetialPageManager detail = go.AddComponent<DetialPageManager>();
+            detail.spHeadIcon = HeadIcon(go, "Head").gameObject;
+            detail.cardName = Label(go, "Name");
+            detail.btnGrid = Child(go, "Buttons");
+            detail.btnGrid.AddComponent<UIGrid>();
+            string[] names = { "Info", "Training", "RankUp", "OK" };
+            string[] clicks = { "OnCardInfoClick", "OnTrainingClick", "OnRankUpClick", "OnSelectOKClick" };
+            detail.btn = new GameObject[4];
+            detail.btnLabels = new GameObject[4];
+            detail.btnLabelShadows = new GameObject[4];
+            for (int i = 0; i < 4; i++)
+            {
+                detail.btn[i] = Button(Child(detail.btnGrid, names[i]), go, clicks[i]);
+                detail.btnLabels[i] = Label(detail.btn[i], "Label");
+                detail.btnLabelShadows[i] = Label(detail.btn[i], "Shadow");
+            }
+            Button(Child(go, "Back"), go, "OnBackClick");
+            return go;
+        }
+
         static void SelectPage(SelectCardPage page, GameObject go)
         {
             GameObject grid = Child(Child(Child(go, "Content"), "Frame"), "Cards");
@@ -96,11 +143,18 @@ namespace Example
             GameObject prev = Button(Child(go, "Prev"), go, "OnPrevClick");
             Button(Child(go, "Back"), go, "OnBackClick");
             MultiSelectCardPage multi = page as MultiSelectCardPage;
+            SingleSelectCardPage single = page as SingleSelectCardPage;
             if (multi != null)
             {
                 multi.countLabel = count;
                 multi.nextPageBtn = next;
                 multi.prevPageBtn = prev;
+            }
+            else
+            {
+                single.countLabel = count;
+                single.nextPageBtn = next;
+                single.prevPageBtn = prev;
             }
         }
 

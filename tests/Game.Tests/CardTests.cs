@@ -7,7 +7,7 @@ using Xunit;
 // Area 8, cards (J53-J64): the player's cards loaded at login, on the card page (SubWindows/Page2) as the example builds it.
 public class CardTests : GameRun
 {
-    // A guest with the starter cat in the team and more cats (card info ids) in the box, logged in again so the
+    // A guest with the starter cat (331) in the team and more cats (card info ids) in the box, logged in again so the
     // client loads them.
     void ToMainScreenWithCards(string name, params int[] infoIds)
     {
@@ -65,17 +65,36 @@ public class CardTests : GameRun
     [Fact]
     public void TheTeamIsEditedInTheCardGrid()
     {
-        ToMainScreenWithCards("Ann", 331);
+        ToMainScreenWithCards("Ann", 5);
         OpenCardMenu();
         Tap("CardMenu(Clone)/Group");
-        int starter = StaticData.Instance.FindCardInfo(5).m_LeadingValue, max = UIPlayerManager.Instance.SelfData.MaxLeadingValue;
+        int starter = StaticData.Instance.FindCardInfo(331).m_LeadingValue, max = UIPlayerManager.Instance.SelfData.MaxLeadingValue;
         Shows(starter + "/" + max, "CardGroupInfo(Clone)/Leading");
         Tap("CardGroupInfo(Clone)/Edit");
         TapCard("TeamSelect(Clone)/Content/Frame/Cards/Page0/1");
         Tap("TeamSelect(Clone)/OK");
 
-        Shows(starter + StaticData.Instance.FindCardInfo(331).m_LeadingValue + "/" + max, "CardGroupInfo(Clone)/Leading");
+        Shows(starter + StaticData.Instance.FindCardInfo(5).m_LeadingValue + "/" + max, "CardGroupInfo(Clone)/Leading");
         Assert.Contains("player/cardformgroup", m_Server.Received);
         Assert.Equal(2, m_Server.FindPlayer(CAccount.account).CardGroup.FindAll(id => id != "").Count);
+    }
+
+    // J58, J55: the warehouse lists the cards; a picked card's detail page marks it valuable, and leaving the
+    // page sends the changed marks.
+    [Fact]
+    public void AWarehouseCardIsMarkedValuable()
+    {
+        ToMainScreenWithCards("Eve");
+        OpenCardMenu();
+        Tap("CardMenu(Clone)/Space");
+        Shows("1/1", "CardSelect(Clone)/PageCount");
+        TapCard("CardSelect(Clone)/Content/Frame/Cards/Page0/0");
+        Shows("Water Kitty", "CardDetail(Clone)/Name");
+        Tap("CardDetail(Clone)/Buttons/OK");
+        Tap("CardSelect(Clone)/Back");
+
+        WaitFor("CardMenu(Clone)");
+        Assert.True(Play(delegate { return m_Server.FindPlayer(CAccount.account).Cards[0].Valuable; }, 300));
+        Assert.True(UIPlayerManager.Instance.CardList[0].Valuable);
     }
 }
