@@ -32,6 +32,11 @@ namespace Example
             warehouse.cardDetialRef = DetailPrefab();
             uiManager.trainingManager = warehouseObject.AddComponent<TrainingManager>();
             uiManager.trainingManager.cardPageManager = page;
+            uiManager.trainingManager.mSelectCardPageRef = MultiSelectPrefab("MaterialSelect");
+            uiManager.trainingManager.trainingInfoPageRef = TrainingInfoPrefab(uiManager.loginManager.uiMsgBox);
+            uiManager.trainingManager.techingScreenPanel = uiManager.teachingScreenPanel;
+            uiManager.trainingManager.marquee = Child(page, "Marquee");
+            uiManager.trainingManager.marquee.AddComponent<MarqueeManager>().LabelRef = Label(uiManager.trainingManager.marquee, "Text");
             warehouseObject.AddComponent<RankUpManager>();
 
             SaleCardManager sale = Child(page, "Sale").AddComponent<SaleCardManager>();
@@ -219,6 +224,77 @@ namespace Example
             info.leadingLabel = Label(go, "Leading");
             Button(Child(go, "Edit"), go, "OnEditClick");
             Button(Child(go, "Back"), go, "OnBackClick");
+            return go;
+        }
+
+        // Training: the card to feed with its level, exp bar and stats before and after, four materials, the silver it costs.
+        static GameObject TrainingInfoPrefab(GameObject msgBox)
+        {
+            GameObject go = Prefab("TrainingInfo");
+            TrainingInfo info = go.AddComponent<TrainingInfo>();
+            info.Blocker = Child(go, "Blocker");
+            info.Exp = Label(go, "Exp");
+            info.RankUpExp = Label(go, "NextExp");
+            info.SliderBrforeTraining = Slider(go, "ExpBefore");
+            info.SliderAfterTraining = Slider(go, "ExpAfter");
+            info.LV = Label(go, "LV");
+            info.SkillLV = Label(go, "SkillLV");
+            info.MaxLV = Label(go, "MaxLV");
+            info.LabelLV = Label(go, "LVTitle");
+            info.LabelSkillLV = Label(go, "SkillLVTitle");
+            info.LabelMaxLV = Label(go, "MaxLVTitle");
+            info.LVMaxLabel = Label(go, "LVMax");
+            info.HP = Label(go, "HP");
+            info.Attack = Label(go, "Attack");
+            info.Heal = Label(go, "Heal");
+            info.trainCardSprite = Child(go, "Card");
+            info.trainCardSprite.AddComponent<UITexture>();
+            info.MaterialPanel = Button(Child(go, "Materials"), go, "OnAddMaterial");
+            info.materialHeads = new List<SPHeadIcon>();
+            for (int i = 0; i < 4; i++) info.materialHeads.Add(HeadIcon(info.MaterialPanel, "Material" + i));
+            info.Cahrge = Label(go, "Charge");
+            info.ChargeShadow = Label(go, "ChargeShadow");
+            info.RewardExp = Label(go, "RewardExp");
+            info.RewardExpShadow = Label(go, "RewardExpShadow");
+            info.trainingSFXRef = Prefab("TrainingSFX");
+            info.trainingFinishSFXRef = Prefab("TrainingFinishSFX");
+            info.trainingBtn = Button(Child(go, "Train"), go, "OnTraining");
+            info.trainingBtn.AddComponent<BoxCollider>();
+            info.trainingBtnSprite = Sprite(info.trainingBtn, "Sprite");
+            Button(Child(go, "Back"), go, "OnBackClick");
+            info.uiMsgBoxRef = msgBox;
+            info.trainingResultRef = TrainingResultPrefab();
+            info.uiAnimControler = go.AddComponent<UIAnimationControler>();
+            info.stringManager = go.AddComponent<ObjectStringManager>();
+            info.stringManager.stringLoaders = new StringLoader[0];
+            return go;
+        }
+
+        static UISlider Slider(GameObject parent, string name)
+        {
+            UISlider slider = Child(parent, name).AddComponent<UISlider>();
+            slider.foreground = Sprite(slider.gameObject, "Bar").transform;
+            return slider;
+        }
+
+        // The feeding's banner: exp multiplier, level-up, skill-up; a tap closes it.
+        static GameObject TrainingResultPrefab()
+        {
+            GameObject go = Prefab("TrainingResult");
+            TrainingResult result = go.AddComponent<TrainingResult>();
+            result.resultContent = Child(go, "Content");
+            result.resultLabel = Label(result.resultContent, "Label");
+            result.resultMainSprite = Child(result.resultContent, "Success");
+            result.resultMainSprite.AddComponent<UITexture>();
+            result.resultMainSprite_lv = Sprite(result.resultContent, "LevelUp");
+            result.earnSprite = Sprite(result.resultContent, "Earn");
+            result.expSprite = Sprite(result.resultContent, "Exp");
+            result.ratioIntSingle = Sprite(result.resultContent, "Ratio");
+            result.ratioInt = Sprite(result.resultContent, "RatioInt");
+            result.ratioPoint = Sprite(result.resultContent, "RatioPoint");
+            result.ratioFloat = Sprite(result.resultContent, "RatioFloat");
+            result.resultSFX = Prefab("TrainingResultSFX");
+            result.success = new Texture[4];
             return go;
         }
 

@@ -82,6 +82,9 @@ namespace GameServer
         readonly List<int[]> m_PlayerLevels = new List<int[]>();
         readonly Dictionary<int, int> m_LevelCosts = new Dictionary<int, int>();
         readonly Dictionary<string, int> m_Settings = new Dictionary<string, int>();
+        // CharacterData rows by card info id; CharacterLevelData: the exp each level needs, a column per growth type
+        readonly Dictionary<int, string[]> m_CardInfos = new Dictionary<int, string[]>();
+        readonly List<int[]> m_CardExp = new List<int[]>();
         readonly Random m_Random = new Random();
 
         public WebGame(string tableRoot)
@@ -91,6 +94,10 @@ namespace GameServer
                 m_PlayerLevels.Add(row.Take(7).Select(c => (int)double.Parse(c, CultureInfo.InvariantCulture)).ToArray());
             foreach (string[] row in ReadTable(Path.Combine(dir, "LevelSetting.tab")))
                 m_LevelCosts[int.Parse(row[0])] = int.Parse(row[5]);
+            foreach (string[] row in ReadTable(Path.Combine(dir, "CharacterData.tab")))
+                m_CardInfos[int.Parse(row[0])] = row;
+            foreach (string[] row in ReadTable(Path.Combine(dir, "CharacterLevelData.tab")))
+                m_CardExp.Add(row.Select(int.Parse).ToArray());
             string misc = Path.Combine(tableRoot, "MiscTable.tab");
             if (File.Exists(misc))
             {
@@ -359,7 +366,7 @@ namespace GameServer
                 case "card/soldCard":
                     {
                         List<string> ids = StrList(req, "cardids");
-                        int total = pl.Cards.Where(c => ids.Contains(c.Id)).Count() * 50;
+                        int total = pl.Cards.Where(c => ids.Contains(c.Id)).Sum(c => CardValue(c, SalePrice) * c.Level);
                         pl.Cards.RemoveAll(c => ids.Contains(c.Id));
                         pl.CardGroup.RemoveAll(id => ids.Contains(id));
                         pl.SilverCoin += total;
@@ -367,15 +374,30 @@ namespace GameServer
                     }
                     break;
                 case "card/feedCard":
+                    {
+                        // the target keeps its id and gains the materials' feed exp (half again for its own element), levelling up as CharacterLevelData says
+                        CardRec target = pl.Cards.Find(c => c.Id == Str(req, "cardid"));
+                        List<CardRec> mats = pl.Cards.FindAll(c => StrList(req, "feedcardid").Contains(c.Id));
+                        int charge = target == null ? 0 : 100 * target.Level * mats.Count;
+                        if (target == null || mats.Contains(target) || pl.SilverCoin < charge) return Answer(Unkonw, "no such card or not enough silver");
+                        foreach (CardRec m in mats)
+                            target.Exp += CardValue(m, FeedExp) * m.Level * (CardValue(m, Element) == CardValue(target, Element) ? 3 : 2) / 2;
+                        int type = CardValue(target, ExpType);
+                        while (target.Level < CardValue(target, MaxLevel) && target.Level < m_CardExp.Count && m_CardExp[target.Level][type] < target.Exp)
+                            target.Exp -= m_CardExp[target.Level++][type];
+                        pl.Cards.RemoveAll(mats.Contains);
+                        pl.SilverCoin -= charge;
+                        o["charge"] = charge; o["expratio"] = 1; o["targetcard"] = CardJson(target);
+                    }
+                    break;
                 case "card/rankupCard":
                     {
-                        bool feed = action == "card/feedCard";
                         CardRec target = pl.Cards.Find(c => c.Id == Str(req, "cardid"));
-                        List<string> mats = StrList(req, feed ? "feedcardid" : "matid");
+                        List<string> mats = StrList(req, "matid");
                         if (target == null || !mats.All(id => pl.Cards.Any(c => c.Id == id))) return Answer(Unkonw, "no such card");
                         pl.Cards.RemoveAll(c => mats.Contains(c.Id));
                         pl.Cards.Remove(target);
-                        CardRec next = new CardRec { Id = Guid.NewGuid().ToString(), InfoId = target.InfoId, Level = target.Level + (feed ? 1 : 0), Exp = target.Exp + 100 * mats.Count };
+                        CardRec next = new CardRec { Id = Guid.NewGuid().ToString(), InfoId = target.InfoId, Level = target.Level, Exp = target.Exp + 100 * mats.Count };
                         pl.Cards.Add(next);
                         int charge = 100 * mats.Count;
                         pl.SilverCoin -= charge;
@@ -635,6 +657,14 @@ namespace GameServer
             o["valuable"] = c.Valuable;
             o["newGot"] = c.NewGot;
             return o;
+        }
+
+        // CharacterData columns
+        const int Element = 2, MaxLevel = 9, ExpType = 24, FeedExp = 25, SalePrice = 26;
+
+        int CardValue(CardRec c, int column)
+        {
+            return int.Parse(m_CardInfos[c.InfoId][column]);
         }
 
         public static CardRec NewCard(Player p, int infoId)

@@ -8,16 +8,18 @@ using Xunit;
 public class CardTests : GameRun
 {
     // A guest with the starter cat (331) in the team and more cats (card info ids) in the box, logged in again so the
-    // client loads them.
+    // client loads them, and past the tutorial (as LoginManager.DeleteNewPlayerTeaching leaves it).
     void ToMainScreenWithCards(string name, params int[] infoIds)
     {
         ToMainScreen(name);
         WebGame.Player player = m_Server.FindPlayer(CAccount.account);
         foreach (int id in infoIds) WebGame.NewCard(player, id);
-        NewRun();
+        // the program ends while the in-process TCP stand-in's thread runs the game's network timers too
+        lock (TcpGameServer.NetLock) NewRun();
         StartGame();
         Tap("Sprite (EnterPage)");
         Assert.True(Play(MainScreenShown, 900));
+        UIPlayerManager.Instance.NewPlayer = false;
     }
 
     // The card page opens on its menu (the main menu's card tab; UIManager.ShowTrainPage/ShowSellingPage open it so too).
@@ -96,5 +98,31 @@ public class CardTests : GameRun
         WaitFor("CardMenu(Clone)");
         Assert.True(Play(delegate { return m_Server.FindPlayer(CAccount.account).Cards[0].Valuable; }, 300));
         Assert.True(UIPlayerManager.Instance.CardList[0].Valuable);
+    }
+
+    // J61: a card picked on the training page is fed two materials; the stand-in levels it up and the page shows
+    // the new level, the silver paid and the box without the materials.
+    [Fact]
+    public void ACardIsTrainedWithMaterials()
+    {
+        ToMainScreenWithCards("Max", 5, 405);
+        OpenCardMenu();
+        Tap("CardMenu(Clone)/Training");
+        TapCard("CardSelect(Clone)/Content/Frame/Cards/Page0/0");
+        Tap("CardDetail(Clone)/Buttons/Training");
+        Shows("1", "TrainingInfo(Clone)/LV");
+        Tap("TrainingInfo(Clone)/Materials");
+        TapCard("MaterialSelect(Clone)/Content/Frame/Cards/Page0/1");
+        TapCard("MaterialSelect(Clone)/Content/Frame/Cards/Page0/2");
+        Shows("200", "MaterialSelect(Clone)/Value0");
+        Tap("MaterialSelect(Clone)/OK");
+        Shows("2(+1)", "TrainingInfo(Clone)/LV");
+        Tap("TrainingInfo(Clone)/Train");
+
+        Shows("2", "TrainingInfo(Clone)/LV");
+        Shows("800", "PlayerStatus/SilverCoin");
+        Assert.Contains("card/feedCard", m_Server.Received);
+        Assert.Equal(1, UIPlayerManager.Instance.CardList.Count);
+        Assert.Equal(2, UIPlayerManager.Instance.CardList[0].Level);
     }
 }
