@@ -52,6 +52,7 @@ namespace Example
             team.techingScreenPanel = uiManager.teachingScreenPanel;
 
             foreach (GameObject p in pages.Pages) p.SetActive(false);
+            WarehouseNotEnoughPrefab(uiManager.loginManager.uiMsgBox);
             sub.cardPageManager = page;
             uiManager.soldierPageManager = pages;
             Button(Child(menu, "CardTab"), sub.gameObject, "ShowPage2");
@@ -295,6 +296,25 @@ namespace Example
             result.ratioFloat = Sprite(result.resultContent, "RatioFloat");
             result.resultSFX = Prefab("TrainingResultSFX");
             result.success = new Texture[4];
+            return go;
+        }
+
+        // The full card box (the cat house, gacha and mission pages show it as their warehouse screen): buy places,
+        // train or sell.
+        static GameObject WarehouseNotEnoughPrefab(GameObject msgBox)
+        {
+            GameObject go = Prefab("WarehouseNotEnough");
+            WarehouseNotEnough page = go.AddComponent<WarehouseNotEnough>();
+            page.mainMenu = Child(go, "Menu");
+            page.mainMenuTitle = Label(page.mainMenu, "Title").GetComponent<UILabel>();
+            page.mainMenuInfo = Label(page.mainMenu, "Info").GetComponent<UILabel>();
+            foreach (string click in new string[] { "OnAddWarehouse", "OnTraining", "OnSellingCard", "OnCancelAdd" })
+                Button(Child(page.mainMenu, click.Substring(2)), go, click);
+            page.mainMenuBlocker = Child(go, "Blocker");
+            page.buyWarehouse = Child(go, "Buy");
+            page.uiMsgBoxRef = msgBox;
+            page.stringManager = go.AddComponent<ObjectStringManager>();
+            page.stringManager.stringLoaders = new StringLoader[0];
             return go;
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Game;
 using GameServer;
 using UnityEngine;
@@ -124,5 +125,31 @@ public class CardTests : GameRun
         Assert.Contains("card/feedCard", m_Server.Received);
         Assert.Equal(1, UIPlayerManager.Instance.CardList.Count);
         Assert.Equal(2, UIPlayerManager.Instance.CardList[0].Level);
+    }
+
+    // J59: a full card box (51 cats in 50 places), as the cat house shows it: buying places takes gold and widens the box; selling leads
+    // to the sale page.
+    [Fact]
+    public void TheFullCardBoxSellsPlaces()
+    {
+        ToMainScreenWithCards("Kim", Enumerable.Repeat(405, 50).ToArray());
+        GameObject box = NGUITools.AddChild(UIManager.Instance.gameObject, (GameObject)Resources.Load("Example/WarehouseNotEnough"));
+        box.GetComponent<WarehouseNotEnough>().SellingCardWork = UIManager.Instance.ShowSellingPage;
+        box.GetComponent<WarehouseNotEnough>().ShowWarehouseNotEnough();
+        Shows("You have 1 cats more than your box holds.", "WarehouseNotEnough(Clone)/Menu/Info");
+        Tap("WarehouseNotEnough(Clone)/Menu/AddWarehouse");
+        Shows("Spend 1 gold for 5 more places?\n", "MessageBox(Clone)/Information");
+        Tap("MessageBox(Clone)/OKButton");
+
+        Shows("9", "PlayerStatus/Gold");
+        Assert.Equal(55, UIPlayerManager.Instance.SelfData.MaxCardCapacity);
+        Assert.Contains("player/purchaseProduct", m_Server.Received);
+
+        box = NGUITools.AddChild(UIManager.Instance.gameObject, (GameObject)Resources.Load("Example/WarehouseNotEnough"));
+        box.GetComponent<WarehouseNotEnough>().SellingCardWork = UIManager.Instance.ShowSellingPage;
+        box.GetComponent<WarehouseNotEnough>().ShowWarehouseNotEnough();
+        Tap("WarehouseNotEnough(Clone)/Menu/SellingCard");
+        Shows("51/55", "SaleSelect(Clone)/Value2");
+        Shows("1/3", "SaleSelect(Clone)/PageCount");
     }
 }
