@@ -12,6 +12,8 @@ namespace Example
         static void CardPage(SubWindowManager sub, UIManager uiManager, GameObject menu)
         {
             GameObject page = sub.Pages[1];
+            GameObject msgBox = uiManager.loginManager.uiMsgBox;
+            GameObject cardInfo = CardInformationPrefab(msgBox);
             UIPageManager pages = page.AddComponent<UIPageManager>();
             Pages(pages);
             pages.DefaultPage = Child(page, "Menu");
@@ -28,12 +30,13 @@ namespace Example
             pages.Pages[(int)MenuType.CARD_RANKUP] = pages.Pages[(int)MenuType.CARD_SPACE] = pages.Pages[(int)MenuType.CARD_TRAINING] = warehouseObject;
             WarehouseManager warehouse = warehouseObject.AddComponent<WarehouseManager>();
             warehouse.cardPageManager = page;
-            warehouse.sSelectCardPageRef = SingleSelectPrefab("CardSelect");
+            warehouse.cardInforationRef = cardInfo;
+            warehouse.sSelectCardPageRef = SingleSelectPrefab("CardSelect", cardInfo);
             warehouse.cardDetialRef = DetailPrefab();
             uiManager.trainingManager = warehouseObject.AddComponent<TrainingManager>();
             uiManager.trainingManager.cardPageManager = page;
-            uiManager.trainingManager.mSelectCardPageRef = MultiSelectPrefab("MaterialSelect");
-            uiManager.trainingManager.trainingInfoPageRef = TrainingInfoPrefab(uiManager.loginManager.uiMsgBox);
+            uiManager.trainingManager.mSelectCardPageRef = MultiSelectPrefab("MaterialSelect", cardInfo);
+            uiManager.trainingManager.trainingInfoPageRef = TrainingInfoPrefab(msgBox);
             uiManager.trainingManager.techingScreenPanel = uiManager.teachingScreenPanel;
             uiManager.trainingManager.marquee = Child(page, "Marquee");
             uiManager.trainingManager.marquee.AddComponent<MarqueeManager>().LabelRef = Label(uiManager.trainingManager.marquee, "Text");
@@ -42,17 +45,18 @@ namespace Example
             SaleCardManager sale = Child(page, "Sale").AddComponent<SaleCardManager>();
             pages.Pages[(int)MenuType.CARD_SALE] = sale.gameObject;
             sale.CardPageManager = page;
-            sale.mSelectCardPageRef = MultiSelectPrefab("SaleSelect");
+            sale.mSelectCardPageRef = MultiSelectPrefab("SaleSelect", cardInfo);
             sale.SaleConfirmPageRef = SellingPrefab();
 
             UICardGroupManager team = pages.Pages[(int)MenuType.CARD_GROUP].AddComponent<UICardGroupManager>();
             team.cardPageManager = page;
+            team.cardInforationRef = cardInfo;
             team.cardGroupInfoRef = CardGroupPrefab();
-            team.mSelectCardPageRef = MultiSelectPrefab("TeamSelect");
+            team.mSelectCardPageRef = MultiSelectPrefab("TeamSelect", cardInfo);
             team.techingScreenPanel = uiManager.teachingScreenPanel;
 
             foreach (GameObject p in pages.Pages) p.SetActive(false);
-            WarehouseNotEnoughPrefab(uiManager.loginManager.uiMsgBox);
+            WarehouseNotEnoughPrefab(msgBox);
             sub.cardPageManager = page;
             uiManager.soldierPageManager = pages;
             Button(Child(menu, "CardTab"), sub.gameObject, "ShowPage2");
@@ -72,12 +76,12 @@ namespace Example
 
         // A page of the player's cards to pick several from: the card grid (UICardPageManager, 7 levels under
         // SubWindows as UICardPage looks it up), counters, sort, paging, OK and back.
-        static GameObject MultiSelectPrefab(string name)
+        static GameObject MultiSelectPrefab(string name, GameObject cardInfo)
         {
             GameObject go = Prefab(name);
             go.AddComponent<BoxCollider>();
             MultiSelectCardPage page = go.AddComponent<MultiSelectCardPage>();
-            SelectPage(page, go);
+            SelectPage(page, go, cardInfo);
             page.infoLabel = new List<GameObject>();
             page.infoValue = new List<GameObject>();
             for (int i = 0; i < 3; i++)
@@ -98,12 +102,12 @@ namespace Example
         }
 
         // A page of the player's cards to pick one from.
-        static GameObject SingleSelectPrefab(string name)
+        static GameObject SingleSelectPrefab(string name, GameObject cardInfo)
         {
             GameObject go = Prefab(name);
             go.AddComponent<BoxCollider>();
             SingleSelectCardPage page = go.AddComponent<SingleSelectCardPage>();
-            SelectPage(page, go);
+            SelectPage(page, go, cardInfo);
             page.target.SelfInitialize = true;
             page.titleLabel = Label(go, "Title");
             page.titleShadow = Label(go, "TitleShadow");
@@ -137,8 +141,9 @@ namespace Example
             return go;
         }
 
-        static void SelectPage(SelectCardPage page, GameObject go)
+        static void SelectPage(SelectCardPage page, GameObject go, GameObject cardInfo)
         {
+            page.cardInforationRef = cardInfo;
             GameObject grid = Child(Child(Child(go, "Content"), "Frame"), "Cards");
             page.target = grid.AddComponent<UICardPageManager>();
             page.target.CardPrefabRef = CardCellPrefab();
@@ -315,6 +320,48 @@ namespace Example
             page.uiMsgBoxRef = msgBox;
             page.stringManager = go.AddComponent<ObjectStringManager>();
             page.stringManager.stringLoaders = new StringLoader[0];
+            return go;
+        }
+
+        // A card's details: picture, stats, skills, exp bar; the element's level-up effect for rank 2 and up; back.
+        static GameObject CardInformationPrefab(GameObject msgBox)
+        {
+            GameObject go = Prefab("CardInformation");
+            go.AddComponent<BoxCollider>();
+            CardInformation info = go.AddComponent<CardInformation>();
+            info.NOName = Label(go, "Name");
+            info.NONameShadow = Label(go, "NameShadow");
+            info.cardSprite = Child(go, "Card");
+            Child(info.cardSprite, "Picture").AddComponent<UITexture>();
+            info.HP = Label(go, "HP");
+            info.AttackValue = Label(go, "Attack");
+            info.Heal = Label(go, "Heal");
+            info.LV = Label(go, "LV");
+            info.MaxLV = Label(go, "MaxLV");
+            info.LeadingValue = Label(go, "Leading");
+            info.LVUPExp = Label(go, "NextExp");
+            info.EXPBar = Slider(go, "ExpBar");
+            info.skillName = Label(go, "Skill");
+            info.skillInfo = Label(go, "SkillInfo");
+            info.pasaiveName = Label(go, "Passive");
+            info.passiveInfo = Label(go, "PassiveInfo");
+            info.headIcon = HeadIcon(go, "Head");
+            info.background = Child(go, "Background");
+            foreach (string name in new string[] { "background", "gradient1", "gradient2" }) Sprite(info.background, name);
+            info.skillLV = Label(go, "SkillLV");
+            info.skillCoolDown = Label(go, "SkillCD");
+            info.cardType = Label(go, "Type");
+            info.screenMotion = go.AddComponent<UIScreenMotion>();
+            info.screenMotion.screenList = new List<GameObject>();
+            info.stringManager = go.AddComponent<ObjectStringManager>();
+            info.stringManager.stringLoaders = new StringLoader[0];
+            GameObject sfx = Prefab("CardSFX");
+            Child(sfx, "Picture").AddComponent<UITexture>();
+            List<GameObject> effects = new List<GameObject> { null, sfx, sfx };
+            info.iceCardSFX = info.fireCardSFX = info.woodCardSFX = info.lightCardSFX = info.darkCardSFX = effects;
+            info.DropLocationlable = Button(Label(go, "DropLocation"), go, "Droplocation");
+            Button(Child(go, "Back"), go, "OnBack");
+            info.uiMsgBoxRef = msgBox;
             return go;
         }
 

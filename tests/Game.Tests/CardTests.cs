@@ -152,4 +152,26 @@ public class CardTests : GameRun
         Shows("51/55", "SaleSelect(Clone)/Value2");
         Shows("1/3", "SaleSelect(Clone)/PageCount");
     }
+
+    // J57: a long press on a card of a grid shows its details; back closes them.
+    [Fact]
+    public void ALongPressShowsTheCardsDetails()
+    {
+        ToMainScreenWithCards("Joe");
+        OpenCardMenu();
+        Tap("CardMenu(Clone)/Sale");
+        GameObject card = WaitFor("SaleSelect(Clone)/Content/Frame/Cards/Page0/0");
+        Play(delegate { return false; }, 3);
+        card.SendMessage("OnPress", true);
+        WaitFor("SaleSelect(Clone)/CardInformation(Clone)");
+        card.SendMessage("OnPress", false);
+
+        Shows("Water Kitty", "CardInformation(Clone)/Name");
+        Shows("110", "CardInformation(Clone)/HP");
+        Shows("LV1", "CardInformation(Clone)/LV");
+        Shows("Max LV20", "CardInformation(Clone)/MaxLV");
+        Tap("CardInformation(Clone)/Back");
+        Assert.True(Play(delegate { return GameObject.Find("CardInformation(Clone)") == null; }, 300));
+        Assert.NotNull(GameObject.Find("SaleSelect(Clone)"));
+    }
 }
