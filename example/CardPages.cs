@@ -57,6 +57,7 @@ namespace Example
 
             foreach (GameObject p in pages.Pages) p.SetActive(false);
             WarehouseNotEnoughPrefab(msgBox);
+            AlbumPrefab(cardInfo);
             sub.cardPageManager = page;
             uiManager.soldierPageManager = pages;
             Button(Child(menu, "CardTab"), sub.gameObject, "ShowPage2");
@@ -144,9 +145,7 @@ namespace Example
         static void SelectPage(SelectCardPage page, GameObject go, GameObject cardInfo)
         {
             page.cardInforationRef = cardInfo;
-            GameObject grid = Child(Child(Child(go, "Content"), "Frame"), "Cards");
-            page.target = grid.AddComponent<UICardPageManager>();
-            page.target.CardPrefabRef = CardCellPrefab();
+            page.target = Grid(go);
             page.Counter = Label(go, "Counter");
             page.sortLabel = Label(Button(Child(go, "Sort"), go, "OnSortButtonClick"), "Label");
             GameObject count = Label(go, "PageCount");
@@ -167,6 +166,32 @@ namespace Example
                 single.nextPageBtn = next;
                 single.prevPageBtn = prev;
             }
+        }
+
+        // The pages of card cells a card page slides through.
+        static UICardPageManager Grid(GameObject go)
+        {
+            UICardPageManager grid = Child(Child(Child(go, "Content"), "Frame"), "Cards").AddComponent<UICardPageManager>();
+            grid.CardPrefabRef = CardCellPrefab();
+            return grid;
+        }
+
+        // The album (the other menu opens it): every cat of the card table, the ones never owned greyed out.
+        static GameObject AlbumPrefab(GameObject cardInfo)
+        {
+            GameObject go = Prefab("Illustrations");
+            IllustrationCardPage page = go.AddComponent<IllustrationCardPage>();
+            page.target = Grid(go);
+            page.gridPagePref = Child(go, "GridLayout").AddComponent<UIGrid>();
+            page.countLabel = Label(go, "PageCount");
+            page.nextPageBtn = Button(Child(go, "Next"), go, "OnNextClick");
+            page.prevPageBtn = Button(Child(go, "Prev"), go, "OnPrevClick");
+            Button(Child(go, "Back"), go, "OnIllustrationBack");
+            page.cardInforationRef = cardInfo;
+            page.uiAnimControler = go.AddComponent<UIAnimationControler>();
+            page.stringManager = go.AddComponent<ObjectStringManager>();
+            page.stringManager.stringLoaders = new StringLoader[0];
+            return go;
         }
 
         // One card of a grid: head icon, element ring, rank stars, level digits, marks.

@@ -174,4 +174,24 @@ public class CardTests : GameRun
         Assert.True(Play(delegate { return GameObject.Find("CardInformation(Clone)") == null; }, 300));
         Assert.NotNull(GameObject.Find("SaleSelect(Clone)"));
     }
+
+    // J64: the album, as the other menu opens it, lists every cat of the card table; the ones never owned are
+    // greyed out and take no tap, a tap on an owned one shows its details.
+    [Fact]
+    public void TheAlbumGreysOutCatsNeverOwned()
+    {
+        ToMainScreenWithCards("Liz", 5);
+        GameObject album = NGUITools.AddChild(UIManager.Instance.subWindows.gameObject, (GameObject)Resources.Load("Example/Illustrations"));
+        album.GetComponent<IllustrationCardPage>().ShowIllustrationCardPage();
+
+        Shows("1/1", "Illustrations(Clone)/PageCount");
+        GameObject[] cells = album.GetComponent<IllustrationCardPage>().target.GetComponentInChildren<UICardPage>().Items;
+        Assert.Equal(3, cells.Length);
+        Assert.Equal(new Color(0.2f, 0.2f, 0.2f, 1f), cells[2].transform.Find("Head").GetComponent<UISprite>().color);
+        TapCard("Illustrations(Clone)/Content/Frame/Cards/Page0/2");
+        Play(delegate { return false; }, 30);
+        Assert.Null(GameObject.Find("CardInformation(Clone)"));
+        TapCard("Illustrations(Clone)/Content/Frame/Cards/Page0/0");
+        Shows("Fire Kitty", "CardInformation(Clone)/Name");
+    }
 }
