@@ -40,7 +40,11 @@ namespace Example
             uiManager.trainingManager.techingScreenPanel = uiManager.teachingScreenPanel;
             uiManager.trainingManager.marquee = Child(page, "Marquee");
             uiManager.trainingManager.marquee.AddComponent<MarqueeManager>().LabelRef = Label(uiManager.trainingManager.marquee, "Text");
-            warehouseObject.AddComponent<RankUpManager>();
+            RankUpManager rankUp = warehouseObject.AddComponent<RankUpManager>();
+            rankUp.cardPageManager = page;
+            rankUp.cardInforationRef = cardInfo;
+            rankUp.rankUpInfoPageRef = RankUpInfoPrefab(msgBox, cardInfo);
+            rankUp.marquee = uiManager.trainingManager.marquee;
 
             SaleCardManager sale = Child(page, "Sale").AddComponent<SaleCardManager>();
             pages.Pages[(int)MenuType.CARD_SALE] = sale.gameObject;
@@ -390,20 +394,92 @@ namespace Example
             return go;
         }
 
+        // Rank-up: the card before and after, its five materials (missing ones can be bought), the silver it costs.
+        static GameObject RankUpInfoPrefab(GameObject msgBox, GameObject cardInfo)
+        {
+            GameObject go = Prefab("RankUpInfo");
+            go.AddComponent<BoxCollider>();
+            RankUpInfo info = go.AddComponent<RankUpInfo>();
+            info.BuyConfirmPageRef = Prefab("BuyMaterials");
+            CardsConfirmPage(info.BuyConfirmPageRef, info.BuyConfirmPageRef.AddComponent<BuyCardinfoManager>(), 5);
+            info.cardSprite = Child(go, "Card");
+            info.cardSprite.AddComponent<UITexture>();
+            info.spendMoney = Label(go, "Charge");
+            info.LV_before = Label(go, "LVBefore");
+            info.SkillLV_before = Label(go, "SkillLVBefore");
+            info.HP_before = Label(go, "HPBefore");
+            info.Attack_before = Label(go, "AttackBefore");
+            info.Heal_before = Label(go, "HealBefore");
+            info.activeSkill_before = Label(go, "SkillBefore");
+            info.pastiveSkill_before = Label(go, "PassiveBefore");
+            info.rankUpCardHead_before = HeadIcon(go, "HeadBefore");
+            info.LV = Label(go, "LV");
+            info.SkillLV = Label(go, "SkillLV");
+            info.HP = Label(go, "HP");
+            info.Attack = Label(go, "Attack");
+            info.Heal = Label(go, "Heal");
+            info.activeSkill = Label(go, "Skill");
+            info.pastiveSkill = Label(go, "Passive");
+            info.rankUpCardHead = HeadIcon(go, "Head");
+            Button(info.rankUpCardHead.gameObject, go, "OnTrainCardHeadClick");
+            info.materialHeads = new List<SPHeadIcon>();
+            info.materialLabels = new List<GameObject>();
+            info.materialEmpty = new List<GameObject>();
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject slot = Child(go, "Material" + i);
+                info.materialHeads.Add(HeadIcon(slot, "Head"));
+                Button(info.materialHeads[i].gameObject, go, "OnMaterialClick");
+                info.materialLabels.Add(Label(slot, "Label"));
+                info.materialEmpty.Add(Child(slot, "Empty"));
+            }
+            info.rankUpButton = Button(Child(go, "RankUp"), go, "OnRankUp");
+            info.rankUpButton.AddComponent<BoxCollider>();
+            Sprite(info.rankUpButton, "Sprite");
+            Button(Child(go, "Buy"), go, "OnBuy");
+            Button(Child(go, "Back"), go, "OnBackClick");
+            info.uiMsgBoxRef = msgBox;
+            info.cardInforationRef = cardInfo;
+            info.tweenPoint = Child(go, "TweenPoint");
+            info.trainSFX = Prefab("RankUpMaterialSFX");
+            GameObject sfx = Prefab("RankUpSFX");
+            sfx.AddComponent<AttachBonePosition>();
+            sfx.AddComponent<SelfDestroy>().timeToDestroy = 0.5f;
+            info.ranKUpSFXs = new List<GameObject> { sfx, sfx, sfx };
+            info.uiAnimControler = go.AddComponent<UIAnimationControler>();
+            info.stringManager = go.AddComponent<ObjectStringManager>();
+            info.stringManager.stringLoaders = new StringLoader[0];
+            return go;
+        }
+
         // The sale confirmation: the cards' heads, the price, a warning for rare cards.
         static GameObject SellingPrefab()
         {
             GameObject go = Prefab("SellingInfo");
             SellingInfoManager info = go.AddComponent<SellingInfoManager>();
-            info.tweenObject = Child(go, "Board");
-            info.headIcons = new List<SPHeadIcon>();
-            for (int i = 0; i < 10; i++) info.headIcons.Add(HeadIcon(info.tweenObject, "Head" + i));
-            info.saleTitle = Label(info.tweenObject, "Title");
-            info.saleMoney = Label(info.tweenObject, "Money");
-            info.saleInfo = Label(info.tweenObject, "Info");
-            Button(Child(info.tweenObject, "Sell"), go, "OnSelling");
-            Button(Child(info.tweenObject, "Cancel"), go, "OnCancel");
+            CardsConfirmPage(go, info, 10);
             return go;
+        }
+
+        // A confirmation of cards to sell or buy (SellingInfoManager, BuyCardinfoManager): heads, title, price, OK, cancel.
+        static void CardsConfirmPage(GameObject go, MonoBehaviour page, int heads)
+        {
+            GameObject board = Child(go, "Board");
+            List<SPHeadIcon> icons = new List<SPHeadIcon>();
+            for (int i = 0; i < heads; i++) icons.Add(HeadIcon(board, "Head" + i));
+            GameObject title = Label(board, "Title"), money = Label(board, "Money"), info = Label(board, "Info");
+            Button(Child(board, "OK"), go, "OnSelling");
+            Button(Child(board, "Cancel"), go, "OnCancel");
+            SellingInfoManager selling = page as SellingInfoManager;
+            BuyCardinfoManager buying = page as BuyCardinfoManager;
+            if (selling != null)
+            {
+                selling.tweenObject = board; selling.headIcons = icons; selling.saleTitle = title; selling.saleMoney = money; selling.saleInfo = info;
+            }
+            else
+            {
+                buying.tweenObject = board; buying.headIcons = icons; buying.saleTitle = title; buying.saleMoney = money; buying.saleInfo = info;
+            }
         }
     }
 }

@@ -85,6 +85,8 @@ namespace GameServer
         // CharacterData rows by card info id; CharacterLevelData: the exp each level needs, a column per growth type
         readonly Dictionary<int, string[]> m_CardInfos = new Dictionary<int, string[]>();
         readonly List<int[]> m_CardExp = new List<int[]>();
+        readonly List<int[]> m_Rankups = new List<int[]>();
+        readonly Dictionary<int, int> m_BuyPrices = new Dictionary<int, int>();
         readonly Random m_Random = new Random();
 
         public WebGame(string tableRoot)
@@ -98,6 +100,10 @@ namespace GameServer
                 m_CardInfos[int.Parse(row[0])] = row;
             foreach (string[] row in ReadTable(Path.Combine(dir, "CharacterLevelData.tab")))
                 m_CardExp.Add(row.Select(int.Parse).ToArray());
+            foreach (string[] row in ReadTable(Path.Combine(dir, "Composite.tab")))
+                m_Rankups.Add(row.Select(int.Parse).ToArray());
+            foreach (string[] row in ReadTable(Path.Combine(dir, "BuyPrice.tab")))
+                m_BuyPrices[int.Parse(row[0])] = int.Parse(row[2]);
             string misc = Path.Combine(tableRoot, "MiscTable.tab");
             if (File.Exists(misc))
             {
@@ -392,16 +398,19 @@ namespace GameServer
                     break;
                 case "card/rankupCard":
                     {
+                        // Composite: [card info, next card info, silver, materials' card infos...]; the card keeps its id, starts again at level 1
                         CardRec target = pl.Cards.Find(c => c.Id == Str(req, "cardid"));
-                        List<string> mats = StrList(req, "matid");
-                        if (target == null || !mats.All(id => pl.Cards.Any(c => c.Id == id))) return Answer(Unkonw, "no such card");
-                        pl.Cards.RemoveAll(c => mats.Contains(c.Id));
-                        pl.Cards.Remove(target);
-                        CardRec next = new CardRec { Id = Guid.NewGuid().ToString(), InfoId = target.InfoId, Level = target.Level, Exp = target.Exp + 100 * mats.Count };
-                        pl.Cards.Add(next);
-                        int charge = 100 * mats.Count;
-                        pl.SilverCoin -= charge;
-                        o["charge"] = charge; o["expratio"] = 1; o["targetcard"] = CardJson(next);
+                        List<CardRec> mats = pl.Cards.FindAll(c => StrList(req, "matid").Contains(c.Id));
+                        int[] rankup = target == null ? null : m_Rankups.Find(r => r[0] == target.InfoId);
+                        bool ok = rankup != null && !mats.Contains(target) && target.Level >= CardValue(target, MaxLevel)
+                            && rankup.Skip(3).Where(id => id != 0).OrderBy(id => id).SequenceEqual(mats.Select(c => c.InfoId).OrderBy(id => id));
+                        if (!ok) return Answer(Unkonw, "not a rank-up");
+                        if (pl.SilverCoin < rankup[2]) return Answer(3, "not enough silver");
+                        pl.Cards.RemoveAll(mats.Contains);
+                        pl.SilverCoin -= rankup[2];
+                        target.InfoId = rankup[1]; target.Level = 1; target.Exp = 0;
+                        pl.CardRecords.Add(target.InfoId);
+                        o["charge"] = rankup[2]; o["targetcard"] = CardJson(target);
                     }
                     break;
                 case "card/updateValuableCard":
@@ -573,11 +582,12 @@ namespace GameServer
                     {
                         JsonArray ids = req is JsonObject ? req["cardIDList"] as JsonArray : null;
                         List<int> infos = ids == null ? new List<int>() : ids.Select(n => (int)n).ToList();
-                        if (pl.GoldCoin < infos.Count) { o["errorcode"] = 1; break; }
-                        pl.GoldCoin -= infos.Count;
+                        int price = infos.Sum(info => m_BuyPrices.ContainsKey(info) ? m_BuyPrices[info] : 1);
+                        if (pl.GoldCoin < price) { o["errorcode"] = 1; break; }
+                        pl.GoldCoin -= price;
                         JsonArray list = new JsonArray();
                         foreach (int info in infos) list.Add(CardJson(NewCard(pl, info)));
-                        o["charge"] = infos.Count; o["cardlist"] = list;
+                        o["charge"] = price; o["cardlist"] = list;
                     }
                     break;
                 case "contact/contactlist":

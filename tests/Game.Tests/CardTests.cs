@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game;
@@ -12,9 +13,13 @@ public class CardTests : GameRun
     // client loads them, and past the tutorial (as LoginManager.DeleteNewPlayerTeaching leaves it).
     void ToMainScreenWithCards(string name, params int[] infoIds)
     {
+        ToMainScreenAs(name, delegate(WebGame.Player player) { foreach (int id in infoIds) WebGame.NewCard(player, id); });
+    }
+
+    void ToMainScreenAs(string name, Action<WebGame.Player> change)
+    {
         ToMainScreen(name);
-        WebGame.Player player = m_Server.FindPlayer(CAccount.account);
-        foreach (int id in infoIds) WebGame.NewCard(player, id);
+        change(m_Server.FindPlayer(CAccount.account));
         // the program ends while the in-process TCP stand-in's thread runs the game's network timers too
         lock (TcpGameServer.NetLock) NewRun();
         StartGame();
@@ -56,7 +61,7 @@ public class CardTests : GameRun
         Shows("1/10", "SaleSelect(Clone)/Value1");
         Shows("50", "SaleSelect(Clone)/Value0");
         Tap("SaleSelect(Clone)/OK");
-        Tap("SellingInfo(Clone)/Board/Sell");
+        Tap("SellingInfo(Clone)/Board/OK");
 
         Shows("1/" + UIPlayerManager.Instance.SelfData.MaxCardCapacity, "SaleSelect(Clone)/Value2");
         Assert.Contains("card/soldCard", m_Server.Received);
@@ -186,12 +191,58 @@ public class CardTests : GameRun
 
         Shows("1/1", "Illustrations(Clone)/PageCount");
         GameObject[] cells = album.GetComponent<IllustrationCardPage>().target.GetComponentInChildren<UICardPage>().Items;
-        Assert.Equal(3, cells.Length);
-        Assert.Equal(new Color(0.2f, 0.2f, 0.2f, 1f), cells[2].transform.Find("Head").GetComponent<UISprite>().color);
-        TapCard("Illustrations(Clone)/Content/Frame/Cards/Page0/2");
+        Assert.Equal(4, cells.Length);
+        GameObject wood = Array.Find(cells, c => c.GetComponent<CardStaterButton>().ItemCardInfo.m_ID == 405);
+        GameObject fire = Array.Find(cells, c => c.GetComponent<CardStaterButton>().ItemCardInfo.m_ID == 5);
+        Assert.Equal(new Color(0.2f, 0.2f, 0.2f, 1f), wood.transform.Find("Head").GetComponent<UISprite>().color);
+        TapCard("Illustrations(Clone)/Content/Frame/Cards/Page0/" + wood.name);
         Play(delegate { return false; }, 30);
         Assert.Null(GameObject.Find("CardInformation(Clone)"));
-        TapCard("Illustrations(Clone)/Content/Frame/Cards/Page0/0");
+        TapCard("Illustrations(Clone)/Content/Frame/Cards/Page0/" + fire.name);
         Shows("Fire Kitty", "CardInformation(Clone)/Name");
+    }
+
+    // J62: the water kitty at its max level ranks up with a fire kitty for 500 silver: the stand-in turns it into
+    // the great water kitty, the material leaves the box.
+    [Fact]
+    public void AMaxLevelCardRanksUpWithItsMaterial()
+    {
+        ToMainScreenAs("Ned", delegate(WebGame.Player player) { player.Cards[0].Level = 20; WebGame.NewCard(player, 5); });
+        OpenCardMenu();
+        Tap("CardMenu(Clone)/RankUp");
+        TapCard("CardSelect(Clone)/Content/Frame/Cards/Page0/0");
+        Tap("CardDetail(Clone)/Buttons/RankUp");
+        Shows("Own 1", "RankUpInfo(Clone)/Material0/Label");
+        Shows("500", "RankUpInfo(Clone)/Charge");
+        Tap("RankUpInfo(Clone)/RankUp");
+
+        Shows("500", "PlayerStatus/SilverCoin");
+        Assert.Contains("card/rankupCard", m_Server.Received);
+        Assert.Equal(332, UIPlayerManager.Instance.CardList.Single().InfoID);
+        Assert.Equal(332, m_Server.FindPlayer(CAccount.account).Cards.Single().InfoId);
+    }
+
+    // J62, the rank-up checks: a missing material shuts the rank-up button until it is bought with gold; a card
+    // below its max level is refused with a box, and nothing is sent.
+    [Fact]
+    public void RankUpNeedsItsMaterialsAndTheMaxLevel()
+    {
+        ToMainScreenWithCards("Ida");
+        OpenCardMenu();
+        Tap("CardMenu(Clone)/RankUp");
+        TapCard("CardSelect(Clone)/Content/Frame/Cards/Page0/0");
+        Tap("CardDetail(Clone)/Buttons/RankUp");
+        Shows("     Missing", "RankUpInfo(Clone)/Material0/Label");
+        Assert.False(GameObject.Find("RankUpInfo(Clone)/RankUp").GetComponent<BoxCollider>().enabled);
+
+        Tap("RankUpInfo(Clone)/Buy");
+        Tap("BuyMaterials(Clone)/Board/OK");
+        Shows("Own 1", "RankUpInfo(Clone)/Material0/Label");
+        Shows("7", "PlayerStatus/Gold");
+        Assert.True(GameObject.Find("RankUpInfo(Clone)/RankUp").GetComponent<BoxCollider>().enabled);
+
+        Tap("RankUpInfo(Clone)/RankUp");
+        Shows("Level too low", "RankUpInfo(Clone)/MessageBox(Clone)/Title");
+        Assert.DoesNotContain("card/rankupCard", m_Server.Received);
     }
 }
