@@ -245,4 +245,50 @@ public class CardTests : GameRun
         Shows("Level too low", "RankUpInfo(Clone)/MessageBox(Clone)/Title");
         Assert.DoesNotContain("card/rankupCard", m_Server.Received);
     }
+
+    // J56, J54: the sort button steps through the sort orders; the team card stays first, the others follow
+    // by element (water, fire, wood), then by attack.
+    [Fact]
+    public void TheSortButtonReordersTheGrid()
+    {
+        ToMainScreenWithCards("Ali", 405, 5);
+        OpenCardMenu();
+        Tap("CardMenu(Clone)/Sale");
+        Shows("New", "SaleSelect(Clone)/Sort/Label");
+        Tap("SaleSelect(Clone)/Sort");
+        Shows("Element", "SaleSelect(Clone)/Sort/Label");
+        Assert.Equal(new[] { 331, 5, 405 }, ShownCards("SaleSelect(Clone)"));
+        Tap("SaleSelect(Clone)/Sort");
+        Shows("Attack", "SaleSelect(Clone)/Sort/Label");
+        Assert.Equal(new[] { 331, 405, 5 }, ShownCards("SaleSelect(Clone)"));
+    }
+
+    static int[] ShownCards(string page)
+    {
+        UICardPageManager grid = GameObject.Find(page).GetComponent<SelectCardPage>().target;
+        Play(delegate { return !grid.bTween; }, 300);
+        UICardPage cards = grid.GetComponentsInChildren<UICardPage>().First(p => p.FunctionEnable);
+        // the page shows its first cards while the rest of its cells are still being made (UICardPage.CreateByTime)
+        return cards.Items.Select(c => c.GetComponent<CardStaterButton>().ItemInfo).Where(i => i != null).Select(i => i.card.InfoID).ToArray();
+    }
+
+    // J61, the silver check: feeding costs 100 silver a material at level 1; with 50 silver the box says so and
+    // nothing is sent.
+    [Fact]
+    public void TrainingNeedsEnoughSilver()
+    {
+        ToMainScreenAs("Pia", delegate(WebGame.Player player) { player.SilverCoin = 50; WebGame.NewCard(player, 5); });
+        OpenCardMenu();
+        Tap("CardMenu(Clone)/Training");
+        TapCard("CardSelect(Clone)/Content/Frame/Cards/Page0/0");
+        Tap("CardDetail(Clone)/Buttons/Training");
+        Tap("TrainingInfo(Clone)/Materials");
+        TapCard("MaterialSelect(Clone)/Content/Frame/Cards/Page0/1");
+        Tap("MaterialSelect(Clone)/OK");
+        Shows("100", "TrainingInfo(Clone)/Charge");
+        Tap("TrainingInfo(Clone)/Train");
+
+        Shows("Not enough silver.", "TrainingInfo(Clone)/MessageBox(Clone)/Warning");
+        Assert.DoesNotContain("card/feedCard", m_Server.Received);
+    }
 }
