@@ -1,7 +1,7 @@
 // The start: the host's part (Unity's player) for the first scene. It builds the scene (FirstScene),
 // loads it, and plays frames in real time until the game quits. There is no touch screen: the console
 // stands in for it, one line a touch:
-//   click <object>         a tap on the named object (NGUI's OnClick), e.g. click Sprite (EnterPage)
+//   click <object>         a tap on the named object (NGUI's OnPress and OnClick), e.g. click Sprite (EnterPage)
 //   type <object> <text>   text typed into the named input (NGUI's OnInput), then Enter
 //   labels                 the texts the player sees (active labels)
 //   quit                   Application.Quit()
@@ -54,7 +54,13 @@ namespace Example
             if (verb == "click")
             {
                 GameObject go = GameObject.Find(rest);
-                if (go != null) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                if (go != null)
+                {
+                    // a tap is NGUI's press, release and click
+                    go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+                    go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                    go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                }
                 else Console.WriteLine("  no active object " + rest);
             }
             else if (verb == "type")
