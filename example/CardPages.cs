@@ -74,8 +74,7 @@ namespace Example
             menu.uiAnimControler = go.AddComponent<UIAnimationControler>();
             foreach (string button in new string[] { "Group", "Training", "RankUp", "Sale", "Space" })
                 menu.uiAnimControler.menuBtns.Add(Button(Child(go, button), go, "OnCard" + button + "Click"));
-            menu.stringManager = go.AddComponent<ObjectStringManager>();
-            menu.stringManager.stringLoaders = new StringLoader[0];
+            menu.stringManager = Strings(go);
             return go;
         }
 
@@ -83,10 +82,8 @@ namespace Example
         // SubWindows as UICardPage looks it up), counters, sort, paging, OK and back.
         static GameObject MultiSelectPrefab(string name, GameObject cardInfo)
         {
-            GameObject go = Prefab(name);
-            go.AddComponent<BoxCollider>();
-            MultiSelectCardPage page = go.AddComponent<MultiSelectCardPage>();
-            SelectPage(page, go, cardInfo);
+            MultiSelectCardPage page = SelectPage<MultiSelectCardPage>(name, cardInfo);
+            GameObject go = page.gameObject;
             page.infoLabel = new List<GameObject>();
             page.infoValue = new List<GameObject>();
             for (int i = 0; i < 3; i++)
@@ -94,32 +91,19 @@ namespace Example
                 page.infoLabel.Add(Label(go, "Info" + i));
                 page.infoValue.Add(Label(go, "Value" + i));
             }
-            page.titleLabel = Label(go, "Title");
-            page.titleShadow = Label(go, "TitleShadow");
             page.btnLabel = Label(Button(Child(go, "OK"), go, "OnSelectOK"), "Label");
             page.btnShadow = Label(page.btnLabel.transform.parent.gameObject, "Shadow");
             Button(Child(go, "Clean"), go, "OnSelectCardsClean");
             page.selectInfo = Child(go, "SelectInfo");
-            page.uiAnimControler = go.AddComponent<UIAnimationControler>();
-            page.stringManager = go.AddComponent<ObjectStringManager>();
-            page.stringManager.stringLoaders = new StringLoader[0];
             return go;
         }
 
         // A page of the player's cards to pick one from.
         static GameObject SingleSelectPrefab(string name, GameObject cardInfo)
         {
-            GameObject go = Prefab(name);
-            go.AddComponent<BoxCollider>();
-            SingleSelectCardPage page = go.AddComponent<SingleSelectCardPage>();
-            SelectPage(page, go, cardInfo);
+            SingleSelectCardPage page = SelectPage<SingleSelectCardPage>(name, cardInfo);
             page.target.SelfInitialize = true;
-            page.titleLabel = Label(go, "Title");
-            page.titleShadow = Label(go, "TitleShadow");
-            page.uiAnimControler = go.AddComponent<UIAnimationControler>();
-            page.stringManager = go.AddComponent<ObjectStringManager>();
-            page.stringManager.stringLoaders = new StringLoader[0];
-            return go;
+            return page.gameObject;
         }
 
         // A picked card: its head and name; buttons information, training, rank-up, OK.
@@ -146,13 +130,17 @@ namespace Example
             return go;
         }
 
-        static void SelectPage(SelectCardPage page, GameObject go, GameObject cardInfo)
+        // What the single and the multiple select pages share (each declares its own fields for it).
+        static T SelectPage<T>(string name, GameObject cardInfo) where T : SelectCardPage
         {
+            GameObject go = Prefab(name);
+            go.AddComponent<BoxCollider>();
+            T page = go.AddComponent<T>();
             page.cardInforationRef = cardInfo;
             page.target = Grid(go);
             page.Counter = Label(go, "Counter");
             page.sortLabel = Label(Button(Child(go, "Sort"), go, "OnSortButtonClick"), "Label");
-            GameObject count = Label(go, "PageCount");
+            GameObject count = Label(go, "PageCount"), title = Label(go, "Title"), shadow = Label(go, "TitleShadow");
             GameObject next = Button(Child(go, "Next"), go, "OnNextClick");
             GameObject prev = Button(Child(go, "Prev"), go, "OnPrevClick");
             Button(Child(go, "Back"), go, "OnBackClick");
@@ -160,16 +148,25 @@ namespace Example
             SingleSelectCardPage single = page as SingleSelectCardPage;
             if (multi != null)
             {
-                multi.countLabel = count;
-                multi.nextPageBtn = next;
-                multi.prevPageBtn = prev;
+                multi.countLabel = count; multi.titleLabel = title; multi.titleShadow = shadow; multi.nextPageBtn = next; multi.prevPageBtn = prev;
+                multi.uiAnimControler = go.AddComponent<UIAnimationControler>();
+                multi.stringManager = Strings(go);
             }
             else
             {
-                single.countLabel = count;
-                single.nextPageBtn = next;
-                single.prevPageBtn = prev;
+                single.countLabel = count; single.titleLabel = title; single.titleShadow = shadow; single.nextPageBtn = next; single.prevPageBtn = prev;
+                single.uiAnimControler = go.AddComponent<UIAnimationControler>();
+                single.stringManager = Strings(go);
             }
+            return page;
+        }
+
+        // the page's texts come from the code (no string loaders)
+        static ObjectStringManager Strings(GameObject go)
+        {
+            ObjectStringManager strings = go.AddComponent<ObjectStringManager>();
+            strings.stringLoaders = new StringLoader[0];
+            return strings;
         }
 
         // The pages of card cells a card page slides through.
@@ -193,8 +190,7 @@ namespace Example
             Button(Child(go, "Back"), go, "OnIllustrationBack");
             page.cardInforationRef = cardInfo;
             page.uiAnimControler = go.AddComponent<UIAnimationControler>();
-            page.stringManager = go.AddComponent<ObjectStringManager>();
-            page.stringManager.stringLoaders = new StringLoader[0];
+            page.stringManager = Strings(go);
             return go;
         }
 
@@ -226,9 +222,7 @@ namespace Example
 
         static GameObject Sprite(GameObject parent, string name)
         {
-            GameObject go = Child(parent, name);
-            go.AddComponent<UISprite>();
-            return go;
+            return Child(parent, name).AddComponent<UISprite>().gameObject;
         }
 
         static SPHeadIcon HeadIcon(GameObject parent, string name)
@@ -300,8 +294,7 @@ namespace Example
             info.uiMsgBoxRef = msgBox;
             info.trainingResultRef = TrainingResultPrefab();
             info.uiAnimControler = go.AddComponent<UIAnimationControler>();
-            info.stringManager = go.AddComponent<ObjectStringManager>();
-            info.stringManager.stringLoaders = new StringLoader[0];
+            info.stringManager = Strings(go);
             return go;
         }
 
@@ -347,8 +340,7 @@ namespace Example
             page.mainMenuBlocker = Child(go, "Blocker");
             page.buyWarehouse = Child(go, "Buy");
             page.uiMsgBoxRef = msgBox;
-            page.stringManager = go.AddComponent<ObjectStringManager>();
-            page.stringManager.stringLoaders = new StringLoader[0];
+            page.stringManager = Strings(go);
             return go;
         }
 
@@ -382,8 +374,7 @@ namespace Example
             info.cardType = Label(go, "Type");
             info.screenMotion = go.AddComponent<UIScreenMotion>();
             info.screenMotion.screenList = new List<GameObject>();
-            info.stringManager = go.AddComponent<ObjectStringManager>();
-            info.stringManager.stringLoaders = new StringLoader[0];
+            info.stringManager = Strings(go);
             GameObject sfx = Prefab("CardSFX");
             Child(sfx, "Picture").AddComponent<UITexture>();
             List<GameObject> effects = new List<GameObject> { null, sfx, sfx };
@@ -447,8 +438,7 @@ namespace Example
             sfx.AddComponent<SelfDestroy>().timeToDestroy = 0.5f;
             info.ranKUpSFXs = new List<GameObject> { sfx, sfx, sfx };
             info.uiAnimControler = go.AddComponent<UIAnimationControler>();
-            info.stringManager = go.AddComponent<ObjectStringManager>();
-            info.stringManager.stringLoaders = new StringLoader[0];
+            info.stringManager = Strings(go);
             return go;
         }
 
