@@ -45,6 +45,8 @@ namespace Example
             rankUp.cardInforationRef = cardInfo;
             rankUp.rankUpInfoPageRef = RankUpInfoPrefab(msgBox, cardInfo);
             rankUp.marquee = uiManager.trainingManager.marquee;
+            rankUp.rankUpAnimationRef = RankUpAnimationPrefab();
+            rankUp.cardRevealRef = CardRevealPrefab();
 
             SaleCardManager sale = Child(page, "Sale").AddComponent<SaleCardManager>();
             pages.Pages[(int)MenuType.CARD_SALE] = sale.gameObject;
@@ -344,7 +346,7 @@ namespace Example
             return go;
         }
 
-        // A card's details: picture, stats, skills, exp bar; the element's level-up effect for rank 2 and up; back.
+        // A card's details: picture, stats, skills, exp bar; the element's effect (first rank, second rank) for rank 2 and up; back.
         static GameObject CardInformationPrefab(GameObject msgBox)
         {
             GameObject go = Prefab("CardInformation");
@@ -377,7 +379,7 @@ namespace Example
             info.stringManager = Strings(go);
             GameObject sfx = Prefab("CardSFX");
             Child(sfx, "Picture").AddComponent<UITexture>();
-            List<GameObject> effects = new List<GameObject> { null, sfx, sfx };
+            List<GameObject> effects = new List<GameObject> { sfx, sfx };
             info.iceCardSFX = info.fireCardSFX = info.woodCardSFX = info.lightCardSFX = info.darkCardSFX = effects;
             info.DropLocationlable = Button(Label(go, "DropLocation"), go, "Droplocation");
             Button(Child(go, "Back"), go, "OnBack");
@@ -439,6 +441,38 @@ namespace Example
             info.ranKUpSFXs = new List<GameObject> { sfx, sfx, sfx };
             info.uiAnimControler = go.AddComponent<UIAnimationControler>();
             info.stringManager = Strings(go);
+            return go;
+        }
+
+        // The rank-up effect: for n materials the n-th effect, the materials' pictures on quads care01.., the card's on care_center.
+        static GameObject RankUpAnimationPrefab()
+        {
+            GameObject go = Prefab("RankUpAnimation");
+            RankUpAnimation animation = go.AddComponent<RankUpAnimation>();
+            animation.rankUpAnimations = new List<GameObject>();
+            for (int n = 1; n <= 5; n++)
+            {
+                GameObject effect = Prefab("RankUpEffect" + n);
+                for (int i = 1; i <= n; i++) Child(Child(effect, "care0" + i), "Quad").AddComponent<MeshRenderer>();
+                Child(effect, "care_center").AddComponent<MeshRenderer>();
+                animation.rankUpAnimations.Add(effect);
+            }
+            return go;
+        }
+
+        // The new card shown: name, rank stars; back.
+        static GameObject CardRevealPrefab()
+        {
+            GameObject go = Prefab("CardReveal");
+            CardReveal reveal = go.AddComponent<CardReveal>();
+            reveal.nameLabel = Label(go, "Name");
+            reveal.nameShadow = Label(go, "NameShadow");
+            reveal.cardSprite = Child(go, "Card");
+            reveal.rankPanel = Child(go, "Ranks");
+            reveal.rankPanel.AddComponent<UIGridEx>();
+            reveal.rankSprite = Sprite(go, "Rank");
+            reveal.rankSpriteRef = Prefab("RankStar");
+            Button(Child(go, "Back"), go, "OnBackClick");
             return go;
         }
 

@@ -203,7 +203,7 @@ public class CardTests : GameRun
     }
 
     // J62: the water kitty at its max level ranks up with a fire kitty for 500 silver: the stand-in turns it into
-    // the great water kitty, the material leaves the box.
+    // the great water kitty, the material leaves the box; the rank-up effect, the new card and its details follow.
     [Fact]
     public void AMaxLevelCardRanksUpWithItsMaterial()
     {
@@ -220,6 +220,9 @@ public class CardTests : GameRun
         Assert.Contains("card/rankupCard", m_Server.Received);
         Assert.Equal(332, UIPlayerManager.Instance.CardList.Single().InfoID);
         Assert.Equal(332, m_Server.FindPlayer(CAccount.account).Cards.Single().InfoId);
+        Shows("Great Water Kitty", "CardReveal(Clone)/Name");
+        Tap("CardReveal(Clone)/Back");
+        Shows("Great Water Kitty", "CardInformation(Clone)/Name");
     }
 
     // J62, the rank-up checks: a missing material shuts the rank-up button until it is bought with gold; a card
