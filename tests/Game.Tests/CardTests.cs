@@ -132,8 +132,8 @@ public class CardTests : GameRun
         Assert.Equal(2, UIPlayerManager.Instance.CardList[0].Level);
     }
 
-    // J59: a full card box (51 cats in 50 places), as the cat house shows it: buying places takes gold and widens the box; selling leads
-    // to the sale page.
+    // J59, J55: a full card box (51 cats in 50 places), as the cat house shows it: buying places takes gold and widens
+    // the box; selling leads to the sale page, three pages of 20 cards.
     [Fact]
     public void TheFullCardBoxSellsPlaces()
     {
@@ -156,6 +156,9 @@ public class CardTests : GameRun
         Tap("WarehouseNotEnough(Clone)/Menu/SellingCard");
         Shows("51/55", "SaleSelect(Clone)/Value2");
         Shows("1/3", "SaleSelect(Clone)/PageCount");
+        SettledGrid("SaleSelect(Clone)");
+        Tap("SaleSelect(Clone)/Next");
+        Shows("2/3", "SaleSelect(Clone)/PageCount");
     }
 
     // J57: a long press on a card of a grid shows its details; back closes them.
@@ -266,11 +269,17 @@ public class CardTests : GameRun
         Assert.Equal(new[] { 331, 405, 5 }, ShownCards("SaleSelect(Clone)"));
     }
 
-    static int[] ShownCards(string page)
+    // the page's grid once its pages have slid into place
+    static UICardPageManager SettledGrid(string page)
     {
         UICardPageManager grid = GameObject.Find(page).GetComponent<SelectCardPage>().target;
         Play(delegate { return !grid.bTween; }, 300);
-        UICardPage cards = grid.GetComponentsInChildren<UICardPage>().First(p => p.FunctionEnable);
+        return grid;
+    }
+
+    static int[] ShownCards(string page)
+    {
+        UICardPage cards = SettledGrid(page).GetComponentsInChildren<UICardPage>().First(p => p.FunctionEnable);
         // the page shows its first cards while the rest of its cells are still being made (UICardPage.CreateByTime)
         return cards.Items.Select(c => c.GetComponent<CardStaterButton>().ItemInfo).Where(i => i != null).Select(i => i.card.InfoID).ToArray();
     }
