@@ -206,11 +206,10 @@ namespace Example
             cell.circle = Sprite(go, "Element");
             cell.Label = Label(go, "Label");
             cell.GroupState = Sprite(go, "Team");
-            cell.cardRank = new List<GameObject>();
-            for (int i = 0; i < 5; i++) cell.cardRank.Add(Sprite(go, "Star" + i));
+            cell.cardRank = Stars(go);
             cell.cardLVMax = Sprite(go, "Max");
             cell.lvLabel = Sprite(go, "LV");
-            cell.valueLabel = new List<GameObject> { Sprite(go, "Digit0"), Sprite(go, "Digit1") };
+            cell.valueLabel = Digits(go);
             cell.noSprite = Sprite(go, "No");
             cell.removeLabel = Label(go, "Remove");
             cell.Stater = Child(go, "Stater");
@@ -227,17 +226,29 @@ namespace Example
             return Child(parent, name).AddComponent<UISprite>().gameObject;
         }
 
+        // a card's rank stars and its level's two digits
+        static List<GameObject> Stars(GameObject go)
+        {
+            List<GameObject> stars = new List<GameObject>();
+            for (int i = 0; i < 5; i++) stars.Add(Sprite(go, "Star" + i));
+            return stars;
+        }
+
+        static List<GameObject> Digits(GameObject go)
+        {
+            return new List<GameObject> { Sprite(go, "Digit0"), Sprite(go, "Digit1") };
+        }
+
         static SPHeadIcon HeadIcon(GameObject parent, string name)
         {
             GameObject go = Child(parent, name);
             SPHeadIcon icon = go.AddComponent<SPHeadIcon>();
             icon.cardIcon = Sprite(go, "Head");
             icon.cardElement = Sprite(go, "Element");
-            icon.cardRank = new List<GameObject>();
-            for (int i = 0; i < 5; i++) icon.cardRank.Add(Sprite(go, "Star" + i));
+            icon.cardRank = Stars(go);
             icon.cardLVMax = Sprite(go, "Max");
             icon.lvLabel = Sprite(go, "LV");
-            icon.cardLV = new List<GameObject> { Sprite(go, "Digit0"), Sprite(go, "Digit1") };
+            icon.cardLV = Digits(go);
             icon.background = Sprite(go, "Background");
             icon.noIcon = Sprite(go, "No");
             icon.enableSprite = Sprite(go, "Enable");
