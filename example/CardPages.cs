@@ -9,7 +9,7 @@ namespace Example
     {
         // SubWindows/Page2 is the card page manager: its default page holds the card menu, its pages are the
         // card sub-pages in MenuType's order (team, rank-up, warehouse, sale, training).
-        static void CardPage(SubWindowManager sub, UIManager uiManager, GameObject menu)
+        static void CardPage(SubWindowManager sub, UIManager uiManager)
         {
             GameObject page = sub.Pages[1];
             GameObject msgBox = uiManager.loginManager.uiMsgBox;
@@ -62,11 +62,14 @@ namespace Example
             team.techingScreenPanel = uiManager.teachingScreenPanel;
 
             foreach (GameObject p in pages.Pages) p.SetActive(false);
-            WarehouseNotEnoughPrefab(msgBox);
-            AlbumPrefab(cardInfo);
+            // the cat house shows the full card box and the other menu opens the album (their pages are built before this)
+            CatHousePage house = sub.Pages[6].GetComponent<CatHousePage>();
+            GameObject warehouseScreen = WarehouseNotEnoughPrefab(msgBox), album = AlbumPrefab(cardInfo);
+            if (house != null) house.warehouseScreen = warehouseScreen;
+            OtherListManager other = sub.Pages[5].GetComponent<OtherListManager>();
+            if (other != null) other.illustrationsRef = album;
             sub.cardPageManager = page;
             uiManager.soldierPageManager = pages;
-            Button(Child(menu, "CardTab"), sub.gameObject, "ShowPage2");
         }
 
         static GameObject CardMenuPrefab()

@@ -86,12 +86,12 @@ namespace Example
                 sub.mainMenuLabels.Add(Label(menu, "MenuLabel" + (i + 1)));
             }
             sub.background = Child(sub.gameObject, "Background");
-            CardPage(sub, uiManager, menu);
             mainPages.PlayerStatus = status;
             mainPages.MainMenu = menu;
             mainPages.SubWindow = sub;
             uiManager.MainScreen = mainPages;
             uiManager.subWindows = sub;
+            CardPage(sub, uiManager);
             SystemPageManager system = Child(panel, "SystemScreen").AddComponent<SystemPageManager>();
             Pages(system);
             uiManager.SystemScreen = system;

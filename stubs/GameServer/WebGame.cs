@@ -82,12 +82,12 @@ namespace GameServer
         readonly List<int[]> m_PlayerLevels = new List<int[]>();
         readonly Dictionary<int, int> m_LevelCosts = new Dictionary<int, int>();
         readonly Dictionary<string, int> m_Settings = new Dictionary<string, int>();
+        readonly Random m_Random = new Random();
         // CharacterData rows by card info id; CharacterLevelData: the exp each level needs, a column per growth type
         readonly Dictionary<int, string[]> m_CardInfos = new Dictionary<int, string[]>();
         readonly List<int[]> m_CardExp = new List<int[]>();
         readonly List<int[]> m_Rankups = new List<int[]>();
         readonly Dictionary<int, int> m_BuyPrices = new Dictionary<int, int>();
-        readonly Random m_Random = new Random();
 
         public WebGame(string tableRoot)
         {
@@ -96,14 +96,6 @@ namespace GameServer
                 m_PlayerLevels.Add(row.Take(7).Select(c => (int)double.Parse(c, CultureInfo.InvariantCulture)).ToArray());
             foreach (string[] row in ReadTable(Path.Combine(dir, "LevelSetting.tab")))
                 m_LevelCosts[int.Parse(row[0])] = int.Parse(row[5]);
-            foreach (string[] row in ReadTable(Path.Combine(dir, "CharacterData.tab")))
-                m_CardInfos[int.Parse(row[0])] = row;
-            foreach (string[] row in ReadTable(Path.Combine(dir, "CharacterLevelData.tab")))
-                m_CardExp.Add(row.Select(int.Parse).ToArray());
-            foreach (string[] row in ReadTable(Path.Combine(dir, "Composite.tab")))
-                m_Rankups.Add(row.Select(int.Parse).ToArray());
-            foreach (string[] row in ReadTable(Path.Combine(dir, "BuyPrice.tab")))
-                m_BuyPrices[int.Parse(row[0])] = int.Parse(row[2]);
             string misc = Path.Combine(tableRoot, "MiscTable.tab");
             if (File.Exists(misc))
             {
@@ -114,6 +106,14 @@ namespace GameServer
                     if (kv.Length == 2 && int.TryParse(kv[1].Trim(), out v)) m_Settings[kv[0].Trim('"')] = v;
                 }
             }
+            foreach (string[] row in ReadTable(Path.Combine(dir, "CharacterData.tab")))
+                m_CardInfos[int.Parse(row[0])] = row;
+            foreach (string[] row in ReadTable(Path.Combine(dir, "CharacterLevelData.tab")))
+                m_CardExp.Add(row.Select(int.Parse).ToArray());
+            foreach (string[] row in ReadTable(Path.Combine(dir, "Composite.tab")))
+                m_Rankups.Add(row.Select(int.Parse).ToArray());
+            foreach (string[] row in ReadTable(Path.Combine(dir, "BuyPrice.tab")))
+                m_BuyPrices[int.Parse(row[0])] = int.Parse(row[2]);
         }
 
         static IEnumerable<string[]> ReadTable(string file)
