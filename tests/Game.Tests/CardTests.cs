@@ -141,9 +141,9 @@ public class CardTests : GameRun
         GameObject box = NGUITools.AddChild(UIManager.Instance.gameObject, (GameObject)Resources.Load("Example/WarehouseNotEnough"));
         box.GetComponent<WarehouseNotEnough>().SellingCardWork = UIManager.Instance.ShowSellingPage;
         box.GetComponent<WarehouseNotEnough>().ShowWarehouseNotEnough();
-        Shows("You have 1 cats more than your box holds.", "WarehouseNotEnough(Clone)/Menu/Info");
+        Shows("You have 1 cards more than your card box holds.", "WarehouseNotEnough(Clone)/Menu/Info");
         Tap("WarehouseNotEnough(Clone)/Menu/AddWarehouse");
-        Shows("Spend 1 gold for 5 more places?\n", "MessageBox(Clone)/Information");
+        Shows("Pay 1 gold for 5 more card spaces?", "MessageBox(Clone)/Information");
         Tap("MessageBox(Clone)/OKButton");
 
         Shows("9", "PlayerStatus/Gold");
