@@ -7,8 +7,15 @@ using UnityEngine;
 using Xunit;
 
 // Area 8, cards (J53-J64): the player's cards loaded at login, on the card page (SubWindows/Page2) as the example builds it.
-public class CardTests : GameRun
+public class CardTests : GameRun, IDisposable
 {
+    // the program ends while the in-process TCP stand-in's thread runs the game's network timers too
+    void IDisposable.Dispose()
+    {
+        lock (TcpGameServer.NetLock) EndRun();
+        Dispose();
+    }
+
     // A guest with the starter cat (331) in the team and more cats (card info ids) in the box, logged in again so the
     // client loads them, and past the tutorial (as LoginManager.DeleteNewPlayerTeaching leaves it).
     void ToMainScreenWithCards(string name, params int[] infoIds)
@@ -20,7 +27,6 @@ public class CardTests : GameRun
     {
         ToMainScreen(name);
         change(m_Server.FindPlayer(CAccount.account));
-        // the program ends while the in-process TCP stand-in's thread runs the game's network timers too
         lock (TcpGameServer.NetLock) NewRun();
         StartGame();
         Tap("Sprite (EnterPage)");
