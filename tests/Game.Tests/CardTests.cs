@@ -200,7 +200,7 @@ public class CardTests : GameRun, IDisposable
 
         Shows("1/1", "Illustrations(Clone)/PageCount");
         GameObject[] cells = album.GetComponent<IllustrationCardPage>().target.GetComponentInChildren<UICardPage>().Items;
-        Assert.Equal(4, cells.Length);
+        Assert.Equal(StaticData.Instance.GetNoSortCardInfoID().Count, cells.Length);
         GameObject wood = Array.Find(cells, c => c.GetComponent<CardStaterButton>().ItemCardInfo.m_ID == 405);
         GameObject fire = Array.Find(cells, c => c.GetComponent<CardStaterButton>().ItemCardInfo.m_ID == 5);
         Assert.Equal(new Color(0.2f, 0.2f, 0.2f, 1f), wood.transform.Find("Head").GetComponent<UISprite>().color);
