@@ -182,7 +182,7 @@ public class CardTests : GameRun, IDisposable
 
         Shows("Water Kitty", "CardInformation(Clone)/Name");
         Shows("110", "CardInformation(Clone)/HP");
-        Shows("LV1", "CardInformation(Clone)/LV");
+        Shows("Lv1", "CardInformation(Clone)/LV");
         Shows("Max LV20", "CardInformation(Clone)/MaxLV");
         Tap("CardInformation(Clone)/Back");
         Assert.True(Play(delegate { return GameObject.Find("CardInformation(Clone)") == null; }, 300));
