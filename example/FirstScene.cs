@@ -89,9 +89,9 @@ namespace Example
             mainPages.PlayerStatus = status;
             mainPages.MainMenu = menu;
             mainPages.SubWindow = sub;
+            CardPage(sub, uiManager);
             uiManager.MainScreen = mainPages;
             uiManager.subWindows = sub;
-            CardPage(sub, uiManager);
             SystemPageManager system = Child(panel, "SystemScreen").AddComponent<SystemPageManager>();
             Pages(system);
             uiManager.SystemScreen = system;
