@@ -90,6 +90,7 @@ namespace Example
             mainPages.PlayerStatus = status;
             mainPages.MainMenu = menu;
             mainPages.SubWindow = sub;
+            CardPage(sub, uiManager);
             uiManager.MainScreen = mainPages;
             uiManager.subWindows = sub;
             ContactMailPages(sub);

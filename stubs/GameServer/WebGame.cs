@@ -92,6 +92,11 @@ namespace GameServer
         // the daily log-in gifts, a row a day: [day, AttachmentKind, id, amount]
         readonly List<int[]> m_OnlineGifts = new List<int[]>();
         readonly Random m_Random = new Random();
+        // CharacterData rows by card info id; CharacterLevelData: the exp each level needs, a column per growth type
+        readonly Dictionary<int, string[]> m_CardInfos = new Dictionary<int, string[]>();
+        readonly List<int[]> m_CardExp = new List<int[]>();
+        readonly List<int[]> m_Rankups = new List<int[]>();
+        readonly Dictionary<int, int> m_BuyPrices = new Dictionary<int, int>();
 
         public WebGame(string tableRoot)
         {
@@ -115,6 +120,14 @@ namespace GameServer
                         foreach (KeyValuePair<string, JsonNode> price in JsonNode.Parse(kv[1].Trim()).AsObject()) m_Settings[kv[0].Trim('"') + "." + price.Key] = (int)price.Value;
                 }
             }
+            foreach (string[] row in ReadTable(Path.Combine(dir, "CharacterData.tab")))
+                m_CardInfos[int.Parse(row[0])] = row;
+            foreach (string[] row in ReadTable(Path.Combine(dir, "CharacterLevelData.tab")))
+                m_CardExp.Add(row.Select(int.Parse).ToArray());
+            foreach (string[] row in ReadTable(Path.Combine(dir, "Composite.tab")))
+                m_Rankups.Add(row.Select(int.Parse).ToArray());
+            foreach (string[] row in ReadTable(Path.Combine(dir, "BuyPrice.tab")))
+                m_BuyPrices[int.Parse(row[0])] = int.Parse(row[2]);
         }
 
         static IEnumerable<string[]> ReadTable(string file)
@@ -375,7 +388,7 @@ namespace GameServer
                 case "card/soldCard":
                     {
                         List<string> ids = StrList(req, "cardids");
-                        int total = pl.Cards.Where(c => ids.Contains(c.Id)).Count() * 50;
+                        int total = pl.Cards.Where(c => ids.Contains(c.Id)).Sum(c => CardValue(c, SalePrice) * c.Level);
                         pl.Cards.RemoveAll(c => ids.Contains(c.Id));
                         pl.CardGroup.RemoveAll(id => ids.Contains(id));
                         pl.SilverCoin += total;
@@ -383,19 +396,37 @@ namespace GameServer
                     }
                     break;
                 case "card/feedCard":
+                    {
+                        // the target keeps its id and gains the materials' feed exp (half again for its own element), levelling up as CharacterLevelData says
+                        CardRec target = pl.Cards.Find(c => c.Id == Str(req, "cardid"));
+                        List<CardRec> mats = pl.Cards.FindAll(c => StrList(req, "feedcardid").Contains(c.Id));
+                        int charge = target == null ? 0 : 100 * target.Level * mats.Count;
+                        if (target == null || mats.Contains(target) || pl.SilverCoin < charge) return Answer(Unkonw, "no such card or not enough silver");
+                        foreach (CardRec m in mats)
+                            target.Exp += CardValue(m, FeedExp) * m.Level * (CardValue(m, Element) == CardValue(target, Element) ? 3 : 2) / 2;
+                        int type = CardValue(target, ExpType);
+                        while (target.Level < CardValue(target, MaxLevel) && target.Level < m_CardExp.Count && m_CardExp[target.Level][type] < target.Exp)
+                            target.Exp -= m_CardExp[target.Level++][type];
+                        pl.Cards.RemoveAll(mats.Contains);
+                        pl.SilverCoin -= charge;
+                        o["charge"] = charge; o["expratio"] = 1; o["targetcard"] = CardJson(target);
+                    }
+                    break;
                 case "card/rankupCard":
                     {
-                        bool feed = action == "card/feedCard";
+                        // Composite: [card info, next card info, silver, materials' card infos...]; the card keeps its id, starts again at level 1
                         CardRec target = pl.Cards.Find(c => c.Id == Str(req, "cardid"));
-                        List<string> mats = StrList(req, feed ? "feedcardid" : "matid");
-                        if (target == null || !mats.All(id => pl.Cards.Any(c => c.Id == id))) return Answer(Unkonw, "no such card");
-                        pl.Cards.RemoveAll(c => mats.Contains(c.Id));
-                        pl.Cards.Remove(target);
-                        CardRec next = new CardRec { Id = Guid.NewGuid().ToString(), InfoId = target.InfoId, Level = target.Level + (feed ? 1 : 0), Exp = target.Exp + 100 * mats.Count };
-                        pl.Cards.Add(next);
-                        int charge = 100 * mats.Count;
-                        pl.SilverCoin -= charge;
-                        o["charge"] = charge; o["expratio"] = 1; o["targetcard"] = CardJson(next);
+                        List<CardRec> mats = pl.Cards.FindAll(c => StrList(req, "matid").Contains(c.Id));
+                        int[] rankup = target == null ? null : m_Rankups.Find(r => r[0] == target.InfoId);
+                        bool ok = rankup != null && !mats.Contains(target) && target.Level >= CardValue(target, MaxLevel)
+                            && rankup.Skip(3).Where(id => id != 0).OrderBy(id => id).SequenceEqual(mats.Select(c => c.InfoId).OrderBy(id => id));
+                        if (!ok) return Answer(Unkonw, "not a rank-up");
+                        if (pl.SilverCoin < rankup[2]) return Answer(3, "not enough silver");
+                        pl.Cards.RemoveAll(mats.Contains);
+                        pl.SilverCoin -= rankup[2];
+                        target.InfoId = rankup[1]; target.Level = 1; target.Exp = 0;
+                        pl.CardRecords.Add(target.InfoId);
+                        o["charge"] = rankup[2]; o["targetcard"] = CardJson(target);
                     }
                     break;
                 case "card/updateValuableCard":
@@ -489,12 +520,13 @@ namespace GameServer
                 case "player/getlevelinstance":
                     break;
                 case "player/getcardgroup":
-                    o["cardlist"] = new JsonArray(pl.CardGroup.Select(s => (JsonNode)JsonValue.Create(s)).ToArray());
+                    // a team has five places, empty ones as ""
+                    o["cardlist"] = new JsonArray(pl.CardGroup.Concat(Enumerable.Repeat("", 5)).Take(5).Select(s => (JsonNode)JsonValue.Create(s)).ToArray());
                     break;
                 case "player/cardformgroup":
                     {
                         List<string> ids = StrList(req, "cardlist");
-                        if (ids.All(id => pl.Cards.Any(c => c.Id == id))) pl.CardGroup = ids;
+                        if (ids.All(id => id == "" || pl.Cards.Any(c => c.Id == id))) pl.CardGroup = ids;
                         else o["errorcode"] = Unkonw;
                     }
                     break;
@@ -581,11 +613,12 @@ namespace GameServer
                     {
                         JsonArray ids = req is JsonObject ? req["cardIDList"] as JsonArray : null;
                         List<int> infos = ids == null ? new List<int>() : ids.Select(n => (int)n).ToList();
-                        if (pl.GoldCoin < infos.Count) { o["errorcode"] = 1; break; }
-                        pl.GoldCoin -= infos.Count;
+                        int price = infos.Sum(info => m_BuyPrices.ContainsKey(info) ? m_BuyPrices[info] : 1);
+                        if (pl.GoldCoin < price) { o["errorcode"] = 1; break; }
+                        pl.GoldCoin -= price;
                         JsonArray list = new JsonArray();
                         foreach (int info in infos) list.Add(CardJson(NewCard(pl, info)));
-                        o["charge"] = infos.Count; o["cardlist"] = list;
+                        o["charge"] = price; o["cardlist"] = list;
                     }
                     break;
                 case "contact/contactlist":
@@ -769,6 +802,14 @@ namespace GameServer
             o["valuable"] = c.Valuable;
             o["newGot"] = c.NewGot;
             return o;
+        }
+
+        // CharacterData columns
+        const int Element = 2, MaxLevel = 9, ExpType = 24, FeedExp = 25, SalePrice = 26;
+
+        int CardValue(CardRec c, int column)
+        {
+            return int.Parse(m_CardInfos[c.InfoId][column]);
         }
 
         public static CardRec NewCard(Player p, int infoId)
