@@ -46,7 +46,7 @@ namespace Example
             rankUp.rankUpInfoPageRef = RankUpInfoPrefab(msgBox, cardInfo);
             rankUp.marquee = uiManager.trainingManager.marquee;
             rankUp.rankUpAnimationRef = RankUpAnimationPrefab();
-            rankUp.cardRevealRef = RevealPrefab();
+            rankUp.cardRevealRef = CardRevealPrefab();
 
             SaleCardManager sale = Child(page, "Sale").AddComponent<SaleCardManager>();
             pages.Pages[(int)MenuType.CARD_SALE] = sale.gameObject;
@@ -79,7 +79,7 @@ namespace Example
             menu.uiAnimControler = go.AddComponent<UIAnimationControler>();
             foreach (string button in new string[] { "Group", "Training", "RankUp", "Sale", "Space" })
                 menu.uiAnimControler.menuBtns.Add(Button(Child(go, button), go, "OnCard" + button + "Click"));
-            menu.stringManager = NoStringLoaders(go);
+            menu.stringManager = Strings(go);
             return go;
         }
 
@@ -116,7 +116,7 @@ namespace Example
         {
             GameObject go = Prefab("CardDetail");
             DetialPageManager detail = go.AddComponent<DetialPageManager>();
-            detail.spHeadIcon = CardHead(go, "Head").gameObject;
+            detail.spHeadIcon = HeadIcon(go, "Head").gameObject;
             detail.cardName = Label(go, "Name");
             detail.btnGrid = Child(go, "Buttons");
             detail.btnGrid.AddComponent<UIGrid>();
@@ -155,23 +155,15 @@ namespace Example
             {
                 multi.countLabel = count; multi.titleLabel = title; multi.titleShadow = shadow; multi.nextPageBtn = next; multi.prevPageBtn = prev;
                 multi.uiAnimControler = go.AddComponent<UIAnimationControler>();
-                multi.stringManager = NoStringLoaders(go);
+                multi.stringManager = Strings(go);
             }
             else
             {
                 single.countLabel = count; single.titleLabel = title; single.titleShadow = shadow; single.nextPageBtn = next; single.prevPageBtn = prev;
                 single.uiAnimControler = go.AddComponent<UIAnimationControler>();
-                single.stringManager = NoStringLoaders(go);
+                single.stringManager = Strings(go);
             }
             return page;
-        }
-
-        // the page's texts come from the code (no string loaders)
-        static ObjectStringManager NoStringLoaders(GameObject go)
-        {
-            ObjectStringManager strings = go.AddComponent<ObjectStringManager>();
-            strings.stringLoaders = new StringLoader[0];
-            return strings;
         }
 
         // The pages of card cells a card page slides through.
@@ -195,7 +187,7 @@ namespace Example
             Button(Child(go, "Back"), go, "OnIllustrationBack");
             page.cardInforationRef = cardInfo;
             page.uiAnimControler = go.AddComponent<UIAnimationControler>();
-            page.stringManager = NoStringLoaders(go);
+            page.stringManager = Strings(go);
             return go;
         }
 
@@ -205,56 +197,51 @@ namespace Example
             GameObject go = Prefab("CardCell");
             go.AddComponent<CardSelectMessage>();
             CardStaterButton cell = go.AddComponent<CardStaterButton>();
-            cell.head = SpriteObject(go, "Head");
-            cell.circle = SpriteObject(go, "Element");
+            cell.head = Sprite(go, "Head");
+            cell.circle = Sprite(go, "Element");
             cell.Label = Label(go, "Label");
-            cell.GroupState = SpriteObject(go, "Team");
+            cell.GroupState = Sprite(go, "Team");
             cell.cardRank = Stars(go);
-            cell.cardLVMax = SpriteObject(go, "Max");
-            cell.lvLabel = SpriteObject(go, "LV");
+            cell.cardLVMax = Sprite(go, "Max");
+            cell.lvLabel = Sprite(go, "LV");
             cell.valueLabel = Digits(go);
-            cell.noSprite = SpriteObject(go, "No");
+            cell.noSprite = Sprite(go, "No");
             cell.removeLabel = Label(go, "Remove");
             cell.Stater = Child(go, "Stater");
             StaterController stater = cell.Stater.AddComponent<StaterController>();
-            stater.StaterIcon = SpriteObject(cell.Stater, "Icon");
+            stater.StaterIcon = Sprite(cell.Stater, "Icon");
             stater.StaterLabel = Label(cell.Stater, "Number");
-            stater.newIcon = SpriteObject(cell.Stater, "New");
-            stater.valueableIcon = SpriteObject(cell.Stater, "Valuable");
+            stater.newIcon = Sprite(cell.Stater, "New");
+            stater.valueableIcon = Sprite(cell.Stater, "Valuable");
             return go;
-        }
-
-        static GameObject SpriteObject(GameObject parent, string name)
-        {
-            return Child(parent, name).AddComponent<UISprite>().gameObject;
         }
 
         // a card's rank stars and its level's two digits
         static List<GameObject> Stars(GameObject go)
         {
             List<GameObject> stars = new List<GameObject>();
-            for (int i = 0; i < 5; i++) stars.Add(SpriteObject(go, "Star" + i));
+            for (int i = 0; i < 5; i++) stars.Add(Sprite(go, "Star" + i));
             return stars;
         }
 
         static List<GameObject> Digits(GameObject go)
         {
-            return new List<GameObject> { SpriteObject(go, "Digit0"), SpriteObject(go, "Digit1") };
+            return new List<GameObject> { Sprite(go, "Digit0"), Sprite(go, "Digit1") };
         }
 
-        static SPHeadIcon CardHead(GameObject parent, string name)
+        static SPHeadIcon HeadIcon(GameObject parent, string name)
         {
             GameObject go = Child(parent, name);
             SPHeadIcon icon = go.AddComponent<SPHeadIcon>();
-            icon.cardIcon = SpriteObject(go, "Head");
-            icon.cardElement = SpriteObject(go, "Element");
+            icon.cardIcon = Sprite(go, "Head");
+            icon.cardElement = Sprite(go, "Element");
             icon.cardRank = Stars(go);
-            icon.cardLVMax = SpriteObject(go, "Max");
-            icon.lvLabel = SpriteObject(go, "LV");
+            icon.cardLVMax = Sprite(go, "Max");
+            icon.lvLabel = Sprite(go, "LV");
             icon.cardLV = Digits(go);
-            icon.background = SpriteObject(go, "Background");
-            icon.noIcon = SpriteObject(go, "No");
-            icon.enableSprite = SpriteObject(go, "Enable");
+            icon.background = Sprite(go, "Background");
+            icon.noIcon = Sprite(go, "No");
+            icon.enableSprite = Sprite(go, "Enable");
             return icon;
         }
 
@@ -265,7 +252,7 @@ namespace Example
             CardGroupInfo info = go.AddComponent<CardGroupInfo>();
             info.uiAnimControler = go.AddComponent<UIAnimationControler>();
             info.groupHeadIcons = new GameObject[5];
-            for (int i = 0; i < 5; i++) info.groupHeadIcons[i] = Button(CardHead(go, "Member" + i).gameObject, go, "OnGroupCardClick");
+            for (int i = 0; i < 5; i++) info.groupHeadIcons[i] = Button(HeadIcon(go, "Member" + i).gameObject, go, "OnGroupCardClick");
             info.leadingLabel = Label(go, "Leading");
             Button(Child(go, "Edit"), go, "OnEditClick");
             Button(Child(go, "Back"), go, "OnBackClick");
@@ -296,7 +283,7 @@ namespace Example
             info.trainCardSprite.AddComponent<UITexture>();
             info.MaterialPanel = Button(Child(go, "Materials"), go, "OnAddMaterial");
             info.materialHeads = new List<SPHeadIcon>();
-            for (int i = 0; i < 4; i++) info.materialHeads.Add(CardHead(info.MaterialPanel, "Material" + i));
+            for (int i = 0; i < 4; i++) info.materialHeads.Add(HeadIcon(info.MaterialPanel, "Material" + i));
             info.Cahrge = Label(go, "Charge");
             info.ChargeShadow = Label(go, "ChargeShadow");
             info.RewardExp = Label(go, "RewardExp");
@@ -305,19 +292,19 @@ namespace Example
             info.trainingFinishSFXRef = Prefab("TrainingFinishSFX");
             info.trainingBtn = Button(Child(go, "Train"), go, "OnTraining");
             info.trainingBtn.AddComponent<BoxCollider>();
-            info.trainingBtnSprite = SpriteObject(info.trainingBtn, "Sprite");
+            info.trainingBtnSprite = Sprite(info.trainingBtn, "Sprite");
             Button(Child(go, "Back"), go, "OnBackClick");
             info.uiMsgBoxRef = msgBox;
             info.trainingResultRef = TrainingResultPrefab();
             info.uiAnimControler = go.AddComponent<UIAnimationControler>();
-            info.stringManager = NoStringLoaders(go);
+            info.stringManager = Strings(go);
             return go;
         }
 
         static UISlider Slider(GameObject parent, string name)
         {
             UISlider slider = Child(parent, name).AddComponent<UISlider>();
-            slider.foreground = SpriteObject(slider.gameObject, "Bar").transform;
+            slider.foreground = Sprite(slider.gameObject, "Bar").transform;
             return slider;
         }
 
@@ -330,13 +317,13 @@ namespace Example
             result.resultLabel = Label(result.resultContent, "Label");
             result.resultMainSprite = Child(result.resultContent, "Success");
             result.resultMainSprite.AddComponent<UITexture>();
-            result.resultMainSprite_lv = SpriteObject(result.resultContent, "LevelUp");
-            result.earnSprite = SpriteObject(result.resultContent, "Earn");
-            result.expSprite = SpriteObject(result.resultContent, "Exp");
-            result.ratioIntSingle = SpriteObject(result.resultContent, "Ratio");
-            result.ratioInt = SpriteObject(result.resultContent, "RatioInt");
-            result.ratioPoint = SpriteObject(result.resultContent, "RatioPoint");
-            result.ratioFloat = SpriteObject(result.resultContent, "RatioFloat");
+            result.resultMainSprite_lv = Sprite(result.resultContent, "LevelUp");
+            result.earnSprite = Sprite(result.resultContent, "Earn");
+            result.expSprite = Sprite(result.resultContent, "Exp");
+            result.ratioIntSingle = Sprite(result.resultContent, "Ratio");
+            result.ratioInt = Sprite(result.resultContent, "RatioInt");
+            result.ratioPoint = Sprite(result.resultContent, "RatioPoint");
+            result.ratioFloat = Sprite(result.resultContent, "RatioFloat");
             result.resultSFX = Prefab("TrainingResultSFX");
             result.success = new Texture[4];
             return go;
@@ -348,6 +335,7 @@ namespace Example
         {
             GameObject go = Prefab("WarehouseNotEnough");
             WarehouseNotEnough page = go.AddComponent<WarehouseNotEnough>();
+            page.stringManager = Strings(go);
             page.mainMenu = Child(go, "Menu");
             page.mainMenuTitle = Label(page.mainMenu, "Title").GetComponent<UILabel>();
             page.mainMenuInfo = Label(page.mainMenu, "Info").GetComponent<UILabel>();
@@ -356,7 +344,7 @@ namespace Example
             page.mainMenuBlocker = Child(go, "Blocker");
             page.buyWarehouse = Child(go, "Buy");
             page.uiMsgBoxRef = msgBox;
-            page.stringManager = NoStringLoaders(go);
+            page.stringManager = Strings(go);
             return go;
         }
 
@@ -382,15 +370,15 @@ namespace Example
             info.skillInfo = Label(go, "SkillInfo");
             info.pasaiveName = Label(go, "Passive");
             info.passiveInfo = Label(go, "PassiveInfo");
-            info.headIcon = CardHead(go, "Head");
+            info.headIcon = HeadIcon(go, "Head");
             info.background = Child(go, "Background");
-            foreach (string name in new string[] { "background", "gradient1", "gradient2" }) SpriteObject(info.background, name);
+            foreach (string name in new string[] { "background", "gradient1", "gradient2" }) Sprite(info.background, name);
             info.skillLV = Label(go, "SkillLV");
             info.skillCoolDown = Label(go, "SkillCD");
             info.cardType = Label(go, "Type");
             info.screenMotion = go.AddComponent<UIScreenMotion>();
             info.screenMotion.screenList = new List<GameObject>();
-            info.stringManager = NoStringLoaders(go);
+            info.stringManager = Strings(go);
             GameObject sfx = Prefab("CardSFX");
             Child(sfx, "Picture").AddComponent<UITexture>();
             List<GameObject> effects = new List<GameObject> { sfx, sfx };
@@ -419,7 +407,7 @@ namespace Example
             info.Heal_before = Label(go, "HealBefore");
             info.activeSkill_before = Label(go, "SkillBefore");
             info.pastiveSkill_before = Label(go, "PassiveBefore");
-            info.rankUpCardHead_before = CardHead(go, "HeadBefore");
+            info.rankUpCardHead_before = HeadIcon(go, "HeadBefore");
             info.LV = Label(go, "LV");
             info.SkillLV = Label(go, "SkillLV");
             info.HP = Label(go, "HP");
@@ -427,7 +415,7 @@ namespace Example
             info.Heal = Label(go, "Heal");
             info.activeSkill = Label(go, "Skill");
             info.pastiveSkill = Label(go, "Passive");
-            info.rankUpCardHead = CardHead(go, "Head");
+            info.rankUpCardHead = HeadIcon(go, "Head");
             Button(info.rankUpCardHead.gameObject, go, "OnTrainCardHeadClick");
             info.materialHeads = new List<SPHeadIcon>();
             info.materialLabels = new List<GameObject>();
@@ -435,14 +423,14 @@ namespace Example
             for (int i = 0; i < 5; i++)
             {
                 GameObject slot = Child(go, "Material" + i);
-                info.materialHeads.Add(CardHead(slot, "Head"));
+                info.materialHeads.Add(HeadIcon(slot, "Head"));
                 Button(info.materialHeads[i].gameObject, go, "OnMaterialClick");
                 info.materialLabels.Add(Label(slot, "Label"));
                 info.materialEmpty.Add(Child(slot, "Empty"));
             }
             info.rankUpButton = Button(Child(go, "RankUp"), go, "OnRankUp");
             info.rankUpButton.AddComponent<BoxCollider>();
-            SpriteObject(info.rankUpButton, "Sprite");
+            Sprite(info.rankUpButton, "Sprite");
             Button(Child(go, "Buy"), go, "OnBuy");
             Button(Child(go, "Back"), go, "OnBackClick");
             info.uiMsgBoxRef = msgBox;
@@ -454,7 +442,7 @@ namespace Example
             sfx.AddComponent<SelfDestroy>().timeToDestroy = 0.5f;
             info.ranKUpSFXs = new List<GameObject> { sfx, sfx, sfx };
             info.uiAnimControler = go.AddComponent<UIAnimationControler>();
-            info.stringManager = NoStringLoaders(go);
+            info.stringManager = Strings(go);
             return go;
         }
 
@@ -475,7 +463,7 @@ namespace Example
         }
 
         // The new card shown: name, rank stars; back.
-        static GameObject RevealPrefab()
+        static GameObject CardRevealPrefab()
         {
             GameObject go = Prefab("CardReveal");
             CardReveal reveal = go.AddComponent<CardReveal>();
@@ -484,7 +472,7 @@ namespace Example
             reveal.cardSprite = Child(go, "Card");
             reveal.rankPanel = Child(go, "Ranks");
             reveal.rankPanel.AddComponent<UIGridEx>();
-            reveal.rankSprite = SpriteObject(go, "Rank");
+            reveal.rankSprite = Sprite(go, "Rank");
             reveal.rankSpriteRef = Prefab("RankStar");
             Button(Child(go, "Back"), go, "OnBackClick");
             return go;
@@ -504,7 +492,7 @@ namespace Example
         {
             GameObject board = Child(go, "Board");
             List<SPHeadIcon> icons = new List<SPHeadIcon>();
-            for (int i = 0; i < heads; i++) icons.Add(CardHead(board, "Head" + i));
+            for (int i = 0; i < heads; i++) icons.Add(HeadIcon(board, "Head" + i));
             GameObject title = Label(board, "Title"), money = Label(board, "Money"), info = Label(board, "Info");
             Button(Child(board, "OK"), go, "OnSelling");
             Button(Child(board, "Cancel"), go, "OnCancel");

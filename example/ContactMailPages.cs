@@ -168,29 +168,13 @@ namespace Example
         {
             go.AddComponent<UIContactInfoBarControl>();
             UIContactInfoBarProperty bar = go.AddComponent<UIContactInfoBarProperty>();
-            bar.HeadIconRef = HeadIcon(go);
+            bar.HeadIconRef = HeadIcon(go, "Head");
             bar.NumberValueLabel = ControlLabel(go, "Value");
             bar.NameLabel = ControlLabel(go, "Name");
             bar.LvLabel = ControlLabel(go, "Level");
             bar.OfflineTimeLabel = ControlLabel(go, "Offline");
             bar.animationObject = Child(go, "Tween");
             return bar;
-        }
-
-        static SPHeadIcon HeadIcon(GameObject parent)
-        {
-            GameObject go = Child(parent, "Head");
-            SPHeadIcon head = go.AddComponent<SPHeadIcon>();
-            head.cardIcon = Sprite(go, "Icon");
-            head.cardElement = Sprite(go, "Element");
-            head.cardLVMax = Sprite(go, "LvMax");
-            head.lvLabel = Sprite(go, "Lv");
-            head.background = Sprite(go, "Background");
-            head.noIcon = Sprite(go, "NoIcon");
-            head.enableSprite = Sprite(go, "Enable");
-            head.cardRank = Sprites(go, "Star", 5);
-            head.cardLV = Sprites(go, "LvDigit", 2);
-            return head;
         }
 
         static List<GameObject> Sprites(GameObject parent, string name, int count)
@@ -254,7 +238,7 @@ namespace Example
             GameObject go = Prefab("MailBar");
             go.AddComponent<UIMailBarControl>();
             UIMailBarProperty bar = go.AddComponent<UIMailBarProperty>();
-            bar.HeadIconRef = HeadIcon(go);
+            bar.HeadIconRef = HeadIcon(go, "Head");
             bar.IsNewSprite = Sprite(go, "New");
             bar.ReceivedButton = Child(go, "Received");
             bar.ReceivedPick = Sprite(go, "Pick").GetComponent<UISprite>();

@@ -21,7 +21,7 @@ namespace Example
             gacha.buyGachaRef = BuyGachaPrefab(msgBox);
             gacha.cardRevealRef = CardRevealPrefab();
             gacha.animation2DRef = Animation2DPrefab();
-            gacha.warehouseScreen = WarehousePrefab(msgBox);
+            gacha.warehouseScreen = WarehouseNotEnoughPrefab(msgBox);
             ShowCatPrefabs();
 
             sub.shopPageManager = sub.Pages[3];
@@ -101,22 +101,6 @@ namespace Example
             return capsule;
         }
 
-        static GameObject CardRevealPrefab()
-        {
-            GameObject go = Prefab("CardReveal");
-            CardReveal reveal = go.AddComponent<CardReveal>();
-            reveal.nameLabel = Label(go, "Name");
-            reveal.nameShadow = Label(go, "NameShadow");
-            reveal.cardSprite = Child(go, "Card");
-            reveal.rankPanel = Child(go, "Rank");
-            reveal.rankPanel.AddComponent<UIGridEx>();
-            reveal.rankSprite = Child(go, "RankName");
-            reveal.rankSprite.AddComponent<UISprite>();
-            reveal.rankSpriteRef = Prefab("RankStar");
-            reveal.rankSpriteRef.AddComponent<UISprite>();
-            return go;
-        }
-
         // the cards of a many-card draw, each turned up with a scale tween; a tap on the panel ends it
         static GameObject Animation2DPrefab()
         {
@@ -140,22 +124,6 @@ namespace Example
             string[] cats = { "cat_jump_s1", "cat_jump_M1", "cat_jump_B1" };
             for (int i = 0; i < cats.Length; i++)
                 Child(Host.CreatePrefab("AssetBundles/ui_showcat" + (i + 1)), cats[i]).AddComponent<MeshRenderer>();
-        }
-
-        static GameObject WarehousePrefab(GameObject msgBox)
-        {
-            GameObject go = Prefab("WarehouseNotEnough");
-            WarehouseNotEnough page = go.AddComponent<WarehouseNotEnough>();
-            page.stringManager = Strings(go);
-            page.uiMsgBoxRef = msgBox;
-            page.mainMenu = Child(go, "Menu");
-            page.mainMenuTitle = Label(page.mainMenu, "Title").GetComponent<UILabel>();
-            page.mainMenuInfo = Label(page.mainMenu, "Info").GetComponent<UILabel>();
-            Button(Child(page.mainMenu, "AddSpace"), go, "OnAddWarehouse");
-            Button(Child(page.mainMenu, "Cancel"), go, "OnCancelAdd");
-            page.mainMenuBlocker = Child(go, "Blocker");
-            page.buyWarehouse = Child(go, "BuyWarehouse");
-            return go;
         }
 
         static GameObject ShopMenuPrefab()

@@ -200,22 +200,6 @@ namespace Example
             return go;
         }
 
-        static SPHeadIcon HeadIcon(GameObject parent, string name)
-        {
-            GameObject go = Child(parent, name);
-            SPHeadIcon icon = go.AddComponent<SPHeadIcon>();
-            icon.cardIcon = Sprite(go, "Icon");
-            icon.cardElement = Sprite(go, "Element");
-            icon.cardLVMax = Sprite(go, "LvMax");
-            icon.lvLabel = Sprite(go, "Lv");
-            icon.noIcon = Sprite(go, "NoIcon");
-            icon.enableSprite = Sprite(go, "Enable");
-            icon.cardRank = new List<GameObject>();
-            for (int i = 0; i < 6; i++) icon.cardRank.Add(Sprite(go, "Rank" + i));
-            icon.cardLV = new List<GameObject> { Sprite(go, "Lv0"), Sprite(go, "Lv1") };
-            return icon;
-        }
-
         // The 3D cat house: the root UIManager instantiates, the camera it puts into the scene sp_06, and that scene
         // (loaded additively by CCatHouseSceneHandler.Start): its root, the four camera anchors and the four cat anchors.
         static void CatHouseSceneRoot(GameObject root)
