@@ -74,8 +74,13 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in s_Objects.ToArray())
-                if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
+            // what an OnDestroy creates while the scene goes, goes too
+            for (int pass = 0; pass < 10; pass++)
+            {
+                GameObject[] roots = s_Objects.FindAll(delegate(GameObject g) { return !g.m_Destroyed && g.m_Transform.m_Parent == null; }).ToArray();
+                if (roots.Length == 0) break;
+                foreach (GameObject go in roots) if (!go.m_Destroyed) DestroyNow(go);
+            }
             foreach (GameObject go in s_Prefabs.Values) DestroyNow(go);
             s_Objects.Clear();
             s_Behaviours.Clear();
