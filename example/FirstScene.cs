@@ -91,6 +91,7 @@ namespace Example
             mainPages.SubWindow = sub;
             uiManager.MainScreen = mainPages;
             uiManager.subWindows = sub;
+            MissionPage(uiManager, sub, msgBox);
             SystemPageManager system = Child(panel, "SystemScreen").AddComponent<SystemPageManager>();
             Pages(system);
             uiManager.SystemScreen = system;
@@ -113,6 +114,7 @@ namespace Example
             teaching.stage3 = new List<GameObject>();
             teaching.stage4 = new List<GameObject>();
             teaching.stage5 = new List<GameObject>();
+            TeachingScreens(teaching);
             scene.loadingBar = loading;
             return scene;
         }

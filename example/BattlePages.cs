@@ -1,0 +1,158 @@
+// The start, missions and battle: the mission page (SubWindows/Page1) and the list, team and loading prefabs it
+// adds, and the battle scene that its scene loader loads by name, as the scenes and prefabs hold them.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class FirstScene
+    {
+        public const string BattleScene = "BattleScene";
+
+        // The mission tab (MenuLabel1) shows Page1, the mission manager UIManager and SubWindowManager use.
+        static void MissionPage(UIManager uiManager, SubWindowManager sub, GameObject msgBox)
+        {
+            GameObject page = sub.Pages[0];
+            MissionEventManager mission = page.AddComponent<MissionEventManager>();
+            mission.uiManager = uiManager;
+            mission.techingScreenPanel = uiManager.teachingScreenPanel;
+            mission.uiMsgBoxRef = msgBox;
+            mission.uiMsgBoxMailRef = msgBox;
+            mission.grLoadingRef = uiManager.grLoadingRef;
+            mission.grLoadingRef.GetComponent<GRLoadingScreen>().loadingLabel = Label(mission.grLoadingRef, "Loading");
+            mission.marquee = Child(page, "Marquee");
+            mission.marquee.AddComponent<MarqueeManager>().LabelRef = Label(mission.marquee, "Text");
+            mission.sceneLoader = Child(page, "SceneLoader");
+            mission.sceneLoader.AddComponent<SceneLoader>().SceneName = BattleScene;
+            mission.levelGroupListRef = LevelGroupListPrefab();
+            mission.levelListRef = LevelListPrefab();
+            mission.missionMemberRef = MissionMemberPrefab();
+            uiManager.missionManager = mission;
+            sub.minnionEventManager = page;
+            Button(sub.mainMenuLabels[0], sub.gameObject, "ShowPage1");
+            Host.RegisterScene(BattleScene, BuildBattleScene);
+        }
+
+        // a list page: title, a dragged panel holding the list, a back or switch button
+        static GameObject ListPage(string name, out GameObject list, out UIAnimationControler anim)
+        {
+            GameObject go = Prefab(name);
+            anim = go.AddComponent<UIAnimationControler>();
+            GameObject drag = Child(go, "DragPanel");
+            drag.AddComponent<UIPanel>();
+            list = Child(drag, "List");
+            list.AddComponent<ListManager>().List = Child(list, "Grid");
+            return go;
+        }
+
+        static GameObject LevelGroupListPrefab()
+        {
+            GameObject list;
+            UIAnimationControler anim;
+            GameObject go = ListPage("LevelGroupList", out list, out anim);
+            LevelGroupList page = go.AddComponent<LevelGroupList>();
+            page.uiAnimControler = anim;
+            page.list = list;
+            page.dragPanel = list.transform.parent.gameObject;
+            page.titleLabel = Label(go, "Title");
+            page.titleShadow = Label(go, "TitleShadow");
+            page.nextMenuSprite = Child(go, "Switch").AddComponent<UISprite>();
+            Button(page.nextMenuSprite.gameObject, go, "OnSwitchButtonClick");
+            page.menuNewSprite = Child(go, "New");
+            page.menuNewSprite.AddComponent<UISprite>();
+
+            GameObject item = Prefab("StageButton");
+            StageButton button = item.AddComponent<StageButton>();
+            button.uiBtnMsg = item.AddComponent<UIButtonMessage>();
+            button.name = Label(item, "Name");
+            button.missionColor = Child(item, "Color");
+            button.stateIcon = Child(item, "State");
+            button.clear = Child(item, "Clear");
+            foreach (GameObject sprite in new GameObject[] { button.missionColor, button.stateIcon, button.clear })
+                sprite.AddComponent<UISprite>();
+            button.bonus = Child(item, "Bonus");
+            button.remainTime = Label(item, "RemainTime");
+            button.animationObject = item;
+            item.AddComponent<BoxCollider>();
+            page.stageButtonRef = item;
+            return go;
+        }
+
+        static GameObject LevelListPrefab()
+        {
+            GameObject list;
+            UIAnimationControler anim;
+            GameObject go = ListPage("LevelList", out list, out anim);
+            LevelList page = go.AddComponent<LevelList>();
+            page.uiAnimControler = anim;
+            page.list = list;
+            page.dragPanel = list.transform.parent.gameObject;
+            page.titleLabel = Label(go, "Title");
+            page.titleShadow = Label(go, "TitleShadow");
+            Button(Child(go, "Back"), go, "OnBackButtonClick");
+
+            GameObject item = Prefab("LevelButton");
+            LevelButton button = item.AddComponent<LevelButton>();
+            button.uiBthMsg = item.AddComponent<UIButtonMessage>();
+            button.name = Label(item, "Name");
+            button.round = Label(item, "Round");
+            button.stamina = Label(item, "Stamina");
+            button.missionColor = Child(item, "Color");
+            button.rank = Child(item, "Rank");
+            button.stateIcon = Child(item, "State");
+            button.clearIcon = Child(item, "Clear");
+            foreach (GameObject sprite in new GameObject[] { button.missionColor, button.rank, button.stateIcon, button.clearIcon })
+                sprite.AddComponent<UISprite>();
+            button.animationObject = item;
+            page.levelButtonRef = item;
+            return go;
+        }
+
+        static GameObject MissionMemberPrefab()
+        {
+            GameObject go = Prefab("MissionMember");
+            MissionMember page = go.AddComponent<MissionMember>();
+            page.uiAnimControler = go.AddComponent<UIAnimationControler>();
+            page.teamHeadIcons = new GameObject[0];
+            page.supportTypeLabel = Label(go, "SupportType");
+            Button(Child(go, "Start"), go, "OnStartMissionClick");
+            Button(Child(go, "Back"), go, "OnBackClick");
+            return go;
+        }
+
+        // ---- the tutorial ----
+
+        // The teaching screens of the new-player tutorial, by stage and part (NewPlayerTeaching.CreatTeachingScreen).
+        static void TeachingScreens(NewPlayerTeaching teaching)
+        {
+            teaching.stage1.AddRange(new GameObject[] { Teaching<HouseStart>(), Teaching<LevelGroupStart>(), Teaching<LevelStart>(), Prefab("TeamScreen") });
+        }
+
+        // A teaching screen: each GameObject field of its script a child (the label ones showing text through
+        // TechingLabelScreen), each BoxCollider field the screen's collider; a tap on the screen goes on a step.
+        static GameObject Teaching<T>() where T : MonoBehaviour
+        {
+            GameObject go = Prefab(typeof(T).Name);
+            T script = go.AddComponent<T>();
+            foreach (System.Reflection.FieldInfo field in typeof(T).GetFields())
+            {
+                if (field.FieldType == typeof(BoxCollider))
+                    field.SetValue(script, go.AddComponent<BoxCollider>());
+                else if (field.FieldType == typeof(GameObject))
+                {
+                    GameObject child = Child(go, field.Name);
+                    if (field.Name.ToLower().Contains("label") || field.Name.Contains("Lable"))
+                        child.AddComponent<TechingLabelScreen>().techingLabel = Label(child, "Text");
+                    field.SetValue(script, child);
+                }
+            }
+            return go;
+        }
+
+        // ---- the battle scene ----
+
+        static void BuildBattleScene()
+        {
+        }
+    }
+}
