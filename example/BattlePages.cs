@@ -31,6 +31,7 @@ namespace Example
             sub.minnionEventManager = page;
             Button(sub.mainMenuLabels[0], sub.gameObject, "ShowPage1");
             Host.RegisterScene(BattleScene, BuildBattleScene);
+            Host.RegisterScene("stage_01", delegate { new GameObject("stage_01"); });
         }
 
         // a list page: title, a dragged panel holding the list, a back or switch button
@@ -151,8 +152,36 @@ namespace Example
 
         // ---- the battle scene ----
 
+        // The battle scene: the scene logic with its UI, director and jewel board on one object, the stand-alone
+        // switch (off: the level's own stage scene is added), the game panel holding the result screen and menu.
         static void BuildBattleScene()
         {
+            GameObject root = new GameObject("BattleScene");
+            root.SetActive(false);
+            GameObject panel = Child(root, "GamePanel");
+            panel.AddComponent<UIPanel>();
+            BattleSceneUI ui = root.AddComponent<BattleSceneUI>();
+            ui.gamePanel = panel.transform;
+            ui.StandAlone = Child(root, "StandAlone");
+            ui.StandAlone.SetActive(false);
+            ui.gameSkillAnimation = Child(root, "SkillAnimation").AddComponent<GameSkillAnimation>();
+            ui.gameResultScreen = Child(root, "GameResult").AddComponent<GameResultScreen>();
+            ui.gameResultScreen.gameObject.AddComponent<BoxCollider>();
+            ui.gameMenu = Child(root, "GameMenu").AddComponent<GameMenu>();
+            ui.gameMenu.gameObject.AddComponent<BoxCollider>();
+            ui.gameMenu.background = Child(ui.gameMenu.gameObject, "Background");
+            ui.gameMenu.background.AddComponent<UISprite>();
+            ui.PlayerBuff = Child(panel, "PlayerBuff").AddComponent<buffPresent>();
+            ui.MonsterBuff = Child(panel, "MonsterBuff").AddComponent<buffPresent>();
+            BattleDirector director = root.AddComponent<BattleDirector>();
+            director.controlCamera = Child(root, "Camera").AddComponent<Camera>();
+            director.controlCamera.gameObject.AddComponent<CharacterMotor>();
+            root.AddComponent<Director>();
+            BattleSceneLogic logic = root.AddComponent<BattleSceneLogic>();
+            logic.standAlone = ui.StandAlone.AddComponent<StandAlone>();
+            logic.workingCamera = new Camera[] { director.controlCamera };
+            logic.GameLogic = Child(panel, "JewelBoard").AddComponent<JewelBoard>();
+            root.SetActive(true);
         }
     }
 }

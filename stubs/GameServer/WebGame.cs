@@ -82,6 +82,9 @@ namespace GameServer
         readonly List<int[]> m_PlayerLevels = new List<int[]>();
         readonly Dictionary<int, int> m_LevelCosts = new Dictionary<int, int>();
         readonly Dictionary<string, int> m_Settings = new Dictionary<string, int>();
+        // the rounds of a level (id, fixed enemy group, enemy count) and the enemies of a group (enemy id, silver chest coins)
+        readonly List<int[]> m_Rounds = new List<int[]>();
+        readonly List<int[]> m_Enemies = new List<int[]>();
         readonly Random m_Random = new Random();
 
         public WebGame(string tableRoot)
@@ -91,6 +94,10 @@ namespace GameServer
                 m_PlayerLevels.Add(row.Take(7).Select(c => (int)double.Parse(c, CultureInfo.InvariantCulture)).ToArray());
             foreach (string[] row in ReadTable(Path.Combine(dir, "LevelSetting.tab")))
                 m_LevelCosts[int.Parse(row[0])] = int.Parse(row[5]);
+            foreach (string[] row in ReadTable(Path.Combine(dir, "RoundSetting.tab")))
+                m_Rounds.Add(new int[] { int.Parse(row[0]), int.Parse(row[2]), int.Parse(row[3]) });
+            foreach (string[] row in ReadTable(Path.Combine(dir, "EnemyGroup.tab")))
+                m_Enemies.Add(new int[] { int.Parse(row[0]), int.Parse(row[1]), int.Parse(row[8]) });
             string misc = Path.Combine(tableRoot, "MiscTable.tab");
             if (File.Exists(misc))
             {
@@ -305,7 +312,7 @@ namespace GameServer
                         pl.LevelInstance = id;
                         JsonObject instance = new JsonObject();
                         instance["levelID"] = id;
-                        instance["enemyList"] = new JsonArray();
+                        instance["enemyList"] = EnemyList(id);
                         o["stamina"] = pl.Stamina; o["updatetime"] = pl.StaminaTime; o["instance"] = instance;
                     }
                     break;
@@ -648,6 +655,24 @@ namespace GameServer
         {
             JsonNode n = req is JsonObject ? req[name] : null;
             return n == null ? string.Empty : n.ToString();
+        }
+
+        // the level's enemies, round by round from the round's fixed group; an enemy with coins drops a silver chest
+        JsonArray EnemyList(int levelId)
+        {
+            JsonArray list = new JsonArray();
+            foreach (int[] round in m_Rounds.Where(r => r[0] / 100 == levelId))
+                foreach (int[] enemy in m_Enemies.Where(e => e[0] == round[1]).Take(round[2]))
+                {
+                    JsonObject drop = new JsonObject();
+                    drop["type"] = enemy[2] > 0 ? 2 : 0;
+                    drop["data"] = new JsonArray(enemy[2]);
+                    drop["chance"] = 100;
+                    JsonObject e = new JsonObject();
+                    e["roundID"] = round[0]; e["groupID"] = round[1]; e["enemyID"] = enemy[1]; e["dropData"] = drop;
+                    list.Add(e);
+                }
+            return list;
         }
 
         static int Int(JsonNode req, string name)

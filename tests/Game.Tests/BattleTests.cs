@@ -21,5 +21,6 @@ public class BattleTests : GameRun
         Tap("LevelList(Clone)/DragPanel/List/Grid/0");
         Tap("MissionMember(Clone)/Start");
         Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+        Play(delegate { return false; }, 300);
     }
 }
