@@ -1,9 +1,8 @@
-using System.Collections.Generic;
 using Game;
 using UnityEngine;
 using Xunit;
 
-// Missions, battle and tutorial: a player on the main screen picks a mission, enters a level and fights.
+// Missions, battle and tutorial: a new guest on the main screen picks a mission, enters a level and fights.
 public class BattleTests : GameRun
 {
     // The mission tab (MenuLabel1) closes the home page first, which is the home area's (CatHousePage); its page switch then shows Page1.
@@ -12,15 +11,79 @@ public class BattleTests : GameRun
         GameObject.Find("SubWindows").GetComponent<SubWindowManager>().ShowPage(0);
     }
 
-    [Fact]
-    public void TheMissionTabListsTheLevelGroups()
+    // the first level group, its first level (the tutorial goes straight to the team page), the team page's start
+    static void PickFirstLevel()
     {
-        ToMainScreen("Tom");
         OpenMissionPage();
         Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
         Tap("LevelList(Clone)/DragPanel/List/Grid/0");
+    }
+
+    // J78, J79, J80: the level list shows the level's stamina; starting the team enters the level on the server
+    // (stamina 20 - 3), and the battle scene loads with the team and the level's enemy from the tables.
+    [Fact]
+    public void AGuestEntersTheFirstLevelAndTheBattleSceneTakesItsTeamAndEnemy()
+    {
+        ToMainScreen("Tom");
+        PickFirstLevel();
+        Shows(StaticData.Instance.FindString(535) + "3", "LevelList(Clone)/DragPanel/List/Grid/0/Stamina");
         Tap("MissionMember(Clone)/Start");
         Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
-        Play(delegate { return false; }, 300);
+
+        Assert.Contains("level/enterlevel", m_Server.Received);
+        Assert.Equal(17, m_Server.FindPlayer(CAccount.account).Stamina);
+        Assert.Equal(1001, m_Server.FindPlayer(CAccount.account).LevelInstance);
+        Play(delegate { return false; }, 30);
+        BattleSystem system = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GetBattleSystem();
+        Assert.Equal(UIPlayerManager.Instance.CardList[0].Info.ID, system.GeneralEntities[0].general.ID);
+        system.EnterRound(0);
+        Assert.Equal(9001, system.EnemyEntities[0].general.ID);
+        Assert.NotNull(GameObject.Find("stage_01"));
+    }
+
+    // A level the player's stamina does not cover shows the stamina box and sends nothing.
+    [Fact]
+    public void ALevelWithoutStaminaShowsTheStaminaBox()
+    {
+        ToMainScreen("Ann");
+        UIPlayerManager.Instance.SelfData.ResetStaminaInfo(2, 0);
+        PickFirstLevel();
+        Shows(StaticData.Instance.FindString(509), "MessageBox(Clone)/Title");
+        Assert.DoesNotContain("level/enterlevel", m_Server.Received);
+    }
+
+    // The rules of a hit, on the battle the level loads: three jewels give the attack, each more jewel a quarter
+    // more, each combo past the first a quarter more, a five-link 5% a link; water hits the fire enemy 1.5 times, wood 0.75.
+    [Fact]
+    public void JewelsCombosAndElementsMakeTheDamage()
+    {
+        ToMainScreen("Eve");
+        PickFirstLevel();
+        Tap("MissionMember(Clone)/Start");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+        Play(delegate { return false; }, 30);
+        BattleSystem system = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GetBattleSystem();
+        system.EnterRound(0);
+        GeneralEntity cat = system.GeneralEntities[0];
+        EnemyEntity enemy = system.EnemyEntities[0];
+        int attack = cat.general.attack;
+
+        Assert.Equal(attack, Hit(system, cat, enemy, 3, 1, 0, Element.Lightness));
+        Assert.Equal((int)(attack * 1.5f), Hit(system, cat, enemy, 5, 1, 0, Element.Lightness));
+        Assert.Equal(attack + (int)(attack * 0.5f), Hit(system, cat, enemy, 3, 3, 0, Element.Lightness));
+        Assert.Equal((int)(attack * 1.5f) + (int)((int)(attack * 1.5f) * 0.05f), Hit(system, cat, enemy, 5, 1, 1, Element.Lightness));
+        Assert.Equal((int)(attack * 1.5f), Hit(system, cat, enemy, 3, 1, 0, Element.Water));
+        Assert.Equal((int)(attack * 0.75f), Hit(system, cat, enemy, 3, 1, 0, Element.Wood));
+    }
+
+    static int Hit(BattleSystem system, GeneralEntity cat, EnemyEntity enemy, int jewels, int combo, int fiveLinks, Element element)
+    {
+        AttackData data = new AttackData();
+        data.additionalJewels[(int)element] = jewels;
+        data.combo = combo;
+        data.fiveCounts[0] = fiveLinks;
+        Damage damage = new Damage();
+        system.MakeDamage(damage, data, (int)element, cat, enemy, 0);
+        return damage.damage;
     }
 }
