@@ -8,6 +8,8 @@ namespace Example
     public static partial class FirstScene
     {
         public const string BattleScene = "BattleScene";
+        // the result screen's revive offer text (UI_content); the prefab's own id is not known
+        const int RevivalStringID = 356;
 
         // The mission tab (MenuLabel1) shows Page1, the mission manager UIManager and SubWindowManager use.
         static void MissionPage(UIManager uiManager, SubWindowManager sub, GameObject msgBox)
@@ -19,7 +21,9 @@ namespace Example
             mission.uiMsgBoxRef = msgBox;
             mission.uiMsgBoxMailRef = msgBox;
             mission.grLoadingRef = uiManager.grLoadingRef;
-            mission.grLoadingRef.GetComponent<GRLoadingScreen>().loadingLabel = Label(mission.grLoadingRef, "Loading");
+            GameObject title = Join(mission.grLoadingRef.GetComponent<GRLoadingScreen>()).titleObject;
+            title.AddComponent<UILabel>();
+            title.AddComponent<StringLoader>();
             mission.marquee = Child(page, "Marquee");
             mission.marquee.AddComponent<MarqueeManager>().LabelRef = Label(mission.marquee, "Text");
             mission.sceneLoader = Child(page, "SceneLoader");
@@ -32,6 +36,11 @@ namespace Example
             Button(sub.mainMenuLabels[0], sub.gameObject, "ShowPage1");
             Host.RegisterScene(BattleScene, BuildBattleScene);
             Host.RegisterScene("stage_01", delegate { new GameObject("stage_01"); });
+            // the way back: the relay scene's loader loads the UI scene again, under one of its two names
+            GameObject grLoading = uiManager.grLoadingRef;
+            Host.RegisterScene("UIRelayScene", delegate { new GameObject("UIRelaySceneObject").AddComponent<UIRelaySceneLoader>().grLoadingRef = grLoading; });
+            Host.RegisterScene("GameScene", delegate { Activate(Build()); });
+            Host.RegisterScene("UIScene2", delegate { Activate(Build()); });
         }
 
         // a list page: title, a dragged panel holding the list, a back or switch button
@@ -121,6 +130,22 @@ namespace Example
             return go;
         }
 
+        // The win/lose screen: a tap goes on (OnPress), the revive offer (its text names the gold) revives or gives up.
+        static GameResultScreen GameResultPrefab(GameObject go)
+        {
+            go.AddComponent<BoxCollider>();
+            Button(go, go, "OnPress");
+            GameResultScreen screen = Joined<GameResultScreen>(go);
+            TextValueController offer = screen.revival.AddComponent<TextValueController>();
+            offer.Value = Label(screen.revival, "Text");
+            StringLoader text = offer.Value.AddComponent<StringLoader>();
+            text.stringID = RevivalStringID;
+            screen.stringManager.stringLoaders = new StringLoader[] { text };
+            Button(Child(screen.revival, "Revive"), go, "OnRevival");
+            Button(Child(screen.revival, "GiveUp"), go, "OnGiveUpMission");
+            return screen;
+        }
+
         // ---- the tutorial ----
 
         // The teaching screens of the new-player tutorial, by stage and part (NewPlayerTeaching.CreatTeachingScreen).
@@ -129,25 +154,53 @@ namespace Example
             teaching.stage1.AddRange(new GameObject[] { Teaching<HouseStart>(), Teaching<LevelGroupStart>(), Teaching<LevelStart>(), Prefab("TeamScreen") });
         }
 
-        // A teaching screen: each GameObject field of its script a child (the label ones showing text through
-        // TechingLabelScreen), each BoxCollider field the screen's collider; a tap on the screen goes on a step.
         static GameObject Teaching<T>() where T : MonoBehaviour
         {
             GameObject go = Prefab(typeof(T).Name);
-            T script = go.AddComponent<T>();
+            Joined<T>(go);
+            return go;
+        }
+
+        // T on the object, its inspector fields joined: a GameObject field a child of that name (a teaching label one
+        // showing its text through TechingLabelScreen, another label one a UILabel), a collider field the object's
+        // collider, a widget, text value or string field a child carrying it.
+        static T Joined<T>(GameObject go) where T : MonoBehaviour
+        {
+            return Join(go.AddComponent<T>());
+        }
+
+        static T Join<T>(T script) where T : MonoBehaviour
+        {
+            GameObject go = script.gameObject;
             foreach (System.Reflection.FieldInfo field in typeof(T).GetFields())
             {
+                string name = field.Name;
+                if (field.GetValue(script) != null) continue;
                 if (field.FieldType == typeof(BoxCollider))
                     field.SetValue(script, go.AddComponent<BoxCollider>());
+                else if (field.FieldType == typeof(TextValueController))
+                    field.SetValue(script, Value(go, name));
+                else if (field.FieldType == typeof(ObjectStringManager))
+                    field.SetValue(script, Strings(go));
+                else if (field.FieldType == typeof(UILabel) || field.FieldType == typeof(UISprite) || field.FieldType == typeof(UISlicedSprite) || field.FieldType == typeof(UISlider) || field.FieldType == typeof(UITweenPlayer))
+                    field.SetValue(script, Child(go, name).AddComponent(field.FieldType));
                 else if (field.FieldType == typeof(GameObject))
                 {
-                    GameObject child = Child(go, field.Name);
-                    if (field.Name.ToLower().Contains("label") || field.Name.Contains("Lable"))
-                        child.AddComponent<TechingLabelScreen>().techingLabel = Label(child, "Text");
+                    bool teaching = name.Contains("Lable") || name.StartsWith("teaching");
+                    GameObject child = teaching || name.ToLower().Contains("label") ? Label(go, name) : Child(go, name);
+                    if (teaching)
+                        child.AddComponent<TechingLabelScreen>().techingLabel = child;
                     field.SetValue(script, child);
                 }
             }
-            return go;
+            return script;
+        }
+
+        static ObjectStringManager Strings(GameObject go)
+        {
+            ObjectStringManager strings = go.AddComponent<ObjectStringManager>();
+            strings.stringLoaders = new StringLoader[0];
+            return strings;
         }
 
         // ---- the battle scene ----
@@ -165,12 +218,12 @@ namespace Example
             ui.StandAlone = Child(root, "StandAlone");
             ui.StandAlone.SetActive(false);
             ui.gameSkillAnimation = Child(root, "SkillAnimation").AddComponent<GameSkillAnimation>();
-            ui.gameResultScreen = Child(root, "GameResult").AddComponent<GameResultScreen>();
-            ui.gameResultScreen.gameObject.AddComponent<BoxCollider>();
-            ui.gameMenu = Child(root, "GameMenu").AddComponent<GameMenu>();
+            ui.gameResultScreen = GameResultPrefab(Child(root, "GameResult"));
+            ui.gameMenu = Joined<GameMenu>(Child(root, "GameMenu"));
             ui.gameMenu.gameObject.AddComponent<BoxCollider>();
-            ui.gameMenu.background = Child(ui.gameMenu.gameObject, "Background");
             ui.gameMenu.background.AddComponent<UISprite>();
+            ui.BattleTeachingPref = Teaching<BattleTeachingLogic>();
+            ui.gameChar2DHead = Child(panel, "GameChar2DHead").AddComponent<GameChar2DHead>();
             ui.PlayerBuff = Child(panel, "PlayerBuff").AddComponent<buffPresent>();
             ui.MonsterBuff = Child(panel, "MonsterBuff").AddComponent<buffPresent>();
             BattleDirector director = root.AddComponent<BattleDirector>();
@@ -181,6 +234,7 @@ namespace Example
             logic.standAlone = ui.StandAlone.AddComponent<StandAlone>();
             logic.workingCamera = new Camera[] { director.controlCamera };
             logic.GameLogic = Child(panel, "JewelBoard").AddComponent<JewelBoard>();
+            logic.GameLogic.hpBar = Joined<HPBar>(Child(panel, "HPBar"));
             root.SetActive(true);
         }
     }

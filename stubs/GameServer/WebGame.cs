@@ -81,6 +81,7 @@ namespace GameServer
         // the game's own tables (the files the client downloads): stamina per player level, stamina cost per level, settings
         readonly List<int[]> m_PlayerLevels = new List<int[]>();
         readonly Dictionary<int, int> m_LevelCosts = new Dictionary<int, int>();
+        readonly Dictionary<int, int> m_RevivalCosts = new Dictionary<int, int>();
         readonly Dictionary<string, int> m_Settings = new Dictionary<string, int>();
         // the rounds of a level (id, fixed enemy group, enemy count) and the enemies of a group (enemy id, silver chest coins)
         readonly List<int[]> m_Rounds = new List<int[]>();
@@ -93,7 +94,10 @@ namespace GameServer
             foreach (string[] row in ReadTable(Path.Combine(dir, "PlayerLevelData.tab")))
                 m_PlayerLevels.Add(row.Take(7).Select(c => (int)double.Parse(c, CultureInfo.InvariantCulture)).ToArray());
             foreach (string[] row in ReadTable(Path.Combine(dir, "LevelSetting.tab")))
+            {
                 m_LevelCosts[int.Parse(row[0])] = int.Parse(row[5]);
+                m_RevivalCosts[int.Parse(row[0])] = int.Parse(row[9]);
+            }
             foreach (string[] row in ReadTable(Path.Combine(dir, "RoundSetting.tab")))
                 m_Rounds.Add(new int[] { int.Parse(row[0]), int.Parse(row[2]), int.Parse(row[3]) });
             foreach (string[] row in ReadTable(Path.Combine(dir, "EnemyGroup.tab")))
@@ -351,7 +355,7 @@ namespace GameServer
                 case "player/purchaseProduct":
                     {
                         int type = Int(req, "purchasetype");
-                        int price = type == 1 ? Setting("CardCapacityPrice") : type == 2 ? Setting("FriendCapacityPrice") : Setting("StaminaRecoveryPrice");
+                        int price = type == 1 ? Setting("CardCapacityPrice") : type == 2 ? Setting("FriendCapacityPrice") : type == 4 ? m_RevivalCosts.GetValueOrDefault(pl.LevelInstance) : Setting("StaminaRecoveryPrice");
                         bool ok = pl.GoldCoin >= price;
                         if (ok)
                         {

@@ -19,6 +19,14 @@ public class BattleTests : GameRun
         Tap("LevelList(Clone)/DragPanel/List/Grid/0");
     }
 
+    static void EnterFirstLevel()
+    {
+        PickFirstLevel();
+        Tap("MissionMember(Clone)/Start");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+        Play(delegate { return false; }, 30);
+    }
+
     // J78, J79, J80: the level list shows the level's stamina; starting the team enters the level on the server
     // (stamina 20 - 3), and the battle scene loads with the team and the level's enemy from the tables.
     [Fact]
@@ -41,6 +49,33 @@ public class BattleTests : GameRun
         Assert.NotNull(GameObject.Find("stage_01"));
     }
 
+    // J91, J79, J97: the party falls: the result screen tells the server the level is lost; the revive offer
+    // buys a revive with the level's gold; a second fall given up goes back through the relay scene to the UI
+    // scene, which leaves the level on the server.
+    [Fact]
+    public void ALostBattleRevivesOnceThenGivesUpAndGoesBackToTheMainScreen()
+    {
+        ToMainScreen("Bob");
+        EnterFirstLevel();
+        BattleSceneUI ui = GameObject.Find("BattleScene").GetComponent<BattleSceneUI>();
+        ui.ShowGameResultScreen(false);
+        Assert.True(Play(delegate { return m_Server.Received.Contains("level/loselevel"); }, 300));
+        Play(delegate { return false; }, 90);
+        Tap("GameResult(Clone)");
+        Shows("Revive for 5 gold?", "GameResult(Clone)/revival/Text");
+        Tap("GameResult(Clone)/revival/Revive");
+        Assert.True(Play(delegate { return m_Server.FindPlayer(CAccount.account).GoldCoin == 5; }, 300));
+
+        ui.ShowGameResultScreen(false);
+        Play(delegate { return false; }, 90);
+        Tap("GameResult(Clone)");
+        Tap("GameResult(Clone)/revival/GiveUp");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "GameScene"; }, 1200));
+        Assert.True(Play(delegate { return m_Server.Received.Contains("level/leavelevel"); }, 600));
+        Assert.Equal(0, m_Server.FindPlayer(CAccount.account).LevelInstance);
+        Shows("Bob", "PlayerStatus/Name");
+    }
+
     // A level the player's stamina does not cover shows the stamina box and sends nothing.
     [Fact]
     public void ALevelWithoutStaminaShowsTheStaminaBox()
@@ -58,10 +93,7 @@ public class BattleTests : GameRun
     public void JewelsCombosAndElementsMakeTheDamage()
     {
         ToMainScreen("Eve");
-        PickFirstLevel();
-        Tap("MissionMember(Clone)/Start");
-        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
-        Play(delegate { return false; }, 30);
+        EnterFirstLevel();
         BattleSystem system = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GetBattleSystem();
         system.EnterRound(0);
         GeneralEntity cat = system.GeneralEntities[0];

@@ -9,6 +9,12 @@ public static class AnimationData
 
     public static BscDataParser mBSCData = null;
 
+    // the data is there for whatever reads it first (the battle's preload reads mBSCData before any loader ran)
+    static AnimationData()
+    {
+        Initial();
+    }
+
     public static void Initial()
     {
         if( mBSCData != null )
