@@ -76,6 +76,25 @@ public class BattleTests : GameRun
         Shows("Bob", "PlayerStatus/Name");
     }
 
+    // J93: the tutorial's place is kept in PlayerPrefs: after a restart the returning new player is still in the
+    // tutorial, and the mission list shows its level group step again until it is done.
+    [Fact]
+    public void TheTutorialStepComesBackAfterARestart()
+    {
+        ToMainScreen("Kim");
+        OpenMissionPage();
+        WaitFor("TeachingPanel/LevelGroupStart(Clone)");
+        Assert.Equal(1, PlayerPrefs.GetInt(UIPlayerManager.Instance.AccountStr + "Part"));
+
+        NewRun();
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Assert.True(Play(MainScreenShown, 900));
+        Assert.True(UIPlayerManager.Instance.NewPlayer);
+        OpenMissionPage();
+        WaitFor("TeachingPanel/LevelGroupStart(Clone)");
+    }
+
     // A level the player's stamina does not cover shows the stamina box and sends nothing.
     [Fact]
     public void ALevelWithoutStaminaShowsTheStaminaBox()
