@@ -43,79 +43,74 @@ namespace Example
             Host.RegisterScene("UIScene2", delegate { Activate(Build()); });
         }
 
-        // a list page: title, a dragged panel holding the list, a back or switch button
-        static GameObject ListPage(string name, out GameObject list, out UIAnimationControler anim)
+        // A list page: its script's list (in a dragged panel), titles and page animation, and the prefab of its items.
+        static T ListPage<T>(string name, GameObject item) where T : MonoBehaviour
         {
             GameObject go = Prefab(name);
-            anim = go.AddComponent<UIAnimationControler>();
             GameObject drag = Child(go, "DragPanel");
             drag.AddComponent<UIPanel>();
-            list = Child(drag, "List");
+            GameObject list = Child(drag, "List");
             list.AddComponent<ListManager>().List = Child(list, "Grid");
-            return go;
+            T page = go.AddComponent<T>();
+            object[] fields = { "uiAnimControler", go.AddComponent<UIAnimationControler>(), "list", list, "dragPanel", drag,
+                "titleLabel", Label(go, "Title"), "titleShadow", Label(go, "TitleShadow"), name == "LevelList" ? "levelButtonRef" : "stageButtonRef", item };
+            for (int i = 0; i < fields.Length; i += 2)
+                typeof(T).GetField((string)fields[i]).SetValue(page, fields[i + 1]);
+            return page;
+        }
+
+        // children showing sprites
+        static GameObject[] Sprites(GameObject parent, params string[] names)
+        {
+            GameObject[] sprites = new GameObject[names.Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                sprites[i] = Child(parent, names[i]);
+                sprites[i].AddComponent<UISprite>();
+            }
+            return sprites;
         }
 
         static GameObject LevelGroupListPrefab()
         {
-            GameObject list;
-            UIAnimationControler anim;
-            GameObject go = ListPage("LevelGroupList", out list, out anim);
-            LevelGroupList page = go.AddComponent<LevelGroupList>();
-            page.uiAnimControler = anim;
-            page.list = list;
-            page.dragPanel = list.transform.parent.gameObject;
-            page.titleLabel = Label(go, "Title");
-            page.titleShadow = Label(go, "TitleShadow");
-            page.nextMenuSprite = Child(go, "Switch").AddComponent<UISprite>();
-            Button(page.nextMenuSprite.gameObject, go, "OnSwitchButtonClick");
-            page.menuNewSprite = Child(go, "New");
-            page.menuNewSprite.AddComponent<UISprite>();
-
             GameObject item = Prefab("StageButton");
             StageButton button = item.AddComponent<StageButton>();
             button.uiBtnMsg = item.AddComponent<UIButtonMessage>();
             button.name = Label(item, "Name");
-            button.missionColor = Child(item, "Color");
-            button.stateIcon = Child(item, "State");
-            button.clear = Child(item, "Clear");
-            foreach (GameObject sprite in new GameObject[] { button.missionColor, button.stateIcon, button.clear })
-                sprite.AddComponent<UISprite>();
+            GameObject[] sprites = Sprites(item, "Color", "State", "Clear");
+            button.missionColor = sprites[0];
+            button.stateIcon = sprites[1];
+            button.clear = sprites[2];
             button.bonus = Child(item, "Bonus");
             button.remainTime = Label(item, "RemainTime");
             button.animationObject = item;
             item.AddComponent<BoxCollider>();
-            page.stageButtonRef = item;
-            return go;
+
+            LevelGroupList page = ListPage<LevelGroupList>("LevelGroupList", item);
+            page.nextMenuSprite = Sprites(page.gameObject, "Switch")[0].GetComponent<UISprite>();
+            Button(page.nextMenuSprite.gameObject, page.gameObject, "OnSwitchButtonClick");
+            page.menuNewSprite = Sprites(page.gameObject, "New")[0];
+            return page.gameObject;
         }
 
         static GameObject LevelListPrefab()
         {
-            GameObject list;
-            UIAnimationControler anim;
-            GameObject go = ListPage("LevelList", out list, out anim);
-            LevelList page = go.AddComponent<LevelList>();
-            page.uiAnimControler = anim;
-            page.list = list;
-            page.dragPanel = list.transform.parent.gameObject;
-            page.titleLabel = Label(go, "Title");
-            page.titleShadow = Label(go, "TitleShadow");
-            Button(Child(go, "Back"), go, "OnBackButtonClick");
-
             GameObject item = Prefab("LevelButton");
             LevelButton button = item.AddComponent<LevelButton>();
             button.uiBthMsg = item.AddComponent<UIButtonMessage>();
             button.name = Label(item, "Name");
             button.round = Label(item, "Round");
             button.stamina = Label(item, "Stamina");
-            button.missionColor = Child(item, "Color");
-            button.rank = Child(item, "Rank");
-            button.stateIcon = Child(item, "State");
-            button.clearIcon = Child(item, "Clear");
-            foreach (GameObject sprite in new GameObject[] { button.missionColor, button.rank, button.stateIcon, button.clearIcon })
-                sprite.AddComponent<UISprite>();
+            GameObject[] sprites = Sprites(item, "Color", "Rank", "State", "Clear");
+            button.missionColor = sprites[0];
+            button.rank = sprites[1];
+            button.stateIcon = sprites[2];
+            button.clearIcon = sprites[3];
             button.animationObject = item;
-            page.levelButtonRef = item;
-            return go;
+
+            GameObject page = ListPage<LevelList>("LevelList", item).gameObject;
+            Button(Child(page, "Back"), page, "OnBackButtonClick");
+            return page;
         }
 
         static GameObject MissionMemberPrefab()
