@@ -31,10 +31,12 @@ namespace Example
             mission.levelGroupListRef = LevelGroupListPrefab();
             mission.levelListRef = LevelListPrefab();
             mission.missionMemberRef = MissionMemberPrefab();
+            mission.rewardPageRef = RewardPagePrefab();
             uiManager.missionManager = mission;
             sub.minnionEventManager = page;
             Button(sub.mainMenuLabels[0], sub.gameObject, "ShowPage1");
             Host.RegisterScene(BattleScene, BuildBattleScene);
+            BattleBundlePrefabs();
             Host.RegisterScene("stage_01", delegate { new GameObject("stage_01"); });
             // the way back: the relay scene's loader loads the UI scene again, under one of its two names
             GameObject grLoading = uiManager.grLoadingRef;
@@ -125,6 +127,40 @@ namespace Example
             return go;
         }
 
+        // The reward page: a tap goes on a step, OK closes it.
+        static GameObject RewardPagePrefab()
+        {
+            GameObject go = Prefab("RewardPage");
+            Button(go, go, "OnScreenClick");
+            RewardPage page = Joined<RewardPage>(go);
+            Button(page.okBtn, go, "OnOkClick");
+            foreach (GameObject label in new GameObject[] { page.lvUpInfoTitle, page.completeTitle, page.completeLevelName, page.completeInfo })
+                label.AddComponent<UILabel>();
+            page.spliter.AddComponent<UISlider>();
+            return go;
+        }
+
+        // a formation: one set of five places
+        static PositionTeam Formation(GameObject parent, string name)
+        {
+            PositionTeam team = Child(parent, name).AddComponent<PositionTeam>();
+            team.PositionList = new Vector3[5];
+            team.RotationList = new Vector3[5];
+            team.FOVList = new float[] { 30f };
+            return team;
+        }
+
+        // What the battle's asset bundles hold: the drop effects, and the weapon roots the characters are loaded on.
+        static void BattleBundlePrefabs()
+        {
+            Host.CreatePrefab("AssetBundles/bdMethod_Bell").AddComponent<CBDMethod_Bell>();
+            Host.CreatePrefab("AssetBundles/bdMethod_Box").AddComponent<CBDMethod_Bell>();
+            Host.CreatePrefab("AssetBundles/bdMethod_CoinBox").AddComponent<CBDMethod_CoinBox>();
+            Host.CreatePrefab("AssetBundles/bdMethod_Coin").AddComponent<CBattleDroppingMethod>();
+            Host.CreatePrefab("AssetBundles/weapon_cat").AddComponent<CharacterLoader>();
+            Host.CreatePrefab("AssetBundles/weapon_mon").AddComponent<CharacterLoader>();
+        }
+
         // The win/lose screen: a tap goes on (OnPress), the revive offer (its text names the gold) revives or gives up.
         static GameResultScreen GameResultPrefab(GameObject go)
         {
@@ -146,7 +182,9 @@ namespace Example
         // The teaching screens of the new-player tutorial, by stage and part (NewPlayerTeaching.CreatTeachingScreen).
         static void TeachingScreens(NewPlayerTeaching teaching)
         {
-            teaching.stage1.AddRange(new GameObject[] { Teaching<HouseStart>(), Teaching<LevelGroupStart>(), Teaching<LevelStart>(), Prefab("TeamScreen") });
+            // stage 1: home, level group, level, team; the battle's parts (4-8) have no screen here; the reward
+            teaching.stage1.AddRange(new GameObject[] { Teaching<HouseStart>(), Teaching<LevelGroupStart>(), Teaching<LevelStart>(), Prefab("TeamScreen"), null, null, null, null, null, Teaching<RewardStart>() });
+            teaching.stage2.Add(Teaching<SecondStageStart>());
         }
 
         static GameObject Teaching<T>() where T : MonoBehaviour
@@ -157,8 +195,8 @@ namespace Example
         }
 
         // T on the object, its inspector fields joined: a GameObject field a child of that name (a teaching label one
-        // showing its text through TechingLabelScreen, another label one a UILabel), a collider field the object's
-        // collider, a widget, text value or string field a child carrying it.
+        // showing its text through TechingLabelScreen, another label one a UILabel, a sprite one a UISprite), a
+        // collider field the object's collider, a widget, text value or string field a child carrying it, a list empty.
         static T Joined<T>(GameObject go) where T : MonoBehaviour
         {
             return Join(go.AddComponent<T>());
@@ -171,7 +209,11 @@ namespace Example
             {
                 string name = field.Name;
                 if (field.GetValue(script) != null) continue;
-                if (field.FieldType == typeof(BoxCollider))
+                if (field.FieldType.IsArray) // serialized lists are empty, not missing
+                    field.SetValue(script, System.Array.CreateInstance(field.FieldType.GetElementType(), 0));
+                else if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                    field.SetValue(script, System.Activator.CreateInstance(field.FieldType));
+                else if (field.FieldType == typeof(BoxCollider))
                     field.SetValue(script, go.AddComponent<BoxCollider>());
                 else if (field.FieldType == typeof(TextValueController))
                     field.SetValue(script, Value(go, name));
@@ -182,7 +224,7 @@ namespace Example
                 else if (field.FieldType == typeof(GameObject))
                 {
                     bool teaching = name.Contains("Lable") || name.StartsWith("teaching");
-                    GameObject child = teaching || name.ToLower().Contains("label") ? Label(go, name) : Child(go, name);
+                    GameObject child = teaching || name.ToLower().Contains("label") ? Label(go, name) : name.EndsWith("Sprite") ? Sprites(go, name)[0] : Child(go, name);
                     if (teaching)
                         child.AddComponent<TechingLabelScreen>().techingLabel = child;
                     field.SetValue(script, child);
@@ -219,9 +261,13 @@ namespace Example
             ui.gameMenu.background.AddComponent<UISprite>();
             ui.BattleTeachingPref = Teaching<BattleTeachingLogic>();
             ui.gameChar2DHead = Child(panel, "GameChar2DHead").AddComponent<GameChar2DHead>();
+            ui.gameChar2DHead.controllers = new CharHeadController[0];
             ui.PlayerBuff = Child(panel, "PlayerBuff").AddComponent<buffPresent>();
             ui.MonsterBuff = Child(panel, "MonsterBuff").AddComponent<buffPresent>();
             BattleDirector director = root.AddComponent<BattleDirector>();
+            director.teamPosition = Formation(root, "TeamPosition");
+            director.enemyPosition = Formation(root, "EnemyPosition");
+            director.cameraPosition = Formation(root, "CameraPosition");
             director.controlCamera = Child(root, "Camera").AddComponent<Camera>();
             director.controlCamera.gameObject.AddComponent<CharacterMotor>();
             root.AddComponent<Director>();

@@ -241,7 +241,8 @@ namespace UnityEngine
         }
     }
 
-    // A bundle's data may name its assets, a "name<tab>type" line each (a UnityEngine type): Load(name) gives a blank of that type.
+    // A bundle's data may name its assets, a "name<tab>type" line each (a UnityEngine type): Load(name) gives a blank of that type
+    // (a GameObject: the prefab the host registered under AssetBundles/<name>, if any).
     public sealed class AssetBundle : Object
     {
         readonly Dictionary<string, Type> m_Types = new Dictionary<string, Type>();
@@ -261,7 +262,9 @@ namespace UnityEngine
         {
             Type t;
             if (!m_Types.TryGetValue(name, out t)) return null;
-            return t == typeof(GameObject) ? Host.CreatePrefab("AssetBundles/" + name) : Load(name, t);
+            if (t != typeof(GameObject)) return Load(name, t);
+            GameObject prefab; // what the host says the bundle's prefab holds, else a blank one
+            return Host.s_Prefabs.TryGetValue("AssetBundles/" + name, out prefab) && !prefab.m_Destroyed ? prefab : Host.CreatePrefab("AssetBundles/" + name);
         }
         public Object Load(string name, Type type) { return Resources.Placeholder(name, type); }
         public AssetBundleRequest LoadAsync(string name, Type type)

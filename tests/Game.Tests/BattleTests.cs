@@ -1,4 +1,5 @@
 using Game;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -74,6 +75,36 @@ public class BattleTests : GameRun
         Assert.True(Play(delegate { return m_Server.Received.Contains("level/leavelevel"); }, 600));
         Assert.Equal(0, m_Server.FindPlayer(CAccount.account).LevelInstance);
         Shows("Bob", "PlayerStatus/Name");
+    }
+
+    // J91, J79, J97, J92, J94: the battle is won: the result screen goes on to the relay scene and the UI scene,
+    // which leaves the level won (the stand-in records it and pays); the reward page counts the enemy's silver
+    // and the silver chest (20 + 50) and its exp, and OK goes back to the level list, where the tutorial's second
+    // stage begins.
+    [Fact]
+    public void AWonBattleShowsTheRewardPageAndGoesBackToTheLevelList()
+    {
+        ToMainScreen("Sue");
+        EnterFirstLevel();
+        GameObject.Find("BattleScene").GetComponent<BattleSceneUI>().ShowGameResultScreen(true);
+        Play(delegate { return false; }, 90);
+        Tap("GameResult(Clone)");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "GameScene"; }, 1200));
+
+        Shows("Forest 1", "RewardPage(Clone)/levelNameLabel");
+        Shows("70", "RewardPage(Clone)/moneyLabel");
+        Shows("10", "RewardPage(Clone)/expLabel");
+        WebGame.Player player = m_Server.FindPlayer(CAccount.account);
+        Assert.True(player.LevelRecords[1001] > 0);
+        Shows("1100", "PlayerStatus/SilverCoin");
+        for (int i = 0; i < 5 && GameObject.Find("RewardPage(Clone)/okBtn") == null; i++)
+        {
+            Tap("RewardPage(Clone)");
+            Tap("RewardStart(Clone)");
+        }
+        Tap("RewardPage(Clone)/okBtn");
+        WaitFor("LevelList(Clone)");
+        WaitFor("TeachingPanel/SecondStageStart(Clone)");
     }
 
     // J93: the tutorial's place is kept in PlayerPrefs: after a restart the returning new player is still in the
