@@ -140,6 +140,32 @@ namespace Example
             return go;
         }
 
+        // The jewel board: 6 x 5 places on an anchor, the jewel it clones (draggable, its sprite named after its colour),
+        // the five-link effects, its refill creator and HP bar.
+        static JewelBoard JewelBoardObject(GameObject panel)
+        {
+            GameObject go = Child(panel, "JewelBoard");
+            go.AddComponent<JewelSpecialCreator>();
+            JewelBoard board = go.AddComponent<JewelBoard>();
+            board.row = 6;
+            board.col = 5;
+            board.gridInterval = 1f;
+            board.anchor = Child(go, "Anchor");
+            board.obj = Prefab("Jewel");
+            board.obj.AddComponent<Jewel>().dragibleJewel = board.obj.AddComponent<DragibleJewel>();
+            Sprites(board.obj, "Sprite");
+            board.JewelType = new Texture[6];
+            board.SPJewelType_5 = new GameObject[6];
+            for (int i = 0; i < 6; i++)
+            {
+                board.JewelType[i] = new Texture2D(2, 2);
+                board.JewelType[i].name = "jewel_" + i;
+                board.SPJewelType_5[i] = Prefab("Jewel5_" + i);
+            }
+            board.hpBar = Joined<HPBar>(Child(panel, "HPBar"));
+            return board;
+        }
+
         // a formation: one set of five places
         static PositionTeam Formation(GameObject parent, string name)
         {
@@ -274,8 +300,7 @@ namespace Example
             BattleSceneLogic logic = root.AddComponent<BattleSceneLogic>();
             logic.standAlone = ui.StandAlone.AddComponent<StandAlone>();
             logic.workingCamera = new Camera[] { director.controlCamera };
-            logic.GameLogic = Child(panel, "JewelBoard").AddComponent<JewelBoard>();
-            logic.GameLogic.hpBar = Joined<HPBar>(Child(panel, "HPBar"));
+            logic.GameLogic = JewelBoardObject(panel);
             root.SetActive(true);
         }
     }

@@ -158,6 +158,28 @@ public class BattleTests : GameRun
         Assert.Equal((int)(attack * 0.75f), Hit(system, cat, enemy, 3, 1, 0, Element.Wood));
     }
 
+    // J81: the board the level fills has no match; a line of three jewels of one colour is a match of three, a
+    // line of five one match of five.
+    [Fact]
+    public void TheBoardFillsWithoutMatchesAndFindsLinesOfThreeAndFive()
+    {
+        ToMainScreen("Lea");
+        EnterFirstLevel();
+        JewelBoard board = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GameLogic;
+        board.FillBoard(true);
+        Assert.Empty(board.CheckCombo());
+
+        // no three alike in a line: along a row the colour goes up by 1, along a column by 2
+        for (int r = 0; r < board.row; r++)
+            for (int c = 0; c < board.col; c++)
+                board.grid[r, c].GetComponent<Jewel>().m_jewelType = (r + 2 * c) % 6;
+        Assert.Empty(board.CheckCombo());
+        for (int c = 0; c < 3; c++) board.grid[0, c].GetComponent<Jewel>().m_jewelType = 2;
+        Assert.Equal(new int[] { 3 }, board.CheckCombo().ConvertAll(m => m.Count));
+        for (int c = 3; c < 5; c++) board.grid[0, c].GetComponent<Jewel>().m_jewelType = 2;
+        Assert.Equal(new int[] { 5 }, board.CheckCombo().ConvertAll(m => m.Count));
+    }
+
     static int Hit(BattleSystem system, GeneralEntity cat, EnemyEntity enemy, int jewels, int combo, int fiveLinks, Element element)
     {
         AttackData data = new AttackData();
