@@ -276,6 +276,7 @@ namespace Example
             root.SetActive(false);
             GameObject panel = Child(root, "GamePanel");
             panel.AddComponent<UIPanel>();
+            BattleSceneLogic logic = root.AddComponent<BattleSceneLogic>(); // starts first: the UI registers its battle system
             BattleSceneUI ui = root.AddComponent<BattleSceneUI>();
             ui.gamePanel = panel.transform;
             ui.StandAlone = Child(root, "StandAlone");
@@ -285,6 +286,10 @@ namespace Example
             ui.gameMenu = Joined<GameMenu>(Child(root, "GameMenu"));
             ui.gameMenu.gameObject.AddComponent<BoxCollider>();
             ui.gameMenu.background.AddComponent<UISprite>();
+            Button(ui.gameMenu.PauseButton, ui.gameMenu.gameObject, "ShowMenuStart");
+            ui.gameMenu.numberTexture = new GameObject[10];
+            for (int i = 0; i < 10; i++) ui.gameMenu.numberTexture[i] = Prefab("Digit" + i);
+            Button(Child(ui.gameMenu.giveUp, "OK"), ui.gameMenu.gameObject, "OnGiveUp");
             ui.BattleTeachingPref = Teaching<BattleTeachingLogic>();
             ui.gameChar2DHead = Child(panel, "GameChar2DHead").AddComponent<GameChar2DHead>();
             ui.gameChar2DHead.controllers = new CharHeadController[0];
@@ -297,7 +302,6 @@ namespace Example
             director.controlCamera = Child(root, "Camera").AddComponent<Camera>();
             director.controlCamera.gameObject.AddComponent<CharacterMotor>();
             root.AddComponent<Director>();
-            BattleSceneLogic logic = root.AddComponent<BattleSceneLogic>();
             logic.standAlone = ui.StandAlone.AddComponent<StandAlone>();
             logic.workingCamera = new Camera[] { director.controlCamera };
             logic.GameLogic = JewelBoardObject(panel);

@@ -77,6 +77,22 @@ public class BattleTests : GameRun
         Shows("Bob", "PlayerStatus/Name");
     }
 
+    // J90: the pause button stops the battle's time and shows the level and round; giving up there leaves the
+    // level lost through the relay scene, and time runs again.
+    [Fact]
+    public void ThePauseMenuShowsTheLevelAndGivesUp()
+    {
+        ToMainScreen("Max");
+        EnterFirstLevel();
+        Tap("GameMenu(Clone)/PauseButton");
+        Assert.Equal(0f, Time.timeScale);
+        Shows("Forest 1", "GameMenu(Clone)/levelName");
+        Shows("1/1", "GameMenu(Clone)/round");
+        Tap("GameMenu(Clone)/giveUp/OK");
+        Assert.True(Play(delegate { return m_Server.Received.Contains("level/leavelevel"); }, 1200));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
     // J91, J79, J97, J92, J94: the battle is won: the result screen goes on to the relay scene and the UI scene,
     // which leaves the level won (the stand-in records it and pays); the reward page counts the enemy's silver
     // and the silver chest (20 + 50) and its exp, and OK goes back to the level list, where the tutorial's second
