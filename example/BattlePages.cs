@@ -84,6 +84,9 @@ namespace Example
             button.stateIcon = sprites[1];
             button.clear = sprites[2];
             button.bonus = Child(item, "Bonus");
+            Bonus bonus = button.bonus.AddComponent<Bonus>();
+            bonus.bonusValue = Label(button.bonus, "Value");
+            bonus.time = Label(button.bonus, "Time");
             button.remainTime = Label(item, "RemainTime");
             button.animationObject = item;
             item.AddComponent<BoxCollider>();

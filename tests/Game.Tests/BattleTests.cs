@@ -142,6 +142,21 @@ public class BattleTests : GameRun
         WaitFor("TeachingPanel/LevelGroupStart(Clone)");
     }
 
+    // J78: a stamina bonus activity the game stage switches on (TCP) shows on its level group and halves the
+    // level's stamina cost in the list.
+    [Fact]
+    public void AStaminaBonusFromTheGameStageLowersTheLevelsCost()
+    {
+        ToMainScreen("Ada");
+        Assert.True(Play(delegate { CCtGameStage game = CCtClientApp.Inst().GetGameStage(); return game != null && game.GetPlayerSystem().Self != null; }, 6000));
+        CCtClientApp.Inst().GetGameClient().ExecutCommand("activity activate 1");
+        Assert.True(Play(delegate { return UIPlayerManager.Instance.ActivityData.Activities.ContainsKey(1); }, 3000));
+        OpenMissionPage();
+        Shows("Stamina x0.5", "LevelGroupList(Clone)/DragPanel/List/Grid/0/Bonus/Value");
+        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
+        Shows(StaticData.Instance.FindString(535) + "2", "LevelList(Clone)/DragPanel/List/Grid/0/Stamina");
+    }
+
     // A level the player's stamina does not cover shows the stamina box and sends nothing.
     [Fact]
     public void ALevelWithoutStaminaShowsTheStaminaBox()

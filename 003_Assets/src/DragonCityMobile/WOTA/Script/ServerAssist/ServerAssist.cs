@@ -156,6 +156,7 @@ public class ServerAssist : System.IDisposable
 	public void RegisterGameAdaptor( IGameAdptor gameAdaptor )
 	{
 		m_GameAdaptor = gameAdaptor;
+		m_App.GameAdaptor = gameAdaptor;
 	}
 	
 	public IGameAdptor GameAdaptor { get { return m_GameAdaptor; } }
