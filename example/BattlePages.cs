@@ -277,6 +277,7 @@ namespace Example
         {
             GameObject root = new GameObject("BattleScene");
             root.SetActive(false);
+            root.AddComponent<UIRoot>().manualHeight = 960;
             GameObject panel = Child(root, "GamePanel");
             panel.AddComponent<UIPanel>();
             BattleSceneLogic logic = root.AddComponent<BattleSceneLogic>(); // starts first: the UI registers its battle system
@@ -308,6 +309,21 @@ namespace Example
             logic.standAlone = ui.StandAlone.AddComponent<StandAlone>();
             logic.workingCamera = new Camera[] { director.controlCamera };
             logic.GameLogic = JewelBoardObject(panel);
+            logic.GameLogic.m_uiRoot = root.GetComponent<UIRoot>();
+            logic.GameLogic.gameChar2DHead = ui.gameChar2DHead;
+            logic.GameLogic.JewelBlocker = Sprites(panel, "JewelBlocker")[0];
+            logic.GameLogic.JewelBlocker.AddComponent<JewelBlockerControl>();
+            // the HUD: round banners, the enemy's round and skill counters, the blocker over the board
+            ui.startSprite = new GameObject[] { Prefab("StartSprite") };
+            ui.BattleRoundSprite = Child(panel, "BattleRoundSprite");
+            ui.BattleRoundSprite.AddComponent<StartSpriteControl>();
+            ui.BattleRoundLabel = Label(panel, "BattleRoundLabel");
+            ui.BattleRoundLabel.AddComponent<StartSpriteControl>();
+            ui.BattleBlocker = Sprites(panel, "BattleBlocker")[0];
+            ui.BattleBlocker.AddComponent<JewelBlockerControl>();
+            ui.MonsterUI = Child(panel, "MonsterUI");
+            Joined<RoundNum>(ui.MonsterUI);
+            Join(ui);
             root.SetActive(true);
         }
     }

@@ -29,7 +29,8 @@ public class BattleTests : GameRun
     }
 
     // J78, J79, J80: the level list shows the level's stamina; starting the team enters the level on the server
-    // (stamina 20 - 3), and the battle scene loads with the team and the level's enemy from the tables.
+    // (stamina 20 - 3), and the battle scene loads with the team and the level's enemy from the tables, whose
+    // character the director puts on the stage.
     [Fact]
     public void AGuestEntersTheFirstLevelAndTheBattleSceneTakesItsTeamAndEnemy()
     {
@@ -45,9 +46,11 @@ public class BattleTests : GameRun
         Play(delegate { return false; }, 30);
         BattleSystem system = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GetBattleSystem();
         Assert.Equal(UIPlayerManager.Instance.CardList[0].Info.ID, system.GeneralEntities[0].general.ID);
-        system.EnterRound(0);
-        Assert.Equal(9001, system.EnemyEntities[0].general.ID);
+        // the level's stage scene is added; the battle's first round brings the level's enemy on
         Assert.NotNull(GameObject.Find("stage_01"));
+        Assert.True(Play(delegate { return system.CurrentRound.enemyEntities != null; }, 300));
+        Assert.Equal(9001, system.EnemyEntities[0].general.ID);
+        Assert.Equal(9001, GameObject.Find("BattleScene").GetComponent<BattleDirector>().GetCurrentEnemy().GetComponent<CharacterLogic>().General.ID);
     }
 
     // J91, J79, J97: the party falls: the result screen tells the server the level is lost; the revive offer
