@@ -11,7 +11,7 @@ namespace Example
         // the result screen's revive offer text (UI_content); the prefab's own id is not known
         const int RevivalStringID = 356;
 
-        // The mission tab (MenuLabel1) shows Page1, the mission manager UIManager and SubWindowManager use.
+        // Page1, the mission tab's page: the mission manager UIManager and SubWindowManager use.
         static void MissionPage(UIManager uiManager, SubWindowManager sub, GameObject msgBox)
         {
             GameObject page = sub.Pages[0];
@@ -34,7 +34,6 @@ namespace Example
             mission.rewardPageRef = RewardPagePrefab();
             uiManager.missionManager = mission;
             sub.minnionEventManager = page;
-            Button(sub.mainMenuLabels[0], sub.gameObject, "ShowPage1");
             Host.RegisterScene(BattleScene, BuildBattleScene);
             BattleBundlePrefabs();
             Host.RegisterScene("stage_01", delegate { new GameObject("stage_01"); });
@@ -186,7 +185,7 @@ namespace Example
             Host.CreatePrefab("AssetBundles/bdMethod_Box").AddComponent<CBDMethod_Bell>();
             Host.CreatePrefab("AssetBundles/bdMethod_CoinBox").AddComponent<CBDMethod_CoinBox>();
             Host.CreatePrefab("AssetBundles/bdMethod_Coin").AddComponent<CBattleDroppingMethod>();
-            Host.CreatePrefab("AssetBundles/weapon_cat").AddComponent<CharacterLoader>();
+            Host.CreatePrefab("AssetBundles/none").AddComponent<CharacterLoader>();
             Host.CreatePrefab("AssetBundles/weapon_mon").AddComponent<CharacterLoader>();
         }
 

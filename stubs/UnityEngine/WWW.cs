@@ -241,8 +241,7 @@ namespace UnityEngine
         }
     }
 
-    // A bundle's data may name its assets, a "name<tab>type" line each (a UnityEngine type): Load(name) gives a blank of that type
-    // (a GameObject: the prefab the host registered under AssetBundles/<name>, if any).
+    // A bundle's data may name its assets, a "name<tab>type" line each (a UnityEngine type): Load(name) gives a blank of that type.
     public sealed class AssetBundle : Object
     {
         readonly Dictionary<string, Type> m_Types = new Dictionary<string, Type>();
@@ -262,9 +261,8 @@ namespace UnityEngine
         {
             Type t;
             if (!m_Types.TryGetValue(name, out t)) return null;
-            if (t != typeof(GameObject)) return Load(name, t);
-            GameObject prefab; // what the host says the bundle's prefab holds, else a blank one
-            return Host.s_Prefabs.TryGetValue("AssetBundles/" + name, out prefab) && !prefab.m_Destroyed ? prefab : Host.CreatePrefab("AssetBundles/" + name);
+            // a GameObject is the prefab the host registered for this bundle asset (else a blank one)
+            return t == typeof(GameObject) ? Resources.Load("AssetBundles/" + name, t) : Load(name, t);
         }
         public Object Load(string name, Type type) { return Resources.Placeholder(name, type); }
         public AssetBundleRequest LoadAsync(string name, Type type)
