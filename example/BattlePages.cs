@@ -168,6 +168,35 @@ namespace Example
             return board;
         }
 
+        // An enemy's round and skill counters (the monster skill tips they show), time line, HP bar and buffs.
+        static GameObject MonsterUI(GameObject go)
+        {
+            Joined<RoundNum>(go).tips = Prefab("MonsterSkillTips");
+            Joined<MonsterSkillScreen>(go.GetComponent<RoundNum>().tips);
+            TimeLinePresent timeLine = Joined<TimeLinePresent>(go);
+            timeLine.gameTimeLine = Joined<GameTimeLine>(Child(go, "TimeLine"));
+            timeLine.gameTimeLine.gameObject.AddComponent<UISlider>();
+            foreach (GameObject fill in new GameObject[] { timeLine.gameTimeLine.mainTimeLine, timeLine.gameTimeLine.FirstColorTimeLine, timeLine.gameTimeLine.SecondColorTimeLine })
+            {
+                fill.AddComponent<UIFilledSprite>();
+                fill.AddComponent<TweenColor>();
+            }
+            HPBarPresent hp = Joined<HPBarPresent>(go);
+            hp.hpbar = Joined<HPBar>(Child(go, "HPBar"));
+            UISlider bar = hp.hpbar.gameObject.AddComponent<UISlider>();
+            bar.foreground = Child(hp.hpbar.gameObject, "Foreground").transform;
+            bar.foreground.gameObject.AddComponent<UISlicedSprite>();
+            hp.barTextures = new Texture[6];
+            hp.iconTextures = new Texture[6];
+            for (int i = 0; i < 6; i++)
+            {
+                hp.barTextures[i] = new Texture2D(2, 2);
+                hp.iconTextures[i] = new Texture2D(2, 2);
+            }
+            Child(go, "Buffs").AddComponent<buffPresent>();
+            return go;
+        }
+
         // a formation: one set of five places
         static PositionTeam Formation(GameObject parent, string name)
         {
@@ -320,8 +349,13 @@ namespace Example
             ui.BattleRoundLabel.AddComponent<StartSpriteControl>();
             ui.BattleBlocker = Sprites(panel, "BattleBlocker")[0];
             ui.BattleBlocker.AddComponent<JewelBlockerControl>();
-            ui.MonsterUI = Child(panel, "MonsterUI");
-            Joined<RoundNum>(ui.MonsterUI);
+            ui.MonsterUI = MonsterUI(Child(panel, "MonsterUI"));
+            // an enemy's HUD: its anchor's prefab, which the HP-bar layer holds, and the shadow under it
+            WorldtoScreenAnchor enemyAnchor = Prefab("MonsterUIAnchor").AddComponent<WorldtoScreenAnchor>();
+            enemyAnchor.UIPref = MonsterUI(Prefab("EnemyUI"));
+            director.MonsterUIAnchorPref = enemyAnchor.gameObject;
+            director.Blob = Prefab("Blob");
+            Child(panel, "HpBarUI").AddComponent<HpBarUIControl>().anchor = Child(panel, "HpBarAnchor");
             Join(ui);
             root.SetActive(true);
         }
