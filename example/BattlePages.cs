@@ -197,6 +197,19 @@ namespace Example
             return go;
         }
 
+        // a party member's head: its picture and element icon, its damage board, the plus-number and lock labels
+        static GameObject HeadPrefab()
+        {
+            GameObject go = Prefab("Char2DHead");
+            CharHeadController head = go.AddComponent<CharHeadController>();
+            head.head = Sprites(go, "Head")[0];
+            head.icon = Sprites(go, "Icon")[0];
+            head.damageBoardTemplate = Prefab("DamageBoard");
+            head.damageBoardTemplate.AddComponent<DamageBoardH>().spriteTemplate = Sprites(head.damageBoardTemplate, "Digit")[0].GetComponent<UISprite>();
+            Join(head).plusNumberLabel.gameObject.AddComponent<TweenColorAnim>();
+            return go;
+        }
+
         // a formation: one set of five places
         static PositionTeam Formation(GameObject parent, string name)
         {
@@ -325,6 +338,10 @@ namespace Example
             ui.BattleTeachingPref = Teaching<BattleTeachingLogic>();
             ui.gameChar2DHead = Child(panel, "GameChar2DHead").AddComponent<GameChar2DHead>();
             ui.gameChar2DHead.controllers = new CharHeadController[0];
+            ui.gameChar2DHead.char2D_Pref = HeadPrefab();
+            ui.gameChar2DHead.skillScreen_Pref = Prefab("SkillScreen");
+            Joined<GameSkillScreen>(ui.gameChar2DHead.skillScreen_Pref).skillInfo.AddComponent<UILabel>();
+            ui.gameChar2DHead.plusNmuberColoer = new Color[] { Color.white, Color.yellow, Color.blue, Color.red, Color.green, Color.magenta };
             ui.PlayerBuff = Child(panel, "PlayerBuff").AddComponent<buffPresent>();
             ui.MonsterBuff = Child(panel, "MonsterBuff").AddComponent<buffPresent>();
             BattleDirector director = root.AddComponent<BattleDirector>();

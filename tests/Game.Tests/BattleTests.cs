@@ -30,7 +30,7 @@ public class BattleTests : GameRun
 
     // J78, J79, J80: the level list shows the level's stamina; starting the team enters the level on the server
     // (stamina 20 - 3), and the battle scene loads with the team and the level's enemy from the tables, whose
-    // character the director puts on the stage with its HP bar.
+    // character the director puts on the stage with its HP bar and attack countdown; the team's heads show.
     [Fact]
     public void AGuestEntersTheFirstLevelAndTheBattleSceneTakesItsTeamAndEnemy()
     {
@@ -52,6 +52,8 @@ public class BattleTests : GameRun
         Assert.Equal(9001, system.EnemyEntities[0].general.ID);
         Assert.Equal(9001, GameObject.Find("BattleScene").GetComponent<BattleDirector>().GetCurrentEnemy().GetComponent<CharacterLogic>().General.ID);
         Shows("60/60", "HpBarAnchor/EnemyUI(Clone)/HPBar/HPNumber");
+        Shows("2", "HpBarAnchor/EnemyUI(Clone)/roundNum");
+        WaitFor("GameChar2DHead/Char2DHead(Clone)");
     }
 
     // J91, J79, J97: the party falls: the result screen tells the server the level is lost; the revive offer
