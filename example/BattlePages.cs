@@ -143,7 +143,7 @@ namespace Example
         }
 
         // The jewel board: 6 x 5 places on an anchor, the jewel it clones (draggable, its sprite named after its colour),
-        // the five-link effects, its refill creator and HP bar.
+        // the five-link and clearing effects, the move time bar, its refill creator and HP bar.
         static JewelBoard JewelBoardObject(GameObject panel)
         {
             GameObject go = Child(panel, "JewelBoard");
@@ -151,21 +151,46 @@ namespace Example
             JewelBoard board = go.AddComponent<JewelBoard>();
             board.row = 6;
             board.col = 5;
-            board.gridInterval = 1f;
+            board.gridInterval = 100f;
             board.anchor = Child(go, "Anchor");
+            board.Fadeobj = Prefab("FadeJewel");
+            Sprites(board.Fadeobj, "Sprite")[0].AddComponent<Animation>();
+
             board.obj = Prefab("Jewel");
             board.obj.AddComponent<Jewel>().dragibleJewel = board.obj.AddComponent<DragibleJewel>();
+            // a press picks the jewel up, a release drops it
+            foreach (UIButtonMessage.Trigger touch in new UIButtonMessage.Trigger[] { UIButtonMessage.Trigger.OnPress, UIButtonMessage.Trigger.OnRelease })
+            {
+                UIButtonMessage message = board.obj.AddComponent<UIButtonMessage>();
+                message.trigger = touch;
+                message.functionName = touch == UIButtonMessage.Trigger.OnPress ? "JewelOnClick" : "JewelOnRealse";
+            }
             Sprites(board.obj, "Sprite");
             board.JewelType = new Texture[6];
             board.SPJewelType_5 = new GameObject[6];
+            board.JewelDelSFX = new GameObject[6];
+            board.JewelDelSFX2 = new GameObject[6];
             for (int i = 0; i < 6; i++)
             {
                 board.JewelType[i] = new Texture2D(2, 2);
                 board.JewelType[i].name = "jewel_" + i;
                 board.SPJewelType_5[i] = Prefab("Jewel5_" + i);
+                board.JewelDelSFX[i] = Prefab("JewelDel_" + i);
+                board.JewelDelSFX2[i] = Prefab("JewelDel5_" + i);
             }
+            board.TimeCountBar = Child(go, "TimeCountBar");
+            board.TimeCountBar.AddComponent<UISlider>();
+            // the combo counter: its sprite, number and bonus scaled in, the counter's animation, the combo effect
+            GameObject combo = Child(go, "Combo");
+            combo.AddComponent<Animation>();
+            board.ComboCountSprite = Sprites(combo, "ComboCountSprite")[0];
+            board.ComboCountNum = Label(combo, "ComboCountNum");
+            board.ComboCountBonus = Label(combo, "ComboCountBonus");
+            foreach (GameObject part in new GameObject[] { board.ComboCountSprite, board.ComboCountNum, board.ComboCountBonus })
+                part.AddComponent<UIScaleHandler>();
+            board.ComboSFX = Prefab("ComboSFX");
             board.hpBar = Joined<HPBar>(Child(panel, "HPBar"));
-            return board;
+            return Join(board);
         }
 
         // An enemy's round and skill counters (the monster skill tips they show), time line, HP bar and buffs.
@@ -279,7 +304,7 @@ namespace Example
             {
                 string name = field.Name;
                 if (field.GetValue(script) != null) continue;
-                if (field.FieldType.IsArray) // serialized lists are empty, not missing
+                if (field.FieldType.IsArray && field.FieldType.GetArrayRank() == 1) // serialized lists are empty, not missing
                     field.SetValue(script, System.Array.CreateInstance(field.FieldType.GetElementType(), 0));
                 else if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
                     field.SetValue(script, System.Activator.CreateInstance(field.FieldType));

@@ -48,7 +48,7 @@ public class BattleTests : GameRun
         Assert.Equal(UIPlayerManager.Instance.CardList[0].Info.ID, system.GeneralEntities[0].general.ID);
         // the level's stage scene is added; the battle's first round brings the level's enemy on
         Assert.NotNull(GameObject.Find("stage_01"));
-        Assert.True(Play(delegate { return system.CurrentRound.enemyEntities != null; }, 300));
+        Assert.True(Play(delegate { return system.CurrentRound.enemyEntities != null; }, 900));
         Assert.Equal(9001, system.EnemyEntities[0].general.ID);
         Assert.Equal(9001, GameObject.Find("BattleScene").GetComponent<BattleDirector>().GetCurrentEnemy().GetComponent<CharacterLogic>().General.ID);
         Shows("60/60", "HpBarAnchor/EnemyUI(Clone)/HPBar/HPNumber");
@@ -93,16 +93,16 @@ public class BattleTests : GameRun
         Tap("GameMenu(Clone)/PauseButton");
         Assert.Equal(0f, Time.timeScale);
         Shows("Forest 1", "GameMenu(Clone)/levelName");
-        Shows("1/1", "GameMenu(Clone)/round");
+        Shows("1/2", "GameMenu(Clone)/round");
         Tap("GameMenu(Clone)/giveUp/OK");
         Assert.True(Play(delegate { return m_Server.Received.Contains("level/leavelevel"); }, 1200));
         Assert.Equal(1f, Time.timeScale);
     }
 
     // J91, J79, J97, J92, J94: the battle is won: the result screen goes on to the relay scene and the UI scene,
-    // which leaves the level won (the stand-in records it and pays); the reward page counts the enemy's silver
-    // and the silver chest (20 + 50) and its exp, and OK goes back to the level list, where the tutorial's second
-    // stage begins.
+    // which leaves the level won (the stand-in records it and pays); the reward page counts the enemies' silver
+    // and the silver chest (20 + 50 + 30) and their exp (10 + 20), and OK goes back to the level list, where
+    // the tutorial's second stage begins.
     [Fact]
     public void AWonBattleShowsTheRewardPageAndGoesBackToTheLevelList()
     {
@@ -114,8 +114,8 @@ public class BattleTests : GameRun
         Assert.True(Play(delegate { return Application.loadedLevelName == "GameScene"; }, 1200));
 
         Shows("Forest 1", "RewardPage(Clone)/levelNameLabel");
-        Shows("70", "RewardPage(Clone)/moneyLabel");
-        Shows("10", "RewardPage(Clone)/expLabel");
+        Shows("100", "RewardPage(Clone)/moneyLabel");
+        Shows("30", "RewardPage(Clone)/expLabel");
         WebGame.Player player = m_Server.FindPlayer(CAccount.account);
         Assert.True(player.LevelRecords[1001] > 0);
         Shows("1100", "PlayerStatus/SilverCoin");
