@@ -217,6 +217,42 @@ public class BattleTests : GameRun
         Assert.Equal(new int[] { 5 }, board.CheckCombo().ConvertAll(m => m.Count));
     }
 
+    // J80/J81/J82 played: a jewel dragged one place makes a line of three of the cat's colour; the cat attacks the
+    // enemy with its attack x1.5 (water on fire), as the combo counter shows one combo.
+    [Fact]
+    public void ADraggedJewelMakesAMatchAndTheCatAttacks()
+    {
+        ToMainScreen("Ivy");
+        PickFirstLevel();
+        WaitFor("MissionMember(Clone)/Start");
+        NewPlayerTeaching.Instance.EndNewPlayerTeaching(); // the battle without its tutorial
+        Tap("MissionMember(Clone)/Start");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+        JewelBoard board = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GameLogic;
+        Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));
+        BattleSystem system = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GetBattleSystem();
+
+        // the other colours in no line of three; the cat's colour at (0,0), (1,1), (1,2)
+        int colour = (int)system.GeneralEntities[0].general.Main_Elements;
+        for (int r = 0; r < board.row; r++)
+            for (int c = 0; c < board.col; c++)
+                board.grid[r, c].GetComponent<Jewel>().m_jewelType = (colour + 1 + (r + 2 * c) % 5) % 6;
+        foreach (GameObject place in new GameObject[] { board.grid[0, 0], board.grid[1, 1], board.grid[1, 2] })
+            place.GetComponent<Jewel>().m_jewelType = colour;
+        GameObject jewel = board.grid[0, 0];
+        jewel.SendMessage("OnPress", true);
+        Play(delegate { return false; }, 2);
+        jewel.SendMessage("OnDrag", new Vector2(board.gridInterval * Screen.height / 960f, 0f));
+        Play(delegate { return false; }, 5);
+        Assert.Same(jewel, board.grid[1, 0]);
+        jewel.SendMessage("OnPress", false);
+
+        int attack = system.GeneralEntities[0].general.attack;
+        Assert.True(Play(delegate { return system.EnemyEntities[0].health < 60; }, 600));
+        Assert.Equal(60 - (int)(attack * 1.5f), system.EnemyEntities[0].health);
+        Shows("1", "JewelBoard/Combo/ComboCountNum");
+    }
+
     static int Hit(BattleSystem system, GeneralEntity cat, EnemyEntity enemy, int jewels, int combo, int fiveLinks, Element element)
     {
         AttackData data = new AttackData();
