@@ -217,10 +217,11 @@ public class BattleTests : GameRun
         Assert.Equal(new int[] { 5 }, board.CheckCombo().ConvertAll(m => m.Count));
     }
 
-    // J80/J81/J82 played: a jewel dragged one place makes a line of three of the cat's colour; the cat attacks the
-    // enemy with its attack x1.5 (water on fire), as the combo counter shows one combo.
+    // J80/J81/J82/J91 played: a jewel dragged one place makes a line of three of the cat's colour and the cat hits
+    // the fire enemy for its attack x1.5 (the combo counter shows one combo); such moves kill the first enemy, then
+    // the boss of the second round, and the battle is won: the result screen goes on to the reward page.
     [Fact]
-    public void ADraggedJewelMakesAMatchAndTheCatAttacks()
+    public void DraggedJewelsMakeMatchesAndWinTheBattle()
     {
         ToMainScreen("Ivy");
         PickFirstLevel();
@@ -228,12 +229,31 @@ public class BattleTests : GameRun
         NewPlayerTeaching.Instance.EndNewPlayerTeaching(); // the battle without its tutorial
         Tap("MissionMember(Clone)/Start");
         Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
-        JewelBoard board = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GameLogic;
+        BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
+        JewelBoard board = logic.GameLogic;
         Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));
-        BattleSystem system = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GetBattleSystem();
 
-        // the other colours in no line of three; the cat's colour at (0,0), (1,1), (1,2)
-        int colour = (int)system.GeneralEntities[0].general.Main_Elements;
+        Assert.True(MakeMatch(board));
+        BattleSystem system = logic.GetBattleSystem();
+        Assert.True(Play(delegate { return system.EnemyEntities[0].health < 60; }, 600));
+        Assert.Equal(60 - (int)(system.GeneralEntities[0].general.attack * 1.5f), system.EnemyEntities[0].health);
+        Shows("1", "JewelBoard/Combo/ComboCountNum");
+
+        for (int move = 0; move < 6 && MakeMatch(board); move++) { }
+        Assert.Equal(1, system.CurrentRound.round);
+        Assert.Equal(0, system.EnemyEntities[0].health);
+        Tap("GameResult(Clone)");
+        Shows("100", "RewardPage(Clone)/moneyLabel");
+        Assert.True(m_Server.FindPlayer(CAccount.account).LevelRecords[1001] > 0);
+    }
+
+    // When the board is the player's (not once the result shows): the other colours in no line of three, the cat's
+    // colour at (0,0), (1,1), (1,2); the jewel at (0,0) is dragged one place down onto (1,0) and dropped.
+    static bool MakeMatch(JewelBoard board)
+    {
+        Play(delegate { return GameObject.Find("GameResult(Clone)/gameResult") != null || (board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled); }, 1500);
+        if (GameObject.Find("GameResult(Clone)/gameResult") != null) return false;
+        int colour = (int)board.battleSystem.GeneralEntities[0].general.Main_Elements;
         for (int r = 0; r < board.row; r++)
             for (int c = 0; c < board.col; c++)
                 board.grid[r, c].GetComponent<Jewel>().m_jewelType = (colour + 1 + (r + 2 * c) % 5) % 6;
@@ -246,11 +266,8 @@ public class BattleTests : GameRun
         Play(delegate { return false; }, 5);
         Assert.Same(jewel, board.grid[1, 0]);
         jewel.SendMessage("OnPress", false);
-
-        int attack = system.GeneralEntities[0].general.attack;
-        Assert.True(Play(delegate { return system.EnemyEntities[0].health < 60; }, 600));
-        Assert.Equal(60 - (int)(attack * 1.5f), system.EnemyEntities[0].health);
-        Shows("1", "JewelBoard/Combo/ComboCountNum");
+        Play(delegate { return false; }, 30);
+        return true;
     }
 
     static int Hit(BattleSystem system, GeneralEntity cat, EnemyEntity enemy, int jewels, int combo, int fiveLinks, Element element)
