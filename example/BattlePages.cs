@@ -235,6 +235,27 @@ namespace Example
             return go;
         }
 
+        // The battle tutorial: its label screen, the masks whose touch goes on a step, the pointer and the hints.
+        static GameObject BattleTeachingPrefab()
+        {
+            GameObject go = Prefab("BattleTeaching");
+            BattleTeachingLogic teaching = go.AddComponent<BattleTeachingLogic>();
+            teaching.TeachingResource = Prefab("TeachingUI");
+            TeachingUIBase screen = teaching.TeachingResource.AddComponent<TeachingUIBase>();
+            screen.teachingLabel = Label(teaching.TeachingResource, "Label").AddComponent<TechingLabelScreen>();
+            screen.teachingLabel.techingLabel = screen.teachingLabel.gameObject;
+            teaching.AdditionalMasks = new GameObject[18];
+            for (int i = 0; i < teaching.AdditionalMasks.Length; i++)
+            {
+                teaching.AdditionalMasks[i] = Prefab("Mask" + i);
+                Button(Child(teaching.AdditionalMasks[i], "Touch"), null, "NextStep");
+            }
+            teaching.pointerRef = Prefab("Pointer");
+            teaching.HintTeachingPref = Prefab("HintTeaching");
+            teaching.hintPref = new GameObject[] { Prefab("Hint0"), Prefab("Hint1"), Prefab("Hint2") };
+            return go;
+        }
+
         // a formation: one set of five places
         static PositionTeam Formation(GameObject parent, string name)
         {
@@ -360,7 +381,7 @@ namespace Example
             ui.gameMenu.numberTexture = new GameObject[10];
             for (int i = 0; i < 10; i++) ui.gameMenu.numberTexture[i] = Prefab("Digit" + i);
             Button(Child(ui.gameMenu.giveUp, "OK"), ui.gameMenu.gameObject, "OnGiveUp");
-            ui.BattleTeachingPref = Teaching<BattleTeachingLogic>();
+            ui.BattleTeachingPref = BattleTeachingPrefab();
             ui.gameChar2DHead = Child(panel, "GameChar2DHead").AddComponent<GameChar2DHead>();
             ui.gameChar2DHead.controllers = new CharHeadController[0];
             ui.gameChar2DHead.char2D_Pref = HeadPrefab();

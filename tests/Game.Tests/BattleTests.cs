@@ -54,6 +54,12 @@ public class BattleTests : GameRun
         Shows("60/60", "HpBarAnchor/EnemyUI(Clone)/HPBar/HPNumber");
         Shows("2", "HpBarAnchor/EnemyUI(Clone)/roundNum");
         WaitFor("GameChar2DHead/Char2DHead(Clone)");
+
+        // J95: the guest's first battle is the battle tutorial: its text shows, a touch on its mask goes on a step
+        Shows("Drag a jewel to line up three of one colour.", "TeachingUI(Clone)/Label");
+        Play(delegate { return false; }, 30); // the player reads it
+        Tap("Mask0(Clone)/Touch");
+        WaitFor("Mask2(Clone)/Touch");
     }
 
     // J91, J79, J97: the party falls: the result screen tells the server the level is lost; the revive offer
