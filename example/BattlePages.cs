@@ -1,5 +1,7 @@
-// The start, missions and battle: the mission page (SubWindows/Page1) and the list, team and loading prefabs it
-// adds, and the battle scene that its scene loader loads by name, as the scenes and prefabs hold them.
+// The start, missions, battle and tutorial: the mission page (SubWindows/Page1) and the list, team, loading and
+// reward prefabs it adds; the new-player tutorial's teaching screens; the scenes loaded by name - the battle scene
+// (board, HUD, result screen, pause menu, battle tutorial), the level's stage scene, the relay scene and the UI
+// scene loaded back - and what the battle's asset bundles hold, as the scenes and prefabs hold them.
 using System.Collections.Generic;
 using UnityEngine;
 
