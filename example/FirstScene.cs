@@ -95,6 +95,7 @@ namespace Example
             uiManager.subWindows = sub;
             ContactMailPages(sub);
             OtherScripts(root, mainScreen, uiManager.grLoadingRef, loading);
+            MissionPage(uiManager, sub, msgBox);
             SystemPageManager system = Child(panel, "SystemScreen").AddComponent<SystemPageManager>();
             Pages(system);
             uiManager.SystemScreen = system;
@@ -117,6 +118,7 @@ namespace Example
             teaching.stage3 = new List<GameObject>();
             teaching.stage4 = new List<GameObject>();
             teaching.stage5 = new List<GameObject>();
+            TeachingScreens(teaching);
             scene.loadingBar = loading;
             return scene;
         }

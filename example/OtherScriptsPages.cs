@@ -48,8 +48,7 @@ namespace Example
             screen.loadingLabel = Label(screen.content, "Loading");
             screen.continuSprite = Child(screen.content, "Continue");
             screen.continuSprite.AddComponent<UISprite>();
-            screen.stringManager = go.AddComponent<ObjectStringManager>();
-            screen.stringManager.stringLoaders = new StringLoader[0];
+            screen.stringManager = Strings(go);
         }
 
         // The relay scene: its root goes on into the battle scene (which removes it once its camera is on).

@@ -88,9 +88,13 @@ namespace GameServer
         // the game's own tables (the files the client downloads): stamina per player level, stamina cost per level, settings
         readonly List<int[]> m_PlayerLevels = new List<int[]>();
         readonly Dictionary<int, int> m_LevelCosts = new Dictionary<int, int>();
+        readonly Dictionary<int, int> m_RevivalCosts = new Dictionary<int, int>();
         readonly Dictionary<string, int> m_Settings = new Dictionary<string, int>();
         // the daily log-in gifts, a row a day: [day, AttachmentKind, id, amount]
         readonly List<int[]> m_OnlineGifts = new List<int[]>();
+        // the rounds of a level (id, fixed enemy group, enemy count) and the enemies of a group (enemy id, silver chest coins)
+        readonly List<int[]> m_Rounds = new List<int[]>();
+        readonly List<int[]> m_Enemies = new List<int[]>();
         readonly Random m_Random = new Random();
         // CharacterData rows by card info id; CharacterLevelData: the exp each level needs, a column per growth type
         readonly Dictionary<int, string[]> m_CardInfos = new Dictionary<int, string[]>();
@@ -104,7 +108,14 @@ namespace GameServer
             foreach (string[] row in ReadTable(Path.Combine(dir, "PlayerLevelData.tab")))
                 m_PlayerLevels.Add(row.Take(7).Select(c => (int)double.Parse(c, CultureInfo.InvariantCulture)).ToArray());
             foreach (string[] row in ReadTable(Path.Combine(dir, "LevelSetting.tab")))
+            {
                 m_LevelCosts[int.Parse(row[0])] = int.Parse(row[5]);
+                m_RevivalCosts[int.Parse(row[0])] = int.Parse(row[9]);
+            }
+            foreach (string[] row in ReadTable(Path.Combine(dir, "RoundSetting.tab")))
+                m_Rounds.Add(new int[] { int.Parse(row[0]), int.Parse(row[2]), int.Parse(row[3]) });
+            foreach (string[] row in ReadTable(Path.Combine(dir, "EnemyGroup.tab")))
+                m_Enemies.Add(new int[] { int.Parse(row[0]), int.Parse(row[1]), int.Parse(row[8]) });
             foreach (string[] row in ReadTable(Path.Combine(dir, "OnlineGift.tab")))
                 m_OnlineGifts.Add(row.Select(int.Parse).ToArray());
             string misc = Path.Combine(tableRoot, "MiscTable.tab");
@@ -332,7 +343,7 @@ namespace GameServer
                         pl.LevelInstance = id;
                         JsonObject instance = new JsonObject();
                         instance["levelID"] = id;
-                        instance["enemyList"] = new JsonArray();
+                        instance["enemyList"] = EnemyList(id);
                         o["stamina"] = pl.Stamina; o["updatetime"] = pl.StaminaTime; o["instance"] = instance;
                     }
                     break;
@@ -373,7 +384,7 @@ namespace GameServer
                 case "player/purchaseProduct":
                     {
                         int type = Int(req, "purchasetype");
-                        int price = type == 1 ? Setting("CardCapacityPrice") : type == 2 ? Setting("FriendCapacityPrice") : Setting("StaminaRecoveryPrice");
+                        int price = type == 1 ? Setting("CardCapacityPrice") : type == 2 ? Setting("FriendCapacityPrice") : type == 4 ? m_RevivalCosts.GetValueOrDefault(pl.LevelInstance) : Setting("StaminaRecoveryPrice");
                         bool ok = pl.GoldCoin >= price;
                         if (ok)
                         {
@@ -824,6 +835,24 @@ namespace GameServer
         {
             JsonNode n = req is JsonObject ? req[name] : null;
             return n == null ? string.Empty : n.ToString();
+        }
+
+        // the level's enemies, round by round from the round's fixed group; an enemy with coins drops a silver chest
+        JsonArray EnemyList(int levelId)
+        {
+            JsonArray list = new JsonArray();
+            foreach (int[] round in m_Rounds.Where(r => r[0] / 100 == levelId))
+                foreach (int[] enemy in m_Enemies.Where(e => e[0] == round[1]).Take(round[2]))
+                {
+                    JsonObject drop = new JsonObject();
+                    drop["type"] = enemy[2] > 0 ? 2 : 0;
+                    drop["data"] = new JsonArray(enemy[2]);
+                    drop["chance"] = 100;
+                    JsonObject e = new JsonObject();
+                    e["roundID"] = round[0]; e["groupID"] = round[1]; e["enemyID"] = enemy[1]; e["dropData"] = drop;
+                    list.Add(e);
+                }
+            return list;
         }
 
         static int Int(JsonNode req, string name)

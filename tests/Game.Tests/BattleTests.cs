@@ -1,0 +1,289 @@
+using Game;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Missions, battle and tutorial: a new guest on the main screen picks a mission, enters a level and fights.
+public class BattleTests : GameRun
+{
+    // The mission tab (MenuLabel1) closes the home page first, which is the home area's (CatHousePage); its page switch then shows Page1.
+    static void OpenMissionPage()
+    {
+        GameObject.Find("SubWindows").GetComponent<SubWindowManager>().ShowPage(0);
+    }
+
+    // the first level group, its first level (the tutorial goes straight to the team page), the team page's start
+    static void PickFirstLevel()
+    {
+        OpenMissionPage();
+        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
+        Tap("LevelList(Clone)/DragPanel/List/Grid/0");
+    }
+
+    static void EnterFirstLevel()
+    {
+        PickFirstLevel();
+        Tap("MissionMember(Clone)/Start");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+        Play(delegate { return false; }, 30);
+    }
+
+    // J78, J79, J80: the level list shows the level's stamina; starting the team enters the level on the server
+    // (stamina 20 - 3), and the battle scene loads with the team and the level's enemy from the tables, whose
+    // character the director puts on the stage with its HP bar and attack countdown; the team's heads show.
+    [Fact]
+    public void AGuestEntersTheFirstLevelAndTheBattleSceneTakesItsTeamAndEnemy()
+    {
+        ToMainScreen("Tom");
+        PickFirstLevel();
+        Shows(StaticData.Instance.FindString(535) + "3", "LevelList(Clone)/DragPanel/List/Grid/0/Stamina");
+        Tap("MissionMember(Clone)/Start");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+
+        Assert.Contains("level/enterlevel", m_Server.Received);
+        Assert.Equal(17, m_Server.FindPlayer(CAccount.account).Stamina);
+        Assert.Equal(1001, m_Server.FindPlayer(CAccount.account).LevelInstance);
+        Play(delegate { return false; }, 30);
+        BattleSystem system = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GetBattleSystem();
+        Assert.Equal(UIPlayerManager.Instance.CardList[0].Info.ID, system.GeneralEntities[0].general.ID);
+        // the level's stage scene is added; the battle's first round brings the level's enemy on
+        Assert.NotNull(GameObject.Find("stage_01"));
+        Assert.True(Play(delegate { return system.CurrentRound.enemyEntities != null; }, 900));
+        Assert.Equal(9001, system.EnemyEntities[0].general.ID);
+        Assert.Equal(9001, GameObject.Find("BattleScene").GetComponent<BattleDirector>().GetCurrentEnemy().GetComponent<CharacterLogic>().General.ID);
+        Shows("60/60", "HpBarAnchor/EnemyUI(Clone)/HPBar/HPNumber");
+        Shows("2", "HpBarAnchor/EnemyUI(Clone)/roundNum");
+        WaitFor("GameChar2DHead/Char2DHead(Clone)");
+
+        // J95: the guest's first battle is the battle tutorial: its text shows, a touch on its mask goes on a step
+        Shows("Drag a jewel to line up three of one colour.", "TeachingUI(Clone)/Label");
+        Play(delegate { return false; }, 30); // the player reads it
+        Tap("Mask0(Clone)/Touch");
+        WaitFor("Mask2(Clone)/Touch");
+    }
+
+    // J91, J79, J97: the party falls: the result screen tells the server the level is lost; the revive offer
+    // buys a revive with the level's gold; a second fall given up goes back through the relay scene to the UI
+    // scene, which leaves the level on the server.
+    [Fact]
+    public void ALostBattleRevivesOnceThenGivesUpAndGoesBackToTheMainScreen()
+    {
+        ToMainScreen("Bob");
+        EnterFirstLevel();
+        BattleSceneUI ui = GameObject.Find("BattleScene").GetComponent<BattleSceneUI>();
+        ui.ShowGameResultScreen(false);
+        Assert.True(Play(delegate { return m_Server.Received.Contains("level/loselevel"); }, 300));
+        Play(delegate { return false; }, 90);
+        Tap("GameResult(Clone)");
+        Shows("Revive for 5 gold?", "GameResult(Clone)/revival/Text");
+        Tap("GameResult(Clone)/revival/Revive");
+        Assert.True(Play(delegate { return m_Server.FindPlayer(CAccount.account).GoldCoin == 5; }, 300));
+
+        ui.ShowGameResultScreen(false);
+        Play(delegate { return false; }, 90);
+        Tap("GameResult(Clone)");
+        Tap("GameResult(Clone)/revival/GiveUp");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "GameScene"; }, 1200));
+        Assert.True(Play(delegate { return m_Server.Received.Contains("level/leavelevel"); }, 600));
+        Assert.Equal(0, m_Server.FindPlayer(CAccount.account).LevelInstance);
+        Shows("Bob", "PlayerStatus/Name");
+    }
+
+    // J90: the pause button stops the battle's time and shows the level and round; giving up there leaves the
+    // level lost through the relay scene, and time runs again.
+    [Fact]
+    public void ThePauseMenuShowsTheLevelAndGivesUp()
+    {
+        ToMainScreen("Max");
+        EnterFirstLevel();
+        Tap("GameMenu(Clone)/PauseButton");
+        Assert.Equal(0f, Time.timeScale);
+        Shows("Forest 1", "GameMenu(Clone)/levelName");
+        Shows("1/2", "GameMenu(Clone)/round");
+        Tap("GameMenu(Clone)/giveUp/OK");
+        Assert.True(Play(delegate { return m_Server.Received.Contains("level/leavelevel"); }, 1200));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    // J91, J79, J97, J92, J94: the battle is won: the result screen goes on to the relay scene and the UI scene,
+    // which leaves the level won (the stand-in records it and pays); the reward page counts the enemies' silver
+    // and the silver chest (20 + 50 + 30) and their exp (10 + 20), and OK goes back to the level list, where
+    // the tutorial's second stage begins.
+    [Fact]
+    public void AWonBattleShowsTheRewardPageAndGoesBackToTheLevelList()
+    {
+        ToMainScreen("Sue");
+        EnterFirstLevel();
+        GameObject.Find("BattleScene").GetComponent<BattleSceneUI>().ShowGameResultScreen(true);
+        Play(delegate { return false; }, 90);
+        Tap("GameResult(Clone)");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "GameScene"; }, 1200));
+
+        Shows("Forest 1", "RewardPage(Clone)/levelNameLabel");
+        Shows("100", "RewardPage(Clone)/moneyLabel");
+        Shows("30", "RewardPage(Clone)/expLabel");
+        WebGame.Player player = m_Server.FindPlayer(CAccount.account);
+        Assert.True(player.LevelRecords[1001] > 0);
+        Shows("1100", "PlayerStatus/SilverCoin");
+        for (int i = 0; i < 5 && GameObject.Find("RewardPage(Clone)/okBtn") == null; i++)
+        {
+            Tap("RewardPage(Clone)");
+            Tap("RewardStart(Clone)");
+        }
+        Tap("RewardPage(Clone)/okBtn");
+        WaitFor("LevelList(Clone)");
+        WaitFor("TeachingPanel/SecondStageStart(Clone)");
+    }
+
+    // J93: the tutorial's place is kept in PlayerPrefs: after a restart the returning new player is still in the
+    // tutorial, and the mission list shows its level group step again until it is done.
+    [Fact]
+    public void TheTutorialStepComesBackAfterARestart()
+    {
+        ToMainScreen("Kim");
+        OpenMissionPage();
+        WaitFor("TeachingPanel/LevelGroupStart(Clone)");
+        Assert.Equal(1, PlayerPrefs.GetInt(UIPlayerManager.Instance.AccountStr + "Part"));
+
+        NewRun();
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Assert.True(Play(MainScreenShown, 900));
+        Assert.True(UIPlayerManager.Instance.NewPlayer);
+        OpenMissionPage();
+        WaitFor("TeachingPanel/LevelGroupStart(Clone)");
+    }
+
+    // J78: a stamina bonus activity the game stage switches on (TCP) shows on its level group and halves the
+    // level's stamina cost in the list.
+    [Fact]
+    public void AStaminaBonusFromTheGameStageLowersTheLevelsCost()
+    {
+        ToMainScreen("Ada");
+        Assert.True(Play(delegate { CCtGameStage game = CCtClientApp.Inst().GetGameStage(); return game != null && game.GetPlayerSystem().Self != null; }, 6000));
+        CCtClientApp.Inst().GetGameClient().ExecutCommand("activity activate 1");
+        Assert.True(Play(delegate { return UIPlayerManager.Instance.ActivityData.Activities.ContainsKey(1); }, 3000));
+        OpenMissionPage();
+        Shows("Stamina x0.5", "LevelGroupList(Clone)/DragPanel/List/Grid/0/Bonus/Value");
+        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
+        Shows(StaticData.Instance.FindString(535) + "2", "LevelList(Clone)/DragPanel/List/Grid/0/Stamina");
+    }
+
+    // A level the player's stamina does not cover shows the stamina box and sends nothing.
+    [Fact]
+    public void ALevelWithoutStaminaShowsTheStaminaBox()
+    {
+        ToMainScreen("Ann");
+        UIPlayerManager.Instance.SelfData.ResetStaminaInfo(2, 0);
+        PickFirstLevel();
+        Shows(StaticData.Instance.FindString(509), "MessageBox(Clone)/Title");
+        Assert.DoesNotContain("level/enterlevel", m_Server.Received);
+    }
+
+    // The rules of a hit, on the battle the level loads: three jewels give the attack, each more jewel a quarter
+    // more, each combo past the first a quarter more, a five-link 5% a link; water hits the fire enemy 1.5 times, wood 0.75.
+    [Fact]
+    public void JewelsCombosAndElementsMakeTheDamage()
+    {
+        ToMainScreen("Eve");
+        EnterFirstLevel();
+        BattleSystem system = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GetBattleSystem();
+        system.EnterRound(0);
+        GeneralEntity cat = system.GeneralEntities[0];
+        EnemyEntity enemy = system.EnemyEntities[0];
+        int attack = cat.general.attack;
+
+        Assert.Equal(attack, Hit(system, cat, enemy, 3, 1, 0, Element.Lightness));
+        Assert.Equal((int)(attack * 1.5f), Hit(system, cat, enemy, 5, 1, 0, Element.Lightness));
+        Assert.Equal(attack + (int)(attack * 0.5f), Hit(system, cat, enemy, 3, 3, 0, Element.Lightness));
+        Assert.Equal((int)(attack * 1.5f) + (int)((int)(attack * 1.5f) * 0.05f), Hit(system, cat, enemy, 5, 1, 1, Element.Lightness));
+        Assert.Equal((int)(attack * 1.5f), Hit(system, cat, enemy, 3, 1, 0, Element.Water));
+        Assert.Equal((int)(attack * 0.75f), Hit(system, cat, enemy, 3, 1, 0, Element.Wood));
+    }
+
+    // J81: the board the level fills has no match; a line of three jewels of one colour is a match of three, a
+    // line of five one match of five.
+    [Fact]
+    public void TheBoardFillsWithoutMatchesAndFindsLinesOfThreeAndFive()
+    {
+        ToMainScreen("Lea");
+        EnterFirstLevel();
+        JewelBoard board = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GameLogic;
+        board.FillBoard(true);
+        Assert.Empty(board.CheckCombo());
+
+        // no three alike in a line: along a row the colour goes up by 1, along a column by 2
+        for (int r = 0; r < board.row; r++)
+            for (int c = 0; c < board.col; c++)
+                board.grid[r, c].GetComponent<Jewel>().m_jewelType = (r + 2 * c) % 6;
+        Assert.Empty(board.CheckCombo());
+        for (int c = 0; c < 3; c++) board.grid[0, c].GetComponent<Jewel>().m_jewelType = 2;
+        Assert.Equal(new int[] { 3 }, board.CheckCombo().ConvertAll(m => m.Count));
+        for (int c = 3; c < 5; c++) board.grid[0, c].GetComponent<Jewel>().m_jewelType = 2;
+        Assert.Equal(new int[] { 5 }, board.CheckCombo().ConvertAll(m => m.Count));
+    }
+
+    // J80/J81/J82/J91 played: a jewel dragged one place makes a line of three of the cat's colour and the cat hits
+    // the fire enemy for its attack x1.5 (the combo counter shows one combo); such moves kill the first enemy, then
+    // the boss of the second round, and the battle is won: the result screen goes on to the reward page.
+    [Fact]
+    public void DraggedJewelsMakeMatchesAndWinTheBattle()
+    {
+        ToMainScreen("Ivy");
+        PickFirstLevel();
+        WaitFor("MissionMember(Clone)/Start");
+        NewPlayerTeaching.Instance.EndNewPlayerTeaching(); // the battle without its tutorial
+        Tap("MissionMember(Clone)/Start");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+        BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
+        JewelBoard board = logic.GameLogic;
+        Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));
+
+        Assert.True(MakeMatch(board));
+        BattleSystem system = logic.GetBattleSystem();
+        Assert.True(Play(delegate { return system.EnemyEntities[0].health < 60; }, 600));
+        Assert.Equal(60 - (int)(system.GeneralEntities[0].general.attack * 1.5f), system.EnemyEntities[0].health);
+        Shows("1", "JewelBoard/Combo/ComboCountNum");
+
+        for (int move = 0; move < 6 && MakeMatch(board); move++) { }
+        Assert.Equal(1, system.CurrentRound.round);
+        Assert.Equal(0, system.EnemyEntities[0].health);
+        Tap("GameResult(Clone)");
+        Shows("100", "RewardPage(Clone)/moneyLabel");
+        Assert.True(m_Server.FindPlayer(CAccount.account).LevelRecords[1001] > 0);
+    }
+
+    // When the board is the player's (not once the result shows): the other colours in no line of three, the cat's
+    // colour at (0,0), (1,1), (1,2); the jewel at (0,0) is dragged one place down onto (1,0) and dropped.
+    static bool MakeMatch(JewelBoard board)
+    {
+        Play(delegate { return GameObject.Find("GameResult(Clone)/gameResult") != null || (board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled); }, 1500);
+        if (GameObject.Find("GameResult(Clone)/gameResult") != null) return false;
+        int colour = (int)board.battleSystem.GeneralEntities[0].general.Main_Elements;
+        for (int r = 0; r < board.row; r++)
+            for (int c = 0; c < board.col; c++)
+                board.grid[r, c].GetComponent<Jewel>().m_jewelType = (colour + 1 + (r + 2 * c) % 5) % 6;
+        foreach (GameObject place in new GameObject[] { board.grid[0, 0], board.grid[1, 1], board.grid[1, 2] })
+            place.GetComponent<Jewel>().m_jewelType = colour;
+        GameObject jewel = board.grid[0, 0];
+        jewel.SendMessage("OnPress", true);
+        Play(delegate { return false; }, 2);
+        jewel.SendMessage("OnDrag", new Vector2(board.gridInterval * Screen.height / 960f, 0f));
+        Play(delegate { return false; }, 5);
+        Assert.Same(jewel, board.grid[1, 0]);
+        jewel.SendMessage("OnPress", false);
+        Play(delegate { return false; }, 30);
+        return true;
+    }
+
+    static int Hit(BattleSystem system, GeneralEntity cat, EnemyEntity enemy, int jewels, int combo, int fiveLinks, Element element)
+    {
+        AttackData data = new AttackData();
+        data.additionalJewels[(int)element] = jewels;
+        data.combo = combo;
+        data.fiveCounts[0] = fiveLinks;
+        Damage damage = new Damage();
+        system.MakeDamage(damage, data, (int)element, cat, enemy, 0);
+        return damage.damage;
+    }
+}
