@@ -29,6 +29,7 @@ namespace Example
             mission.levelGroupListRef = LevelGroupListPrefab();
             mission.levelListRef = LevelListPrefab();
             mission.missionMemberRef = MissionMemberPrefab();
+            mission.SupportListRef = SupportListPrefab();
             mission.rewardPageRef = RewardPagePrefab();
             uiManager.missionManager = mission;
             sub.minnionEventManager = page;

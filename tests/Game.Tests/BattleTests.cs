@@ -6,10 +6,11 @@ using Xunit;
 // Missions, battle and tutorial: a new guest on the main screen picks a mission, enters a level and fights.
 public class BattleTests : GameRun
 {
-    // The mission tab (MenuLabel1) closes the home page first, which is the home area's (CatHousePage); its page switch then shows Page1.
+    // the mission tab, once the page change before it has played
     static void OpenMissionPage()
     {
-        GameObject.Find("SubWindows").GetComponent<SubWindowManager>().ShowPage(0);
+        Play(delegate { return false; }, 15);
+        Tap("MenuLabel1");
     }
 
     // the first level group, its first level (the tutorial goes straight to the team page), the team page's start

@@ -156,8 +156,8 @@ public class ContactMailTests : GameRun
         Shows("1/10", "FriendPage/Count");
     }
 
-    // J76: the helper list a mission opens: friends and other players, with the friendship points each gives;
-    // the pick is handed on.
+    // J76: past the tutorial, a level picked on the mission page opens the helper list: friends and other players,
+    // with the friendship points each gives; the pick goes on to the team page with the helper.
     [Fact]
     public void AHelperIsPickedFromFriendsAndOtherPlayers()
     {
@@ -166,16 +166,15 @@ public class ContactMailTests : GameRun
         NewPlayer("Bob", out bobSession);
         ToMainScreen("Tom");
         Self.Friends.Add(amy);
+        NewPlayerTeaching.Instance.EndNewPlayerTeaching();
 
-        GameObject page = NGUITools.AddChild(GameObject.Find("SubWindows/Page1"), Example.FirstScene.SupportListPrefab());
-        SupportList list = page.GetComponent<SupportList>();
-        CContactInfo picked = null;
-        CContactSystem.EContactType pickedType = CContactSystem.EContactType.undefined;
-        list.OnSupportSelected = delegate(CContactInfo info, CContactSystem.EContactType type) { picked = info; pickedType = type; };
-        list.ShowSupportList("Forest");
-
+        Play(delegate { return false; }, 15);
+        Tap("MenuLabel1");
+        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
+        Tap("LevelList(Clone)/DragPanel/List/Grid/0");
+        SupportList list = WaitFor("SupportList(Clone)").GetComponent<SupportList>();
         Assert.True(Play(delegate { return list.list.GetComponent<ListManager>().Items.Count == 2; }, 300));
-        SupportButton[] buttons = page.GetComponentsInChildren<SupportButton>();
+        SupportButton[] buttons = list.GetComponentsInChildren<SupportButton>();
         SupportButton friend = buttons.Single(b => b.supportName.GetComponent<UILabel>().text == "Amy");
         SupportButton stranger = buttons.Single(b => b.supportName.GetComponent<UILabel>().text == "Bob");
         Assert.Equal("Friend", friend.supportType.GetComponent<UILabel>().text);
@@ -184,9 +183,9 @@ public class ContactMailTests : GameRun
         Assert.Equal("Friendship +5", stranger.supportPoint.GetComponent<UILabel>().text);
 
         friend.gameObject.SendMessage("OnClick");
-        Assert.True(Play(delegate { return picked != null; }, 300));
+        WaitFor("MissionMember(Clone)/Start");
+        CContactInfo picked = (CContactInfo)typeof(MissionEventManager).GetField("m_SupportInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameObject.Find("SubWindows/Page1").GetComponent<MissionEventManager>());
         Assert.Equal(amy.ToString(), picked.ContactID);
-        Assert.Equal(CContactSystem.EContactType.Friend, pickedType);
     }
 
     // J77: the mailbox lists the mails; a mail is read and its attachment taken once; leaving for the home page deletes taken mails.
