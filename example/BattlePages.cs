@@ -295,9 +295,13 @@ namespace Example
         // The teaching screens of the new-player tutorial, by stage and part (NewPlayerTeaching.CreatTeachingScreen).
         static void TeachingScreens(NewPlayerTeaching teaching)
         {
-            // stage 1: home, level group, level, team; the battle's parts (4-8) have no screen here; the reward
+            // stage 1: home, level group, level, team; the battle's parts (4-8) have no screen here; the reward.
+            // Stage 2: the card team and a helper, the invitation; stage 3: training; stage 4: the gacha; stage 5: mail and GR gacha.
             teaching.stage1.AddRange(new GameObject[] { Teaching<HouseStart>(), Teaching<LevelGroupStart>(), Teaching<LevelStart>(), Prefab("TeamScreen"), null, null, null, null, null, Teaching<RewardStart>() });
-            teaching.stage2.Add(Teaching<SecondStageStart>());
+            teaching.stage2.AddRange(new GameObject[] { Teaching<SecondStageStart>(), Teaching<CardMenuTeam>(), Teaching<TeamStart>(), Teaching<SupportStart>(), null, null, null, Teaching<InviteFriend>() });
+            teaching.stage3.AddRange(new GameObject[] { Teaching<FeedDescribe>(), Teaching<CardMenuTraning>(), Teaching<FedCardSelect>(), Teaching<AddMaterial>(), Teaching<StartFeed>(), Teaching<ContinueMission>(), Teaching<SupportPoint>(), null, null, null, Teaching<RewardGold>() });
+            teaching.stage4.AddRange(new GameObject[] { Teaching<ChangeGachaPage>(), Teaching<GoldGachaPage>(), Teaching<BuyGachaTeaching>() });
+            teaching.stage5.AddRange(new GameObject[] { null, Teaching<MailTeaching>(), Teaching<GRGachaTeaching>() });
         }
 
         static GameObject Teaching<T>() where T : MonoBehaviour
