@@ -56,11 +56,12 @@ public abstract class GameRun : IDisposable
         Host.RegisterText("Config/Client", config.Replace("http://127.0.0.1:46110/", m_Server.BaseUrl).Replace("Port = 31110;", "Port = " + m_TcpServer.Port + ";"));
     }
 
-    // The player opens the game and waits for the start page.
+    // The player opens the game and waits for the start page. (Waits count frames, which pass faster than real time:
+    // they are long enough for a first, cold run on a loaded machine.)
     protected static void StartGame()
     {
         FirstScene.Activate(FirstScene.Build());
-        Assert.True(Play(delegate { return StaticData.Instance.GamePreloadAssetLoaded; }, 900));
+        Assert.True(Play(delegate { return StaticData.Instance.GamePreloadAssetLoaded; }, 3000));
     }
 
     // the TCP client's frames run inside the in-process TCP stand-in's lock
@@ -78,7 +79,7 @@ public abstract class GameRun : IDisposable
     protected static GameObject WaitFor(string path)
     {
         GameObject go = null;
-        Play(delegate { go = GameObject.Find(path); return go != null; }, 600);
+        Play(delegate { go = GameObject.Find(path); return go != null; }, 1500);
         Assert.True(go != null, path + " did not show");
         return go;
     }
@@ -135,7 +136,7 @@ public abstract class GameRun : IDisposable
     {
         StartGame();
         CreateGuestCharacter(name);
-        Assert.True(Play(MainScreenShown, 900));
+        Assert.True(Play(MainScreenShown, 3000));
     }
 
     protected void SignUp(string account, string password, string nickname)
