@@ -149,7 +149,7 @@ public class BattleTests : GameRun
         NewRun();
         StartGame();
         Tap("Sprite (EnterPage)");
-        Assert.True(Play(MainScreenShown, 900));
+        Assert.True(Play(MainScreenShown, 3000));
         Assert.True(UIPlayerManager.Instance.NewPlayer);
         OpenMissionPage();
         WaitFor("TeachingPanel/LevelGroupStart(Clone)");

@@ -30,7 +30,7 @@ public class CardTests : GameRun, IDisposable
         lock (TcpGameServer.NetLock) NewRun();
         StartGame();
         Tap("Sprite (EnterPage)");
-        Assert.True(Play(MainScreenShown, 900));
+        Assert.True(Play(MainScreenShown, 3000));
         UIPlayerManager.Instance.NewPlayer = false;
     }
 

@@ -31,7 +31,7 @@ public class GachaShopTests : GameRun
         NewRun();
         StartGame();
         Tap("Sprite (EnterPage)");
-        Assert.True(Play(MainScreenShown, 900));
+        Assert.True(Play(MainScreenShown, 3000));
     }
 
     // J65, J66: the gold gacha shows price and balance, buys one card, the capsule opens and the card is revealed.

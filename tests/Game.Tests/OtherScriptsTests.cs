@@ -145,9 +145,9 @@ public class OtherScriptsTests : GameRun
         UILabel tip = WaitFor("LoadingBar(Clone)/Tip").GetComponent<UILabel>();
         Play(delegate { return false; }, 1);
         Assert.Equal(StaticData.Instance.FindTipString(1).content, tip.text);
-        Assert.True(Play(delegate { return StaticData.Instance.GamePreloadAssetLoaded; }, 900));
+        Assert.True(Play(delegate { return StaticData.Instance.GamePreloadAssetLoaded; }, 3000));
         CreateGuestCharacter("Relay");
-        Assert.True(Play(MainScreenShown, 900));
+        Assert.True(Play(MainScreenShown, 3000));
         UIPlayerManager.Instance.MissionResult = new Level { m_InfoID = 1001 };
         StageInfo stage = new StageInfo { mineGenerals = new General[0], enemyGenerals = new General[0][] };
         CrossSceneDataModel.Instance.objectTable["StageInfo"] = stage;

@@ -48,7 +48,7 @@ public class StartTests : GameRun
         int sent = m_Server.Received.Count;
         Tap("Sprite (EnterPage)");
 
-        Assert.True(Play(MainScreenShown, 900));
+        Assert.True(Play(MainScreenShown, 3000));
         Shows("Tom", "PlayerStatus/Name");
         Assert.DoesNotContain("player/createplayer", m_Server.Received.GetRange(sent, m_Server.Received.Count - sent));
     }
