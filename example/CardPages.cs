@@ -62,12 +62,14 @@ namespace Example
             team.techingScreenPanel = uiManager.teachingScreenPanel;
 
             foreach (GameObject p in pages.Pages) p.SetActive(false);
-            // the cat house shows the full card box and the other menu opens the album (their pages are built before this)
-            CatHousePage house = sub.Pages[6].GetComponent<CatHousePage>();
-            GameObject warehouseScreen = WarehouseNotEnoughPrefab(msgBox), album = AlbumPrefab(cardInfo);
-            if (house != null) house.warehouseScreen = warehouseScreen;
-            OtherListManager other = sub.Pages[5].GetComponent<OtherListManager>();
-            if (other != null) other.illustrationsRef = album;
+            // the cat house and the gacha page show the full card box, the gacha page a new card's information, and the
+            // other menu opens the album (their pages are built before this)
+            GameObject warehouseScreen = WarehouseNotEnoughPrefab(msgBox);
+            sub.Pages[6].GetComponent<CatHousePage>().warehouseScreen = warehouseScreen;
+            GachaPageManager gacha = sub.Pages[2].GetComponent<GachaPageManager>();
+            gacha.warehouseScreen = warehouseScreen;
+            gacha.cardInformationRef = cardInfo;
+            sub.Pages[5].GetComponent<OtherListManager>().illustrationsRef = AlbumPrefab(cardInfo);
             sub.cardPageManager = page;
             uiManager.soldierPageManager = pages;
         }

@@ -21,7 +21,6 @@ namespace Example
             gacha.buyGachaRef = BuyGachaPrefab(msgBox);
             gacha.cardRevealRef = CardRevealPrefab();
             gacha.animation2DRef = Animation2DPrefab();
-            gacha.warehouseScreen = WarehouseNotEnoughPrefab(msgBox);
             ShowCatPrefabs();
 
             sub.shopPageManager = sub.Pages[3];

@@ -34,7 +34,8 @@ public class GachaShopTests : GameRun
         Assert.True(Play(MainScreenShown, 3000));
     }
 
-    // J65, J66: the gold gacha shows price and balance, buys one card, the capsule opens and the card is revealed.
+    // J65, J66: the gold gacha shows price and balance, buys one card, the capsule opens, the card is revealed and its
+    // information follows.
     [Fact]
     public void TheGoldGachaBuysACardThatTheCapsuleReveals()
     {
@@ -52,6 +53,9 @@ public class GachaShopTests : GameRun
         Shows("5", "PlayerStatus/Gold");
         Assert.Equal(5, Me().GoldCoin);
         Assert.Equal(2, Me().Cards.Count);
+        // back from the reveal: the new card's information
+        Tap("CardReveal(Clone)/Back");
+        Shows(s_CatNames[card.InfoId], "CardInformation(Clone)/Name");
     }
 
     // J65, J67: gold short of ten draws stops the buy with a box whose OK opens the shop's gold packs; friendship points
