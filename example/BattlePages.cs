@@ -41,8 +41,9 @@ namespace Example
             Host.RegisterScene("UIScene2", delegate { Activate(Build()); });
         }
 
-        // A list page: its script's list (in a dragged panel), titles and page animation, and the prefab of its items.
-        static T ListPage<T>(string name, GameObject item) where T : MonoBehaviour
+        // A list page: its script's list (in a dragged panel), titles and page animation, and the prefab of its items
+        // (in the script's field itemField).
+        static T ListPage<T>(string name, string itemField, GameObject item) where T : MonoBehaviour
         {
             GameObject go = Prefab(name);
             GameObject drag = Child(go, "DragPanel");
@@ -51,22 +52,10 @@ namespace Example
             list.AddComponent<ListManager>().List = Child(list, "Grid");
             T page = go.AddComponent<T>();
             object[] fields = { "uiAnimControler", go.AddComponent<UIAnimationControler>(), "list", list, "dragPanel", drag,
-                "titleLabel", Label(go, "Title"), "titleShadow", Label(go, "TitleShadow"), name == "LevelList" ? "levelButtonRef" : "stageButtonRef", item };
+                "titleLabel", Label(go, "Title"), "titleShadow", Label(go, "TitleShadow"), itemField, item };
             for (int i = 0; i < fields.Length; i += 2)
                 typeof(T).GetField((string)fields[i]).SetValue(page, fields[i + 1]);
             return page;
-        }
-
-        // children showing sprites
-        static GameObject[] Sprites(GameObject parent, params string[] names)
-        {
-            GameObject[] sprites = new GameObject[names.Length];
-            for (int i = 0; i < names.Length; i++)
-            {
-                sprites[i] = Child(parent, names[i]);
-                sprites[i].AddComponent<UISprite>();
-            }
-            return sprites;
         }
 
         static GameObject LevelGroupListPrefab()
@@ -75,10 +64,9 @@ namespace Example
             StageButton button = item.AddComponent<StageButton>();
             button.uiBtnMsg = item.AddComponent<UIButtonMessage>();
             button.name = Label(item, "Name");
-            GameObject[] sprites = Sprites(item, "Color", "State", "Clear");
-            button.missionColor = sprites[0];
-            button.stateIcon = sprites[1];
-            button.clear = sprites[2];
+            button.missionColor = Sprite(item, "Color");
+            button.stateIcon = Sprite(item, "State");
+            button.clear = Sprite(item, "Clear");
             button.bonus = Child(item, "Bonus");
             Bonus bonus = button.bonus.AddComponent<Bonus>();
             bonus.bonusValue = Label(button.bonus, "Value");
@@ -87,10 +75,10 @@ namespace Example
             button.animationObject = item;
             item.AddComponent<BoxCollider>();
 
-            LevelGroupList page = ListPage<LevelGroupList>("LevelGroupList", item);
-            page.nextMenuSprite = Sprites(page.gameObject, "Switch")[0].GetComponent<UISprite>();
+            LevelGroupList page = ListPage<LevelGroupList>("LevelGroupList", "stageButtonRef", item);
+            page.nextMenuSprite = Sprite(page.gameObject, "Switch").GetComponent<UISprite>();
             Button(page.nextMenuSprite.gameObject, page.gameObject, "OnSwitchButtonClick");
-            page.menuNewSprite = Sprites(page.gameObject, "New")[0];
+            page.menuNewSprite = Sprite(page.gameObject, "New");
             return page.gameObject;
         }
 
@@ -102,14 +90,13 @@ namespace Example
             button.name = Label(item, "Name");
             button.round = Label(item, "Round");
             button.stamina = Label(item, "Stamina");
-            GameObject[] sprites = Sprites(item, "Color", "Rank", "State", "Clear");
-            button.missionColor = sprites[0];
-            button.rank = sprites[1];
-            button.stateIcon = sprites[2];
-            button.clearIcon = sprites[3];
+            button.missionColor = Sprite(item, "Color");
+            button.rank = Sprite(item, "Rank");
+            button.stateIcon = Sprite(item, "State");
+            button.clearIcon = Sprite(item, "Clear");
             button.animationObject = item;
 
-            GameObject page = ListPage<LevelList>("LevelList", item).gameObject;
+            GameObject page = ListPage<LevelList>("LevelList", "levelButtonRef", item).gameObject;
             Button(Child(page, "Back"), page, "OnBackButtonClick");
             return page;
         }
@@ -151,7 +138,7 @@ namespace Example
             board.gridInterval = 100f;
             board.anchor = Child(go, "Anchor");
             board.Fadeobj = Prefab("FadeJewel");
-            Sprites(board.Fadeobj, "Sprite")[0].AddComponent<Animation>();
+            Sprite(board.Fadeobj, "Sprite").AddComponent<Animation>();
 
             board.obj = Prefab("Jewel");
             board.obj.AddComponent<Jewel>().dragibleJewel = board.obj.AddComponent<DragibleJewel>();
@@ -162,7 +149,7 @@ namespace Example
                 message.trigger = touch;
                 message.functionName = touch == UIButtonMessage.Trigger.OnPress ? "JewelOnClick" : "JewelOnRealse";
             }
-            Sprites(board.obj, "Sprite");
+            Sprite(board.obj, "Sprite");
             board.JewelType = new Texture[6];
             board.SPJewelType_5 = new GameObject[6];
             board.JewelDelSFX = new GameObject[6];
@@ -180,7 +167,7 @@ namespace Example
             // the combo counter: its sprite, number and bonus scaled in, the counter's animation, the combo effect
             GameObject combo = Child(go, "Combo");
             combo.AddComponent<Animation>();
-            board.ComboCountSprite = Sprites(combo, "ComboCountSprite")[0];
+            board.ComboCountSprite = Sprite(combo, "ComboCountSprite");
             board.ComboCountNum = Label(combo, "ComboCountNum");
             board.ComboCountBonus = Label(combo, "ComboCountBonus");
             foreach (GameObject part in new GameObject[] { board.ComboCountSprite, board.ComboCountNum, board.ComboCountBonus })
@@ -224,10 +211,10 @@ namespace Example
         {
             GameObject go = Prefab("Char2DHead");
             CharHeadController head = go.AddComponent<CharHeadController>();
-            head.head = Sprites(go, "Head")[0];
-            head.icon = Sprites(go, "Icon")[0];
+            head.head = Sprite(go, "Head");
+            head.icon = Sprite(go, "Icon");
             head.damageBoardTemplate = Prefab("DamageBoard");
-            head.damageBoardTemplate.AddComponent<DamageBoardH>().spriteTemplate = Sprites(head.damageBoardTemplate, "Digit")[0].GetComponent<UISprite>();
+            head.damageBoardTemplate.AddComponent<DamageBoardH>().spriteTemplate = Sprite(head.damageBoardTemplate, "Digit").GetComponent<UISprite>();
             Join(head).plusNumberLabel.gameObject.AddComponent<TweenColorAnim>();
             return go;
         }
@@ -341,7 +328,7 @@ namespace Example
                 else if (field.FieldType == typeof(GameObject))
                 {
                     bool teaching = name.Contains("Lable") || name.StartsWith("teaching");
-                    GameObject child = teaching || name.ToLower().Contains("label") ? Label(go, name) : name.EndsWith("Sprite") ? Sprites(go, name)[0] : Child(go, name);
+                    GameObject child = teaching || name.ToLower().Contains("label") ? Label(go, name) : name.EndsWith("Sprite") ? Sprite(go, name) : Child(go, name);
                     if (teaching)
                         child.AddComponent<TechingLabelScreen>().techingLabel = child;
                     field.SetValue(script, child);
@@ -396,7 +383,7 @@ namespace Example
             logic.GameLogic = JewelBoardObject(panel);
             logic.GameLogic.m_uiRoot = root.GetComponent<UIRoot>();
             logic.GameLogic.gameChar2DHead = ui.gameChar2DHead;
-            logic.GameLogic.JewelBlocker = Sprites(panel, "JewelBlocker")[0];
+            logic.GameLogic.JewelBlocker = Sprite(panel, "JewelBlocker");
             logic.GameLogic.JewelBlocker.AddComponent<JewelBlockerControl>();
             // the HUD: round banners, the enemy's round and skill counters, the blocker over the board
             ui.startSprite = new GameObject[] { Prefab("StartSprite") };
@@ -404,7 +391,7 @@ namespace Example
             ui.BattleRoundSprite.AddComponent<StartSpriteControl>();
             ui.BattleRoundLabel = Label(panel, "BattleRoundLabel");
             ui.BattleRoundLabel.AddComponent<StartSpriteControl>();
-            ui.BattleBlocker = Sprites(panel, "BattleBlocker")[0];
+            ui.BattleBlocker = Sprite(panel, "BattleBlocker");
             ui.BattleBlocker.AddComponent<JewelBlockerControl>();
             ui.MonsterUI = MonsterUI(Child(panel, "MonsterUI"));
             // an enemy's HUD: its anchor's prefab, which the HP-bar layer holds, and the shadow under it

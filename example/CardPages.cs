@@ -203,10 +203,10 @@ namespace Example
             cell.circle = Sprite(go, "Element");
             cell.Label = Label(go, "Label");
             cell.GroupState = Sprite(go, "Team");
-            cell.cardRank = Stars(go);
+            cell.cardRank = Sprites(go, "Star", 5);
             cell.cardLVMax = Sprite(go, "Max");
             cell.lvLabel = Sprite(go, "LV");
-            cell.valueLabel = Digits(go);
+            cell.valueLabel = Sprites(go, "Digit", 2);
             cell.noSprite = Sprite(go, "No");
             cell.removeLabel = Label(go, "Remove");
             cell.Stater = Child(go, "Stater");
@@ -218,29 +218,16 @@ namespace Example
             return go;
         }
 
-        // a card's rank stars and its level's two digits
-        static List<GameObject> Stars(GameObject go)
-        {
-            List<GameObject> stars = new List<GameObject>();
-            for (int i = 0; i < 5; i++) stars.Add(Sprite(go, "Star" + i));
-            return stars;
-        }
-
-        static List<GameObject> Digits(GameObject go)
-        {
-            return new List<GameObject> { Sprite(go, "Digit0"), Sprite(go, "Digit1") };
-        }
-
         static SPHeadIcon HeadIcon(GameObject parent, string name)
         {
             GameObject go = Child(parent, name);
             SPHeadIcon icon = go.AddComponent<SPHeadIcon>();
             icon.cardIcon = Sprite(go, "Head");
             icon.cardElement = Sprite(go, "Element");
-            icon.cardRank = Stars(go);
+            icon.cardRank = Sprites(go, "Star", 5);
             icon.cardLVMax = Sprite(go, "Max");
             icon.lvLabel = Sprite(go, "LV");
-            icon.cardLV = Digits(go);
+            icon.cardLV = Sprites(go, "Digit", 2);
             icon.background = Sprite(go, "Background");
             icon.noIcon = Sprite(go, "No");
             icon.enableSprite = Sprite(go, "Enable");

@@ -177,13 +177,6 @@ namespace Example
             return bar;
         }
 
-        static List<GameObject> Sprites(GameObject parent, string name, int count)
-        {
-            List<GameObject> list = new List<GameObject>();
-            for (int i = 0; i < count; i++) list.Add(Sprite(parent, name + i));
-            return list;
-        }
-
         static NGUIControlLabel ControlLabel(GameObject parent, string name)
         {
             GameObject go = Label(parent, name);
@@ -261,8 +254,7 @@ namespace Example
             page.titleName = Label(go, "Title");
             page.titleShadow = Label(go, "TitleShadow");
             page.uiAnimControler = go.AddComponent<UIAnimationControler>();
-            page.stringManager = go.AddComponent<ObjectStringManager>();
-            page.stringManager.stringLoaders = new StringLoader[0];
+            page.stringManager = Strings(go);
             Button(Child(go, "Sort"), go, "OnSortButtonClick");
             Button(Child(go, "Back"), go, "OnBackButtonClick");
             return go;

@@ -244,8 +244,7 @@ namespace Example
             page.marks = new List<GameObject>();
             for (int i = 0; i < 4; i++)
             {
-                page.marks.Add(Child(page.contentScreen, "Mark" + i));
-                page.marks[i].AddComponent<UISprite>();
+                page.marks.Add(Sprite(page.contentScreen, "Mark" + i));
             }
             return go;
         }
@@ -265,8 +264,7 @@ namespace Example
         {
             GameObject go = Prefab("CreatCharacter");
             CreatCharacterManager page = go.AddComponent<CreatCharacterManager>();
-            page.stringManager = go.AddComponent<ObjectStringManager>();
-            page.stringManager.stringLoaders = new StringLoader[0];
+            page.stringManager = Strings(go);
 
             page.inputName = Child(go, "InputName");
             CreatInputPage inputPage = page.inputName.AddComponent<CreatInputPage>();
@@ -323,8 +321,7 @@ namespace Example
             CreatPlayerCardButton card = go.AddComponent<CreatPlayerCardButton>();
             card.cardSprite = Child(go, "Card");
             card.cardSprite.AddComponent<UITexture>();
-            card.elementSprite = Child(go, "Element");
-            card.elementSprite.AddComponent<UISprite>();
+            card.elementSprite = Sprite(go, "Element");
             card.cardName = Label(go, "Name").GetComponent<UILabel>();
             card.charObject = Child(go, "Cat");
             return card;
@@ -374,6 +371,14 @@ namespace Example
             GameObject go = Child(parent, name);
             go.AddComponent<UISprite>();
             return go;
+        }
+
+        // children name0, name1, ... showing sprites (a card's rank stars, its level's digits)
+        static List<GameObject> Sprites(GameObject parent, string name, int count)
+        {
+            List<GameObject> list = new List<GameObject>();
+            for (int i = 0; i < count; i++) list.Add(Sprite(parent, name + i));
+            return list;
         }
 
         static GameObject Child(GameObject parent, string name)

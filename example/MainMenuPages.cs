@@ -35,8 +35,7 @@ namespace Example
             PageBase(sub.Pages[6], out house.stringManager, out house.uiAnimControler);
             house.photoShowObject = Child(sub.Pages[6], "PhotoShow");
             ShowPhotoManager photo = house.photoShowObject.AddComponent<ShowPhotoManager>();
-            photo.photoSprite = Child(house.photoShowObject, "Photo");
-            photo.photoSprite.AddComponent<UISprite>();
+            photo.photoSprite = Sprite(house.photoShowObject, "Photo");
             photo.button = Button(Child(house.photoShowObject, "Button"), house.photoShowObject, "OnButtonClick");
             house.uiMsgBoxRef = msgBox;
             house.explorePageRef = ExplorePagePrefab();
@@ -138,7 +137,7 @@ namespace Example
         {
             GameObject go = Button(Child(board, name), page, "On" + name);
             go.AddComponent<BoxCollider>();
-            Child(go, "Sprite").AddComponent<UISprite>();
+            Sprite(go, "Sprite");
             return go;
         }
 

@@ -37,17 +37,15 @@ namespace Example
             screen.titleObject = Label(screen.content, "Title");
             screen.titleObject.AddComponent<StringLoader>();
             screen.grLogo = Child(screen.content, "Logo");
-            Child(screen.grLogo, "Sprite").AddComponent<UISprite>();
+            Sprite(screen.grLogo, "Sprite");
             screen.grPicObject = Child(screen.content, "Art");
-            screen.grPicSprite = Child(screen.grPicObject, "Sprite");
-            screen.grPicSprite.AddComponent<UISprite>();
+            screen.grPicSprite = Sprite(screen.grPicObject, "Sprite");
             screen.labelTitle = Label(screen.content, "ArtTitle");
             screen.teachingScreen = Child(screen.content, "Tip");
             screen.teachingScreen.AddComponent<TechingLabelScreen>().techingLabel = Label(screen.teachingScreen, "Label");
             screen.loadingCat = Child(screen.content, "LoadingCat");
             screen.loadingLabel = Label(screen.content, "Loading");
-            screen.continuSprite = Child(screen.content, "Continue");
-            screen.continuSprite.AddComponent<UISprite>();
+            screen.continuSprite = Sprite(screen.content, "Continue");
             screen.stringManager = Strings(go);
         }
 
