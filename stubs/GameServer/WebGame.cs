@@ -624,7 +624,7 @@ namespace GameServer
                     {
                         JsonArray ids = req is JsonObject ? req["cardIDList"] as JsonArray : null;
                         List<int> infos = ids == null ? new List<int>() : ids.Select(n => (int)n).ToList();
-                        int price = infos.Sum(info => m_BuyPrices.ContainsKey(info) ? m_BuyPrices[info] : 1);
+                        int price = infos.Sum(info => m_BuyPrices.GetValueOrDefault(info, 1));
                         if (pl.GoldCoin < price) { o["errorcode"] = 1; break; }
                         pl.GoldCoin -= price;
                         JsonArray list = new JsonArray();
@@ -691,7 +691,6 @@ namespace GameServer
                         o["contactid"] = id.ToString(); o["success"] = success;
                     }
                     break;
-                case "player/unbind":
                 case "player/clientcmd":
                     {
                         // the cheat console: "addcard <card info id> <level> <count>" gives the player cards; other commands are taken
@@ -700,6 +699,7 @@ namespace GameServer
                             for (int i = 0; i < int.Parse(cmd[3]); i++) NewCard(pl, int.Parse(cmd[1])).Level = int.Parse(cmd[2]);
                     }
                     break;
+                case "player/unbind":
                 case "level/loselevel":
                 case "player/getSocialNetworkReward":
                     // nothing to change in this plain stand-in: the request is taken

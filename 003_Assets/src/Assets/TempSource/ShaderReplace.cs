@@ -14,7 +14,7 @@ namespace Game
         {
             using (AndroidJavaClass pUnity = new AndroidJavaClass("com.QualeZa.tools.AppUtility"))
             {
-                String deviceName = pUnity.CallStatic<String>("GetRendererName") ?? String.Empty;
+                String deviceName = pUnity.CallStatic<String>("GetRendererName");
                 return deviceName;
             }
         }
