@@ -6,11 +6,9 @@ using Xunit;
 // Missions, battle and tutorial: a new guest on the main screen picks a mission, enters a level and fights.
 public class BattleTests : GameRun
 {
-    // the mission tab, once the page change before it has played
     static void OpenMissionPage()
     {
-        Play(delegate { return false; }, 15);
-        Tap("MenuLabel1");
+        TapTab("MenuLabel1");
     }
 
     // the first level group, its first level (the tutorial goes straight to the team page), the team page's start
@@ -42,8 +40,8 @@ public class BattleTests : GameRun
         Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
 
         Assert.Contains("level/enterlevel", m_Server.Received);
-        Assert.Equal(17, m_Server.FindPlayer(CAccount.account).Stamina);
-        Assert.Equal(1001, m_Server.FindPlayer(CAccount.account).LevelInstance);
+        Assert.Equal(17, Me().Stamina);
+        Assert.Equal(1001, Me().LevelInstance);
         Play(delegate { return false; }, 30);
         BattleSystem system = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>().GetBattleSystem();
         Assert.Equal(UIPlayerManager.Instance.CardList[0].Info.ID, system.GeneralEntities[0].general.ID);
@@ -78,7 +76,7 @@ public class BattleTests : GameRun
         Tap("GameResult(Clone)");
         Shows("Revive for 5 gold?", "GameResult(Clone)/revival/Text");
         Tap("GameResult(Clone)/revival/Revive");
-        Assert.True(Play(delegate { return m_Server.FindPlayer(CAccount.account).GoldCoin == 5; }, 300));
+        Assert.True(Play(delegate { return Me().GoldCoin == 5; }, 300));
 
         ui.ShowGameResultScreen(false);
         Play(delegate { return false; }, 90);
@@ -86,7 +84,7 @@ public class BattleTests : GameRun
         Tap("GameResult(Clone)/revival/GiveUp");
         Assert.True(Play(delegate { return Application.loadedLevelName == "GameScene"; }, 1200));
         Assert.True(Play(delegate { return m_Server.Received.Contains("level/leavelevel"); }, 600));
-        Assert.Equal(0, m_Server.FindPlayer(CAccount.account).LevelInstance);
+        Assert.Equal(0, Me().LevelInstance);
         Shows("Bob", "PlayerStatus/Name");
     }
 
@@ -123,7 +121,7 @@ public class BattleTests : GameRun
         Shows("Forest 1", "RewardPage(Clone)/levelNameLabel");
         Shows("100", "RewardPage(Clone)/moneyLabel");
         Shows("30", "RewardPage(Clone)/expLabel");
-        WebGame.Player player = m_Server.FindPlayer(CAccount.account);
+        WebGame.Player player = Me();
         Assert.True(player.LevelRecords[1001] > 0);
         Shows("1100", "PlayerStatus/SilverCoin");
         for (int i = 0; i < 5 && GameObject.Find("RewardPage(Clone)/okBtn") == null; i++)
@@ -251,7 +249,7 @@ public class BattleTests : GameRun
         Assert.Equal(0, system.EnemyEntities[0].health);
         Tap("GameResult(Clone)");
         Shows("100", "RewardPage(Clone)/moneyLabel");
-        Assert.True(m_Server.FindPlayer(CAccount.account).LevelRecords[1001] > 0);
+        Assert.True(Me().LevelRecords[1001] > 0);
     }
 
     // When the board is the player's (not once the result shows): the other colours in no line of three, the cat's

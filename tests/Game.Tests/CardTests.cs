@@ -7,15 +7,8 @@ using UnityEngine;
 using Xunit;
 
 // Area 8, cards (J53-J64): the player's cards loaded at login, on the card page (SubWindows/Page2) as the example builds it.
-public class CardTests : GameRun, IDisposable
+public class CardTests : GameRun
 {
-    // the program ends while the in-process TCP stand-in's thread runs the game's network timers too
-    void IDisposable.Dispose()
-    {
-        lock (TcpGameServer.NetLock) EndRun();
-        Dispose();
-    }
-
     // A guest with the starter cat (331) in the team and more cats (card info ids) in the box, logged in again so the
     // client loads them, and past the tutorial (as LoginManager.DeleteNewPlayerTeaching leaves it).
     void ToMainScreenWithCards(string name, params int[] infoIds)
@@ -26,11 +19,8 @@ public class CardTests : GameRun, IDisposable
     void ToMainScreenAs(string name, Action<WebGame.Player> change)
     {
         ToMainScreen(name);
-        change(m_Server.FindPlayer(CAccount.account));
-        lock (TcpGameServer.NetLock) NewRun();
-        StartGame();
-        Tap("Sprite (EnterPage)");
-        Assert.True(Play(MainScreenShown, 3000));
+        change(Me());
+        LogInAgain();
         UIPlayerManager.Instance.NewPlayer = false;
     }
 
@@ -71,7 +61,7 @@ public class CardTests : GameRun, IDisposable
 
         Shows("1/" + UIPlayerManager.Instance.SelfData.MaxCardCapacity, "SaleSelect(Clone)/Value2");
         Assert.Contains("card/soldCard", m_Server.Received);
-        Assert.Single(m_Server.FindPlayer(CAccount.account).Cards);
+        Assert.Single(Me().Cards);
         Shows("1050", "PlayerStatus/SilverCoin");
     }
 
@@ -90,7 +80,7 @@ public class CardTests : GameRun, IDisposable
 
         Shows(starter + StaticData.Instance.FindCardInfo(5).m_LeadingValue + "/" + max, "CardGroupInfo(Clone)/Leading");
         Assert.Contains("player/cardformgroup", m_Server.Received);
-        Assert.Equal(2, m_Server.FindPlayer(CAccount.account).CardGroup.FindAll(id => id != "").Count);
+        Assert.Equal(2, Me().CardGroup.FindAll(id => id != "").Count);
     }
 
     // J58, J55: the warehouse lists the cards; a picked card's detail page marks it valuable, and leaving the
@@ -108,7 +98,7 @@ public class CardTests : GameRun, IDisposable
         Tap("CardSelect(Clone)/Back");
 
         WaitFor("CardMenu(Clone)");
-        Assert.True(Play(delegate { return m_Server.FindPlayer(CAccount.account).Cards[0].Valuable; }, 300));
+        Assert.True(Play(delegate { return Me().Cards[0].Valuable; }, 300));
         Assert.True(UIPlayerManager.Instance.CardList[0].Valuable);
     }
 
@@ -228,7 +218,7 @@ public class CardTests : GameRun, IDisposable
         Shows("500", "PlayerStatus/SilverCoin");
         Assert.Contains("card/rankupCard", m_Server.Received);
         Assert.Equal(332, UIPlayerManager.Instance.CardList.Single().InfoID);
-        Assert.Equal(332, m_Server.FindPlayer(CAccount.account).Cards.Single().InfoId);
+        Assert.Equal(332, Me().Cards.Single().InfoId);
         Shows("Great Water Kitty", "CardReveal(Clone)/Name");
         Tap("CardReveal(Clone)/Back");
         Shows("Great Water Kitty", "CardInformation(Clone)/Name");

@@ -18,11 +18,6 @@ public class ContactMailTests : GameRun
         return m_Server.Game.FindAccount(name).Id;
     }
 
-    WebGame.Player Self
-    {
-        get { return m_Server.Game.FindAccount(CAccount.account).Player; }
-    }
-
     static int SelfId
     {
         get { return int.Parse(UIPlayerManager.Instance.SelfData.AccountID); }
@@ -84,17 +79,17 @@ public class ContactMailTests : GameRun
         string first = WaitFor("InviterPage/DragPanel/List/Grid/0_0/Name").GetComponent<UILabel>().text;
         Tap("InviterPage/DragPanel/List/Grid/0_0/Add");
         Shows("New friend", "InviterPage/Result/Title");
-        Assert.Contains(m_Server.Game.FindAccount(first).Id, Self.Friends);
+        Assert.Contains(m_Server.Game.FindAccount(first).Id, Me().Friends);
         Assert.Contains(SelfId, m_Server.Game.FindAccount(first).Player.Friends);
         Shows("1", "InviterPage/Count");
 
         // ten friends fill a first-rank player's list
-        for (int i = 0; i < 9; i++) Self.Friends.Add(100000 + i);
+        for (int i = 0; i < 9; i++) Me().Friends.Add(100000 + i);
         Tap("InviterPage/Result/OK");
         Tap("InviterPage/DragPanel/List/Grid/0_0/Add");
         Shows("Friend list full", "InviterPage/Result/Title");
         Shows("Your friend list is full.", "InviterPage/Result/Description");
-        Assert.Single(Self.Inviters);
+        Assert.Single(Me().Inviters);
 
         // refusing takes the request away
         Tap("InviterPage/Result/OK");
@@ -102,8 +97,8 @@ public class ContactMailTests : GameRun
         Shows("Refuse this friend request?", "InviterPage/Confirm/Description");
         Tap("InviterPage/Confirm/OK");
         Shows("0", "InviterPage/Count");
-        Assert.Empty(Self.Inviters);
-        Assert.Equal(10, Self.Friends.Count);
+        Assert.Empty(Me().Inviters);
+        Assert.Equal(10, Me().Friends.Count);
     }
 
     // J74: the friend list sorted in turn by element, attack, HP and recovery; a friend is deleted on both sides.
@@ -118,7 +113,7 @@ public class ContactMailTests : GameRun
         ToMainScreen("Tom");
         foreach (string name in new string[] { "Amy", "Bob" })
         {
-            Self.Friends.Add(m_Server.Game.FindAccount(name).Id);
+            Me().Friends.Add(m_Server.Game.FindAccount(name).Id);
             m_Server.Game.FindAccount(name).Player.Friends.Add(SelfId);
         }
         CGameContactManager.Instance.SyncData();
@@ -151,7 +146,7 @@ public class ContactMailTests : GameRun
         Shows("Delete this friend?", "FriendPage/Confirm/Description");
         Tap("FriendPage/Confirm/OK");
         Shows("Friend deleted", "FriendPage/Result/Title");
-        Assert.Equal(new int[] { amy }, Self.Friends.ToArray());
+        Assert.Equal(new int[] { amy }, Me().Friends.ToArray());
         Assert.Empty(m_Server.Game.FindAccount("Bob").Player.Friends);
         Shows("1/10", "FriendPage/Count");
     }
@@ -165,11 +160,10 @@ public class ContactMailTests : GameRun
         int amy = NewPlayer("Amy", out amySession);
         NewPlayer("Bob", out bobSession);
         ToMainScreen("Tom");
-        Self.Friends.Add(amy);
+        Me().Friends.Add(amy);
         NewPlayerTeaching.Instance.EndNewPlayerTeaching();
 
-        Play(delegate { return false; }, 15);
-        Tap("MenuLabel1");
+        TapTab("MenuLabel1");
         Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
         Tap("LevelList(Clone)/DragPanel/List/Grid/0");
         SupportList list = WaitFor("SupportList(Clone)").GetComponent<SupportList>();
@@ -193,8 +187,8 @@ public class ContactMailTests : GameRun
     public void AMailIsReadItsAttachmentTakenOnceAndDeleted()
     {
         ToMainScreen("Tom");
-        Self.Mails.Add(new WebGame.MailRec { Index = ++Self.MailIndex, Title = "Welcome", SendTime = WebGame.Now, Type = 3, Amount = 100 });
-        Self.Mails.Add(new WebGame.MailRec { Index = ++Self.MailIndex, Title = "News", SendTime = WebGame.Now });
+        Me().Mails.Add(new WebGame.MailRec { Index = ++Me().MailIndex, Title = "Welcome", SendTime = WebGame.Now, Type = 3, Amount = 100 });
+        Me().Mails.Add(new WebGame.MailRec { Index = ++Me().MailIndex, Title = "News", SendTime = WebGame.Now });
 
         GameObject.Find("SubWindows").SendMessage("ShowMailPage");
         Shows("2", "MailPage/Inbox/Count");
@@ -204,11 +198,11 @@ public class ContactMailTests : GameRun
 
         Tap("MailPage/Inbox/DragPanel/List/Grid/1_1/Read");
         Shows("Welcome", "MailPage/Content/Title");
-        Assert.True(Self.Mails[0].Readed);
+        Assert.True(Me().Mails[0].Readed);
         Tap("MailPage/Content/Take");
         Shows("1100", "PlayerStatus/SilverCoin");
-        Assert.Equal(1100, Self.SilverCoin);
-        Assert.True(Self.Mails[0].AttachmentGot);
+        Assert.Equal(1100, Me().SilverCoin);
+        Assert.True(Me().Mails[0].AttachmentGot);
 
         // taken already: the stand-in refuses a second time and nothing more is credited
         Tap("MailPage/Inbox/DragPanel/List/Grid/1_1/Read");
@@ -220,7 +214,7 @@ public class ContactMailTests : GameRun
         Tap("MailPage/Back");
         WaitFor("SubWindows/Page7/Mail");
         Assert.Null(GameObject.Find("MailPage"));
-        Assert.True(Play(delegate { return Self.Mails.Count == 1; }, 300));
-        Assert.Equal("News", Self.Mails[0].Title);
+        Assert.True(Play(delegate { return Me().Mails.Count == 1; }, 300));
+        Assert.Equal("News", Me().Mails[0].Title);
     }
 }

@@ -8,31 +8,11 @@ public class GachaShopTests : GameRun
 {
     static readonly Dictionary<int, string> s_CatNames = new Dictionary<int, string> { { 5, "Fire Kitty" }, { 331, "Water Kitty" }, { 405, "Wood Kitty" } };
 
-    WebGame.Player Me()
-    {
-        return m_Server.FindPlayer(CAccount.account);
-    }
-
     int Sent(string action)
     {
         return m_Server.Received.FindAll(delegate(string a) { return a == action; }).Count;
     }
 
-    // a main menu tab, once the page change before it has played (SubWindowManager.ChangePageEnable)
-    static void TapTab(string tab)
-    {
-        Play(delegate { return false; }, 15);
-        Tap(tab);
-    }
-
-    // the program starts again and the saved guest logs in to the main screen (with what the server now holds)
-    void LogInAgain()
-    {
-        NewRun();
-        StartGame();
-        Tap("Sprite (EnterPage)");
-        Assert.True(Play(MainScreenShown, 3000));
-    }
 
     // J65, J66: the gold gacha shows price and balance, buys one card, the capsule opens, the card is revealed and its
     // information follows.

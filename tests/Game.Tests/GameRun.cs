@@ -139,6 +139,28 @@ public abstract class GameRun : IDisposable
         Assert.True(Play(MainScreenShown, 3000));
     }
 
+    // The program starts again and the saved player logs in to the main screen (with what the stand-in now holds).
+    protected void LogInAgain()
+    {
+        NewRun();
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Assert.True(Play(MainScreenShown, 3000));
+    }
+
+    // a main menu tab, once the page change before it has played (SubWindowManager.ChangePageEnable)
+    protected static void TapTab(string tab)
+    {
+        Play(delegate { return false; }, 15);
+        Tap(tab);
+    }
+
+    // the logged-in player as the stand-in keeps it
+    protected WebGame.Player Me()
+    {
+        return m_Server.FindPlayer(CAccount.account);
+    }
+
     protected void SignUp(string account, string password, string nickname)
     {
         Tap("Sprite (EnterPage)");

@@ -28,7 +28,7 @@ public class MainMenuTests : GameRun
     void Return(System.Action<WebGame.Player> change)
     {
         ToMainScreen("Tom");
-        WebGame.Player player = m_Server.Game.FindAccount(CAccount.account).Player;
+        WebGame.Player player = Me();
         change(player);
         player.GiftDay = WebGame.Now / 86400;
         NewRun();
@@ -159,7 +159,7 @@ public class MainMenuTests : GameRun
         Type("NumberPage(Clone)/Board/Number", "KITTY2013");
         Tap("NumberPage(Clone)/Board/Send");
         Shows("The promo code was redeemed.", "MessageBox(Clone)/Information");
-        Assert.Equal(15, m_Server.Game.FindAccount(CAccount.account).Player.GoldCoin);
+        Assert.Equal(15, Me().GoldCoin);
     }
 
     // J49: a code nobody handed out is not correct.
@@ -172,7 +172,7 @@ public class MainMenuTests : GameRun
         Tap("NumberPage(Clone)/Board/Send");
 
         Shows("This promo code is not correct.", "MessageBox(Clone)/Information");
-        Assert.Equal(10, m_Server.Game.FindAccount(CAccount.account).Player.GoldCoin);
+        Assert.Equal(10, Me().GoldCoin);
     }
 
     // J50: a friend's invitation code is taken and the invitation bar goes; a code nobody has is refused.
@@ -195,7 +195,7 @@ public class MainMenuTests : GameRun
         Tap("InvitationCodePage(Clone)/Warning/OK");
         WaitFor("OtherMenu(Clone)/Grid/Setting");
         Assert.Null(GameObject.Find("OtherMenu(Clone)/Grid/InvitationCode"));
-        Assert.Equal("IC" + m_Server.Game.FindAccount("ann").Id, m_Server.Game.FindAccount(CAccount.account).Player.InviteCodeUsed);
+        Assert.Equal("IC" + m_Server.Game.FindAccount("ann").Id, Me().InviteCodeUsed);
     }
 
     // J48: help lists its topics, a topic its questions, a question its answer; back leads up the same way to the other menu.
@@ -246,8 +246,8 @@ public class MainMenuTests : GameRun
         Tap("GRAccountCreat(Clone)/Register");
 
         Shows("You got 100 coins for linking!", "GRConnectReward(Clone)/Reward");
-        Assert.Equal("tom@example.com", m_Server.Game.FindAccount(CAccount.account).Player.BindName);
-        Assert.Same(m_Server.Game.FindAccount(CAccount.account).Player, m_Server.Game.FindAccount("tom@example.com").Player);
+        Assert.Equal("tom@example.com", Me().BindName);
+        Assert.Same(Me(), m_Server.Game.FindAccount("tom@example.com").Player);
     }
 
     // J50: the home page's invitation icon shows my invitation code and how many joined with it (asked again each time
@@ -256,7 +256,7 @@ public class MainMenuTests : GameRun
     public void TheInvitationInfoShowsMyCodeAndTheRewardTiersReached()
     {
         ToHome("Tom");
-        string code = m_Server.Game.FindAccount(CAccount.account).Player.InviteCode;
+        string code = Me().InviteCode;
         int session = 0;
         m_Server.Game.Handle("login/login", "[\"0\",\"ann\",\"\"]", ref session);
         m_Server.Game.Handle("player/createplayer", "{\"name\":\"416E6E\",\"element\":0,\"invitecode\":\"" + code + "\"}", ref session);

@@ -17,7 +17,7 @@ public class OtherScriptsTests : GameRun
     public void TheCheatConsoleGivesThePlayerEveryCardOfTheTable()
     {
         ToMainScreen("Cheater");
-        WebGame.Player player = m_Server.FindPlayer(CAccount.account);
+        WebGame.Player player = Me();
         int had = player.Cards.Count;
 
         Tap("CommandBox/Show");
