@@ -27,6 +27,12 @@ namespace UnityEngine
         static readonly Dictionary<string, int> s_LevelIndex = new Dictionary<string, int>();
         static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 
+        // as the player does, an exception on another thread (a network callback, a finalizer) is logged and the game goes on
+        static Host()
+        {
+            System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(delegate(Exception e) { Debug.LogException(e); return true; });
+        }
+
         sealed class LevelRequest
         {
             internal string m_Name;
