@@ -1,5 +1,6 @@
-// The start, continued: the gacha page (SubWindows Page3) and the shop page (Page4) that the main menu opens, and the
-// prefabs they instantiate: blank GameObjects carrying the project's components, joined through the fields the code reads.
+// The start, continued: the gacha page (SubWindows Page3) with its friendship gacha, the shop page (Page4) that the main
+// menu opens, the prefabs they instantiate and the status bar's stamina popup: blank GameObjects carrying the project's
+// components, joined through the fields the code reads.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,6 +23,7 @@ namespace Example
             gacha.cardRevealRef = CardRevealPrefab();
             gacha.animation2DRef = Animation2DPrefab();
             ShowCatPrefabs();
+            FriendshipGachaPage(sub.gachaPageManager, gacha.animation2DRef);
 
             sub.shopPageManager = sub.Pages[3];
             ShopPageManager shop = sub.shopPageManager.AddComponent<ShopPageManager>();
@@ -44,6 +46,61 @@ namespace Example
             friendSpace.uiMsgBoxRef = msgBox;
             friendSpace.stringManager = Strings(shop.addFriendSpaceRef);
             friendSpace.uiAnimControler = shop.addFriendSpaceRef.AddComponent<UIAnimationControler>();
+            StaminaNotEnoughPopup(uiManager, sub.transform.parent.Find("PlayerStatus").gameObject);
+        }
+
+        // The friendship gacha's own page in the gacha page, opened by its button there: the page's card manager
+        // (BuyGachaManager) tells the points; a menu (draw 1 or 10), the price page (points owned and charged, OK, or the
+        // warning) and the cards turned up in the 2D animation, then back to the menu.
+        static void FriendshipGachaPage(GameObject gachaPage, GameObject animation2D)
+        {
+            gachaPage.AddComponent<BuyGachaManager>();
+            GameObject go = Child(gachaPage, "FriendshipGacha");
+            Button(Child(gachaPage, "Friendship"), go, "ShowDefaultPage");
+            UIPageManager pages = go.AddComponent<UIPageManager>();
+            Pages(pages);
+            pages.DefaultPage = Child(go, "Menu");
+            Button(Child(pages.DefaultPage, "BuyOne"), go, "OnBuyOneGacha");
+            Button(Child(pages.DefaultPage, "BuyTen"), go, "OnBuyTenGacha");
+            pages.Pages = new GameObject[] { Child(go, "Price"), Child(go, "Result") };
+            BuyFreindshipGacha gacha = go.AddComponent<BuyFreindshipGacha>();
+            gacha.manager = gachaPage;
+            gacha.owenFriendship = Value(pages.Pages[0], "Own").gameObject;
+            gacha.chargeFriendship = Value(pages.Pages[0], "Charge").gameObject;
+            gacha.Button = Button(Child(pages.Pages[0], "OK"), go, "OnBuyGachaOk");
+            gacha.Warning = Sprite(pages.Pages[0], "Warning");
+            gacha.animationPage = Child(go, "Animation");
+            gacha.gachaAnimation2DRef = animation2D;
+            foreach (GameObject page in new GameObject[] { pages.DefaultPage, pages.Pages[0], pages.Pages[1], gacha.animationPage })
+                page.SetActive(false);
+        }
+
+        // The stamina popup on the main screen, opened by a tap on the status bar's stamina: recover all stamina for gold,
+        // or, short of gold, the way to the shop's gold packs; it goes once closed.
+        static void StaminaNotEnoughPopup(UIManager uiManager, GameObject status)
+        {
+            GameObject go = Child(status.transform.parent.gameObject, "StaminaNotEnough");
+            StaminaNotEnought popup = go.AddComponent<StaminaNotEnought>();
+            Button(status.GetComponent<PlayerStatusManager>().StaminaCount.gameObject, go, "ShowStaminaRecover");
+            popup.staminaRecover = Child(go, "Recover");
+            Text(popup.staminaRecover, "Title", 509);
+            Text(popup.staminaRecover, "Info", 603);
+            Button(Child(popup.staminaRecover, "OK"), go, "OnRecoverOK");
+            Button(Child(popup.staminaRecover, "Cancel"), go, "OnRecoverCancel");
+            popup.buyGold = Child(go, "BuyGold");
+            Text(popup.buyGold, "Info", 20);
+            GameObject shop = Button(Child(popup.buyGold, "Shop"), uiManager.gameObject, "ShowBuyGoldList");
+            Button(shop, go, "OnRecoverCancel");
+            popup.staminaRecover.SetActive(false);
+            popup.buyGold.SetActive(false);
+        }
+
+        // a label showing a string of the string table once it shows
+        static void Text(GameObject parent, string name, int stringID)
+        {
+            StringLoader text = Label(parent, name).AddComponent<StringLoader>();
+            text.stringID = stringID;
+            text.ShowAtStart = true;
         }
 
         static GameObject GachaMenuPrefab()
@@ -157,6 +214,7 @@ namespace Example
                 if (i < 5) page.IAPItemNameTWM[i] = page.IAPItemName[i];
             }
             Button(Child(go, "Back"), go, "OnBuyGoldListBack");
+            go.AddComponent<TapjoyHider>(); // the main screen's banner ad goes while the gold packs and offer wall show
 
             page.OfferWallRef = Prefab("OfferWallButton");
             page.OfferWallRef.AddComponent<OfferWallButton>().animationObject = page.OfferWallRef;

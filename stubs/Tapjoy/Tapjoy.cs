@@ -24,9 +24,11 @@ public enum TapjoyADStyle
     UIController,
 }
 
-// The game's ad wrapper: shows nothing.
+// The game's ad wrapper: shows nothing; it keeps whether the banner would be showing.
 public static class ITapjoyAD
 {
+    public static bool BannerShown;
+
     public static void ShowOffers()
     {
         Debug.Log("Tapjoy: ShowOffers (no ad shown)");
@@ -35,18 +37,23 @@ public static class ITapjoyAD
     public static void DisplayAD(int style)
     {
         Debug.Log("Tapjoy: DisplayAD(" + style + ") (no ad shown)");
+        BannerShown = true;
     }
 
     public static void DisplayAD(TapjoyADStyle style)
     {
         Debug.Log("Tapjoy: DisplayAD(" + style + ") (no ad shown)");
+        BannerShown = true;
     }
 
     public static void HideAD()
     {
+        Debug.Log("Tapjoy: HideAD");
+        BannerShown = false;
     }
 
     public static void HideADIfInstance()
     {
+        BannerShown = false;
     }
 }

@@ -94,6 +94,61 @@ public class GachaShopTests : GameRun
         Shows("0", "PlayerStatus/Gold");
     }
 
+    // J67: the friendship gacha's own page: the price page tells the points owned and charged; with too few, OK goes and
+    // the warning shows; with enough, OK draws, the card turns up in the 2D animation and a tap leads back to its menu.
+    [Fact]
+    public void TheFriendshipGachaPageDrawsForPoints()
+    {
+        ToMainScreen("Tom");
+        TapTab("MenuLabel3");
+        Tap("Page3/Friendship");
+        Tap("FriendshipGacha/Menu/BuyOne");
+        Shows("0", "FriendshipGacha/Price/Own");
+        Shows("200", "FriendshipGacha/Price/Charge");
+        Assert.NotNull(GameObject.Find("FriendshipGacha/Price/Warning"));
+        Assert.Null(GameObject.Find("FriendshipGacha/Price/OK"));
+
+        Me().FriendshipValue = 200;
+        LogInAgain();
+        TapTab("MenuLabel3");
+        Tap("Page3/Friendship");
+        Tap("FriendshipGacha/Menu/BuyOne");
+        Shows("200", "FriendshipGacha/Price/Own");
+        Tap("FriendshipGacha/Price/OK");
+        GameObject cards = WaitFor("FriendshipGacha/Animation/GachaAnimation2D(Clone)");
+        Assert.True(Play(delegate { return cards.GetComponentInChildren<UITexture>().enabled; }, 300));
+        Assert.Equal(2, Me().Cards.Count);
+        Assert.Equal(0, Me().FriendshipValue);
+        Tap("FriendshipGacha/Animation/GachaAnimation2D(Clone)");
+        WaitFor("FriendshipGacha/Menu/BuyOne");
+    }
+
+    // J70: with stamina spent, a tap on the status bar's stamina opens the stamina popup, whose OK recovers it for gold
+    // and closes it; short of gold, its OK leads to the shop's gold packs instead.
+    [Fact]
+    public void TheStaminaPopupRecoversStaminaOrLeadsToTheGoldPacks()
+    {
+        ToMainScreen("Tom");
+        Me().Stamina = 0;
+        LogInAgain();
+        Tap("PlayerStatus/StaminaCount");
+        Shows("Not enough stamina", "StaminaNotEnough/Recover/Title");
+        Tap("StaminaNotEnough/Recover/OK");
+        Shows("20/20", "PlayerStatus/StaminaCount");
+        Assert.True(Play(delegate { return GameObject.Find("StaminaNotEnough") == null; }, 300));
+        Assert.Equal(20, m_Server.Game.StaminaNow(Me()));
+        Assert.Equal(9, Me().GoldCoin);
+
+        Me().Stamina = 0;
+        Me().GoldCoin = 1;
+        LogInAgain();
+        Tap("PlayerStatus/StaminaCount");
+        Tap("StaminaNotEnough/Recover/OK");
+        Tap("StaminaNotEnough/BuyGold/Shop");
+        Shows("6", "BuyGoldList(Clone)/Grid/GoldButton(Clone)/Gold");
+        Assert.Equal(1, Sent("player/purchaseProduct"));
+    }
+
     // J68: the shop sells card and friend space for gold: the box tells the price, OK buys it and shows the new size.
     [Fact]
     public void TheShopSellsCardAndFriendSpace()
@@ -139,14 +194,17 @@ public class GachaShopTests : GameRun
 
     // J69, J71: the gold packs are listed; a pack the store answers unpaid gives nothing; the same pack paid (set by
     // this test on the store stand-in) is verified by the server and its gold shows; the offer wall opens (shows
-    // nothing) and coming back to the game claims the offer wall's coins.
+    // nothing) and coming back to the game claims the offer wall's coins; the main screen's banner ad goes while the
+    // gold packs show (TapjoyHider).
     [Fact]
     public void GoldIsBoughtOnlyWhenTheStorePurchaseIsPaid()
     {
         ToMainScreen("Tom");
+        Assert.True(ITapjoyAD.BannerShown);
         TapTab("MenuLabel4");
         Tap("ShopMenu(Clone)/BuyGold");
         Shows("6", "BuyGoldList(Clone)/Grid/GoldButton(Clone)/Gold");
+        Assert.False(ITapjoyAD.BannerShown);
 
         Tap("BuyGoldList(Clone)/Grid/GoldButton(Clone)");
         Play(delegate { return false; }, 30);

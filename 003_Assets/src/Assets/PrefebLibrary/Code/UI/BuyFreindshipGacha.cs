@@ -83,11 +83,14 @@ public class BuyFreindshipGacha : MonoBehaviour {
 	}
 	
 	void ShowInfoPage(){
+		manager.SendMessage("RequireFriendshipValue",this,SendMessageOptions.DontRequireReceiver);
 		gameObject.SendMessage("ShowPage",0,SendMessageOptions.DontRequireReceiver);
 		ShowButton();
 		HideWarning();
 		ShowChargeFriendship();
 		ShowOwenFriendship();
+		if(m_FriendshipValue < m_ChargeFriendship)
+			ShowFailePage();
 	}
 	
 	void ShowResultPage(){
@@ -126,7 +129,7 @@ public class BuyFreindshipGacha : MonoBehaviour {
 	void SendBuyGachaMsg(int gachaCount){
 		ServerMsgReciver.Instance.ShowWaitingPage();
 		ServerMsgReciver.Instance.OnDataUpdateFinish = null;
-		ServerMsgReciver.Instance.OnDataUpdateFinish += new ServerMsgReciver.DataUpdateFinish(ShowGachaAnimation);
+		ServerMsgReciver.Instance.OnBuyGachaFinish = new ServerMsgReciver.DataUpdateFinish(ShowGachaAnimation);
 		ServerAssist.Instance.SendBuyGachaMsg(m_GachaType, gachaCount);
 	}
 }
