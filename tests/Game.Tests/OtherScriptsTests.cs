@@ -69,6 +69,37 @@ public class OtherScriptsTests : GameRun
         Assert.True(store != null && store == Daemon.Instance.GetComponent<GooglePlayIAB>());
     }
 
+    // J96: once the boot has brought the asset bundles, the UI scene's music plays, looping, on the audio host's music
+    // player; on the main screen the settings page's music switch mutes it and turns it up again.
+    [Fact]
+    public void TheUIMusicPlaysUntilTheSettingsMuteIt()
+    {
+        ToMainScreen("Singer");
+        AudioSource music = GameObject.Find("_CGameAudioManager/_ManagerMusicPlayer").GetComponent<AudioSource>();
+        Assert.True(music.isPlaying && music.loop);
+        Assert.Equal("SP_Battle_rhythm", music.clip.name);
+        Assert.Equal(1f, music.volume);
+
+        TapTab("MenuLabel6");
+        Tap("OtherMenu(Clone)/Grid/Setting");
+        Tap("SettingPage(Clone)/Board/MusicOff");
+        Assert.Equal(0f, music.volume);
+        Tap("SettingPage(Clone)/Board/MusicOn");
+        Assert.Equal(1f, music.volume);
+    }
+
+    // J103: the program's end takes the logged-in player's character out of the TCP game world, though the persistent
+    // host (and its account) goes first.
+    [Fact]
+    public void TheEndOfARunTakesTheCharacterOutOfTheWorld()
+    {
+        ToMainScreen("Leaver");
+        Assert.True(Play(delegate { return m_TcpServer.Received.Contains("enterworld Leaver"); }, 6000));
+        string account = CAccount.account;
+        EndRun();
+        Assert.True(Play(delegate { return m_TcpServer.Received.Contains("logout " + account); }, 3000));
+    }
+
     // J105: with no device the bridge answers English, so the sign-up page hides the contracts (shown in Chinese only);
     // a native message box (ServerInterface.MessageBox, as the cat house thanks a rating player) goes to the device's
     // dialog box, gone at once with no device; a box with buttons waits for the device's answer (_ClickEventResult).

@@ -142,6 +142,7 @@ public class UISceneManager : MonoBehaviour {
 	void _AfterDownloadFinished()
 	{				
 		_InitFontData();
+		CGameAudioManager.PlayMusic ("SP_Battle_rhythm");
 		_VersionCheck();        
 	}
 	
@@ -246,6 +247,7 @@ public class UISceneManager : MonoBehaviour {
 		_TaskList.Add(CommonData.GameFontAssetName);
 		_TaskList.Add(CommonData.GameCatHeadAssetName);
 		_TaskList.Add("209003002");
+		_TaskList.Add("SP_Battle_rhythm");
 		GameObject t_barObject	= NGUITools.AddChild(uiPanel,loadingBar);
 		_waitingLoadingBar		= t_barObject.GetComponent<LoadingBar>();
 		t_barObject.transform.localPosition = new Vector3(0,-40f,-660f);

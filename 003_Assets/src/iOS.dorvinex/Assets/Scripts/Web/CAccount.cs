@@ -227,7 +227,7 @@ public class CAccount : Daemon<CAccount> {
     }
 
     public static void Logout() {
-        if(m_accountImp != null) {
+        if(m_accountImp != null && Daemon<CAccount>.Instance != null) {
             Daemon<CAccount>.Instance._Logout(); 
         }
     }
