@@ -138,6 +138,7 @@ namespace Example
             GameObject go = Button(Child(board, name), page, "On" + name);
             go.AddComponent<BoxCollider>();
             Sprite(go, "Sprite");
+            ShadowLabel(go);
             return go;
         }
 

@@ -49,6 +49,15 @@ namespace Example
             screen.stringManager = Strings(go);
         }
 
+        // A settings switch shows its name with a shadow under it (NGUIShadowLabel), which the page keeps black as the
+        // switch greys out.
+        static void ShadowLabel(GameObject button)
+        {
+            NGUIShadowLabel label = button.AddComponent<NGUIShadowLabel>();
+            label.LabelReference = Label(button, "Label").GetComponent<UILabel>();
+            label.ShadowLabel = Label(button, "Shadow").GetComponent<UILabel>();
+        }
+
         // The relay scene: its root goes on into the battle scene (which removes it once its camera is on).
         static void RelayScene(GameObject grLoading)
         {

@@ -69,8 +69,8 @@ public class OtherScriptsTests : GameRun
         Assert.True(store != null && store == Daemon.Instance.GetComponent<GooglePlayIAB>());
     }
 
-    // J96: once the boot has brought the asset bundles, the UI scene's music plays, looping, on the audio host's music
-    // player; on the main screen the settings page's music switch mutes it and turns it up again.
+    // J96, J100: once the boot has brought the asset bundles, the UI scene's music plays, looping, on the audio host's
+    // music player; on the main screen the settings page's music switch mutes it and turns it up again.
     [Fact]
     public void TheUIMusicPlaysUntilTheSettingsMuteIt()
     {
@@ -84,6 +84,12 @@ public class OtherScriptsTests : GameRun
         Tap("OtherMenu(Clone)/Grid/Setting");
         Tap("SettingPage(Clone)/Board/MusicOff");
         Assert.Equal(0f, music.volume);
+        // the switch's name greys out (as the switch takes no tap now), its shadow stays black under it
+        Transform name = GameObject.Find("SettingPage(Clone)/Board/MusicOff/Label").transform;
+        UILabel shadow = GameObject.Find("SettingPage(Clone)/Board/MusicOff/Shadow").GetComponent<UILabel>();
+        Assert.Equal(Color.gray, name.GetComponent<UILabel>().color);
+        Assert.Equal(Color.black, shadow.color);
+        Assert.Equal(new Vector3(1f, -1f, 0f), shadow.transform.localPosition - name.localPosition);
         Tap("SettingPage(Clone)/Board/MusicOn");
         Assert.Equal(1f, music.volume);
     }
