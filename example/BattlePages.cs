@@ -174,6 +174,7 @@ namespace Example
                 part.AddComponent<UIScaleHandler>();
             board.ComboSFX = Prefab("ComboSFX");
             board.hpBar = Joined<HPBar>(Child(panel, "HPBar"));
+            Shakes(board);
             return Join(board);
         }
 

@@ -58,6 +58,14 @@ namespace Example
             label.ShadowLabel = Label(button, "Shadow").GetComponent<UILabel>();
         }
 
+        // The battle's jewels shake at a line of five and the player's HP bar when the party is hurt (ShakeObject, which
+        // the jewel and the bar look up).
+        static void Shakes(JewelBoard board)
+        {
+            board.obj.AddComponent<ShakeObject>();
+            board.hpBar.gameObject.AddComponent<ShakeObject>();
+        }
+
         // The relay scene: its root goes on into the battle scene (which removes it once its camera is on).
         static void RelayScene(GameObject grLoading)
         {

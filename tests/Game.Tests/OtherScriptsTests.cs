@@ -106,6 +106,39 @@ public class OtherScriptsTests : GameRun
         Assert.True(Play(delegate { return m_TcpServer.Received.Contains("logout " + account); }, 3000));
     }
 
+    // J101: in a battle, a jewel dragged into a line of five of the cat's colour shakes the board's jewels, and the
+    // five go on to hit the enemy.
+    [Fact]
+    public void ALineOfFiveShakesTheJewels()
+    {
+        ToMainScreen("Shaker");
+        TapTab("MenuLabel1");
+        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
+        Tap("LevelList(Clone)/DragPanel/List/Grid/0");
+        WaitFor("MissionMember(Clone)/Start");
+        NewPlayerTeaching.Instance.EndNewPlayerTeaching();
+        Tap("MissionMember(Clone)/Start");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+        BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
+        JewelBoard board = logic.GameLogic;
+        Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));
+
+        // the cat's colour at (0,0) and at (1,1)..(1,4), no line of three of another colour; (0,0) dragged onto (1,0)
+        int colour = (int)logic.GetBattleSystem().GeneralEntities[0].general.Main_Elements;
+        for (int r = 0; r < board.row; r++)
+            for (int c = 0; c < board.col; c++)
+                board.grid[r, c].GetComponent<Jewel>().m_jewelType = r == 1 && c > 0 || r + c == 0 ? colour : (colour + 1 + (r + 2 * c) % 5) % 6;
+        GameObject jewel = board.grid[0, 0];
+        ShakeObject far = board.grid[5, 4].GetComponent<ShakeObject>();
+        jewel.SendMessage("OnPress", true);
+        Play(delegate { return false; }, 2);
+        jewel.SendMessage("OnDrag", new Vector2(board.gridInterval * Screen.height / 960f, 0f));
+        Play(delegate { return false; }, 5);
+        jewel.SendMessage("OnPress", false);
+        Assert.True(Play(delegate { return far.Shaking(); }, 300));
+        Assert.True(Play(delegate { return logic.GetBattleSystem().EnemyEntities[0].health < 60; }, 600));
+    }
+
     // J105: with no device the bridge answers English, so the sign-up page hides the contracts (shown in Chinese only);
     // a native message box (ServerInterface.MessageBox, as the cat house thanks a rating player) goes to the device's
     // dialog box, gone at once with no device; a box with buttons waits for the device's answer (_ClickEventResult).
