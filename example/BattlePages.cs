@@ -213,6 +213,7 @@ namespace Example
             CharHeadController head = go.AddComponent<CharHeadController>();
             head.head = Sprite(go, "Head");
             head.icon = Sprite(go, "Icon");
+            head.skillConfirmScreenRef = SkillConfirmPrefab();
             head.damageBoardTemplate = Prefab("DamageBoard");
             head.damageBoardTemplate.AddComponent<DamageBoardH>().spriteTemplate = Sprite(head.damageBoardTemplate, "Digit").GetComponent<UISprite>();
             Join(head).plusNumberLabel.gameObject.AddComponent<TweenColorAnim>();
@@ -378,6 +379,7 @@ namespace Example
             director.controlCamera = Child(root, "Camera").AddComponent<Camera>();
             director.controlCamera.gameObject.AddComponent<CharacterMotor>();
             root.AddComponent<Director>();
+            BattleActions(ui, director);
             logic.standAlone = ui.StandAlone.AddComponent<StandAlone>();
             logic.workingCamera = new Camera[] { director.controlCamera };
             logic.GameLogic = JewelBoardObject(panel);

@@ -101,6 +101,8 @@ namespace GameServer
         readonly List<int[]> m_CardExp = new List<int[]>();
         readonly List<int[]> m_Rankups = new List<int[]>();
         readonly Dictionary<int, int> m_BuyPrices = new Dictionary<int, int>();
+        // Skill rows: a skill's longest cool-down, which a new card's active skill starts with
+        readonly Dictionary<int, int> m_SkillCDs = new Dictionary<int, int>();
 
         public WebGame(string tableRoot)
         {
@@ -139,6 +141,8 @@ namespace GameServer
                 m_Rankups.Add(row.Select(int.Parse).ToArray());
             foreach (string[] row in ReadTable(Path.Combine(dir, "BuyPrice.tab")))
                 m_BuyPrices[int.Parse(row[0])] = int.Parse(row[2]);
+            foreach (string[] row in ReadTable(Path.Combine(dir, "Skill.tab")))
+                m_SkillCDs[int.Parse(row[0])] = int.Parse(row[3]);
         }
 
         static IEnumerable<string[]> ReadTable(string file)
@@ -801,7 +805,7 @@ namespace GameServer
         }
 
         // the fields MsgHelper.ReadCard reads
-        static JsonObject CardJson(CardRec c)
+        JsonObject CardJson(CardRec c)
         {
             JsonObject o = new JsonObject();
             o["id"] = c.Id;
@@ -809,14 +813,14 @@ namespace GameServer
             o["level"] = c.Level;
             o["refinedlist"] = new JsonArray();
             o["experience"] = c.Exp;
-            o["activeSkillCD"] = 0;
+            o["activeSkillCD"] = m_SkillCDs.GetValueOrDefault(CardValue(c, ActiveSkill));
             o["valuable"] = c.Valuable;
             o["newGot"] = c.NewGot;
             return o;
         }
 
         // CharacterData columns
-        const int Element = 2, MaxLevel = 9, ExpType = 24, FeedExp = 25, SalePrice = 26;
+        const int Element = 2, MaxLevel = 9, ActiveSkill = 23, ExpType = 24, FeedExp = 25, SalePrice = 26;
 
         int CardValue(CardRec c, int column)
         {

@@ -12,7 +12,7 @@ public class BattleTests : GameRun
     }
 
     // the first level group, its first level (the tutorial goes straight to the team page), the team page's start
-    static void PickFirstLevel()
+    internal static void PickFirstLevel()
     {
         OpenMissionPage();
         Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
@@ -254,7 +254,7 @@ public class BattleTests : GameRun
 
     // When the board is the player's (not once the result shows): the other colours in no line of three, the cat's
     // colour at (0,0), (1,1), (1,2); the jewel at (0,0) is dragged one place down onto (1,0) and dropped.
-    static bool MakeMatch(JewelBoard board)
+    internal static bool MakeMatch(JewelBoard board)
     {
         Play(delegate { return GameObject.Find("GameResult(Clone)/gameResult") != null || (board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled); }, 1500);
         if (GameObject.Find("GameResult(Clone)/gameResult") != null) return false;
