@@ -236,7 +236,8 @@ namespace Example
             }
             teaching.pointerRef = Prefab("Pointer");
             teaching.HintTeachingPref = Prefab("HintTeaching");
-            teaching.hintPref = new GameObject[] { Prefab("Hint0"), Prefab("Hint1"), Prefab("Hint2") };
+            teaching.hintPref = new GameObject[8];
+            for (int i = 0; i < teaching.hintPref.Length; i++) teaching.hintPref[i] = Prefab("Hint" + i);
             return go;
         }
 

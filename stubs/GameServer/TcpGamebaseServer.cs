@@ -294,7 +294,11 @@ namespace GameServer
         {
             TcpGameServer.CPlayer player = session.m_Account.m_Player;
             Game.Player.GetCardGroupResultMsg group = new Game.Player.GetCardGroupResultMsg();
-            if (player.m_iCardID != 0)
+            // an account's web player is its character: its team holds the ids of the web player's cards
+            WebGame.Player web = m_Server.m_Web != null ? m_Server.m_Web.FindPlayer(session.m_Account.m_sName) : null;
+            if (web != null)
+                group.m_CardIDs.AddRange(web.CardGroup);
+            else if (player.m_iCardID != 0)
             {
                 group.m_CardIDs.Add(Convert.ToString(player.m_iCardID));
             }

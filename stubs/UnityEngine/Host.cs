@@ -356,6 +356,8 @@ namespace UnityEngine
                         MonoBehaviour mb = c as MonoBehaviour;
                         if (mb != null && mb.m_EnabledNow) { mb.m_EnabledNow = false; CallMessage(mb, "OnDisable", null); }
                     }
+                // Unity deactivates what it destroys before OnDestroy: a message sent to it then reaches nothing
+                go.m_ActiveSelf = false;
                 foreach (GameObject g in all)
                     foreach (Component c in g.m_Components.ToArray())
                     {
