@@ -50,7 +50,7 @@ public class BattleTests : GameRun
         Assert.True(Play(delegate { return system.CurrentRound.enemyEntities != null; }, 900));
         Assert.Equal(9001, system.EnemyEntities[0].general.ID);
         Assert.Equal(9001, GameObject.Find("BattleScene").GetComponent<BattleDirector>().GetCurrentEnemy().GetComponent<CharacterLogic>().General.ID);
-        Shows("60/60", "HpBarAnchor/EnemyUI(Clone)/HPBar/HPNumber");
+        Shows("40/40", "HpBarAnchor/EnemyUI(Clone)/HPBar/HPNumber");
         Shows("2", "HpBarAnchor/EnemyUI(Clone)/roundNum");
         WaitFor("GameChar2DHead/Char2DHead(Clone)");
 
@@ -59,6 +59,29 @@ public class BattleTests : GameRun
         Play(delegate { return false; }, 30); // the player reads it
         Tap("Mask0(Clone)/Touch");
         WaitFor("Mask2(Clone)/Touch");
+    }
+
+    // J95: the battle tutorial goes on by its masks' touches and its pointer; its first move (the marked jewel
+    // dragged three places left) fells the first enemy, and the next round's step explains combos.
+    [Fact]
+    public void TheBattleTutorialLeadsTheFirstMoveIntoTheNextRound()
+    {
+        ToMainScreen("Zoe");
+        EnterFirstLevel();
+        foreach (string mask in new string[] { "Mask0", "Mask2", "Mask3", "Mask1" })
+        {
+            WaitFor(mask + "(Clone)/Touch");
+            Play(delegate { return false; }, 40); // the player reads the step
+            Tap(mask + "(Clone)/Touch");
+        }
+        Shows("The enemy attacks when its countdown reaches zero.", "TeachingUI(Clone)/Label");
+        Play(delegate { return false; }, 40);
+        Tap("Mask1(Clone)/Touch");
+        WaitFor("Mask6(Clone)");
+        BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
+        Drag(logic.GameLogic, logic.GameLogic.GetGrid(26), -3);
+        Assert.True(Play(delegate { return logic.GetBattleSystem().CurrentRound.round == 1; }, 900));
+        Shows("Line up more than one colour in a move for a combo.", "TeachingUI(Clone)/Label");
     }
 
     // J91, J79, J97: the party falls: the result screen tells the server the level is lost; the revive offer
@@ -222,9 +245,9 @@ public class BattleTests : GameRun
         Assert.Equal(new int[] { 5 }, board.CheckCombo().ConvertAll(m => m.Count));
     }
 
-    // J80/J81/J82/J91 played: a jewel dragged one place makes a line of three of the cat's colour and the cat hits
-    // the fire enemy for its attack x1.5 (the combo counter shows one combo); such moves kill the first enemy, then
-    // the boss of the second round, and the battle is won: the result screen goes on to the reward page.
+    // J80/J81/J82/J91 played: a jewel dragged one place makes a line of three of the cat's colour and the cat's hit
+    // (the combo counter shows one combo) fells the first enemy; such
+    // moves then kill the boss of the second round, and the battle is won: the result screen goes on to the reward page.
     [Fact]
     public void DraggedJewelsMakeMatchesAndWinTheBattle()
     {
@@ -238,10 +261,9 @@ public class BattleTests : GameRun
         JewelBoard board = logic.GameLogic;
         Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));
 
-        Assert.True(MakeMatch(board));
         BattleSystem system = logic.GetBattleSystem();
-        Assert.True(Play(delegate { return system.EnemyEntities[0].health < 60; }, 600));
-        Assert.Equal(60 - (int)(system.GeneralEntities[0].general.attack * 1.5f), system.EnemyEntities[0].health);
+        Assert.True(MakeMatch(board));
+        Assert.True(Play(delegate { return system.CurrentRound.round == 1; }, 600));
         Shows("1", "JewelBoard/Combo/ComboCountNum");
 
         for (int move = 0; move < 6 && MakeMatch(board); move++) { }
@@ -265,14 +287,23 @@ public class BattleTests : GameRun
         foreach (GameObject place in new GameObject[] { board.grid[0, 0], board.grid[1, 1], board.grid[1, 2] })
             place.GetComponent<Jewel>().m_jewelType = colour;
         GameObject jewel = board.grid[0, 0];
+        Drag(board, jewel, 1);
+        return true;
+    }
+
+    // A finger lifts the jewel, moves it across the given places (to the right, or left if fewer than 0), one at a
+    // time, and drops it.
+    static void Drag(JewelBoard board, GameObject jewel, int places)
+    {
         jewel.SendMessage("OnPress", true);
         Play(delegate { return false; }, 2);
-        jewel.SendMessage("OnDrag", new Vector2(board.gridInterval * Screen.height / 960f, 0f));
-        Play(delegate { return false; }, 5);
-        Assert.Same(jewel, board.grid[1, 0]);
+        for (int i = 0; i < System.Math.Abs(places); i++)
+        {
+            jewel.SendMessage("OnDrag", new Vector2(System.Math.Sign(places) * board.gridInterval * Screen.height / 960f, 0f));
+            Play(delegate { return false; }, 5);
+        }
         jewel.SendMessage("OnPress", false);
         Play(delegate { return false; }, 30);
-        return true;
     }
 
     static int Hit(BattleSystem system, GeneralEntity cat, EnemyEntity enemy, int jewels, int combo, int fiveLinks, Element element)
