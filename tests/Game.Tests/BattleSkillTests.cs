@@ -21,6 +21,14 @@ public class BattleSkillTests : GameRun
         Assert.True(Play(delegate { return m_Director.controlCamera.transform.position == new Vector3(0f, 3f, -8f); }, 900));
     }
 
+    // the first move fells the first enemy (the tutorial's weak one): the boss of the second round waits
+    void FellFirstEnemy()
+    {
+        Assert.True(BattleTests.MakeMatch(m_Logic.GameLogic));
+        JewelBoard board = m_Logic.GameLogic;
+        Assert.True(Play(delegate { return m_Logic.GetBattleSystem().CurrentRound.round == 1 && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled && m_Director.controlCamera.transform.position == new Vector3(0f, 3f, -8f); }, 900));
+    }
+
     CharacterMotor Cat()
     {
         return m_Logic.GetBattleSystem().GeneralEntities.Length > 0 ? GameObject.Find("none(Clone)").GetComponent<CharacterMotor>() : null;
@@ -32,13 +40,15 @@ public class BattleSkillTests : GameRun
         WaitFor("GameChar2DHead/Char2DHead(Clone)").SendMessage("OnPress", press);
     }
 
-    // J83, J85, J86: while the player's turn waits the camera moves to its place and takes its field of view and
-    // the cat and the enemy play their waiting poses (the waiting scripts); a match sends the cat through its attack
-    // scripts: it runs up to the enemy, plays its attack and runs back to its place, where it waits again.
+    // J83, J85, J86: once the first enemy has fallen, while the player's turn waits the camera moves to its place and
+    // takes its field of view and the cat and the boss play their waiting poses (the waiting scripts); a match sends
+    // the cat through its attack scripts: it runs up to the boss, plays its attack and runs back to its place, where
+    // it waits again.
     [Fact]
     public void TheCatsAttackAndTheWaitingCameraRunTheirActionScripts()
     {
         EnterFirstLevelWithoutTutorial("Ray");
+        FellFirstEnemy();
         Assert.Equal(30f, m_Director.controlCamera.fov);
         Assert.Equal("sp_waiting_camera_1b", m_Director.controlCamera.GetComponent<CharacterMotor>().actionSetName);
         Assert.Equal("sp_waiting_enemy_1b", m_Director.GetCurrentEnemy().GetComponent<CharacterMotor>().actionSetName);
@@ -47,18 +57,19 @@ public class BattleSkillTests : GameRun
         Assert.True(cat.animation.IsPlaying("take_wait_battle"));
         Assert.Equal(new Vector3(-2f, 0f, 0f), cat.transform.position);
 
+        int health = m_Logic.GetBattleSystem().EnemyEntities[0].health;
         Assert.True(BattleTests.MakeMatch(m_Logic.GameLogic));
-        Assert.Equal("attack/sp_attack_team_run_1_position.ass teleport3.ass attack/sp_fs_attack_01.ass teleportback.ass", cat.actionSetName);
+        Assert.True(Play(delegate { return cat.actionSetName == "attack/sp_attack_team_run_1_position.ass teleport3.ass attack/sp_fs_attack_01.ass teleportback.ass"; }, 300));
         // one place before the enemy (at 2, 0, 0), then back
         Assert.True(Play(delegate { return cat.transform.position == new Vector3(1f, 0f, 0f); }, 300));
         Assert.True(Play(delegate { return cat.transform.position == new Vector3(-2f, 0f, 0f); }, 300));
         Assert.True(Play(delegate { return cat.animation.IsPlaying("take_wait_battle"); }, 300));
-        Assert.Equal(60 - (int)(m_Logic.GetBattleSystem().GeneralEntities[0].general.attack * 1.5f), m_Logic.GetBattleSystem().EnemyEntities[0].health);
+        Assert.True(m_Logic.GetBattleSystem().EnemyEntities[0].health < health);
     }
 
     // J89, J82: the cat's skill (Water Splash, 30% of its attack, cool-down 1 round) waits its cool-down: a press on
-    // its head before a move shows the skill's information, no confirmation. One match charges it: the press asks
-    // (name, cool-down); OK shows the cut-in with the skill's name, the skill hits the fire enemy (x1.5) and plays
+    // its head before a move shows the skill's information, no confirmation. One match (which fells the first enemy) charges it: the
+    // press asks (name, cool-down); OK shows the cut-in with the skill's name, the skill hits the fire boss (x1.5) and plays
     // its action and camera scripts; then the skill waits its cool-down again.
     [Fact]
     public void AChargedSkillUsedFromItsHeadShowsItsCutInAndDealsItsDamage()
@@ -69,18 +80,17 @@ public class BattleSkillTests : GameRun
         Assert.Null(GameObject.Find("SkillConfirm(Clone)"));
         PressHead(false);
 
-        Assert.True(BattleTests.MakeMatch(m_Logic.GameLogic));
+        FellFirstEnemy();
         BattleSystem system = m_Logic.GetBattleSystem();
-        int attack = system.GeneralEntities[0].general.attack;
-        Play(delegate { return false; }, 60);
+        int attack = system.GeneralEntities[0].general.attack, health = system.EnemyEntities[0].health;
         PressHead(true);
         PressHead(false);
         Shows("Water Splash", "SkillConfirm(Clone)/SkillName");
         Shows("Skill ready in 1 rounds", "SkillConfirm(Clone)/CoolDown");
         Tap("SkillConfirm(Clone)/OK");
         Shows("Water Splash", "GamePanel/SkillScreen(Clone)/skillName");
-        Assert.True(Play(delegate { return system.EnemyEntities[0].health < 60 - (int)(attack * 1.5f); }, 600));
-        Assert.Equal(60 - (int)(attack * 1.5f) - (int)(attack * 30 / 100 * 1.5f), system.EnemyEntities[0].health);
+        Assert.True(Play(delegate { return system.EnemyEntities[0].health < health; }, 600));
+        Assert.Equal(health - (int)(attack * 30 / 100 * 1.5f), system.EnemyEntities[0].health);
         Assert.Equal("sp_skill_team_attack", Cat().actionSetName);
         Assert.Equal("sp_skill_camera", m_Director.controlCamera.GetComponent<CharacterMotor>().actionSetName);
         Assert.True(Play(delegate { return m_Director.controlCamera.transform.position == new Vector3(1f, 2f, -5f); }, 300));

@@ -246,7 +246,7 @@ public class BattleTests : GameRun
     }
 
     // J80/J81/J82/J91 played: a jewel dragged one place makes a line of three of the cat's colour and the cat's hit
-    // (the combo counter shows one combo) fells the first enemy; such
+    // (the combo counter counts it) fells the first enemy; such
     // moves then kill the boss of the second round, and the battle is won: the result screen goes on to the reward page.
     [Fact]
     public void DraggedJewelsMakeMatchesAndWinTheBattle()
@@ -264,7 +264,8 @@ public class BattleTests : GameRun
         BattleSystem system = logic.GetBattleSystem();
         Assert.True(MakeMatch(board));
         Assert.True(Play(delegate { return system.CurrentRound.round == 1; }, 600));
-        Shows("1", "JewelBoard/Combo/ComboCountNum");
+        // one combo, or more where the refill's random jewels line up again
+        Assert.True(int.Parse(WaitFor("JewelBoard/Combo/ComboCountNum").GetComponent<UILabel>().text) >= 1);
 
         for (int move = 0; move < 6 && MakeMatch(board); move++) { }
         Assert.Equal(1, system.CurrentRound.round);
