@@ -30,6 +30,7 @@ namespace Example
             mission.levelListRef = LevelListPrefab();
             mission.missionMemberRef = MissionMemberPrefab();
             mission.SupportListRef = SupportListPrefab();
+            mission.SupportInviterRef = SupportInviterPrefab();
             mission.rewardPageRef = RewardPagePrefab();
             uiManager.missionManager = mission;
             sub.minnionEventManager = page;

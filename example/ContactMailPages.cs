@@ -244,6 +244,20 @@ namespace Example
         }
 
         // The helper list a mission opens (MissionEventManager.ShowSupportList): friends and other players to pick.
+        // after a mission won with a helper: the helper, and whether to invite it as a friend (MissionEventManager.SupportInviterRef)
+        public static GameObject SupportInviterPrefab()
+        {
+            GameObject go = Prefab("SupportInviter");
+            UIInviteSupportControl page = go.AddComponent<UIInviteSupportControl>();
+            page.supportInfoBar = ContactBar(go, "Helper");
+            page.askPage = Child(go, "Ask");
+            Button(Child(page.askPage, "Invite"), go, "OnConfirmClick");
+            Button(Child(page.askPage, "Cancel"), go, "OnCancelClick");
+            page.resultPage = Child(go, "Sent");
+            Button(Child(page.resultPage, "OK"), go, "OnOKClick");
+            return go;
+        }
+
         public static GameObject SupportListPrefab()
         {
             GameObject go = Prefab("SupportList");

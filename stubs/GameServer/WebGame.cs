@@ -348,6 +348,11 @@ namespace GameServer
                         JsonObject instance = new JsonObject();
                         instance["levelID"] = id;
                         instance["enemyList"] = EnemyList(id);
+                        // the helper the player picked (its account id) fights with its leading card
+                        Account helper = Contact(Int(req, "assistant"));
+                        CardRec helperCard = helper == null ? null : Lead(helper.Player);
+                        instance["assistantID"] = helperCard == null ? 0 : helper.Id;
+                        if (helperCard != null) instance["assistantCard"] = CardJson(helperCard);
                         o["stamina"] = pl.Stamina; o["updatetime"] = pl.StaminaTime; o["instance"] = instance;
                     }
                     break;
@@ -742,11 +747,17 @@ namespace GameServer
             return (m_PlayerLevels.Count == 0 ? 10 : LevelData(p)[5]) + Setting("FriendCapacityExtension") * p.MaxFriend;
         }
 
-        // the fields CContactInfo reads; the leading card is the first of the team
+        // a player's leading card: the first of the team
+        static CardRec Lead(Player p)
+        {
+            return p.Cards.Find(c => p.CardGroup.Count > 0 && c.Id == p.CardGroup[0]) ?? p.Cards.FirstOrDefault();
+        }
+
+        // the fields CContactInfo reads
         static JsonObject ContactJson(Account a)
         {
             Player p = a.Player;
-            CardRec lead = p.Cards.Find(c => p.CardGroup.Count > 0 && c.Id == p.CardGroup[0]) ?? p.Cards.FirstOrDefault();
+            CardRec lead = Lead(p);
             JsonObject card = new JsonObject();
             card["infoID"] = lead == null ? 0 : lead.InfoId; card["level"] = lead == null ? 0 : lead.Level;
             JsonObject o = new JsonObject();

@@ -182,6 +182,45 @@ public class ContactMailTests : GameRun
         Assert.Equal(amy.ToString(), picked.ContactID);
     }
 
+    // J76 in the battle: the picked helper (a stranger) fights beside the player's cat with its leading card; once the
+    // battle is won and the reward page closed, the player is asked to invite the helper, and the invitation reaches it.
+    [Fact]
+    public void AHelperFightsInTheBattleAndIsThenInvitedAsAFriend()
+    {
+        int bobSession;
+        NewPlayer("Bob", out bobSession);
+        ToMainScreen("Tom");
+        // the TCP game stage has taken the character in and the client has its team (a team arriving while the
+        // level is entered enters it again)
+        Assert.True(Play(delegate { System.Threading.Thread.Sleep(10); return m_TcpServer.Received.Contains("playersynced Tom"); }, 600));
+        Play(delegate { System.Threading.Thread.Sleep(10); return false; }, 30);
+        NewPlayerTeaching.Instance.EndNewPlayerTeaching();
+        TapTab("MenuLabel1");
+        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
+        Tap("LevelList(Clone)/DragPanel/List/Grid/0");
+        Assert.True(Play(delegate { return GameObject.Find("SupportButton(Clone)") != null; }, 300));
+        Tap("SupportButton(Clone)");
+        Tap("MissionMember(Clone)/Start");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+        BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
+        Assert.True(Play(delegate { return logic.GetBattleSystem() != null && logic.GetBattleSystem().GeneralEntities.Length == 2; }, 900));
+
+        JewelBoard board = logic.GameLogic;
+        Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));
+        for (int move = 0; move < 6 && BattleTests.MakeMatch(board); move++) { }
+        Tap("GameResult(Clone)");
+        // the player taps through the reward page's steps to its OK
+        for (int tap = 0; tap < 10 && GameObject.Find("RewardPage(Clone)/okBtn") == null; tap++)
+        {
+            Tap("RewardPage(Clone)");
+            Play(delegate { return false; }, 30);
+        }
+        Tap("RewardPage(Clone)/okBtn");
+        Shows("Bob", "SupportInviter(Clone)/Helper/Name");
+        Tap("SupportInviter(Clone)/Ask/Invite");
+        Assert.True(Play(delegate { return m_Server.Game.FindAccount("Bob").Player.Inviters.Contains(SelfId); }, 300));
+    }
+
     // J77: the mailbox lists the mails; a mail is read and its attachment taken once; leaving for the home page deletes taken mails.
     [Fact]
     public void AMailIsReadItsAttachmentTakenOnceAndDeleted()

@@ -43,6 +43,9 @@ public abstract class GameRun : IDisposable
         // the requests a logout aborted stay recorded for resending
         ((System.Collections.IDictionary)typeof(CWebService).GetField("SendMsgRecords", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         ServerAssist.Instance = null;
+        // the helpers a mission listed stay for the program's run
+        SupportList.m_FriendList.Clear();
+        SupportList.m_StrangerList.Clear();
         ProgramStart.NoClientApp();
         ProgramStart.NoTables();
         StaticData.Instance.GamePreloadAssetLoaded = false;
