@@ -259,6 +259,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
+        // a device is this machine's user and its saved data (PlayerPrefs): each PlayerPrefs file plays on a device of its own
         static string s_Id;
 
         public static string deviceUniqueIdentifier
@@ -267,7 +268,7 @@ namespace UnityEngine
             {
                 if (s_Id == null)
                 {
-                    byte[] h = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
+                    byte[] h = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName + "/" + PlayerPrefs.FilePath));
                     StringBuilder sb = new StringBuilder();
                     foreach (byte b in h) sb.Append(b.ToString("x2"));
                     s_Id = sb.ToString();
