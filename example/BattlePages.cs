@@ -272,9 +272,8 @@ namespace Example
             Button(go, go, "OnPress");
             GameResultScreen screen = Joined<GameResultScreen>(go);
             TextValueController offer = screen.revival.AddComponent<TextValueController>();
-            offer.Value = Label(screen.revival, "Text");
-            StringLoader text = offer.Value.AddComponent<StringLoader>();
-            text.stringID = RevivalStringID;
+            StringLoader text = Text(screen.revival, "Text", RevivalStringID);
+            offer.Value = text.gameObject;
             screen.stringManager.stringLoaders = new StringLoader[] { text };
             Button(Child(screen.revival, "Revive"), go, "OnRevival");
             Button(Child(screen.revival, "GiveUp"), go, "OnGiveUpMission");

@@ -366,6 +366,14 @@ namespace Example
             return strings;
         }
 
+        // a label that shows a string of the string table
+        static StringLoader Text(GameObject parent, string name, int stringID)
+        {
+            StringLoader text = Label(parent, name).AddComponent<StringLoader>();
+            text.stringID = stringID;
+            return text;
+        }
+
         static GameObject Sprite(GameObject parent, string name)
         {
             GameObject go = Child(parent, name);

@@ -83,24 +83,16 @@ namespace Example
             StaminaNotEnought popup = go.AddComponent<StaminaNotEnought>();
             Button(status.GetComponent<PlayerStatusManager>().StaminaCount.gameObject, go, "ShowStaminaRecover");
             popup.staminaRecover = Child(go, "Recover");
-            Text(popup.staminaRecover, "Title", 509);
-            Text(popup.staminaRecover, "Info", 603);
+            Text(popup.staminaRecover, "Title", 509).ShowAtStart = true;
+            Text(popup.staminaRecover, "Info", 603).ShowAtStart = true;
             Button(Child(popup.staminaRecover, "OK"), go, "OnRecoverOK");
             Button(Child(popup.staminaRecover, "Cancel"), go, "OnRecoverCancel");
             popup.buyGold = Child(go, "BuyGold");
-            Text(popup.buyGold, "Info", 20);
+            Text(popup.buyGold, "Info", 20).ShowAtStart = true;
             GameObject shop = Button(Child(popup.buyGold, "Shop"), uiManager.gameObject, "ShowBuyGoldList");
             Button(shop, go, "OnRecoverCancel");
             popup.staminaRecover.SetActive(false);
             popup.buyGold.SetActive(false);
-        }
-
-        // a label showing a string of the string table once it shows
-        static void Text(GameObject parent, string name, int stringID)
-        {
-            StringLoader text = Label(parent, name).AddComponent<StringLoader>();
-            text.stringID = stringID;
-            text.ShowAtStart = true;
         }
 
         static GameObject GachaMenuPrefab()

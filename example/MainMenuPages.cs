@@ -92,9 +92,7 @@ namespace Example
             {
                 GameObject button = Button(Child(menu.uiGrid, buttons[i]), go, "On" + buttons[i] + "Click");
                 if (names[i] == 0) continue;
-                StringLoader loader = Label(button, "Label").AddComponent<StringLoader>();
-                loader.stringID = names[i];
-                loaders.Add(loader);
+                loaders.Add(Text(button, "Label", names[i]));
             }
             menu.stringManager.stringLoaders = loaders.ToArray();
             menu.grBtn = menu.uiGrid.transform.Find("GRConnect").gameObject;

@@ -6,8 +6,8 @@
 //   drag <object> <dx> <dy> a finger pressed on the object, moved dx, dy pixels (NGUI's OnDrag, x right, y up), lifted
 //   labels                 the texts the player sees (active labels)
 //   jewels                 the battle's board as the player sees it (each jewel's sprite and its #n)
-// An object is a path as GameObject.Find takes it; "<path>#n" is the n-th of that name among its siblings.
 //   quit                   Application.Quit()
+// An object is a path as GameObject.Find takes it; "<path>#n" is the n-th of that name among its siblings.
 // "--frames N" plays N frames and stops (a scripted run).
 using System;
 using System.Collections.Concurrent;

@@ -10,12 +10,7 @@ public class BattleSkillTests : GameRun
     void EnterFirstLevelWithoutTutorial(string name)
     {
         ToMainScreen(name);
-        BattleTests.PickFirstLevel();
-        WaitFor("MissionMember(Clone)/Start");
-        NewPlayerTeaching.Instance.EndNewPlayerTeaching();
-        Tap("MissionMember(Clone)/Start");
-        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
-        m_Logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
+        m_Logic = BattleTests.EnterFirstLevelWithoutTutorial();
         m_Director = m_Logic.GetComponent<BattleDirector>();
         // the player's turn: the waiting scripts move the camera to its place
         Assert.True(Play(delegate { return m_Director.controlCamera.transform.position == new Vector3(0f, 3f, -8f); }, 900));

@@ -19,6 +19,20 @@ public class BattleTests : GameRun
         Tap("LevelList(Clone)/DragPanel/List/Grid/0");
     }
 
+    // the first level, its tutorial ended: the battle up to the player's first move
+    internal static BattleSceneLogic EnterFirstLevelWithoutTutorial()
+    {
+        PickFirstLevel();
+        WaitFor("MissionMember(Clone)/Start");
+        NewPlayerTeaching.Instance.EndNewPlayerTeaching();
+        Tap("MissionMember(Clone)/Start");
+        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
+        BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
+        JewelBoard board = logic.GameLogic;
+        Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));
+        return logic;
+    }
+
     static void EnterFirstLevel()
     {
         PickFirstLevel();
@@ -252,14 +266,8 @@ public class BattleTests : GameRun
     public void DraggedJewelsMakeMatchesAndWinTheBattle()
     {
         ToMainScreen("Ivy");
-        PickFirstLevel();
-        WaitFor("MissionMember(Clone)/Start");
-        NewPlayerTeaching.Instance.EndNewPlayerTeaching(); // the battle without its tutorial
-        Tap("MissionMember(Clone)/Start");
-        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
-        BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
+        BattleSceneLogic logic = EnterFirstLevelWithoutTutorial();
         JewelBoard board = logic.GameLogic;
-        Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));
 
         BattleSystem system = logic.GetBattleSystem();
         Assert.True(MakeMatch(board));

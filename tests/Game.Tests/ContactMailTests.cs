@@ -163,9 +163,7 @@ public class ContactMailTests : GameRun
         Me().Friends.Add(amy);
         NewPlayerTeaching.Instance.EndNewPlayerTeaching();
 
-        TapTab("MenuLabel1");
-        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
-        Tap("LevelList(Clone)/DragPanel/List/Grid/0");
+        BattleTests.PickFirstLevel();
         SupportList list = WaitFor("SupportList(Clone)").GetComponent<SupportList>();
         Assert.True(Play(delegate { return list.list.GetComponent<ListManager>().Items.Count == 2; }, 300));
         SupportButton[] buttons = list.GetComponentsInChildren<SupportButton>();
@@ -195,9 +193,7 @@ public class ContactMailTests : GameRun
         Assert.True(Play(delegate { System.Threading.Thread.Sleep(10); return m_TcpServer.Received.Contains("playersynced Tom"); }, 600));
         Play(delegate { System.Threading.Thread.Sleep(10); return false; }, 30);
         NewPlayerTeaching.Instance.EndNewPlayerTeaching();
-        TapTab("MenuLabel1");
-        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
-        Tap("LevelList(Clone)/DragPanel/List/Grid/0");
+        BattleTests.PickFirstLevel();
         Assert.True(Play(delegate { return GameObject.Find("SupportButton(Clone)") != null; }, 300));
         Tap("SupportButton(Clone)");
         Tap("MissionMember(Clone)/Start");

@@ -112,16 +112,8 @@ public class OtherScriptsTests : GameRun
     public void ALineOfFiveShakesTheJewels()
     {
         ToMainScreen("Shaker");
-        TapTab("MenuLabel1");
-        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
-        Tap("LevelList(Clone)/DragPanel/List/Grid/0");
-        WaitFor("MissionMember(Clone)/Start");
-        NewPlayerTeaching.Instance.EndNewPlayerTeaching();
-        Tap("MissionMember(Clone)/Start");
-        Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
-        BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
+        BattleSceneLogic logic = BattleTests.EnterFirstLevelWithoutTutorial();
         JewelBoard board = logic.GameLogic;
-        Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));
 
         // the cat's colour at (0,0) and at (1,1)..(1,4), no line of three of another colour; (0,0) dragged onto (1,0)
         int colour = (int)logic.GetBattleSystem().GeneralEntities[0].general.Main_Elements;
