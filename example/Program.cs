@@ -3,7 +3,8 @@
 // stands in for it, one line a touch:
 //   click <object>         a tap on the named object (NGUI's OnPress and OnClick), e.g. click Sprite (EnterPage)
 //   type <object> <text>   text typed into the named input (NGUI's OnInput), then Enter
-//   drag <object> <dx> <dy> a finger pressed on the object, moved dx, dy pixels (NGUI's OnDrag, x right, y up), lifted
+//   drag <object> <dx> <dy> a finger pressed on the object, moved dx, dy pixels (NGUI's OnDrag, x right, y up), lifted;
+//                          more "<dx> <dy>" pairs move it on, leg by leg, before it is lifted
 //   labels                 the texts the player sees (active labels)
 //   jewels                 the battle's board as the player sees it (each jewel's sprite and its #n)
 //   quit                   Application.Quit()
@@ -120,17 +121,24 @@ namespace Example
             }
             else if (verb == "drag")
             {
-                // the finger moves in ten steps, a frame each, as NGUI reports a drag
+                // each leg: the finger moves in ten steps, a frame each, as NGUI reports a drag
                 string[] words = rest.Split(' ');
-                GameObject go = words.Length < 3 ? null : Find(string.Join(" ", words, 0, words.Length - 2));
+                int legs = words.Length - 1;
+                float number;
+                while (legs > 0 && float.TryParse(words[legs], out number)) legs--;
+                legs += 1 + (words.Length - 1 - legs) % 2;
+                GameObject go = legs == words.Length ? null : Find(string.Join(" ", words, 0, legs));
                 if (go == null) { Console.WriteLine("  no active object in: " + rest); return; }
-                Vector2 step = new Vector2(float.Parse(words[words.Length - 2]), float.Parse(words[words.Length - 1])) / 10f;
                 go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
                 Frames(2);
-                for (int i = 0; i < 10; i++)
+                for (; legs < words.Length; legs += 2)
                 {
-                    go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
-                    Frames(1);
+                    Vector2 step = new Vector2(float.Parse(words[legs]), float.Parse(words[legs + 1])) / 10f;
+                    for (int i = 0; i < 10; i++)
+                    {
+                        go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);
+                        Frames(1);
+                    }
                 }
                 go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
             }

@@ -309,9 +309,12 @@ namespace GameServer
                 p.InviteCode = "IC" + acct.Id;
                 p.Stamina = LevelData(p)[1];
                 p.StaminaTime = Now;
-                // the starter cat of the chosen element (ServerAssist.CreatPlayerData: 5 → 0, 331 → 1, else 2)
+                // the starter cat of the chosen element (ServerAssist.CreatPlayerData: 5 → 0, 331 → 1, else 2) leads the
+                // team, the other two starters follow: the battle tutorial's fixed lines need a water and a wood cat
                 CardRec starter = NewCard(p, p.Element == 0 ? 5 : p.Element == 1 ? 331 : 405);
                 p.CardGroup.Add(starter.Id);
+                foreach (int other in new int[] { 5, 331, 405 })
+                    if (other != starter.InfoId) p.CardGroup.Add(NewCard(p, other).Id);
                 acct.Player = p;
                 return Answer(OK);
             }

@@ -76,26 +76,56 @@ public class BattleTests : GameRun
     }
 
     // J95: the battle tutorial goes on by its masks' touches and its pointer; its first move (the marked jewel
-    // dragged three places left) fells the first enemy, and the next round's step explains combos.
+    // dragged three places left) fells the first enemy; the next round's steps explain combos (a jewel moved one place
+    // and back), a line that heals, and the line of five, whose move fells the boss (the new player's team has the
+    // three starter cats): the battle is won and the reward page shows.
     [Fact]
-    public void TheBattleTutorialLeadsTheFirstMoveIntoTheNextRound()
+    public void TheBattleTutorialIsPlayedThroughToTheWin()
     {
         ToMainScreen("Zoe");
         EnterFirstLevel();
         foreach (string mask in new string[] { "Mask0", "Mask2", "Mask3", "Mask1" })
-        {
-            WaitFor(mask + "(Clone)/Touch");
-            Play(delegate { return false; }, 40); // the player reads the step
-            Tap(mask + "(Clone)/Touch");
-        }
+            ReadAndTap(mask);
         Shows("The enemy attacks when its countdown reaches zero.", "TeachingUI(Clone)/Label");
-        Play(delegate { return false; }, 40);
-        Tap("Mask1(Clone)/Touch");
+        ReadAndTap("Mask1");
         WaitFor("Mask6(Clone)");
         BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
-        Drag(logic.GameLogic, logic.GameLogic.GetGrid(26), -3);
+        JewelBoard board = logic.GameLogic;
+        Drag(board, board.GetGrid(26), new Vector2(-3, 0));
         Assert.True(Play(delegate { return logic.GetBattleSystem().CurrentRound.round == 1; }, 900));
         Shows("Line up more than one colour in a move for a combo.", "TeachingUI(Clone)/Label");
+
+        ReadAndTap("Mask8");
+        ReadAndTap("Mask8");
+        WaitFor("Mask9(Clone)");
+        Drag(board, board.GetGrid(26), new Vector2(-1, 0));
+        BattleTeachingLogic teaching = (BattleTeachingLogic)Object.FindObjectOfType(typeof(BattleTeachingLogic));
+        Assert.True(Play(delegate { return teaching.WaitForMyAttack; }, 900));
+        Play(delegate { return false; }, 60); // the board is blocked a moment after the first part of the move
+        Drag(board, board.GetGrid(21), new Vector2(1, 0));
+        Shows("Well done! Every line of the move attacked.", "TeachingUI(Clone)/Label");
+        ReadAndTap("Mask8");
+        Shows("Five jewels in a line make a special jewel.", "TeachingUI(Clone)/Label");
+        ReadAndTap("Mask1");
+        WaitFor("Mask6(Clone)");
+        Drag(board, board.GetGrid(26), new Vector2(-3, 0));
+        Shows("Line up the special jewel to clear more jewels.", "TeachingUI(Clone)/Label");
+        ReadAndTap("Mask1");
+        WaitFor("Mask17(Clone)");
+        Drag(board, board.GetGrid(27), new Vector2(0, 2), new Vector2(-2, 0));
+        Assert.True(Play(delegate { return GameObject.Find("GameResult(Clone)/gameResult") != null; }, 1500));
+        Assert.Equal(0, logic.GetBattleSystem().EnemyEntities[0].health);
+        Tap("GameResult(Clone)");
+        WaitFor("RewardPage(Clone)");
+        Assert.True(Me().LevelRecords[1001] > 0);
+    }
+
+    // the player reads the step, then touches its mask
+    static void ReadAndTap(string mask)
+    {
+        WaitFor(mask + "(Clone)/Touch");
+        Play(delegate { return false; }, 40);
+        Tap(mask + "(Clone)/Touch");
     }
 
     // J91, J79, J97: the party falls: the result screen tells the server the level is lost; the revive offer
@@ -296,20 +326,24 @@ public class BattleTests : GameRun
         foreach (GameObject place in new GameObject[] { board.grid[0, 0], board.grid[1, 1], board.grid[1, 2] })
             place.GetComponent<Jewel>().m_jewelType = colour;
         GameObject jewel = board.grid[0, 0];
-        Drag(board, jewel, 1);
+        Drag(board, jewel, new Vector2(1, 0));
         return true;
     }
 
-    // A finger lifts the jewel, moves it across the given places (to the right, or left if fewer than 0), one at a
-    // time, and drops it.
-    static void Drag(JewelBoard board, GameObject jewel, int places)
+    // A finger lifts the jewel, moves it leg by leg across the given places (x to the right, y up), one at a time,
+    // and drops it.
+    static void Drag(JewelBoard board, GameObject jewel, params Vector2[] legs)
     {
         jewel.SendMessage("OnPress", true);
         Play(delegate { return false; }, 2);
-        for (int i = 0; i < System.Math.Abs(places); i++)
+        foreach (Vector2 leg in legs)
         {
-            jewel.SendMessage("OnDrag", new Vector2(System.Math.Sign(places) * board.gridInterval * Screen.height / 960f, 0f));
-            Play(delegate { return false; }, 5);
+            int places = (int)Mathf.Max(Mathf.Abs(leg.x), Mathf.Abs(leg.y));
+            for (int i = 0; i < places; i++)
+            {
+                jewel.SendMessage("OnDrag", leg / places * board.gridInterval * Screen.height / 960f);
+                Play(delegate { return false; }, 5);
+            }
         }
         jewel.SendMessage("OnPress", false);
         Play(delegate { return false; }, 30);

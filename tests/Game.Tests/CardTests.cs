@@ -16,9 +16,13 @@ public class CardTests : GameRun
         ToMainScreenAs(name, delegate(WebGame.Player player) { foreach (int id in infoIds) WebGame.NewCard(player, id); });
     }
 
+    // a player whose box holds the chosen starter only (a new player's team also has the other two starters)
     void ToMainScreenAs(string name, Action<WebGame.Player> change)
     {
         ToMainScreen(name);
+        foreach (WebGame.CardRec other in Me().Cards.GetRange(1, 2)) Me().CardRecords.Remove(other.InfoId);
+        Me().Cards.RemoveRange(1, 2);
+        Me().CardGroup.RemoveRange(1, 2);
         change(Me());
         LogInAgain();
         UIPlayerManager.Instance.NewPlayer = false;

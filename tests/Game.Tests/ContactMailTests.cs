@@ -180,7 +180,7 @@ public class ContactMailTests : GameRun
         Assert.Equal(amy.ToString(), picked.ContactID);
     }
 
-    // J76 in the battle: the picked helper (a stranger) fights beside the player's cat with its leading card; once the
+    // J76 in the battle: the picked helper (a stranger) fights beside the player's three cats with its leading card; once the
     // battle is won and the reward page closed, the player is asked to invite the helper, and the invitation reaches it.
     [Fact]
     public void AHelperFightsInTheBattleAndIsThenInvitedAsAFriend()
@@ -199,7 +199,7 @@ public class ContactMailTests : GameRun
         Tap("MissionMember(Clone)/Start");
         Assert.True(Play(delegate { return Application.loadedLevelName == "BattleScene"; }, 600));
         BattleSceneLogic logic = GameObject.Find("BattleScene").GetComponent<BattleSceneLogic>();
-        Assert.True(Play(delegate { return logic.GetBattleSystem() != null && logic.GetBattleSystem().GeneralEntities.Length == 2; }, 900));
+        Assert.True(Play(delegate { return logic.GetBattleSystem() != null && logic.GetBattleSystem().GeneralEntities.Length == 4; }, 900));
 
         JewelBoard board = logic.GameLogic;
         Assert.True(Play(delegate { return board.grid != null && board.grid[0, 0] != null && board.grid[0, 0].GetComponent<DragibleJewel>().enabled; }, 900));

@@ -32,7 +32,7 @@ public class GachaShopTests : GameRun
         Shows(s_CatNames[card.InfoId], "CardReveal(Clone)/Name");
         Shows("5", "PlayerStatus/Gold");
         Assert.Equal(5, Me().GoldCoin);
-        Assert.Equal(2, Me().Cards.Count);
+        Assert.Equal(4, Me().Cards.Count);
         // back from the reveal: the new card's information
         Tap("CardReveal(Clone)/Back");
         Shows(s_CatNames[card.InfoId], "CardInformation(Clone)/Name");
@@ -59,19 +59,19 @@ public class GachaShopTests : GameRun
         Assert.Equal(0, Sent("card/getGacha"));
 
         Me().FriendshipValue = 200;
-        for (int i = 0; i < 50; i++) WebGame.NewCard(Me(), 5);
+        for (int i = 0; i < 48; i++) WebGame.NewCard(Me(), 5);
         LogInAgain();
         TapTab("MenuLabel3");
         Shows("Card box full", "WarehouseNotEnough(Clone)/Menu/Title");
         Shows("You have 1 cards more than your card box holds.", "WarehouseNotEnough(Clone)/Menu/Info");
 
-        Me().Cards.RemoveRange(1, 50);
+        Me().Cards.RemoveRange(3, 48);
         LogInAgain();
         TapTab("MenuLabel3");
         Tap("GachaMenu(Clone)/FriendShip");
         Tap("BuyGacha(Clone)/BuyOne");
         Tap("BuyGacha(Clone)/Carton/Capsule1(Clone)");
-        Shows(s_CatNames[Me().Cards[1].InfoId], "CardReveal(Clone)/Name");
+        Shows(s_CatNames[Me().Cards[3].InfoId], "CardReveal(Clone)/Name");
         Assert.Equal(0, Me().FriendshipValue);
     }
 
@@ -89,7 +89,7 @@ public class GachaShopTests : GameRun
 
         GameObject cards = WaitFor("GachaAnimation2D(Clone)");
         Assert.True(Play(delegate { return cards.GetComponentsInChildren<UITexture>().Length == 11 && System.Array.TrueForAll(cards.GetComponentsInChildren<UITexture>(), t => t.enabled); }, 300));
-        Assert.Equal(12, Me().Cards.Count);
+        Assert.Equal(14, Me().Cards.Count);
         Assert.Equal(0, Me().GoldCoin);
         Shows("0", "PlayerStatus/Gold");
     }
@@ -117,7 +117,7 @@ public class GachaShopTests : GameRun
         Tap("FriendshipGacha/Price/OK");
         GameObject cards = WaitFor("FriendshipGacha/Animation/GachaAnimation2D(Clone)");
         Assert.True(Play(delegate { return cards.GetComponentInChildren<UITexture>().enabled; }, 300));
-        Assert.Equal(2, Me().Cards.Count);
+        Assert.Equal(4, Me().Cards.Count);
         Assert.Equal(0, Me().FriendshipValue);
         Tap("FriendshipGacha/Animation/GachaAnimation2D(Clone)");
         WaitFor("FriendshipGacha/Menu/BuyOne");
