@@ -648,7 +648,9 @@ namespace UnityEngine
                 MethodInfo m = FindMethod(mb.GetType(), methodName, value, value != null);
                 if (m == null) continue;
                 got = true;
-                CallMethod(mb, m, value);
+                // a message that is a coroutine runs as one, as Unity starts it
+                IEnumerator routine = CallMethod(mb, m, value) as IEnumerator;
+                if (routine != null) StartCoroutine(mb, routine, null);
             }
             return got;
         }

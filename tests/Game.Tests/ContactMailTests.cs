@@ -188,8 +188,7 @@ public class ContactMailTests : GameRun
         int bobSession;
         NewPlayer("Bob", out bobSession);
         ToMainScreen("Tom");
-        // the TCP game stage has taken the character in and the client has its team (a team arriving while the
-        // level is entered enters it again)
+        // the TCP game stage has taken the character in and the client has its team
         Assert.True(Play(delegate { System.Threading.Thread.Sleep(10); return m_TcpServer.Received.Contains("playersynced Tom"); }, 600));
         Play(delegate { System.Threading.Thread.Sleep(10); return false; }, 30);
         NewPlayerTeaching.Instance.EndNewPlayerTeaching();

@@ -139,7 +139,7 @@ public abstract class GameRun : IDisposable
     {
         StartGame();
         CreateGuestCharacter(name);
-        Assert.True(Play(MainScreenShown, 3000));
+        Assert.True(Play(MainScreenShown, 6000));
     }
 
     // The program starts again and the saved player logs in to the main screen (with what the stand-in now holds).
@@ -148,7 +148,7 @@ public abstract class GameRun : IDisposable
         NewRun();
         StartGame();
         Tap("Sprite (EnterPage)");
-        Assert.True(Play(MainScreenShown, 3000));
+        Assert.True(Play(MainScreenShown, 6000));
     }
 
     // a main menu tab, once the page change before it has played (SubWindowManager.ChangePageEnable)

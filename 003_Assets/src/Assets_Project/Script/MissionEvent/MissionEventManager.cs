@@ -853,6 +853,7 @@ public class MissionEventManager : MonoBehaviour
 
     private void ReciveEnterLevelResult()
     {
+        ServerMsgReciver.Instance.OnDataUpdateFinish -= ReciveEnterLevelResult;
         if (UIPlayerManager.Instance.IsWithGR)
         {   
             _isEnterOK = true;
