@@ -3,6 +3,7 @@
 // character, puts it into the world (the region map with the player's synced entity, then the player's
 // data) and answers the player system's and the activity system's requests.
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using GLib;
 using GLib.Network;
@@ -294,10 +295,11 @@ namespace GameServer
         {
             TcpGameServer.CPlayer player = session.m_Account.m_Player;
             Game.Player.GetCardGroupResultMsg group = new Game.Player.GetCardGroupResultMsg();
-            // an account's web player is its character: its team holds the ids of the web player's cards
+            // an account's web player is its character: its team holds the ids of the web player's cards, in its five
+            // places as the web answer gives them
             WebGame.Player web = m_Server.m_Web != null ? m_Server.m_Web.FindPlayer(session.m_Account.m_sName) : null;
             if (web != null)
-                group.m_CardIDs.AddRange(web.CardGroup);
+                group.m_CardIDs.AddRange(web.CardGroup.Concat(Enumerable.Repeat("", 5)).Take(5));
             else if (player.m_iCardID != 0)
             {
                 group.m_CardIDs.Add(Convert.ToString(player.m_iCardID));

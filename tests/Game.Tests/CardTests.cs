@@ -70,10 +70,13 @@ public class CardTests : GameRun
     }
 
     // J60: the team page shows the team's leading value; editing it picks a second cat and the server keeps the new team.
+    // The team the TCP game stage sends on log-in has its five places, as the web answer's.
     [Fact]
     public void TheTeamIsEditedInTheCardGrid()
     {
         ToMainScreenWithCards("Ann", 5);
+        Assert.True(Play(delegate { System.Threading.Thread.Sleep(10); return m_TcpServer.Received.Contains("playersynced Ann"); }, 600));
+        Play(delegate { System.Threading.Thread.Sleep(10); return false; }, 30);
         OpenCardMenu();
         Tap("CardMenu(Clone)/Group");
         int starter = StaticData.Instance.FindCardInfo(331).m_LeadingValue, max = UIPlayerManager.Instance.SelfData.MaxLeadingValue;
