@@ -114,7 +114,7 @@ namespace Example
             return go;
         }
 
-        // The reward page: a tap goes on a step, OK closes it.
+        // The reward page: a tap goes on a step, OK closes it; its icons show the dropped cards.
         static GameObject RewardPagePrefab()
         {
             GameObject go = Prefab("RewardPage");
@@ -123,6 +123,14 @@ namespace Example
             Button(page.okBtn, go, "OnOkClick");
             foreach (GameObject label in new GameObject[] { page.lvUpInfoTitle, page.completeTitle, page.completeLevelName, page.completeInfo })
                 label.AddComponent<UILabel>();
+            for (int i = 0; i < 5; i++)
+            {
+                RewardIcon reward = Joined<RewardIcon>(Child(go, "Reward" + i));
+                foreach (GameObject part in new GameObject[] { reward.icon, reward.element, reward.background })
+                    part.AddComponent<UISprite>();
+                page.cardItemRewards.Add(reward);
+            }
+            page.cardInforationRef = (GameObject)Resources.Load("Example/CardInformation");
             page.spliter.AddComponent<UISlider>();
             return go;
         }

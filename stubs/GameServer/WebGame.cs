@@ -72,6 +72,7 @@ namespace GameServer
             public Dictionary<int, int> LevelRecords = new Dictionary<int, int>();
             public SortedSet<int> CardRecords = new SortedSet<int>();
             public int LevelInstance;
+            public List<int> LevelDrops = new List<int>();
             public long PromotionTime;
             public HashSet<string> PromoCodesUsed = new HashSet<string>();
             public int MailIndex;
@@ -95,6 +96,8 @@ namespace GameServer
         // the rounds of a level (id, fixed enemy group, enemy count) and the enemies of a group (enemy id, silver chest coins)
         readonly List<int[]> m_Rounds = new List<int[]>();
         readonly List<int[]> m_Enemies = new List<int[]>();
+        // DropGeneralGroup rows: a drop group's cards (group, card info id, level, chance in 1000)
+        readonly List<int[]> m_CardDrops = new List<int[]>();
         readonly Random m_Random = new Random();
         // CharacterData rows by card info id; CharacterLevelData: the exp each level needs, a column per growth type
         readonly Dictionary<int, string[]> m_CardInfos = new Dictionary<int, string[]>();
@@ -117,7 +120,9 @@ namespace GameServer
             foreach (string[] row in ReadTable(Path.Combine(dir, "RoundSetting.tab")))
                 m_Rounds.Add(new int[] { int.Parse(row[0]), int.Parse(row[2]), int.Parse(row[3]) });
             foreach (string[] row in ReadTable(Path.Combine(dir, "EnemyGroup.tab")))
-                m_Enemies.Add(new int[] { int.Parse(row[0]), int.Parse(row[1]), int.Parse(row[8]) });
+                m_Enemies.Add(new int[] { int.Parse(row[0]), int.Parse(row[1]), int.Parse(row[8]), int.Parse(row[4]), int.Parse(row[5]) });
+            foreach (string[] row in ReadTable(Path.Combine(dir, "DropGeneralGroup.tab")))
+                m_CardDrops.Add(row.Take(4).Select(int.Parse).ToArray());
             foreach (string[] row in ReadTable(Path.Combine(dir, "OnlineGift.tab")))
                 m_OnlineGifts.Add(row.Select(int.Parse).ToArray());
             string misc = Path.Combine(tableRoot, "MiscTable.tab");
@@ -350,7 +355,7 @@ namespace GameServer
                         pl.LevelInstance = id;
                         JsonObject instance = new JsonObject();
                         instance["levelID"] = id;
-                        instance["enemyList"] = EnemyList(id);
+                        instance["enemyList"] = EnemyList(id, pl.LevelDrops);
                         // the helper the player picked (its account id) fights with its leading card
                         Account helper = Contact(Int(req, "assistant"));
                         CardRec helperCard = helper == null ? null : Lead(helper.Player);
@@ -371,12 +376,17 @@ namespace GameServer
                             if (!pl.LevelRecords.TryGetValue(id, out old) || rank > old) pl.LevelRecords[id] = rank;
                             pl.Exp += 10; pl.SilverCoin += 100;
                         }
+                        // a won level gives the cards its enemies dropped
+                        JsonArray drops = new JsonArray();
+                        if (ok && rank > 0 && action == "level/leavelevel")
+                            foreach (int card in pl.LevelDrops) drops.Add(CardJson(NewCard(pl, card)));
+                        pl.LevelDrops.Clear();
                         pl.LevelInstance = 0;
                         o["result"] = ok; o["levelid"] = id; o["rank"] = rank;
                         o["catcoin"] = pl.CatCoin; o["expgain"] = ok ? 10 : 0; o["coingain"] = ok ? 100 : 0; o["bindresult"] = 0;
                         // what the explorer met on the way (ExplorePic's events 1-7); a mission has none
                         o["eventid"] = action == "level/explorelevel" ? m_Random.Next(1, 8) : 0;
-                        o["cardlist"] = new JsonArray();
+                        o["cardlist"] = drops;
                         o["detail"] = PlayerJson(acct);
                     }
                     break;
@@ -855,22 +865,35 @@ namespace GameServer
             return n == null ? string.Empty : n.ToString();
         }
 
-        // the level's enemies, round by round from the round's fixed group; an enemy with coins drops a silver chest
-        JsonArray EnemyList(int levelId)
+        // the level's enemies, round by round from the round's fixed group; an enemy whose drop group (drawn by its
+        // chance in 1000) gives a card drops it, one with coins a silver chest; the cards go into drops
+        JsonArray EnemyList(int levelId, List<int> drops)
         {
             JsonArray list = new JsonArray();
+            drops.Clear();
             foreach (int[] round in m_Rounds.Where(r => r[0] / 100 == levelId))
                 foreach (int[] enemy in m_Enemies.Where(e => e[0] == round[1]).Take(round[2]))
                 {
+                    int[] card = enemy[3] > 0 && m_Random.Next(1000) < enemy[4] ? DrawCard(enemy[3]) : null;
+                    if (card != null) drops.Add(card[1]);
                     JsonObject drop = new JsonObject();
-                    drop["type"] = enemy[2] > 0 ? 2 : 0;
-                    drop["data"] = new JsonArray(enemy[2]);
+                    drop["type"] = card != null ? 1 : enemy[2] > 0 ? 2 : 0;
+                    drop["data"] = card != null ? new JsonArray(card[1], card[2]) : new JsonArray(enemy[2]);
                     drop["chance"] = 100;
                     JsonObject e = new JsonObject();
                     e["roundID"] = round[0]; e["groupID"] = round[1]; e["enemyID"] = enemy[1]; e["dropData"] = drop;
                     list.Add(e);
                 }
             return list;
+        }
+
+        // one card of the drop group, by the cards' chances in 1000
+        int[] DrawCard(int group)
+        {
+            int roll = m_Random.Next(1000);
+            foreach (int[] card in m_CardDrops.Where(d => d[0] == group))
+                if ((roll -= card[3]) < 0) return card;
+            return null;
         }
 
         static int Int(JsonNode req, string name)

@@ -23,6 +23,12 @@ public class BattleTests : GameRun
     internal static BattleSceneLogic EnterFirstLevelWithoutTutorial()
     {
         PickFirstLevel();
+        return StartPickedLevelWithoutTutorial();
+    }
+
+    // the picked level, its tutorial ended: the battle up to the player's first move
+    static BattleSceneLogic StartPickedLevelWithoutTutorial()
+    {
         WaitFor("MissionMember(Clone)/Start");
         NewPlayerTeaching.Instance.EndNewPlayerTeaching();
         Tap("MissionMember(Clone)/Start");
@@ -311,6 +317,30 @@ public class BattleTests : GameRun
         Tap("GameResult(Clone)");
         Shows("100", "RewardPage(Clone)/moneyLabel");
         Assert.True(Me().LevelRecords[1001] > 0);
+    }
+
+    // J87, J92: the second level (open once the first is cleared) has a first enemy that drops a card (its group's
+    // drop, chance 1000 in 1000): winning the level gives the card, and the reward page shows it with its information.
+    [Fact]
+    public void AWonLevelGivesTheCardItsEnemyDropped()
+    {
+        ToMainScreen("Uma");
+        Me().LevelRecords[1001] = 1; // the first level cleared opens the second
+        LogInAgain();
+        OpenMissionPage();
+        Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
+        Tap("LevelList(Clone)/DragPanel/List/Grid/0"); // the newest level comes first
+        JewelBoard board = StartPickedLevelWithoutTutorial().GameLogic;
+        Assert.Equal(1002, Me().LevelInstance);
+        for (int move = 0; move < 6 && MakeMatch(board); move++) { }
+        Tap("GameResult(Clone)");
+        for (int tap = 0; tap < 10 && GameObject.Find("RewardPage(Clone)/CardInformation(Clone)") == null; tap++)
+        {
+            Tap("RewardPage(Clone)");
+            Play(delegate { return false; }, 60);
+        }
+        Shows("Fire Kitty", "RewardPage(Clone)/CardInformation(Clone)/Name");
+        Assert.Equal(2, Me().Cards.FindAll(card => card.InfoId == 5).Count);
     }
 
     // When the board is the player's (not once the result shows): the other colours in no line of three, the cat's
