@@ -122,18 +122,19 @@ namespace Example
             else if (verb == "drag")
             {
                 // each leg: the finger moves in ten steps, a frame each, as NGUI reports a drag
+                // the object's name is the words before the trailing pairs of numbers
                 string[] words = rest.Split(' ');
-                int legs = words.Length - 1;
+                int pair = words.Length - 1;
                 float number;
-                while (legs > 0 && float.TryParse(words[legs], out number)) legs--;
-                legs += 1 + (words.Length - 1 - legs) % 2;
-                GameObject go = legs == words.Length ? null : Find(string.Join(" ", words, 0, legs));
+                while (pair > 0 && float.TryParse(words[pair], out number)) pair--;
+                pair += 1 + (words.Length - 1 - pair) % 2;
+                GameObject go = pair == words.Length ? null : Find(string.Join(" ", words, 0, pair));
                 if (go == null) { Console.WriteLine("  no active object in: " + rest); return; }
                 go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
                 Frames(2);
-                for (; legs < words.Length; legs += 2)
+                for (; pair < words.Length; pair += 2)
                 {
-                    Vector2 step = new Vector2(float.Parse(words[legs]), float.Parse(words[legs + 1])) / 10f;
+                    Vector2 step = new Vector2(float.Parse(words[pair]), float.Parse(words[pair + 1])) / 10f;
                     for (int i = 0; i < 10; i++)
                     {
                         go.SendMessage("OnDrag", step, SendMessageOptions.DontRequireReceiver);

@@ -93,7 +93,8 @@ namespace GameServer
         readonly Dictionary<string, int> m_Settings = new Dictionary<string, int>();
         // the daily log-in gifts, a row a day: [day, AttachmentKind, id, amount]
         readonly List<int[]> m_OnlineGifts = new List<int[]>();
-        // the rounds of a level (id, fixed enemy group, enemy count) and the enemies of a group (enemy id, silver chest coins)
+        // the rounds of a level (id, fixed enemy group, enemy count) and the enemies of a group (enemy id, silver chest
+        // coins, card drop group, its chance in 1000)
         readonly List<int[]> m_Rounds = new List<int[]>();
         readonly List<int[]> m_Enemies = new List<int[]>();
         // DropGeneralGroup rows: a drop group's cards (group, card info id, level, chance in 1000)
