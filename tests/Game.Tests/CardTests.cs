@@ -75,8 +75,7 @@ public class CardTests : GameRun
     public void TheTeamIsEditedInTheCardGrid()
     {
         ToMainScreenWithCards("Ann", 5);
-        Assert.True(Play(delegate { System.Threading.Thread.Sleep(10); return m_TcpServer.Received.Contains("playersynced Ann"); }, 600));
-        Play(delegate { System.Threading.Thread.Sleep(10); return false; }, 30);
+        WaitForTcpTeam("Ann");
         OpenCardMenu();
         Tap("CardMenu(Clone)/Group");
         int starter = StaticData.Instance.FindCardInfo(331).m_LeadingValue, max = UIPlayerManager.Instance.SelfData.MaxLeadingValue;

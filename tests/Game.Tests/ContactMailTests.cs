@@ -188,9 +188,7 @@ public class ContactMailTests : GameRun
         int bobSession;
         NewPlayer("Bob", out bobSession);
         ToMainScreen("Tom");
-        // the TCP game stage has taken the character in and the client has its team
-        Assert.True(Play(delegate { System.Threading.Thread.Sleep(10); return m_TcpServer.Received.Contains("playersynced Tom"); }, 600));
-        Play(delegate { System.Threading.Thread.Sleep(10); return false; }, 30);
+        WaitForTcpTeam("Tom");
         NewPlayerTeaching.Instance.EndNewPlayerTeaching();
         BattleTests.PickFirstLevel();
         Assert.True(Play(delegate { return GameObject.Find("SupportButton(Clone)") != null; }, 300));

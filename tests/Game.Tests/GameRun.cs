@@ -151,6 +151,13 @@ public abstract class GameRun : IDisposable
         Assert.True(Play(MainScreenShown, 6000));
     }
 
+    // The TCP game stage has taken the character in and the client has the team it sent (network time passes).
+    protected void WaitForTcpTeam(string name)
+    {
+        Assert.True(Play(delegate { Thread.Sleep(10); return m_TcpServer.Received.Contains("playersynced " + name); }, 600));
+        Play(delegate { Thread.Sleep(10); return false; }, 30);
+    }
+
     // a main menu tab, once the page change before it has played (SubWindowManager.ChangePageEnable)
     protected static void TapTab(string tab)
     {
