@@ -326,6 +326,11 @@ public class BattleTests : GameRun
     {
         ToMainScreen("Uma");
         Me().LevelRecords[1001] = 1; // the first level cleared opens the second
+        // the fire kitty is new to the player, so the reward page shows the dropped one's information
+        WebGame.CardRec fire = Me().Cards.Find(card => card.InfoId == 5);
+        Me().Cards.Remove(fire);
+        Me().CardGroup.Remove(fire.Id);
+        Me().CardRecords.Remove(5);
         LogInAgain();
         OpenMissionPage();
         Tap("LevelGroupList(Clone)/DragPanel/List/Grid/0");
@@ -340,7 +345,7 @@ public class BattleTests : GameRun
             Play(delegate { return false; }, 60);
         }
         Shows("Fire Kitty", "RewardPage(Clone)/CardInformation(Clone)/Name");
-        Assert.Equal(2, Me().Cards.FindAll(card => card.InfoId == 5).Count);
+        Assert.Single(Me().Cards.FindAll(card => card.InfoId == 5));
     }
 
     // When the board is the player's (not once the result shows): the other colours in no line of three, the cat's
