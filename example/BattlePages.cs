@@ -373,6 +373,14 @@ namespace Example
             ui.gameMenu.numberTexture = new GameObject[10];
             for (int i = 0; i < 10; i++) ui.gameMenu.numberTexture[i] = Prefab("Digit" + i);
             Button(Child(ui.gameMenu.giveUp, "OK"), ui.gameMenu.gameObject, "OnGiveUp");
+            // the menu's pages: resume, the system settings, the reward so far, give up; each page goes back to the menu
+            foreach (string page in new string[] { "System", "Reward", "GiveUp" })
+                Button(Child(ui.gameMenu.menu, page), ui.gameMenu.gameObject, "Show" + page);
+            Button(Child(ui.gameMenu.menu, "Resume"), ui.gameMenu.gameObject, "HideMenu");
+            foreach (string setting in new string[] { "MusicOn", "MusicOff", "AudioOn", "AudioOff", "ElementOn", "ElementOff" })
+                Button(Child(ui.gameMenu.system, setting), ui.gameMenu.gameObject, "On" + setting);
+            foreach (GameObject page in new GameObject[] { ui.gameMenu.system, ui.gameMenu.reward, ui.gameMenu.giveUp })
+                Button(Child(page, "Back"), ui.gameMenu.gameObject, "ShowMenu");
             ui.BattleTeachingPref = BattleTeachingPrefab();
             ui.gameChar2DHead = Child(panel, "GameChar2DHead").AddComponent<GameChar2DHead>();
             ui.gameChar2DHead.controllers = new CharHeadController[0];

@@ -69,6 +69,9 @@ public class BattleTests : GameRun
         Assert.NotNull(GameObject.Find("stage_01"));
         Assert.True(Play(delegate { return system.CurrentRound.enemyEntities != null; }, 900));
         Assert.Equal(9001, system.EnemyEntities[0].general.ID);
+        // the models that the tables name are in the asset bundles
+        Assert.NotNull(AssetModel.Instance.GetAsset(system.EnemyEntities[0].general.modelID));
+        Assert.NotNull(AssetModel.Instance.GetAsset(system.GeneralEntities[0].general.modelID));
         Assert.Equal(9001, GameObject.Find("BattleScene").GetComponent<BattleDirector>().GetCurrentEnemy().GetComponent<CharacterLogic>().General.ID);
         Shows("40/40", "HpBarAnchor/EnemyUI(Clone)/HPBar/HPNumber");
         Shows("2", "HpBarAnchor/EnemyUI(Clone)/roundNum");
@@ -175,6 +178,20 @@ public class BattleTests : GameRun
         Tap("GameMenu(Clone)/giveUp/OK");
         Assert.True(Play(delegate { return m_Server.Received.Contains("level/leavelevel"); }, 1200));
         Assert.Equal(1f, Time.timeScale);
+    }
+
+    // J90: the menu's resume hides it and lets time run again, and the board takes the next move.
+    [Fact]
+    public void ThePausedBattleResumesAndTakesAMove()
+    {
+        ToMainScreen("Liz");
+        BattleSceneLogic logic = EnterFirstLevelWithoutTutorial();
+        Tap("GameMenu(Clone)/PauseButton");
+        Assert.Equal(0f, Time.timeScale);
+        Tap("GameMenu(Clone)/menu/Resume");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(MakeMatch(logic.GameLogic));
+        Assert.True(Play(delegate { return logic.GetBattleSystem().CurrentRound.round == 1; }, 600));
     }
 
     // J91, J79, J97, J92, J94: the battle is won: the result screen goes on to the relay scene and the UI scene,

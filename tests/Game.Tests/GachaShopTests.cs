@@ -36,6 +36,7 @@ public class GachaShopTests : GameRun
         // back from the reveal: the new card's information
         Tap("CardReveal(Clone)/Back");
         Shows(s_CatNames[card.InfoId], "CardInformation(Clone)/Name");
+        Assert.EndsWith(" turns", GameObject.Find("CardInformation(Clone)/SkillCD").GetComponent<UILabel>().text);
     }
 
     // J65, J67: gold short of ten draws stops the buy with a box whose OK opens the shop's gold packs; friendship points
