@@ -86,8 +86,8 @@ public class BattleTests : GameRun
 
     // J95: the battle tutorial goes on by its masks' touches and its pointer; its first move (the marked jewel
     // dragged three places left) fells the first enemy; the next round's steps explain combos (a jewel moved one place
-    // and back), a line that heals, and the line of five, whose move fells the boss (the new player's team has the
-    // three starter cats): the battle is won and the reward page shows.
+    // and back), a line that heals, and the line of five, whose move fells the second enemy (the new player's team has
+    // the three starter cats); the third round's boss is fought freely: the battle is won and the reward page shows.
     [Fact]
     public void TheBattleTutorialIsPlayedThroughToTheWin()
     {
@@ -122,6 +122,9 @@ public class BattleTests : GameRun
         ReadAndTap("Mask1");
         WaitFor("Mask17(Clone)");
         Drag(board, board.GetGrid(27), new Vector2(0, 2), new Vector2(-2, 0));
+        Shows("A new round: the boss comes. Keep lining up jewels!", "TeachingUI(Clone)/Label");
+        ReadAndTap("Mask1");
+        for (int move = 0; move < 6 && MakeMatch(board); move++) { }
         Assert.True(Play(delegate { return GameObject.Find("GameResult(Clone)/gameResult") != null; }, 1500));
         Assert.Equal(0, logic.GetBattleSystem().EnemyEntities[0].health);
         Tap("GameResult(Clone)");
@@ -174,7 +177,7 @@ public class BattleTests : GameRun
         Tap("GameMenu(Clone)/PauseButton");
         Assert.Equal(0f, Time.timeScale);
         Shows("Forest 1", "GameMenu(Clone)/levelName");
-        Shows("1/2", "GameMenu(Clone)/round");
+        Shows("1/3", "GameMenu(Clone)/round");
         Tap("GameMenu(Clone)/giveUp/OK");
         Assert.True(Play(delegate { return m_Server.Received.Contains("level/leavelevel"); }, 1200));
         Assert.Equal(1f, Time.timeScale);
@@ -196,7 +199,7 @@ public class BattleTests : GameRun
 
     // J91, J79, J97, J92, J94: the battle is won: the result screen goes on to the relay scene and the UI scene,
     // which leaves the level won (the stand-in records it and pays); the reward page counts the enemies' silver
-    // and the silver chest (20 + 50 + 30) and their exp (10 + 20), and OK goes back to the level list, where
+    // and the silver chest (20 + 50 + 30 + 30) and their exp (10 + 20 + 20), and OK goes back to the level list, where
     // the tutorial's second stage begins.
     [Fact]
     public void AWonBattleShowsTheRewardPageAndGoesBackToTheLevelList()
@@ -209,8 +212,8 @@ public class BattleTests : GameRun
         Assert.True(Play(delegate { return Application.loadedLevelName == "GameScene"; }, 1200));
 
         Shows("Forest 1", "RewardPage(Clone)/levelNameLabel");
-        Shows("100", "RewardPage(Clone)/moneyLabel");
-        Shows("30", "RewardPage(Clone)/expLabel");
+        Shows("130", "RewardPage(Clone)/moneyLabel");
+        Shows("50", "RewardPage(Clone)/expLabel");
         WebGame.Player player = Me();
         Assert.True(player.LevelRecords[1001] > 0);
         Shows("1100", "PlayerStatus/SilverCoin");
@@ -314,7 +317,7 @@ public class BattleTests : GameRun
 
     // J80/J81/J82/J91 played: a jewel dragged one place makes a line of three of the cat's colour and the cat's hit
     // (the combo counter counts it) fells the first enemy; such
-    // moves then kill the boss of the second round, and the battle is won: the result screen goes on to the reward page.
+    // moves then kill the enemies of the second and third rounds, and the battle is won: the result screen goes on to the reward page.
     [Fact]
     public void DraggedJewelsMakeMatchesAndWinTheBattle()
     {
@@ -328,11 +331,11 @@ public class BattleTests : GameRun
         // one combo, or more where the refill's random jewels line up again
         Assert.True(int.Parse(WaitFor("JewelBoard/Combo/ComboCountNum").GetComponent<UILabel>().text) >= 1);
 
-        for (int move = 0; move < 6 && MakeMatch(board); move++) { }
-        Assert.Equal(1, system.CurrentRound.round);
+        for (int move = 0; move < 9 && MakeMatch(board); move++) { }
+        Assert.Equal(2, system.CurrentRound.round);
         Assert.Equal(0, system.EnemyEntities[0].health);
         Tap("GameResult(Clone)");
-        Shows("100", "RewardPage(Clone)/moneyLabel");
+        Shows("130", "RewardPage(Clone)/moneyLabel");
         Assert.True(Me().LevelRecords[1001] > 0);
     }
 
