@@ -73,6 +73,8 @@ namespace GameServer
             public SortedSet<int> CardRecords = new SortedSet<int>();
             public int LevelInstance;
             public List<int> LevelDrops = new List<int>();
+            // the exp and silver that the entered level's enemies and silver chests give when it is won
+            public int LevelExp, LevelCoins;
             public long PromotionTime;
             public HashSet<string> PromoCodesUsed = new HashSet<string>();
             public int MailIndex;
@@ -97,6 +99,8 @@ namespace GameServer
         // coins, card drop group, its chance in 1000)
         readonly List<int[]> m_Rounds = new List<int[]>();
         readonly List<int[]> m_Enemies = new List<int[]>();
+        // Monster rows: the exp and silver a monster gives
+        readonly Dictionary<int, int[]> m_MonsterGains = new Dictionary<int, int[]>();
         // DropGeneralGroup rows: a drop group's cards (group, card info id, level, chance in 1000)
         readonly List<int[]> m_CardDrops = new List<int[]>();
         readonly Random m_Random = new Random();
@@ -122,6 +126,8 @@ namespace GameServer
                 m_Rounds.Add(new int[] { int.Parse(row[0]), int.Parse(row[2]), int.Parse(row[3]) });
             foreach (string[] row in ReadTable(Path.Combine(dir, "EnemyGroup.tab")))
                 m_Enemies.Add(new int[] { int.Parse(row[0]), int.Parse(row[1]), int.Parse(row[8]), int.Parse(row[4]), int.Parse(row[5]) });
+            foreach (string[] row in ReadTable(Path.Combine(dir, "Monster.tab")))
+                m_MonsterGains[int.Parse(row[0])] = new int[] { int.Parse(row[20]), int.Parse(row[21]) };
             foreach (string[] row in ReadTable(Path.Combine(dir, "DropGeneralGroup.tab")))
                 m_CardDrops.Add(row.Take(4).Select(int.Parse).ToArray());
             foreach (string[] row in ReadTable(Path.Combine(dir, "OnlineGift.tab")))
@@ -356,7 +362,7 @@ namespace GameServer
                         pl.LevelInstance = id;
                         JsonObject instance = new JsonObject();
                         instance["levelID"] = id;
-                        instance["enemyList"] = EnemyList(id, pl.LevelDrops);
+                        instance["enemyList"] = EnemyList(id, pl);
                         // the helper the player picked (its account id) fights with its leading card
                         Account helper = Contact(Int(req, "assistant"));
                         CardRec helperCard = helper == null ? null : Lead(helper.Player);
@@ -370,12 +376,13 @@ namespace GameServer
                     {
                         int id = action == "level/explorelevel" ? Int(req, "levelID") : pl.LevelInstance;
                         int rank = action == "level/explorelevel" ? 1 : Int(req, "rank");
+                        int exp = action == "level/explorelevel" ? 10 : pl.LevelExp, coins = action == "level/explorelevel" ? 100 : pl.LevelCoins;
                         bool ok = id != 0 && (action == "level/explorelevel" || pl.LevelInstance != 0);
                         if (ok && rank > 0)
                         {
                             int old;
                             if (!pl.LevelRecords.TryGetValue(id, out old) || rank > old) pl.LevelRecords[id] = rank;
-                            pl.Exp += 10; pl.SilverCoin += 100;
+                            pl.Exp += exp; pl.SilverCoin += coins;
                         }
                         // a won level gives the cards its enemies dropped
                         JsonArray drops = new JsonArray();
@@ -384,7 +391,7 @@ namespace GameServer
                         pl.LevelDrops.Clear();
                         pl.LevelInstance = 0;
                         o["result"] = ok; o["levelid"] = id; o["rank"] = rank;
-                        o["catcoin"] = pl.CatCoin; o["expgain"] = ok ? 10 : 0; o["coingain"] = ok ? 100 : 0; o["bindresult"] = 0;
+                        o["catcoin"] = pl.CatCoin; o["expgain"] = ok ? exp : 0; o["coingain"] = ok ? coins : 0; o["bindresult"] = 0;
                         // what the explorer met on the way (ExplorePic's events 1-7); a mission has none
                         o["eventid"] = action == "level/explorelevel" ? m_Random.Next(1, 8) : 0;
                         o["cardlist"] = drops;
@@ -867,16 +874,21 @@ namespace GameServer
         }
 
         // the level's enemies, round by round from the round's fixed group; an enemy whose drop group (drawn by its
-        // chance in 1000) gives a card drops it, one with coins a silver chest; the cards go into drops
-        JsonArray EnemyList(int levelId, List<int> drops)
+        // chance in 1000) gives a card drops it, one with coins a silver chest; the cards go into the player's level drops,
+        // the enemies' exp and silver and the chests' coins into the level's gains
+        JsonArray EnemyList(int levelId, Player pl)
         {
             JsonArray list = new JsonArray();
+            List<int> drops = pl.LevelDrops;
             drops.Clear();
+            pl.LevelExp = pl.LevelCoins = 0;
             foreach (int[] round in m_Rounds.Where(r => r[0] / 100 == levelId))
                 foreach (int[] enemy in m_Enemies.Where(e => e[0] == round[1]).Take(round[2]))
                 {
                     int[] card = enemy[3] > 0 && m_Random.Next(1000) < enemy[4] ? DrawCard(enemy[3]) : null;
                     if (card != null) drops.Add(card[1]);
+                    else pl.LevelCoins += enemy[2];
+                    pl.LevelExp += m_MonsterGains[enemy[1]][0]; pl.LevelCoins += m_MonsterGains[enemy[1]][1];
                     JsonObject drop = new JsonObject();
                     drop["type"] = card != null ? 1 : enemy[2] > 0 ? 2 : 0;
                     drop["data"] = card != null ? new JsonArray(card[1], card[2]) : new JsonArray(enemy[2]);

@@ -198,7 +198,7 @@ public class BattleTests : GameRun
     }
 
     // J91, J79, J97, J92, J94: the battle is won: the result screen goes on to the relay scene and the UI scene,
-    // which leaves the level won (the stand-in records it and pays); the reward page counts the enemies' silver
+    // which leaves the level won (the stand-in records it and pays what the page counts); the reward page counts the enemies' silver
     // and the silver chest (20 + 50 + 30 + 30) and their exp (10 + 20 + 20), and OK goes back to the level list, where
     // the tutorial's second stage begins.
     [Fact]
@@ -216,7 +216,7 @@ public class BattleTests : GameRun
         Shows("50", "RewardPage(Clone)/expLabel");
         WebGame.Player player = Me();
         Assert.True(player.LevelRecords[1001] > 0);
-        Shows("1100", "PlayerStatus/SilverCoin");
+        Shows("1130", "PlayerStatus/SilverCoin");
         for (int i = 0; i < 5 && GameObject.Find("RewardPage(Clone)/okBtn") == null; i++)
         {
             Tap("RewardPage(Clone)");
