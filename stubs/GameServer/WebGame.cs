@@ -383,6 +383,13 @@ namespace GameServer
                             int old;
                             if (!pl.LevelRecords.TryGetValue(id, out old) || rank > old) pl.LevelRecords[id] = rank;
                             pl.Exp += exp; pl.SilverCoin += coins;
+                            // the player ranks up while the exp reaches the level's required exp, and the stamina refills
+                            while (pl.Level + 1 < m_PlayerLevels.Count && pl.Exp >= LevelData(pl)[0])
+                            {
+                                pl.Exp -= LevelData(pl)[0];
+                                pl.Level++;
+                                SetStamina(pl, LevelData(pl)[1]);
+                            }
                         }
                         // a won level gives the cards its enemies dropped
                         JsonArray drops = new JsonArray();

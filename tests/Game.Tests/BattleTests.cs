@@ -198,13 +198,14 @@ public class BattleTests : GameRun
     }
 
     // J91, J79, J97, J92, J94: the battle is won: the result screen goes on to the relay scene and the UI scene,
-    // which leaves the level won (the stand-in records it and pays what the page counts); the reward page counts the enemies' silver
-    // and the silver chest (20 + 50 + 30 + 30) and their exp (10 + 20 + 20), and OK goes back to the level list, where
-    // the tutorial's second stage begins.
+    // which leaves the level won (the stand-in records it and pays what the page counts); the reward page counts the
+    // enemies' silver and the silver chest (20 + 50 + 30 + 30) and their exp (10 + 20 + 20), whose rank-up the stand-in
+    // gives too; OK goes back to the level list, where the tutorial's second stage begins.
     [Fact]
     public void AWonBattleShowsTheRewardPageAndGoesBackToTheLevelList()
     {
         ToMainScreen("Sue");
+        Me().Exp = 60; // 50 more reach rank 1's 100: rank 2, 10 exp over, its stamina full
         EnterFirstLevel();
         GameObject.Find("BattleScene").GetComponent<BattleSceneUI>().ShowGameResultScreen(true);
         Play(delegate { return false; }, 90);
@@ -216,6 +217,9 @@ public class BattleTests : GameRun
         Shows("50", "RewardPage(Clone)/expLabel");
         WebGame.Player player = Me();
         Assert.True(player.LevelRecords[1001] > 0);
+        Assert.Equal(2, player.Level);
+        Assert.Equal(10, player.Exp);
+        Assert.Equal(22, player.Stamina);
         Shows("1130", "PlayerStatus/SilverCoin");
         for (int i = 0; i < 5 && GameObject.Find("RewardPage(Clone)/okBtn") == null; i++)
         {
