@@ -92,6 +92,9 @@ public class BattleTests : GameRun
     public void TheBattleTutorialIsPlayedThroughToTheWin()
     {
         ToMainScreen("Zoe");
+        // a part's texts are found by their place in the Novice table (the home's second text is its sixth)
+        Tap("HouseStart(Clone)");
+        Shows("Tap Mission to set out on an adventure.", "HouseStart(Clone)/techingLable");
         EnterFirstLevel();
         foreach (string mask in new string[] { "Mask0", "Mask2", "Mask3", "Mask1" })
             ReadAndTap(mask);
