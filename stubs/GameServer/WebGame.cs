@@ -374,10 +374,11 @@ namespace GameServer
                 case "level/leavelevel":
                 case "level/explorelevel":
                     {
-                        int id = action == "level/explorelevel" ? Int(req, "levelID") : pl.LevelInstance;
-                        int rank = action == "level/explorelevel" ? 1 : Int(req, "rank");
-                        int exp = action == "level/explorelevel" ? 10 : pl.LevelExp, coins = action == "level/explorelevel" ? 100 : pl.LevelCoins;
-                        bool ok = id != 0 && (action == "level/explorelevel" || pl.LevelInstance != 0);
+                        bool explore = action == "level/explorelevel";
+                        int id = explore ? Int(req, "levelID") : pl.LevelInstance;
+                        int rank = explore ? 1 : Int(req, "rank");
+                        int exp = explore ? 10 : pl.LevelExp, coins = explore ? 100 : pl.LevelCoins;
+                        bool ok = id != 0 && (explore || pl.LevelInstance != 0);
                         if (ok && rank > 0)
                         {
                             int old;
@@ -393,14 +394,14 @@ namespace GameServer
                         }
                         // a won level gives the cards its enemies dropped
                         JsonArray drops = new JsonArray();
-                        if (ok && rank > 0 && action == "level/leavelevel")
+                        if (ok && rank > 0 && !explore)
                             foreach (int card in pl.LevelDrops) drops.Add(CardJson(NewCard(pl, card)));
                         pl.LevelDrops.Clear();
                         pl.LevelInstance = 0;
                         o["result"] = ok; o["levelid"] = id; o["rank"] = rank;
                         o["catcoin"] = pl.CatCoin; o["expgain"] = ok ? exp : 0; o["coingain"] = ok ? coins : 0; o["bindresult"] = 0;
                         // what the explorer met on the way (ExplorePic's events 1-7); a mission has none
-                        o["eventid"] = action == "level/explorelevel" ? m_Random.Next(1, 8) : 0;
+                        o["eventid"] = explore ? m_Random.Next(1, 8) : 0;
                         o["cardlist"] = drops;
                         o["detail"] = PlayerJson(acct);
                     }
@@ -886,16 +887,16 @@ namespace GameServer
         JsonArray EnemyList(int levelId, Player pl)
         {
             JsonArray list = new JsonArray();
-            List<int> drops = pl.LevelDrops;
-            drops.Clear();
+            pl.LevelDrops.Clear();
             pl.LevelExp = pl.LevelCoins = 0;
             foreach (int[] round in m_Rounds.Where(r => r[0] / 100 == levelId))
                 foreach (int[] enemy in m_Enemies.Where(e => e[0] == round[1]).Take(round[2]))
                 {
                     int[] card = enemy[3] > 0 && m_Random.Next(1000) < enemy[4] ? DrawCard(enemy[3]) : null;
-                    if (card != null) drops.Add(card[1]);
+                    if (card != null) pl.LevelDrops.Add(card[1]);
                     else pl.LevelCoins += enemy[2];
-                    pl.LevelExp += m_MonsterGains[enemy[1]][0]; pl.LevelCoins += m_MonsterGains[enemy[1]][1];
+                    int[] gains = m_MonsterGains[enemy[1]];
+                    pl.LevelExp += gains[0]; pl.LevelCoins += gains[1];
                     JsonObject drop = new JsonObject();
                     drop["type"] = card != null ? 1 : enemy[2] > 0 ? 2 : 0;
                     drop["data"] = card != null ? new JsonArray(card[1], card[2]) : new JsonArray(enemy[2]);

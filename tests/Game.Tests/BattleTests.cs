@@ -323,8 +323,8 @@ public class BattleTests : GameRun
     }
 
     // J80/J81/J82/J91 played: a jewel dragged one place makes a line of three of the cat's colour and the cat's hit
-    // (the combo counter counts it) fells the first enemy; such
-    // moves then kill the enemies of the second and third rounds, and the battle is won: the result screen goes on to the reward page.
+    // (the combo counter counts it) fells the first enemy; such moves then kill the enemies of the second and third
+    // rounds, and the battle is won: the result screen goes on to the reward page.
     [Fact]
     public void DraggedJewelsMakeMatchesAndWinTheBattle()
     {
