@@ -365,6 +365,12 @@ namespace GLib.Network
                     if (pSyncMap.ConnectionState() != 3)
                     {
                         GUtDebug.Print("GScMapMsgInsertContainers._SerializeFrom", " - has disconnect with owner.");
+                        GScContainer pSkip = pSyncMap.NewContainer();
+                        GDsSerializeStreamRead skipReader = new GDsSerializeStreamRead (pStream);
+                        if (pSkip.DoSerialize(skipReader) == false)
+                        {
+                            pSkip.SerializeFrom(pStream);
+                        }
                         return;
                     }
 
