@@ -21,6 +21,7 @@ public class MissionResult : MonoBehaviour {
 	
 	private Level m_MissionResult;
 	private Level.EnemyReward m_MissionReward;
+	private string m_NextRankExpPrefix;
 	// Use this for initialization
 	void Awake () {
 	
@@ -158,7 +159,11 @@ public class MissionResult : MonoBehaviour {
 		int exp = UIPlayerManager.Instance.SelfData.NextLvExp;
 		int experience = UIPlayerManager.Instance.SelfData.Exp;
 		UILabel tempText = nextRankExp.GetComponent<UILabel>();
-		tempText.text = tempText.text + (" " + (exp - experience).ToString());
+		if (m_NextRankExpPrefix == null)
+		{
+			m_NextRankExpPrefix = tempText.text;
+		}
+		tempText.text = m_NextRankExpPrefix + (" " + (exp - experience).ToString());
 		
 		NGUITools.SetActive(nextRankExp, true);
 	}
