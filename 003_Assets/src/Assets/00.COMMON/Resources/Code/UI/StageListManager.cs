@@ -61,6 +61,11 @@ public class StageListManager : MonoBehaviour {
 	
 	void ClearAllItemFromList()
 	{
+		if (targetList == null)
+		{
+			targetList = gameObject;
+		}
+		
 		targetList.SendMessage("ClearItems", gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
