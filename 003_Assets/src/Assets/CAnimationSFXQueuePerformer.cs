@@ -150,8 +150,9 @@ public class CAnimationSFXQueuePerformer : MonoBehaviour
             dest.timeToDestroy = selfDestroyTime;
             return;
         }
+        float prevTime = data.invokeTime;
         data = m_sfxQueue[m_iInvokeIndex];
-        Invoke("_CreateSFX", data.invokeTime);
+        Invoke("_CreateSFX", data.invokeTime - prevTime);
     }
     #endregion
     #region UNITY_EVENT
