@@ -177,9 +177,9 @@ public class TrainingInfo : MonoBehaviour {
 		ShowTrainingCardPic();
 		ShowMaterialPanel();
 		ShowCharge();
-		if (m_MaterialCards.Count > 0 && m_TrainingCard.SkillCD >= m_TrainingCard.Info.GetActiveSkill().m_MinCD)
+		if (m_MaterialCards.Count > 0)
 		{
-			if (m_TrainingCard.SkillCD < m_TrainingCard.Info.GetActiveSkill().m_MaxCD)
+			if (!m_TrainingCard.IsMaxLevel || (m_TrainingCard.SkillCD != 0 && m_TrainingCard.SkillCD >= m_TrainingCard.Info.GetActiveSkill().m_MinCD))
 			{
 				EnableTrainingButton(true);
 			}
