@@ -27,8 +27,9 @@ public class CJsonValue
 
     public T Get<T>(string key, T def)
     {
-        T t = Cast<T>(_GetValue(key));
-        if(t == null)
+        object o = _GetValue(key);
+        T t = Cast<T>(o);
+        if(o == null)
         {
             return def;
         }
