@@ -267,6 +267,9 @@ public class NewPlayerTeaching : MonoBehaviour
                 {
                     EndNewPlayerTeaching();
                 }
+                m_CurrentStage = tempstage;
+                m_CurrentPart = temppart;
+                return;
             }
         }
 
