@@ -549,6 +549,8 @@ public class CardInformation : MonoBehaviour
                     {
                         if (string.IsNullOrEmpty(error))
 							Debug.Log("Facebook share screenshot success");
+                        else
+                            return;
 
 						try 
 						{
