@@ -501,7 +501,7 @@ namespace GLib.Network
 			}
 
 			// If msg do serialize ok
-			if (bObjDirtySuccess) {
+			if (bObjDirtySuccess && bMsgWroteSuccess) {
 				int iCurPos2 = (int)pStream.GetPosBit();
 
 				// Store message length
