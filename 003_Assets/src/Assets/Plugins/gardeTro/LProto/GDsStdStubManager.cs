@@ -28,10 +28,10 @@ namespace GLib.Network
 		{
 			if (m_mapVirStubManager != null)
 			{
-                Dictionary<int, GDsVirStubManager>.Enumerator iter = m_mapVirStubManager.GetEnumerator();
+                List<GDsVirStubManager>.Enumerator iter = new List<GDsVirStubManager>(m_mapVirStubManager.Values).GetEnumerator();
                 while (iter.MoveNext())
 				{
-                    _UnRegisterVirStubManager(iter.Current.Value);
+                    _UnRegisterVirStubManager(iter.Current);
 				}
 				m_mapVirStubManager.Clear();
 				m_mapVirStubManager = null;
