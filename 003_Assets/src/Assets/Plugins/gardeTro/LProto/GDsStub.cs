@@ -355,6 +355,10 @@ namespace GLib.Network
                 else
                 {
                     _ClearUpReceivedMsgList(true);
+                    if (_IsConnectedImpl())
+                    {
+                        _DisconnectImpl(bNoticeTheOtherEnd);
+                    }
                 }
 
 
@@ -457,7 +461,7 @@ namespace GLib.Network
 			if (bEnable)
 			{
                 // < 0 is state before change
-                if (m_fConnectingTimeoutTime > -1000f)
+                if (m_fConnectingTimeoutTime <= -1000f)
                 {
                     m_fConnectingTimeoutTime = 0;
                 }
