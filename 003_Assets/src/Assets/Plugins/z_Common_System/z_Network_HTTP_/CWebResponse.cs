@@ -44,7 +44,17 @@ public class CWebResponse : IDisposable
 					//Create BinaryReader 
 					int length = (int)m_response.ContentLength;
 					using ( BinaryReader streamReader = new BinaryReader( stream ) ) {
-						data = streamReader.ReadBytes( length );
+						if ( length >= 0 ) {
+							data = streamReader.ReadBytes( length );
+						} else {
+							using ( MemoryStream memStream = new MemoryStream() ) {
+								byte[] chunk;
+								while ( ( chunk = streamReader.ReadBytes( 4096 ) ).Length > 0 ) {
+									memStream.Write( chunk, 0, chunk.Length );
+								}
+								data = memStream.ToArray();
+							}
+						}
 					}
 
 					m_BinaryData = data;
