@@ -248,7 +248,7 @@ public class CWebRequest : IDisposable
 		try {
 			m_request = WebRequest.Create( m_sURL ) as HttpWebRequest;
 			m_request.UserAgent = "isber";
-			m_request.Timeout = (int)CWebRequestManager.fTimeout;
+			m_request.Timeout = (int)CWebRequestManager.fTimeout * 1000;
 			m_request.Method = sMethod;
 
 			string boundary = "----WebKitFormBoundaryePkpFF7tjBAqx29L";
@@ -281,9 +281,10 @@ public class CWebRequest : IDisposable
 
 			byte[] dataBytes = Encoding.ASCII.GetBytes( data );
 			byte[] endBytes = Encoding.ASCII.GetBytes( end );
-			byte[] datas = new byte[dataBytes.Length + Bytes.Length];
+			byte[] datas = new byte[dataBytes.Length + Bytes.Length + endBytes.Length];
 			Array.Copy( dataBytes, 0, datas, 0, dataBytes.Length );
 			Array.Copy( Bytes, 0, datas, dataBytes.Length, Bytes.Length );
+			Array.Copy( endBytes, 0, datas, dataBytes.Length + Bytes.Length, endBytes.Length );
 
 			string testb = Encoding.ASCII.GetString( datas );
 			if ( bIsPost ) {
