@@ -31,7 +31,11 @@ public class TestSystem : MonoBehaviour
     {
         _instance = this;
         yield return null;
-        RunTestCase(); 
+        while (true)
+        {
+            RunTestCase();
+            yield return null;
+        }
     }
 
     void Update()
