@@ -425,6 +425,7 @@ public class LoginManager : MonoBehaviour
         ServerMsgReciver.Instance.ShowWaitingPage();
         m_ISAccount = sParams[0];
         m_ISPass = sParams[2];
+        m_SaveAccount = true;
         CAccount.Register(CAccount.eType.PelvoNo, sParams);
     }
 
@@ -526,7 +527,7 @@ public class LoginManager : MonoBehaviour
         }
 
         UIPlayerManager.Instance.AccountStr = m_ISAccount;
-        if (CAccount.type == CAccount.eType.PelvoNo)
+        if (CAccount.type == CAccount.eType.PelvoNo && m_SaveAccount)
         {
             PlayerPrefs.SetString("PlayerAccount", m_ISAccount);
             PlayerPrefs.SetString("PlayerPassword", m_ISPass);
