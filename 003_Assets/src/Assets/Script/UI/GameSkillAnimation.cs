@@ -136,6 +136,7 @@ public class GameSkillAnimation : MonoBehaviour {
 	private void SkillAnimationEnd()
 	{
 		Destroy(gameObject, destoryTime);
+		OnDestory();
 	}
 	
 	private void OnDestory()
