@@ -139,9 +139,8 @@ public class BattleSystem {
 	{
 		// Calculate damages.
 		var damages = new List<Damage> ();
+        damages.AddRange(BossSkillDamages);
 		for (int i=0; i<EnemyEntities.Length; i++) {
-
-            damages.AddRange(BossSkillDamages);
 
 			if (EnemyEntities [i].health > 0) {
 				if (--EnemyEntities[i].attackCoolDown == 0) 
