@@ -41,7 +41,7 @@ public class DamageTakenIncrease : NormalSkillAdapter
 		if (general != attacker) {
 			if (coreFunction.parameter[0] == (int)Element.AllElement || 
 			    coreFunction.parameter[0] == (int)damage.element) {
-				return 1.0f + coreFunction.parameter[1] / 100.0f;
+				return coreFunction.parameter[1] / 100.0f;
 			}
 		}
 		return 1;
