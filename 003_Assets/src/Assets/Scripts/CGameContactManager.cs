@@ -378,12 +378,12 @@ public class CGameContactManager : MonoBehaviour, CContactSystem.IInterface
         UIStaterUnit.RefreshAll();
 
         List<string> contactHeads = new List<string>();
-        for(int i = 0;i < m_SortedInviterList.Count;++i)
+        for(int i = 0;m_SortedInviterList != null && i < m_SortedInviterList.Count;++i)
         {
             CardInfo info = StaticData.Instance.FindCardInfo((m_SortedInviterList[i] as CContactInfo).ContactCardInfo.InfoID);
             contactHeads.Add((info.m_DisplayData.m_HeadID+1).ToString());
         }
-        for(int i = 0;i < m_SortedFriendList.Count;++i)
+        for(int i = 0;m_SortedFriendList != null && i < m_SortedFriendList.Count;++i)
         {
             CardInfo info = StaticData.Instance.FindCardInfo((m_SortedFriendList[i] as CContactInfo).ContactCardInfo.InfoID);
             contactHeads.Add((info.m_DisplayData.m_HeadID+1).ToString());
