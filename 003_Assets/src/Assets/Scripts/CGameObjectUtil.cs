@@ -92,12 +92,12 @@ public class CGameObjectUtil : MonoBehaviour
 
          if (objGo.GetComponent<Renderer>())
          {
-             if (objGo.GetComponent<Renderer>().material && objGo.GetComponent<Renderer>().material.mainTexture)
+             if (objGo.GetComponent<Renderer>().sharedMaterial && objGo.GetComponent<Renderer>().sharedMaterial.mainTexture)
              {
-                 _Counter(s_mapTexCounter, objGo.GetComponent<Renderer>().material.mainTexture.name);
+                 _Counter(s_mapTexCounter, objGo.GetComponent<Renderer>().sharedMaterial.mainTexture.name);
              }
 
-             foreach (Material moat in objGo.GetComponent<Renderer>().materials)
+             foreach (Material moat in objGo.GetComponent<Renderer>().sharedMaterials)
              {
                  if (moat.mainTexture)
                  {
@@ -225,12 +225,12 @@ public class CGameObjectUtil : MonoBehaviour
 
         if (objGo.GetComponent<Renderer>())
         {
-            if (objGo.GetComponent<Renderer>().material && objGo.GetComponent<Renderer>().material.mainTexture)
+            if (objGo.GetComponent<Renderer>().sharedMaterial && objGo.GetComponent<Renderer>().sharedMaterial.mainTexture)
             {
-                _DeCounter(s_mapTexCounter, objGo.GetComponent<Renderer>().material.mainTexture.name);
+                _DeCounter(s_mapTexCounter, objGo.GetComponent<Renderer>().sharedMaterial.mainTexture.name);
             }
 
-            foreach (Material moat in objGo.GetComponent<Renderer>().materials)
+            foreach (Material moat in objGo.GetComponent<Renderer>().sharedMaterials)
             {
                 if (moat.mainTexture)
                 {
@@ -268,16 +268,16 @@ public class CGameObjectUtil : MonoBehaviour
 
         if (objGo.GetComponent<Renderer>())
         {
-            if (objGo.GetComponent<Renderer>().material && objGo.GetComponent<Renderer>().material.mainTexture)
+            if (objGo.GetComponent<Renderer>().sharedMaterial && objGo.GetComponent<Renderer>().sharedMaterial.mainTexture)
             {
-                if (_DeCounter(s_mapTexCounter, objGo.GetComponent<Renderer>().material.mainTexture.name) <= 0)
+                if (_DeCounter(s_mapTexCounter, objGo.GetComponent<Renderer>().sharedMaterial.mainTexture.name) <= 0)
                 {
-                    System.Console.Write("tex releaseed : " + objGo.GetComponent<Renderer>().material.mainTexture.name + "\n");
-                    Resources.UnloadAsset(objGo.GetComponent<Renderer>().material.mainTexture);
+                    System.Console.Write("tex releaseed : " + objGo.GetComponent<Renderer>().sharedMaterial.mainTexture.name + "\n");
+                    Resources.UnloadAsset(objGo.GetComponent<Renderer>().sharedMaterial.mainTexture);
                 }
             }
 
-            foreach (Material moat in objGo.GetComponent<Renderer>().materials)
+            foreach (Material moat in objGo.GetComponent<Renderer>().sharedMaterials)
             {
                 if (moat.mainTexture)
                 {
