@@ -430,6 +430,7 @@ public class AnimationHandler : MonoBehaviour
 			if(ch.IsDead)
             {
                 Time.timeScale = 0.5f;
+                StartCoroutine("SlowMotion",0.5f);
             }
             else
             {
