@@ -186,7 +186,7 @@ public abstract class GDsVirStubManager : GDsStubManager
 
             if (pVirAddr.DestStubType() != id.GetStubType())
             {
-                return;
+                continue;
             }
 
             if (pVirAddr.IsUseStubInnerID())
