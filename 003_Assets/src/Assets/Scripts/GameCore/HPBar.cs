@@ -44,7 +44,7 @@ public class HPBar : MonoBehaviour {
 				_m_MaxHp = value;
 				_m_CurHp = _m_MaxHp;
 			}else{
-				if (HPNumber != null){
+				if (HealNumber != null){
 					ShowHealNumber((int)(value - _m_CurHp));	// 顯示數字
 				}
 				_m_CurHp =  value;
