@@ -35,7 +35,7 @@ namespace GLib
                         iContextStart = iIndex;
                         break;// all header data has been found
                     }
-                    mapHeader.Add(key.ToUpper(), value);
+                    mapHeader[key.ToUpper()] = value;
                     key = string.Empty;
                     value = string.Empty;
                     bSerchingKey = true;
@@ -100,7 +100,13 @@ namespace GLib
 
             if (m_iContextStart == 0)
             {
-                byte[] b = m_lstRecBuffer[0];
+                byte[] b = new byte[m_iTotalSize];
+                int iOff = 0;
+                foreach (byte[] part in m_lstRecBuffer)
+                {
+                    System.Array.Copy(part, 0, b, iOff, part.Length);
+                    iOff += part.Length;
+                }
                 m_iContextStart = _ParseHttpHeader(b, m_Tags);
                 if (m_iContextStart == 0)
                 {
