@@ -1069,6 +1069,7 @@ namespace GLib.Network
                 m_timerConnecting.Reset(false);
                 if (bBlocking)
                 {
+                    SocketState(SOCKET_STATE_CONNECTING);
                     while (SocketState() == SOCKET_STATE_CONNECTING)
                     {
                         SocketState(SOCKET_STATE_CONNECTING);
