@@ -238,11 +238,13 @@ public class MainMenuTests : GameRun
         Tap("GRConnectInfo(Clone)/Register");
         Type("GRAccountCreat(Clone)/Account", "ann@example.com");
         Type("GRAccountCreat(Clone)/Password", "secret34");
+        Type("GRAccountCreat(Clone)/PasswordConfirm", "secret34");
         Tap("GRAccountCreat(Clone)/Register");
         Shows("This account is already taken.", "MessageBox(Clone)/Information");
         Tap("MessageBox(Clone)/SingleButton");
         Type("GRAccountCreat(Clone)/Account", "tom@example.com");
         Type("GRAccountCreat(Clone)/Password", "secret34");
+        Type("GRAccountCreat(Clone)/PasswordConfirm", "secret34");
         Tap("GRAccountCreat(Clone)/Register");
 
         Shows("You got 100 coins for linking!", "GRConnectReward(Clone)/Reward");

@@ -29,6 +29,10 @@ public class GRAccountCreat : MonoBehaviour
 	
 	void OnRegisterClick ()
 	{
+		if (password.text != passwordConfirm.text) {
+			return;
+		}
+		
 		if (OnRegisterFunction != null) {
 			ServerMsgReciver.Instance.OnGRAccountCreate = OnRegisterFunction;
 			ServerAssist.Instance.SendCreateGRAccountMsg (account.text, password.text);
