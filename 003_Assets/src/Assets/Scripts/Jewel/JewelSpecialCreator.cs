@@ -135,6 +135,7 @@ public class JewelSpecialCreator : MonoBehaviour
 			if(ElementCount[i]<2){
 				nextE=i;
 				ElementCount[i]++;
+				break;
 			}
 		}
 		return nextE;
