@@ -413,7 +413,7 @@ public class UICardPageManager:MonoBehaviour
 							m_PageTweener.enabled = false;
 							m_PageTweener.CachedPanel.disableUpdateDrawcall = false;
 						}
-						else if(CreateMethod == PageCreateMethod.UsingPool)
+						else
 						{
 							if(leavePage != null)
 							{
@@ -537,7 +537,7 @@ public class UICardPageManager:MonoBehaviour
 							m_PageTweener.enabled = false;
 							m_PageTweener.CachedPanel.disableUpdateDrawcall = false;
 						}
-						else if(CreateMethod == PageCreateMethod.UsingPool)
+						else
 						{
 							if(leavePage != null)
 							{
