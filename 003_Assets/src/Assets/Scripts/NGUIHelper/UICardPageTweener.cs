@@ -35,6 +35,10 @@ public class UICardPageTweener:UITweener
 		cachedTransform.localPosition = tweenedPosition + basePosition;
 		if(mPanel.clipping == UIDrawCall.Clipping.None)
 		{
+			if(isFinished)
+			{
+				mPanel.widgetsAreStatic = false;
+			}
 			return;
 		}
 		Vector3 clipedPosition = tweenedPosition + basePosition;
