@@ -397,7 +397,8 @@ namespace GLib.Network
                 m_RecieveStream.Read(ref m_iNumRecievePacketMsg, GDsMsg.GDS_MSG_PACKET_MSG_COUNT_BITS);    // 16 Bits
                 if (m_iNumRecievePacketMsg < 1)
                 {
-                    _RestartSendGPacket(-1);
+                    m_RecieveStream.DetachBuffer();
+                    m_pRecievePacket = null;
                     return false;
                 }
 
