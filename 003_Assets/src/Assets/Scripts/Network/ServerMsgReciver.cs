@@ -1001,7 +1001,8 @@ public class ServerMsgReciver : MonoBehaviour, IGameAdptor
 	public void OnCreatePlayer()
 	{
 		m_TimeOutControler.EndTimeOutControler("CreatePlayer");
-		OnFirstLogin();
+		if(OnFirstLogin != null)
+			OnFirstLogin();
 		HideWaitingPage();
 		UIPlayerManager.Instance.NewPlayer = true;
 		UIPlayerManager.Instance.AddNewPlayerTeachingObject();
