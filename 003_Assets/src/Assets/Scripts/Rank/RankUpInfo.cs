@@ -183,8 +183,9 @@ public class RankUpInfo : MonoBehaviour {
                         materialString = "     " + StaticData.Instance.FindString(1005);
                         m_BuyList.Add(materialcard);
                     }
-                    if(i < cardlist.Count)
-                        if (cardlist[i].Valuable != false)
+                    int usedIndex = MaterialCount[m_MaterialIDs[i]] - 1;
+                    if(usedIndex >= 0 && usedIndex < cardlist.Count)
+                        if (cardlist[usedIndex].Valuable != false)
                         {
                             WithImportantMark = true;
                         }
