@@ -42,10 +42,12 @@ public class Model3DShow : MonoBehaviour
         if (m_Touchs.Count > 1)
         {
             m_IsMultiTouch = true;
+            m_IsOneTouch = false;
         }
         else if (m_Touchs.Count == 1)
         {
             m_IsOneTouch = true;
+            m_IsMultiTouch = false;
         }
         else 
         {
@@ -92,8 +94,7 @@ public class Model3DShow : MonoBehaviour
 
     private void ChangeRotation(Vector2 delta)
     {
-        m_CharacterModel.transform.localRotation = new Quaternion(m_CharacterModel.transform.localRotation.x,
-         m_CharacterModel.transform.localRotation.y + delta.y, m_CharacterModel.transform.localRotation.z, m_CharacterModel.transform.localRotation.w);
+        m_CharacterModel.transform.localRotation = m_CharacterModel.transform.localRotation * Quaternion.Euler(0f, delta.y, 0f);
     }
 
     private void ChangeScale(Vector2 delta)
