@@ -792,7 +792,7 @@ public class RankUpInfo : MonoBehaviour {
     public void OnBackClick()
     {
         gameObject.GetComponent<BoxCollider>().enabled = true;
-        CallBackDelegate cbDeleate = new CallBackDelegate(OnBackFunction);
+        CallBackDelegate cbDeleate = OnBackFunction != null ? new CallBackDelegate(OnBackFunction) : null;
         StartCoroutine(PageLeaveFunction(UIAnimationControler.TitleLeftMoveTime, cbDeleate));
     }
 

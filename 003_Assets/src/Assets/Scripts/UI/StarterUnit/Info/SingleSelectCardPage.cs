@@ -486,7 +486,7 @@ public class SingleSelectCardPage : SelectCardPage
 	{		
 		this.gameObject.GetComponent<BoxCollider>().enabled = true;
 		this.OnPageEnds();
-		CallBackDelegate tmp = new CallBackDelegate(OnBackFunction);
+		CallBackDelegate tmp = OnBackFunction != null ? new CallBackDelegate(OnBackFunction) : null;
 		StartCoroutine(this.PageLeaveFunction(UIAnimationControler.TitleLeftMoveTime,tmp));	
 	}
 	
