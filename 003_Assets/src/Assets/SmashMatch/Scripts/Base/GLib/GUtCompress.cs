@@ -79,7 +79,7 @@ namespace GLib
 				{
 					return false;
 				}
-				return true;
+				return false;
 			}
 			ulDestLen = (uint)stream.total_out;
 			
