@@ -56,7 +56,7 @@ namespace GLib
 			}
 			
 			string[] sBlocks = null;
-			GetAllBlockName(ref sBlocks);
+			config.GetAllBlockName(ref sBlocks);
 			string backup = config.GetBlockName();
 			
 			// 모든 블럭을 처리한다.
@@ -74,6 +74,10 @@ namespace GLib
 						{
 							m_pstrstrQmap.Remove(key);
 						}
+					}
+					else if (m_pstrstrQmap.ContainsKey(key))
+					{
+						continue;
 					}
 					
 					List<string> copy = new List<string>();
