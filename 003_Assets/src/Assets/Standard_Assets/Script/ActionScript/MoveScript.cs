@@ -77,7 +77,7 @@ public class MoveScript : ActionScript
                 break;
         }
         
-        if ((int) constrainLookTarget != 0) {
+        if ((int) constrainLookTarget != 0 && constrainLookTarget != ConstrainLookTarget.TeamPositionTargetAlly && constrainLookTarget != ConstrainLookTarget.TeamPositionTargetEnemy) {
             action.lookTarget = absLookPosition;
         }
 
