@@ -105,7 +105,9 @@ public class PlayAnimationScript : ActionScript
         int version = int.Parse(ss[index++]);
         
         constrainAnimationType = (ConstrainAnimationType) int.Parse(ss[index++]);
-        animationName = ss[index++];
+        int nameEnd = ss.Length - (version >= 2 ? 4 : 3);
+        animationName = string.Join(" ", ss, index, nameEnd - index);
+        index = nameEnd;
         STakeEventDisable = bool.Parse(ss[index++]);
         pose = (PoseTable.Type) int.Parse(ss[index++]);
         mode = (WrapMode) int.Parse(ss[index++]);
