@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Game
 {
@@ -29,7 +30,7 @@ namespace Game
         public float ToFloat(string[] row, int i, float defaultVal)
         {
             float val = defaultVal;
-            if (!float.TryParse(row[i], out val))
+            if (!float.TryParse(row[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
             {
                 val = defaultVal;
                 GLib.GUtDebug.Print(string.Format("{0} 解析浮點數錯誤, 第一欄資料 = {1}, 當前欄位編號 = {2}, 當前資料 = {3}", this.GetType().Name, row[0], i, row[i]), GLib.DebugLevel.Error);
