@@ -328,6 +328,7 @@ public class GDsRouterSystem : GDsSystem
 			{
 				return pEntry.m_pStub;
 			}
+			return current2.Key.m_pEntry.m_pStub;
 		}
 		else if (!m_bEnable)
 		{
