@@ -416,12 +416,12 @@ public class CardStaterButton : MonoBehaviour {
     public void UpdateItemInfo()
     {
         ShowValueLabel(CardLabelNum());
+        HideStater();
         ShowCardState(m_cardItem.cardState);
         ShowGroupState(m_cardItem.groupState);
         ShowEnableColor(m_cardItem.cardEnable);
         ShowCardRank(m_cardItem.card.Info.m_Rank, m_cardItem.card.Info.m_ElementTypes[0]);
 
-        HideStater();
         if (m_cardItem.Valuable)
         {
             if (Stater.GetComponent<StaterController>().valueableIcon == null)
@@ -562,6 +562,10 @@ public class CardStaterButton : MonoBehaviour {
             {
                 case CardEnable.Normal:
                     enableSprite.alpha = 0.0f;
+                    if (inIllustrarion == true)
+                    {
+                        head.SetActive(true);
+                    }
                     touchMessage.EnableClickFunction(true);
                     break;
                 case CardEnable.HalfEnable:
