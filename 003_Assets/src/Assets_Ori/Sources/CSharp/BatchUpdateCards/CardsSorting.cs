@@ -231,7 +231,7 @@ public class CardsSorting
         {
             if (cardOne.Info.m_ElementTypes[0] == eElementType.None)
             {
-                return -1;
+                return cardTwo.Info.m_ElementTypes[0] == eElementType.None ? RankCompare(cardOne, cardTwo) : -1;
             }
             else if (cardTwo.Info.m_ElementTypes[0] == eElementType.None)
             {
@@ -261,7 +261,7 @@ public class CardsSorting
         {
             if (cardOne.m_ElementTypes[0] == eElementType.None)
             {
-                return -1;
+                return cardTwo.m_ElementTypes[0] == eElementType.None ? RankCompare(cardOne, cardTwo) : -1;
             }
             else if (cardTwo.m_ElementTypes[0] == eElementType.None)
             {

@@ -197,7 +197,7 @@ public class MissionSupport : MonoBehaviour {
 	private int ElementSort(CardInfo cardOne, CardInfo cardTwo){
 		if (cardOne.m_ElementTypes[0] == eElementType.None || cardTwo.m_ElementTypes[0] == eElementType.None){
 			if (cardOne.m_ElementTypes[0] == eElementType.None){
-				return 1;
+				return cardTwo.m_ElementTypes[0] == eElementType.None ? 0 : 1;
 			}else if (cardTwo.m_ElementTypes[0] == eElementType.None){
 				return -1;
 			}
