@@ -695,7 +695,7 @@ public class CGameAudioManager : MonoBehaviour
 		}
 		set 
 		{
-			if (m_SoundVolume == value)
+			if (m_SLoaded && m_SoundVolume == value)
 			{
 				return;
 			}
@@ -778,7 +778,7 @@ public class CGameAudioManager : MonoBehaviour
 		}
 		set 
 		{
-			if (m_MusicVolume == value)
+			if (m_MLoaded && m_MusicVolume == value)
 			{
 				return;
 			}
