@@ -356,7 +356,7 @@ public class BattleSceneLogic : MonoBehaviour, AnimationHandler.CallbackDelegate
 			proc_list.Sort( ( x , y ) => UnityEngine.Random.Range( -10 , 10 ) );
 			for( int i = 0; i < count; ++i )
 			{
-				if( count >= proc_list.Count )
+				if( i >= proc_list.Count )
 				{
 					break;
 				}
