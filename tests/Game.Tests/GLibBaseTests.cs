@@ -18,16 +18,20 @@ namespace Game.Tests
             Assert.True(w.WriteLongLong(1L << 40, 48, false));
             Assert.True(w.WriteString("cat"));
             Assert.True(w.WriteStringW("貓咪"));
+            Assert.True(w.Write((ushort)40000, 16));
+            Assert.True(w.Write((byte)200, 8));
 
             GUtMemoryStream r = new GUtMemoryStream(w.DetachBuffer(), 64);
-            uint u = 0; int i = 0; bool b = false; long l = 0; string s = null, sw = null;
+            uint u = 0; int i = 0; bool b = false; long l = 0; string s = null, sw = null; ushort us = 0; byte by = 0;
             Assert.True(r.Read(ref u, 3));
             Assert.True(r.ReadInteger(ref i, 16, true));
             Assert.True(r.Read(ref b));
             Assert.True(r.ReadLongLong(ref l, 48, false));
             Assert.True(r.ReadString(ref s));
             Assert.True(r.ReadStringW(ref sw));
-            Assert.Equal(new object[] { 5u, -1234, true, 1L << 40, "cat", "貓咪" }, new object[] { u, i, b, l, s, sw });
+            Assert.True(r.Read(ref us, 16));
+            Assert.True(r.Read(ref by, 8));
+            Assert.Equal(new object[] { 5u, -1234, true, 1L << 40, "cat", "貓咪", (ushort)40000, (byte)200 }, new object[] { u, i, b, l, s, sw, us, by });
             Assert.Equal(GUtStream.STREAM_OK, r.GetLastError(false));
         }
 

@@ -160,7 +160,7 @@ namespace GLib
         /// <returns></returns>
         public bool Write(ushort i, int iBitCnt)
         {
-            return this.WriteLongLong(i, iBitCnt, true);
+            return this.WriteInteger(i, iBitCnt, false);
         }
         /// <summary>
         /// WRITE
@@ -333,7 +333,7 @@ namespace GLib
         public bool Read(ref byte i, int iBitCnt)
         {
             int k = 0;
-            bool ret = this.ReadInteger(ref k, iBitCnt, true);
+            bool ret = this.ReadInteger(ref k, iBitCnt, false);
             i = (byte)k;
             return ret;
         }
@@ -672,12 +672,12 @@ namespace GLib
             int nLength = strByte.Length + 1;
             int nBits = 14;
 
-            if (nLength > 262144)
+            if (nLength > (1 << nBits) - 1)
             {
                 GUtDebug.Print("String write warning! String too long");
                 this.SetLastError(3);
                 GUtDebug.Print("cut the String to");
-                nLength = 262144;
+                nLength = (1 << nBits) - 1;
             }
             if (m_nPosInBit + (nLength * 8) + nBits >= m_iAllocSizeInBit)
             {
@@ -689,7 +689,7 @@ namespace GLib
             _WriteBit((uint)nLength, nBits);
             uint nPosByte = ((this.m_nPosInBit + 7) >> 3);
 
-            int len = strByte.Length;
+            int len = nLength - 1;
             for (int i = 0; i < len; ++i)
             {
                 this.m_pcBuf[nPosByte + i] = strByte[i];
@@ -716,12 +716,12 @@ namespace GLib
             nLength = nLength + 2;
             int nBits = 14;
 
-            if (nLength > 262144)
+            if (nLength > (1 << nBits) - 2)
             {
                 GUtDebug.Print("String write warning! String too long");
                 this.SetLastError(3);
                 GUtDebug.Print("cut the String to");
-                nLength = 262144;
+                nLength = (1 << nBits) - 2;
             }
             if (m_nPosInBit + (nLength * 8) + nBits >= m_iAllocSizeInBit)
             {
@@ -729,7 +729,7 @@ namespace GLib
                 this.SetLastError(1);
                 return false;
             }
-            int len = strByte.Length;
+            int len = nLength - 2;
             _WriteBit((uint)nLength, nBits);
             uint nPosByte = ((this.m_nPosInBit + 7) >> 3);
 
@@ -1175,7 +1175,7 @@ namespace GLib
         }
         protected void _AllocateMemory(int iSizeBytes)
         {
-            if (this.m_pcBuf != null)
+            if (this.m_pcBuf != null && this.m_bReleaseBuffer == true)
             {
                 _GUtMemoryBlock.Inst.ReleaseBlock(this.m_pcBuf);
             }
