@@ -105,7 +105,7 @@ public class UIManager : MonoBehaviour {
 	{
 		Game.LevelInfo data = Game.StaticData.Instance.FindLevelInfo(UIPlayerManager.Instance.SelfData.LevelInstance.m_InfoID);
 		List<Game.RuntimeLevelGroup> list =UIPlayerManager.Instance.ActivityData.GetRuntimeLevelGroup(UIPlayerManager.Instance.SelfData)[data.m_CustomType];
-		Game.RuntimeLevelGroup group  =  list.Find(i=>i.m_GroupInfo.m_ID == data.m_ID);
+		Game.RuntimeLevelGroup group  =  list.Find(i=>i.m_GroupInfo.m_ID == data.LevelGroupID);
 		return (group == null)?false:true;
 	}
 
