@@ -130,6 +130,7 @@ public class UISceneManager : MonoBehaviour {
 			}
 			www.Dispose();
 		}
+		m_bGameUrlGet = true;
 	}
 	
 	void _ShowPicWaitingPage()
