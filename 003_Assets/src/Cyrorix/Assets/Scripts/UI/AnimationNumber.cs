@@ -26,6 +26,11 @@ public class AnimationNumber : MonoBehaviour
         MRelease.ClearAllObjectPoint(this);
     }
 
+    void OnDisable()
+    {
+        isAnimating = false;
+    }
+
     public void tweenNumber(float ftime)
     {
 
