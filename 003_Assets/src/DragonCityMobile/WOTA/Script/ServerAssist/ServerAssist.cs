@@ -315,9 +315,11 @@ public class ServerAssist : System.IDisposable
 		{
 			m_ConnectStatus = _ConnectToServer()	? ConectStatus.Connected:ConectStatus.NeverConnect;
 		}
-		
-		m_App.Login( m_Account, m_Password, m_AccountKind );
-		m_ConnectStatus = ConectStatus.Connected;
+		else
+		{
+			m_App.Login( m_Account, m_Password, m_AccountKind );
+			m_ConnectStatus = ConectStatus.Connected;
+		}
 
         if (CountTimeout)
         {
@@ -507,6 +509,10 @@ public class ServerAssist : System.IDisposable
         result = write.m_jsObj.print();
 
         byte[] data = System.Text.Encoding.UTF8.GetBytes(result);
+
+        m_MsgRecord = msg;
+        m_DelegateRecord = fnCallback;
+        m_sParamsRecord = sParams;
 
         CWebService.Request(msg.ActionUrl, data, fnCallback, sParams);
 
