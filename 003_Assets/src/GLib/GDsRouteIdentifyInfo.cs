@@ -272,7 +272,7 @@ namespace GLib.Network
             {
                 // 使用Inner时，检查m_iInnerID是不是已经被赋值
                 // 如果被赋值了，并且已经有InnerStubType，则说明真的被设置了
-                if (m_StubInnerID.IsAssigned() == false)
+                if (m_StubInnerID.IsAssigned())
                 {
                     return false;
                 }
