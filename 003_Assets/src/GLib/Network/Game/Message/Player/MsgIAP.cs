@@ -33,7 +33,7 @@ namespace Game.Player
         public Dictionary<string, int> m_mapItemList = new Dictionary<string, int>();
 
         public IAPGetItemListResult() : base(SystemID.Player, (int)eSystemMsg.IAPGetItemListResult) { }
-        public override GDsSerializable MakeNew() { return new IAPGetItemList(); }
+        public override GDsSerializable MakeNew() { return new IAPGetItemListResult(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {
             return true;
@@ -173,7 +173,7 @@ namespace Game.Player
         public string ActionUrl { get { return @"store/historyCount"; } }
 
         public IAPHistoryCountMsg() : base(SystemID.Player, (int)eSystemMsg.IAPHistoryCount) { }
-        public override GDsSerializable MakeNew() { return new IAPVerify(); }
+        public override GDsSerializable MakeNew() { return new IAPHistoryCountMsg(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {
             return true;
@@ -192,7 +192,7 @@ namespace Game.Player
         public int m_Count;
 
         public IAPHistoryCountResultMsg() : base(SystemID.Player, (int)eSystemMsg.IAPHistoryCountResult) { }
-        public override GDsSerializable MakeNew() { return new IAPVerify(); }
+        public override GDsSerializable MakeNew() { return new IAPHistoryCountResultMsg(); }
         public override bool DoSerialize(GLib.Network.GDsSerializeStream stream)
         {
             return true;
