@@ -35,7 +35,7 @@ class GNwFSM
     }
     public int OriginalAdder()
     {
-        return this.m_state_bak;
+        return this.m_adder_bak;
     }
     public int OriginalMultiplier()
     {
