@@ -470,7 +470,7 @@ namespace GLib.Network
 			if(IsCompressed() == false) 
 				return 0;
 
-			int bits	= BitConverter.ToInt32( m_pcData, 0 );
+			int bits	= BitConverter.ToInt32( m_pcData, (int)m_nHeaderSize );
 			int n		= System.Net.IPAddress.NetworkToHostOrder(bits);
 			return n;
 			
@@ -551,7 +551,8 @@ namespace GLib.Network
 			int iSrcSize = DataSize();
             GUtCompress.UnCompress(temp, 0, ref nOriginSize, m_pcData, iStartPos, (uint)iSrcSize);
             
-            System.Array.Copy(temp, 0 , m_pcData, 0, nOriginSize);
+            System.Array.Copy(temp, 0 , m_pcData, (int)m_nHeaderSize, nOriginSize);
+			DataSize((int)nOriginSize);
 			m_packetHeader.Compressed = false;
 			
 			if(compressBuffer == null)
@@ -571,7 +572,7 @@ namespace GLib.Network
 			{
 				int iSize = DataSize();
 				Array.Resize(ref compressBuffer, iSize);
-				Array.Copy(m_pcData, 0, compressBuffer, 0, iSize);
+				Array.Copy(m_pcData, (int)m_nHeaderSize, compressBuffer, 0, iSize);
 				return true;
 			}
 			
@@ -696,7 +697,7 @@ namespace GLib.Network
 			PacketType( pPiece.PacketType() );
 			Time( pPiece.Time());
 			MessageNo(pPiece.MessageNo() );
-			PieceCnt((byte)1 );
+			PieceCnt((byte)nPieceCnt );
 
             // settting to reconstitute
 			PieceSize( pPiece.PieceSize() );
@@ -772,7 +773,7 @@ namespace GLib.Network
 			int nBlocks = iDataSizeInPack / GNwEncryptor.AES_BLOCK_SIZE;
 			int nLeftBlocks = (iDataSizeInPack % GNwEncryptor.AES_BLOCK_SIZE == 0) ? 0 : 1;
 			// substract aes key size
-			int iKeyDistance = nKeySizeInByte * (nBlocks + nLeftBlocks );
+			int iKeyDistance = (iDataSizeInPack < GNwEncryptor.AES_BLOCK_SIZE) ? 0 : nKeySizeInByte * (nBlocks + nLeftBlocks );
 
 			// Update StateFSM[1] along how far from latest serial
 			pEncryptor.UpdateState(iKeyDistance);
@@ -819,7 +820,7 @@ namespace GLib.Network
 			int iPieceNo	= pPiece.CurrentPieceNo();
 			int nPieceCnt = PieceCnt();
 			
-			if( PiecesReceived(iPieceNo) ){
+			if( iPieceNo >= nPieceCnt || iPieceNo >= GNW_PIECE_COUNT_MAX || PiecesReceived(iPieceNo) ){
 				return false;
 			}
 			
@@ -867,7 +868,8 @@ namespace GLib.Network
 			if(m_pcData != null) GUtMemoryStream.ReleaseBuffer(m_pcData);
 			m_pcData = null;
 		
-			m_pcData = GUtMemoryStream.AllocateBuffer(iBufferSize+ (int)m_nHeaderSize+20);
+			m_nAllocSize = iBufferSize+ (int)m_nHeaderSize+20;
+			m_pcData = GUtMemoryStream.AllocateBuffer(m_nAllocSize);
 			m_packetHeader = new GNwPacketHeader(m_pcData);
 		}
 		
