@@ -10,7 +10,7 @@ namespace Game.Player
         public string ActionUrl { get { return @"player/validateInvitationCode"; } }
 
         public ValidateInvitationCodeMsg() : base(SystemID.Player, (int)eSystemMsg.ValidateInvitationCodeMsgID) { }
-        public override GDsSerializable MakeNew() { return new EnterInvitationCodeMsg(); }
+        public override GDsSerializable MakeNew() { return new ValidateInvitationCodeMsg(); }
 
         public bool Serialize(GLib.GUtJsSerializer serial)
         {
