@@ -14,14 +14,14 @@ namespace Game
         {
             int i = -1;
             this.Equip_ID = row[++i];
-            this.anocherPos.x = float.Parse(row[++i]);
-            this.anocherPos.y = float.Parse(row[++i]);
-            this.anocherPos.z = float.Parse(row[++i]);
-            this.hpbarWidth = float.Parse(row[++i]);
-            this.hpbarHeight = float.Parse(row[++i]);
-            this.offset.x = float.Parse(row[++i]);
-            this.offset.y = float.Parse(row[++i]);
-            this.offset.z = float.Parse(row[++i]);
+            this.anocherPos.x = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
+            this.anocherPos.y = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
+            this.anocherPos.z = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
+            this.hpbarWidth = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
+            this.hpbarHeight = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
+            this.offset.x = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
+            this.offset.y = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
+            this.offset.z = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
 
             return;
         }

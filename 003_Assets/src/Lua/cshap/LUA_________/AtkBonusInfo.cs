@@ -17,7 +17,7 @@ public class AtkBonusInfo
 	{
 		int nIndex = -1;
 		amount = System.Convert.ToInt32(row[++nIndex]);
-		atkMagnification = (float)System.Convert.ToDouble(row[++nIndex]);
+		atkMagnification = (float)System.Convert.ToDouble(row[++nIndex], System.Globalization.CultureInfo.InvariantCulture);
 		atkType = System.Convert.ToInt32(row[++nIndex]);
 	}
 
