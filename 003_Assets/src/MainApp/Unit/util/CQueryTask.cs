@@ -157,13 +157,17 @@ namespace Zalrivio.Server
                 OnEnd();
                 m_tEnd = GUtTime.GetTimeTickCount();
                 if (m_pTaskParent != null) //大家不再掛在 pManager上面，改在上層Task上面。
+                {
+                    m_pManager._TaskStop(this);
                     m_pTaskParent._SubTaskFinished(this);
+                }
                 else
                     m_pManager._TaskFinished(this); // Parent Task move to Finished queue.
             }
             else
             {
-                _ProcesSubTask();
+                if (_ProcesSubTask())
+                    _End();
             }
         }
 
@@ -323,6 +327,7 @@ namespace Zalrivio.Server
                 }
             }
 
+            m_lstTaskRunning.Remove(pTask);
             _SubTaskDelete(pTask);
         }
 
@@ -367,6 +372,11 @@ namespace Zalrivio.Server
         internal void _TaskStart(CQueryTaskBase pTask)
         {
             m_lstTaskRunning.Add(pTask, pTask);
+        }
+
+        internal void _TaskStop(CQueryTaskBase pTask)
+        {
+            m_lstTaskRunning.Remove(pTask);
         }
 
         internal void _TaskFinished(CQueryTaskBase pTask)
