@@ -417,10 +417,13 @@ public class MultiSelectCardPage : SelectCardPage
 	IEnumerator PageLeaveFunction(float waitSec, CallBackDelegate leaveFunction)
 	{
 		uiAnimControler.PlayUIAnimation(false);
-		TweenPosition tween = m_CurrentPage.GetComponent<TweenPosition>();
-		if(tween != null)
+		if(m_CurrentPage != null)
 		{
-			tween.Play(false);
+			TweenPosition tween = m_CurrentPage.GetComponent<TweenPosition>();
+			if(tween != null)
+			{
+				tween.Play(false);
+			}
 		}
 		yield return new WaitForSeconds(waitSec);
 		if(leaveFunction != null)

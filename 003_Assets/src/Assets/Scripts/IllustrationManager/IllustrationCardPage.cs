@@ -126,10 +126,13 @@ public class IllustrationCardPage : MonoBehaviour {
 	IEnumerator PageLeaveFunction(float waitSec, CallBackDelegate leaveFunction)
 	{
 		uiAnimControler.PlayUIAnimation(false);
-		TweenPosition tween = m_CurrentPage.GetComponent<TweenPosition>();
-		if(tween != null)
+		if(m_CurrentPage != null)
 		{
-			tween.Play(false);
+			TweenPosition tween = m_CurrentPage.GetComponent<TweenPosition>();
+			if(tween != null)
+			{
+				tween.Play(false);
+			}
 		}
 		yield return new WaitForSeconds (waitSec);
 		if (leaveFunction != null) {
@@ -141,7 +144,8 @@ public class IllustrationCardPage : MonoBehaviour {
 	IEnumerator PageLeaveFunction(float waitSec)
 	{
 		uiAnimControler.PlayUIAnimation(false);
-		m_CurrentPage.gameObject.GetComponent<TweenPosition>().Play(false);
+		if(m_CurrentPage != null)
+			m_CurrentPage.gameObject.GetComponent<TweenPosition>().Play(false);
 		
 		yield return new WaitForSeconds (waitSec);
 		SelfDestroyFunction();
