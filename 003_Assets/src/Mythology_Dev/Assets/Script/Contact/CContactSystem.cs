@@ -189,7 +189,8 @@ public class CContactSystem : GDsSystem
     
     public CContactSystem()
     {
-        m_Inst = this;
+        if (m_Inst == null)
+            m_Inst = this;
     }
 
     private static CContactSystem m_Inst = null;
@@ -240,7 +241,8 @@ public class CContactSystem : GDsSystem
 
     ~CContactSystem()
     {
-        m_Inst = null;
+        if (m_Inst == this)
+            m_Inst = null;
         m_SystemEventHandler = null;
     }
 
