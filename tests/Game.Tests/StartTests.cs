@@ -161,5 +161,6 @@ public class StartTests : GameRun
         }
         Assert.True(VersionChecker.NeedUpdate("1.0.1", "1.0.2"));
         Assert.False(VersionChecker.NeedUpdate("1.00", "1.00"));
+        Assert.True(VersionChecker.NeedUpdate("1.00", "1.01"));
     }
 }

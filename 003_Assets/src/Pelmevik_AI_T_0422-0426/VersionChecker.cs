@@ -121,6 +121,10 @@ public class VersionChecker : MonoBehaviour
 			return false;
 		}
 	
+		if( iToken1 < iToken2 )
+		{
+			return true;
+		}
 		++i;
 
 		int.TryParse( tokens1[i], out iToken1 );
@@ -130,6 +134,10 @@ public class VersionChecker : MonoBehaviour
 			return false;
 		}
 
+		if( iToken1 < iToken2 )
+		{
+			return true;
+		}
 		++i;
 		if( i >= tokens1.Length )
 			return false;
