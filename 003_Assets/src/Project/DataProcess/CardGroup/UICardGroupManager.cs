@@ -440,7 +440,8 @@ public class UICardGroupManager : CardsManager
             if (m_cardGroupID[i] != string.Empty)
             {
                 group = UIPlayerManager.Instance.FindCardWithStringID(m_cardGroupID[i]);
-                cardSelected.Add(group);
+                if (group != null)
+                    cardSelected.Add(group);
             }
         }
         script.ShowMultiSelectCardPage(cardMaxNumber, GetCardEnableType(cardSelected), cardSelected, okBTNSpriteID, okBTNLabelText);

@@ -209,7 +209,9 @@ public class SelectCardPage : MonoBehaviour
 		{
 			if(groupIDs[i] != string.Empty)
 			{
-				groupCard.Add(UIPlayerManager.Instance.FindCardWithStringID(groupIDs[i]));				
+				Game.Card card = UIPlayerManager.Instance.FindCardWithStringID(groupIDs[i]);
+				if(card != null)
+					groupCard.Add(card);
 			}
 		}
 
