@@ -244,7 +244,7 @@ public class CCatPerformer : MonoBehaviour
 
             float invokeTime = UnityEngine.Random.Range(m_RandomTimeRange.x, m_RandomTimeRange.y);
             m_invokeTriggerTime = Time.time + invokeTime;
-            StartCoroutine(_LoopInvokeTrigger());
+            StartCoroutine("_LoopInvokeTrigger");
         }
     }
 
