@@ -120,7 +120,8 @@ namespace GameServer
                 }
                 else if (path == "ServerStatus/public_info")
                 {
-                    Reply(ctx, 200, "application/json", "{\"status\":\"open\"}");
+                    // the login page shows a body as the maintenance notice: an open server answers none
+                    Reply(ctx, 200, "application/json", "");
                 }
                 else
                 {

@@ -85,7 +85,7 @@ public class LoginPage : MonoBehaviour {
 				ww.Dispose();           //Kill the object for sure
 				ww = null;              //Null the object doe
 			}
-		} else {
+		} else if (!done) {
 			HideForceWaiting();
 		}
     }
