@@ -201,7 +201,7 @@ public class PureUIExpBar : MonoBehaviour
 		
 		iExp += exp;
 		
-		if (iExp > iLevelExp)
+		if (iExp >= iLevelExp)
 		{
 			iBonusExp = iExp - iLevelExp;
 			iExp = iLevelExp;
