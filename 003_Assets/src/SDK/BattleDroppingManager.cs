@@ -151,6 +151,8 @@ public class CBattleDroppingManager : MonoBehaviour
         c -= halfSize;
         c.y /= Screen.height;
         c.y *= this.ScreenSize.y;
+        c.x /= Screen.height;
+        c.x *= this.ScreenSize.y;
 
         return c;
 
