@@ -428,10 +428,10 @@ public class SPHeadIcon : MonoBehaviour
 			tmpSprite.alpha = 0;
 			break;
 		case CardEnable.HalfEnable:
-			tmpSprite.alpha = 134;
+			tmpSprite.alpha = 134f / 255f;
 			break;
 		case CardEnable.Disable:
-			tmpSprite.alpha = 255;
+			tmpSprite.alpha = 1f;
 			break;
 		}
 	}
