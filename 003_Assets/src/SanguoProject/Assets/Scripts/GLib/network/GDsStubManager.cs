@@ -446,7 +446,11 @@ namespace GLib.Network
             m_mapRunningStubs.Keys.CopyTo(ary, 0);
             foreach (var key in ary)
             {
-                (m_mapRunningStubs[key])._Run(iSkip, fTimePass);
+                GDsStub pRunStub = null;
+                if (m_mapRunningStubs.TryGetValue(key, out pRunStub))
+                {
+                    pRunStub._Run(iSkip, fTimePass);
+                }
             }
         }
 
@@ -789,6 +793,7 @@ namespace GLib.Network
                 {
                     pStub.ResetStubID();
                     pStub.Connect(false);
+                    continue;
                 }
                 else
                 {
