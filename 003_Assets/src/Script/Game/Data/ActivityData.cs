@@ -48,7 +48,10 @@ namespace Game
                     info.m_Type == eActivityType.MaterialDrop ||
                     info.m_Type == eActivityType.SilverChestDrop)
                 {
-                    dic.Add(info.m_Parameters[0], info);
+                    if (info.m_Parameters.Count > 0 && !dic.ContainsKey(info.m_Parameters[0]))
+                    {
+                        dic.Add(info.m_Parameters[0], info);
+                    }
                 }
             }
 
