@@ -27,6 +27,7 @@ namespace GLib
         }
         public override bool Write(int i, int iBitCnt = 32) 
         {
+            _CheckAndExtendStream(m_iKeepExtend);
             return base.Write(i, iBitCnt); 
         }
         public override bool Write(long i, int iBitCnt = 64)
@@ -99,7 +100,7 @@ namespace GLib
             uint curBit = GetPosBit();
             byte[] pOldBuf = DetachBuffer();
             byte[] pNewBuf = _GUtMemoryBlock.Inst.GetBlock((int)iSize + iKeepByte);
-            System.Array.Copy(pOldBuf, 0, pNewBuf, 0, iCurrentBytes);
+            System.Array.Copy(pOldBuf, 0, pNewBuf, 0, iSize);
             _GUtMemoryBlock.Inst.ReleaseBlock(pOldBuf);
             pOldBuf = null;
             AttachBuffer(pNewBuf, (int)iSize + iKeepByte, (int)curBit, 0);
