@@ -403,7 +403,7 @@ namespace GLib
 
             int m_iIter = m_pIter[key];
 
-            if (m_iIter >= m_TempKey.Length)
+            if (m_TempKey == null || m_iIter >= m_TempKey.Length)
             {
                 CloseGet(key);
                 return default(Type);
@@ -560,9 +560,14 @@ namespace GLib
             if (m_TempKey != null)
             {
                 int iIdx = -1;
+                if (!bIdxExists)
+                {
+                    m_TempKey = new Index[m_mapStorage.Count];
+                    m_mapStorage.Keys.CopyTo(m_TempKey, 0);
+                }
                 iIdx = System.Array.FindIndex<Index>(m_TempKey, new _CFindInArray(idx).FindTarget); 
 
-                if (bIdxExists)
+                if (!bIdxExists)
                 {
                     for (int i = 0; i < GUTSAFEMAP_MAXKEY; i++)
                     {
