@@ -80,6 +80,8 @@ namespace Zalrivio.Server
         }
 
         public void Reset(string sAccount, string sPwd) {
+            _MakeRandString(ref m_EncryptKeyAcc);
+            _MakeRandString(ref m_EncryptKeyPwd);
             // 先转换为byte
             m_sAccount = Encoding.ASCII.GetBytes(sAccount);
             m_sPassword = Encoding.ASCII.GetBytes(sPwd);
