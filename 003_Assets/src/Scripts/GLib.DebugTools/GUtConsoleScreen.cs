@@ -188,7 +188,7 @@ namespace GLib
             return m_currPage;
         }
 
-        public void PageUp()
+        public void PageDown()
         {
             {
                 m_currPage.m_icurrPage--;
@@ -200,7 +200,7 @@ namespace GLib
             }
         }
 
-        public void PageDown()
+        public void PageUp()
         {
             int iMaxPage = (m_currPage.m_sMessage.Count + m_Lines.Length)/m_Lines.Length;
             {
@@ -232,7 +232,7 @@ namespace GLib
         #region internal method
         internal void _ShowPage()
         {
-            int iBeginPos = m_currPage.m_sMessage.Count - (int)(10);
+            int iBeginPos = m_currPage.m_sMessage.Count - (m_currPage.m_icurrPage + 1) * m_Lines.Length;
             int idx = 0;
             if (iBeginPos < 0)
             {
