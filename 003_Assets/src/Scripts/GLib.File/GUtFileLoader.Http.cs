@@ -39,28 +39,46 @@ namespace GLib
             m_Request.Method = "Get";
             if (bAsync)
             {
+                OnFileLoader = fn;
                 m_Request.BeginGetResponse(_ASyncGetResponseStream, this);
             }
             else
             {
                 m_Response = m_Request.GetResponse();
                 Stream stream = m_Response.GetResponseStream();
-                m_Context = new byte[stream.Length];
-                stream.Read(m_Context, 0, (int)(stream.Length));
+                m_Context = _ReadAll(stream);
                 m_Response.Close();
                 stream = null;
+                if (fn != null)
+                {
+                    fn(this, null);
+                }
             }
             return true;
         }
 
         protected void _ASyncGetResponseStream(IAsyncResult rslt)
         {
-            m_Request.EndGetResponse(rslt);
-            m_Response = m_Request.GetResponse();
+            m_Response = m_Request.EndGetResponse(rslt);
             Stream stream = m_Response.GetResponseStream();
-            m_Context = new byte[stream.Length];
-            stream.Read(m_Context, 0, (int)(stream.Length));
+            m_Context = _ReadAll(stream);
             m_Response.Close();
+            if (OnFileLoader != null)
+            {
+                OnFileLoader(this, null);
+            }
+        }
+
+        private static byte[] _ReadAll(Stream stream)
+        {
+            MemoryStream ms = new MemoryStream();
+            byte[] buf = new byte[4096];
+            int n;
+            while ((n = stream.Read(buf, 0, buf.Length)) > 0)
+            {
+                ms.Write(buf, 0, n);
+            }
+            return ms.ToArray();
         }
 
         public override byte[] Context()
