@@ -115,7 +115,8 @@ public class PlayerStatusManager : MonoBehaviour
         UISlider slider = ExpBar.GetComponent<UISlider>();
         slider.sliderValue = rate;
 
-        Rank.GetComponent<TextValueController>().SetPercent((int)(100 * rate));
+        if (Rank != null)
+            Rank.GetComponent<TextValueController>().SetPercent((int)(100 * rate));
     }
 
     /// <summary>
