@@ -31,7 +31,7 @@ public class PositionTeam : MonoBehaviour
     {
         int index = iset * TotalTeamMember + iposition;
 
-        if(index > 200)
+        if(index >= PositionList.Length)
         {
             return new Vector3(0, 0, 0);
         }
