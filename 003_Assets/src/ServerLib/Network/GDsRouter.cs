@@ -866,8 +866,8 @@ namespace GLib.Network
 					if (m_pSystem.IsLeafNode(adjent)) continue;
 					adjent.m_pParent = pLastNode;
 					queue.Enqueue(adjent);
-					if (!involved.ContainsKey(pLastNode))
-						involved.Add(pLastNode, pLastNode);
+					if (!involved.ContainsKey(adjent))
+						involved.Add(adjent, adjent);
 				}
 			}
 
