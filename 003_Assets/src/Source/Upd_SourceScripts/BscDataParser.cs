@@ -405,7 +405,7 @@ public class BscDataParser
         bool bSuccess = true;
 
         mTempFullData = new BscFullData();
-        mTempFullData.mActionName = text.Substring( stIndex, equalIndex - stIndex - 1).Trim();
+        mTempFullData.mActionName = text.Substring( stIndex, equalIndex - stIndex ).Trim();
 
         int tagStIndex = 0;
         int tagEdIndex = 0;
@@ -428,7 +428,7 @@ public class BscDataParser
             // End...?
             for( int i = curDataStIndex; i < tagEdIndex; i++ )
             {
-                if( text[i] != '\n' && text[i] != '}' && text[i] != '\r' && text[i] != '\n' )
+                if( text[i] != '\n' && text[i] != '}' && text[i] != '\r' && text[i] != ' ' && text[i] != '\t' )
                 {
                     bNextDataExist = true;
                     break;
@@ -464,7 +464,7 @@ public class BscDataParser
 
         while( i < text.Length )
         {
-            if( text[i] != '\n' && text[i] != '\n' && text[i] != '\0' && text[i] != '\r' && text[i] != '\t' )
+            if( text[i] != '\n' && text[i] != ' ' && text[i] != '\0' && text[i] != '\r' && text[i] != '\t' )
             {
                 bHaveDataToParse = true;
             }
