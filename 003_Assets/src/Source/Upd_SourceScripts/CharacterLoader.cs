@@ -163,6 +163,7 @@ public class CharacterLoader : MonoBehaviour
         else
         {
             print("clip not found:" + fullData.TakeName);
+            return false;
         }
 
         // for event
