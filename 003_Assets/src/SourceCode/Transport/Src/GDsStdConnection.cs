@@ -77,21 +77,27 @@ namespace GLib.Network
 		/// <returns></returns>
 		public override GDsStubManager _NewConnector()
 		{
-			GDsConnectorStdStubManager pConnector = new GDsConnectorStdStubManager(m_ConnDefine.m_iBufferBytes, null/*msg factory*/, null, 1/*max count*/);
+			GDsConnectorStdStubManager pConnector = new GDsConnectorStdStubManager(m_ConnDefine != null ? m_ConnDefine.m_iBufferBytes : DEFAULT_BUFFER_SIZE, null/*msg factory*/, null, 1/*max count*/);
 			pConnector._SetRegisteredStubType(m_iConnectStubType);
 			pConnector.RegisteredStubName(m_sConnectStubName);
-			pConnector.m_fConnectionTimeoutTimeInterval = m_ConnDefine.m_iConnectionTimeout;
-			pConnector.m_fConnectingTimeoutTimeInterval = m_ConnDefine.m_iConnectingTimeout;
+			if (m_ConnDefine != null)
+			{
+				pConnector.m_fConnectionTimeoutTimeInterval = m_ConnDefine.m_iConnectionTimeout;
+				pConnector.m_fConnectingTimeoutTimeInterval = m_ConnDefine.m_iConnectingTimeout;
+			}
 			return pConnector;
 		}
 
 		public override GDsStubManager _NewAcceptor()
 		{
-			GDsAcceptorStdStubManager pAcceptor = new GDsAcceptorStdStubManager(m_ConnDefine.m_iBufferBytes, null/*msg factory*/, null, 1/*max count*/);
+			GDsAcceptorStdStubManager pAcceptor = new GDsAcceptorStdStubManager(m_ConnDefine != null ? m_ConnDefine.m_iBufferBytes : DEFAULT_BUFFER_SIZE, null/*msg factory*/, null, 1/*max count*/);
 			pAcceptor._SetRegisteredStubType(m_iAcceptStubType);
 			pAcceptor.RegisteredStubName(m_sAcceptStubName);
-			pAcceptor.m_fConnectionTimeoutTimeInterval = m_ConnDefine.m_iConnectionTimeout;
-			pAcceptor.m_fConnectingTimeoutTimeInterval = m_ConnDefine.m_iConnectingTimeout;
+			if (m_ConnDefine != null)
+			{
+				pAcceptor.m_fConnectionTimeoutTimeInterval = m_ConnDefine.m_iConnectionTimeout;
+				pAcceptor.m_fConnectingTimeoutTimeInterval = m_ConnDefine.m_iConnectingTimeout;
+			}
 			return pAcceptor;
 		}
 
