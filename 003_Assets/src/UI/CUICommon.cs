@@ -287,6 +287,9 @@ public class CUICommon {
 
     public static void ClearFonts() {
         m_mapFonts.Clear();
+        foreach (Texture t in m_mapDynamicFontTextures.Values) {
+            UnityEngine.Object.Destroy(t);
+        }
         m_mapDynamicFontTextures.Clear();
     }
 
