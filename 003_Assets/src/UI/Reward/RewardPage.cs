@@ -722,7 +722,7 @@ public class RewardPage : MonoBehaviour {
 	
 	private void ShowAfterInfoFinish()
 	{
-		if(m_LVUpExpAniFinsh && m_ExpAniFinsh && m_MoneyAniFinsh && m_SliderAniFinsh)
+		if(m_LVUpExpAniFinsh && m_ExpAniFinsh && m_MoneyAniFinsh && m_SliderAniFinsh && !teachingShow)
 		{
 			ShowRewardInfo();
 		}
