@@ -65,7 +65,9 @@ namespace GLib
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			int h1 = System.Collections.Generic.EqualityComparer<T>.Default.GetHashCode(first);
+			int h2 = System.Collections.Generic.EqualityComparer<I>.Default.GetHashCode(second);
+			return unchecked(h1 * 31 + h2);
 		}
 
 		public static bool operator ==(GUtPair<T,I> lhs, GUtPair<T,I> rhs)
