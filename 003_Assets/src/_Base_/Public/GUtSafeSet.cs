@@ -69,7 +69,12 @@ namespace GLib
 			//[获取数据-继续取数据]
 			public Type GetNext(bool bLoop)
 			{
-				return m_pSrc.GetNext(m_iKey, bLoop);
+				Type ret=m_pSrc.GetNext(m_iKey, bLoop);
+				if(m_iKey!=-1 && !m_pSrc.m_bKeyUsed[m_iKey])
+				{
+					m_iKey=-1;
+				}
+				return ret;
 			}
 
 			//[判断大小]
@@ -135,6 +140,7 @@ namespace GLib
 
 			if( m_setStorage.Count==0 )
 			{
+				m_pIter[key]=0;
 				return default(Type);
 			}
 			if(m_TempKey==null)
@@ -168,6 +174,11 @@ namespace GLib
 				return default(Type);
 			}
 
+			if(m_TempKey==null)
+			{
+				m_TempKey=new Type[m_setStorage.Count];
+				m_setStorage.Keys.CopyTo(m_TempKey,0);
+			}
 			int iOffset=m_pIter[key];
 
 			//已达到尾部
@@ -256,7 +267,7 @@ namespace GLib
 				m_setStorage.Add(pValue,pValue);
 			}
 
-			if(m_TempKey!=null)
+			if(!bInsertOk && m_TempKey!=null)
 			{
 				int pos=-1;
 				pos= System.Array.IndexOf<Type>(m_TempKey, pValue);

@@ -660,7 +660,12 @@ namespace GLib
             }
             public Type GetNext(bool bLoop)
             {
-                return m_pSrc.GetNext(m_iKey, bLoop);
+                Type ret = m_pSrc.GetNext(m_iKey, bLoop);
+                if (m_iKey != -1 && !m_pSrc.m_bKeyUsed[m_iKey])
+                {
+                    m_iKey = -1;
+                }
+                return ret;
             }
             public Type Find(Index idx)
             {
