@@ -41,6 +41,7 @@ namespace GLib
 		public GUtTimer( GUtTimer rhs)
     {
       m_fInterval= rhs.m_fInterval;
+      m_bEnable=rhs.m_bEnable;
 			m_liFrequency=10000000;
       Reset(false);
     }
