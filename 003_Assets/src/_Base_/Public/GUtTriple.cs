@@ -44,22 +44,34 @@ namespace GLib
 	
 		public override bool Equals(Object obj)
 		{
-			return (false);
+			GUtTriple<T1,T2,T3> rhs = obj as GUtTriple<T1,T2,T3>;
+			if( ReferenceEquals(rhs, null) ) return (false);
+			return EqualityComparer<T1>.Default.Equals(first, rhs.first)
+				&& EqualityComparer<T2>.Default.Equals(second, rhs.second)
+				&& EqualityComparer<T3>.Default.Equals(third, rhs.third);
 		}
 
 		public override int GetHashCode()
 		{
-			return (base.GetHashCode());
+			unchecked
+			{
+				int h = EqualityComparer<T1>.Default.GetHashCode(first);
+				h = h * 31 + EqualityComparer<T2>.Default.GetHashCode(second);
+				h = h * 31 + EqualityComparer<T3>.Default.GetHashCode(third);
+				return h;
+			}
 		}
 
 		public static bool operator ==(GUtTriple<T1,T2,T3> lhs, GUtTriple<T1,T2,T3> rhs)
 		{
+			if( ReferenceEquals(lhs, rhs) ) return true;
+			if( ReferenceEquals(lhs, null) || ReferenceEquals(rhs, null) ) return false;
 			return (lhs.CompareTo(rhs)==0);
 		}
 
 		public static bool operator !=(GUtTriple<T1,T2,T3> lhs, GUtTriple<T1,T2,T3> rhs)
 		{
-			return !(lhs.CompareTo(rhs)==0);
+			return !(lhs == rhs);
 		}
 
 		public static bool operator <(GUtTriple<T1,T2,T3> lhs, GUtTriple<T1,T2,T3> rhs)
