@@ -119,10 +119,10 @@ namespace GLib
 
 				if(_ch==sWord)
 				{
-					if(bInStringPair)
-						continue;
-					break;
+					if(!bInStringPair)
+						break;
 				}
+				_des=_des+_ch;
 			}
 			iEndPos=idx;
 			return _des;
