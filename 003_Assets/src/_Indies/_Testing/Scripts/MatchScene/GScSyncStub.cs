@@ -400,7 +400,7 @@ namespace GLib.Network {
                 pMsg.SyncFreqID(iFlushID);
                 if(pMsg.Serialize(this) == true) {
                     bSendProceed = true;
-                    if(_m_pTheStub.SendMsg(pMsg) == false) {
+                    if((_m_pTheStub ?? GetSyncSystem().GetStub(StubTypeID())).SendMsg(pMsg) == false) {
                         pMsg.ClearSendStream();
                         pMsg.UndoSerializeTo();
                         SetSendFailed(true);
@@ -417,7 +417,7 @@ namespace GLib.Network {
         }
 
         public bool SendMsg(GDsMsg pMsg) {
-            return _m_pTheStub.SendMsg(pMsg);
+            return (_m_pTheStub ?? GetSyncSystem().GetStub(StubTypeID())).SendMsg(pMsg);
         }
 
         public bool IsElementDirty(GScSyncObj pSyncObj, GScElement pElement) {
