@@ -36,7 +36,7 @@ namespace GLib.Network
         public GScLongLong(GScLongLong rhs
             , bool bCopyRange)
         {
-            _m_iVal = 0;
+            _m_iVal = rhs.Value();
             _m_iMin = MIN_VALUE;
             _m_iMax = MAX_VALUE;
             if (bCopyRange)
@@ -200,8 +200,8 @@ namespace GLib.Network
             if (!_SerializeFormatFrom(pStream))
                 return false;
 
-            if (!pStream.Read(ref _m_iMin, 32)) return false;
-            if (!pStream.Read(ref _m_iMax, 32)) return false;
+            if (!pStream.Read(ref _m_iMin, 64)) return false;
+            if (!pStream.Read(ref _m_iMax, 64)) return false;
             return true;
         }
 
