@@ -355,13 +355,13 @@ namespace GLib.Network
             if (_m_fConnectingTime >= GScBase.MAX_SYNCMAP_CONNECTING_TIME)
             {
 
-                _ConnectionState((int)GScSyncBase.CON_STATE_DISCONNECTED);
                 _m_fConnectingTime = 0;
 
                 if (m_pSyncSystem != null)
                     m_pSyncSystem._UnRegisterConnectingSyncBase(this);
                 GUtDebug.Print("SyncObj", string.Format("Connecting time is over {0} second, set disconnect(timeout..)", GScBase.MAX_SYNCMAP_CONNECTING_TIME));
                 _Disconnect((int)GScErrCode.scSCHER_DISC_CONN_TIMEOUT, false, true, null, false);
+                _ConnectionState((int)GScSyncBase.CON_STATE_DISCONNECTED);
                 return;
             }
 
@@ -481,7 +481,7 @@ namespace GLib.Network
         internal void _ConnectionState(int eState)
         {
             _m_eConnectionState = eState;
-            if (_m_eConnectionState != CON_STATE_CONNECTING ||
+            if (_m_eConnectionState != CON_STATE_CONNECTING &&
                 _m_eConnectionState != CON_STATE_ATTEMPT_CONNECT)
             {    
                 if (m_pSyncSystem != null)
