@@ -218,7 +218,7 @@ namespace GLib.Network
                 foreach (GScSyncStub subscriber in subscribers.Values)
                 {
 
-                    if (!bAll &&
+                    if (bAll ||
                         (GDsStubTypeID)ConnectSyncStubTypeID() != (GDsStubTypeID)subscriber.StubTypeID())
                     {
 						GScConnectedSyncMap pConnectedSyncMap = (GScConnectedSyncMap) subscriber.FindConnectedSyncBase(this);
