@@ -53,6 +53,10 @@ namespace GLib.Network
                     {
                         item.OnBlockSent(sname, pStub, -1);
                     }
+                    if (item.State() == (int)CBlockProcessItem.STATE_SENDING)
+                    {
+                        m_iSending--;
+                    }
                     m_pProcessObjects.Remove(item);
                     _EnableNextProcess();
                     _RemoveSendBlock(sname);
@@ -86,7 +90,10 @@ namespace GLib.Network
         }
         public void SendBlock(GDsStub pStub, string sName, byte[] pData, int iSize, bool bCopy, int iBlockSize, int iSpeed, FnOnBlockSent fn)
         {
-            m_SendPool.Add(sName, new GDsBlockItem());
+            if (!m_SendPool.ContainsKey(sName))
+            {
+                m_SendPool.Add(sName, new GDsBlockItem());
+            }
             GDsBlockItem pItem = m_SendPool[sName];
             pItem.Setup(sName, pData, iSize, iBlockSize, bCopy);
             CBlockProcessItem theTask = new CBlockProcessItem();
@@ -151,7 +158,10 @@ namespace GLib.Network
         private void _OnRecvQueryBlock(GDsMsg pMsg, GDsStub pStub)
         {
             GDsBkQueryBlock theMsg = (GDsBkQueryBlock)pMsg;
-            m_SendPool.Add(theMsg.m_sQueryName, new GDsBlockItem());
+            if (!m_SendPool.ContainsKey(theMsg.m_sQueryName))
+            {
+                m_SendPool.Add(theMsg.m_sQueryName, new GDsBlockItem());
+            }
             GDsBlockItem pItem = m_SendPool[theMsg.m_sQueryName];
             if (OnQueryBlock(pItem, theMsg.m_sQueryName))
             {
@@ -170,8 +180,9 @@ namespace GLib.Network
             }
             else
             {
-                m_SendPool.Remove(theMsg.m_sQueryName);
+                _RemoveSendBlock(theMsg.m_sQueryName);
                 GDsBkCreateBlock resp = new GDsBkCreateBlock();
+                resp.m_sQueryName = theMsg.m_sQueryName;
                 resp.m_iResult = 9999;
                 pStub.SendMsg(resp);
             }
@@ -179,6 +190,15 @@ namespace GLib.Network
         private void _OnRecvCreateBlock(GDsMsg pMsg, GDsStub pStub)
         {
             GDsBkCreateBlock theMsg = (GDsBkCreateBlock)pMsg;
+            if (theMsg.m_iResult != 0)
+            {
+                Dictionary<string, FnOnReceivedBlock> subDictEvent = null;
+                if (m_Events.TryGetValue(pStub.StubTypeID(), out subDictEvent))
+                {
+                    subDictEvent.Remove(theMsg.m_sQueryName);
+                }
+                return;
+            }
             Dictionary<string, GDsBlockItem> pDict = null;
             if (!m_ReceivePool.TryGetValue(pStub.StubTypeID(), out pDict))
             {
@@ -186,7 +206,10 @@ namespace GLib.Network
                 pDict = new Dictionary<string, GDsBlockItem>();
                 m_ReceivePool.Add(pStub.StubTypeID(), pDict);
             }
-            pDict.Add(theMsg.m_sQueryName, new GDsBlockItem());
+            if (!pDict.ContainsKey(theMsg.m_sQueryName))
+            {
+                pDict.Add(theMsg.m_sQueryName, new GDsBlockItem());
+            }
             GDsBlockItem pItem = pDict[theMsg.m_sQueryName];
             pItem.Setup(theMsg.m_sQueryName, null, (int)theMsg.m_iTotalSize, (int)theMsg.m_iBlockSize, false);
         }
@@ -342,8 +365,8 @@ namespace GLib.Network
                             }
                             else
                             {
-                                _RemoveSendBlock(pProcess.SourceName());
                                 m_pProcessObjects.Remove(pProcess);
+                                _RemoveSendBlock(pProcess.SourceName());
                                 _EnableNextProcess();
                                 m_iSending--;
                                 break;
