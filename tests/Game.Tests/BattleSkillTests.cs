@@ -35,7 +35,7 @@ public class BattleSkillTests : GameRun
         WaitFor("GameChar2DHead/Char2DHead(Clone)").SendMessage("OnPress", press);
     }
 
-    // J83, J85, J86: once the first enemy has fallen, while the player's turn waits the camera moves to its place and
+    // Once the first enemy has fallen, while the player's turn waits the camera moves to its place and
     // takes its field of view and the cat and the boss play their waiting poses (the waiting scripts); a match sends
     // the cat through its attack scripts: it runs up to the boss, plays its attack and runs back to its place, where
     // it waits again.
@@ -62,7 +62,7 @@ public class BattleSkillTests : GameRun
         Assert.True(m_Logic.GetBattleSystem().EnemyEntities[0].health < health);
     }
 
-    // J89, J82: the cat's skill (Water Splash, 30% of its attack, cool-down 1 round) waits its cool-down: a press on
+    // The cat's skill (Water Splash, 30% of its attack, cool-down 1 round) waits its cool-down: a press on
     // its head before a move shows the skill's information, no confirmation. One match (which fells the first enemy) charges it: the
     // press asks (name, cool-down); OK shows the cut-in with the skill's name, the skill hits the fire boss (x1.5) and plays
     // its action and camera scripts; then the skill waits its cool-down again.

@@ -47,7 +47,7 @@ public class BattleTests : GameRun
         Play(delegate { return false; }, 30);
     }
 
-    // J78, J79, J80: the level list shows the level's stamina; starting the team enters the level on the server
+    // The level list shows the level's stamina; starting the team enters the level on the server
     // (stamina 20 - 3), and the battle scene loads with the team and the level's enemy from the tables, whose
     // character the director puts on the stage with its HP bar and attack countdown; the team's heads show.
     [Fact]
@@ -77,14 +77,14 @@ public class BattleTests : GameRun
         Shows("2", "HpBarAnchor/EnemyUI(Clone)/roundNum");
         WaitFor("GameChar2DHead/Char2DHead(Clone)");
 
-        // J95: the guest's first battle is the battle tutorial: its text shows, a touch on its mask goes on a step
+        // The guest's first battle is the battle tutorial: its text shows, a touch on its mask goes on a step
         Shows("Drag a jewel to line up three of one colour.", "TeachingUI(Clone)/Label");
         Play(delegate { return false; }, 30); // the player reads it
         Tap("Mask0(Clone)/Touch");
         WaitFor("Mask2(Clone)/Touch");
     }
 
-    // J95: the battle tutorial goes on by its masks' touches and its pointer; its first move (the marked jewel
+    // The battle tutorial goes on by its masks' touches and its pointer; its first move (the marked jewel
     // dragged three places left) fells the first enemy; the next round's steps explain combos (a jewel moved one place
     // and back), a line that heals, and the line of five, whose move fells the second enemy (the new player's team has
     // the three starter cats); the third round's boss is fought freely: the battle is won and the reward page shows.
@@ -143,7 +143,7 @@ public class BattleTests : GameRun
         Tap(mask + "(Clone)/Touch");
     }
 
-    // J91, J79, J97: the party falls: the result screen tells the server the level is lost; the revive offer
+    // The party falls: the result screen tells the server the level is lost; the revive offer
     // buys a revive with the level's gold; a second fall given up goes back through the relay scene to the UI
     // scene, which leaves the level on the server.
     [Fact]
@@ -170,7 +170,7 @@ public class BattleTests : GameRun
         Shows("Bob", "PlayerStatus/Name");
     }
 
-    // J90: the pause button stops the battle's time and shows the level and round; giving up there leaves the
+    // The pause button stops the battle's time and shows the level and round; giving up there leaves the
     // level lost through the relay scene, and time runs again.
     [Fact]
     public void ThePauseMenuShowsTheLevelAndGivesUp()
@@ -186,7 +186,7 @@ public class BattleTests : GameRun
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // J90: the menu's resume hides it and lets time run again, and the board takes the next move.
+    // The menu's resume hides it and lets time run again, and the board takes the next move.
     [Fact]
     public void ThePausedBattleResumesAndTakesAMove()
     {
@@ -200,7 +200,7 @@ public class BattleTests : GameRun
         Assert.True(Play(delegate { return logic.GetBattleSystem().CurrentRound.round == 1; }, 600));
     }
 
-    // J91, J79, J97, J92, J94: the battle is won: the result screen goes on to the relay scene and the UI scene,
+    // The battle is won: the result screen goes on to the relay scene and the UI scene,
     // which leaves the level won (the stand-in records it and pays what the page counts); the reward page counts the
     // enemies' silver and the silver chest (20 + 50 + 30 + 30) and their exp (10 + 20 + 20), whose rank-up the stand-in
     // gives too; OK goes back to the level list, where the tutorial's second stage begins.
@@ -234,7 +234,7 @@ public class BattleTests : GameRun
         WaitFor("TeachingPanel/SecondStageStart(Clone)");
     }
 
-    // J93: the tutorial's place is kept in PlayerPrefs: after a restart the returning new player is still in the
+    // The tutorial's place is kept in PlayerPrefs: after a restart the returning new player is still in the
     // tutorial, and the mission list shows its level group step again until it is done.
     [Fact]
     public void TheTutorialStepComesBackAfterARestart()
@@ -253,7 +253,7 @@ public class BattleTests : GameRun
         WaitFor("TeachingPanel/LevelGroupStart(Clone)");
     }
 
-    // J78: a stamina bonus activity the game stage switches on (TCP) shows on its level group and halves the
+    // A stamina bonus activity the game stage switches on (TCP) shows on its level group and halves the
     // level's stamina cost in the list.
     [Fact]
     public void AStaminaBonusFromTheGameStageLowersTheLevelsCost()
@@ -300,7 +300,7 @@ public class BattleTests : GameRun
         Assert.Equal((int)(attack * 0.75f), Hit(system, cat, enemy, 3, 1, 0, Element.Wood));
     }
 
-    // J81: the board the level fills has no match; a line of three jewels of one colour is a match of three, a
+    // The board the level fills has no match; a line of three jewels of one colour is a match of three, a
     // line of five one match of five.
     [Fact]
     public void TheBoardFillsWithoutMatchesAndFindsLinesOfThreeAndFive()
@@ -322,7 +322,7 @@ public class BattleTests : GameRun
         Assert.Equal(new int[] { 5 }, board.CheckCombo().ConvertAll(m => m.Count));
     }
 
-    // J80/J81/J82/J91 played: a jewel dragged one place makes a line of three of the cat's colour and the cat's hit
+    // A jewel dragged one place makes a line of three of the cat's colour and the cat's hit
     // (the combo counter counts it) fells the first enemy; such moves then kill the enemies of the second and third
     // rounds, and the battle is won: the result screen goes on to the reward page.
     [Fact]
@@ -346,7 +346,7 @@ public class BattleTests : GameRun
         Assert.True(Me().LevelRecords[1001] > 0);
     }
 
-    // J87, J92: the second level (open once the first is cleared) has a first enemy that drops a card (its group's
+    // The second level (open once the first is cleared) has a first enemy that drops a card (its group's
     // drop, chance 1000 in 1000): winning the level gives the card, and the reward page shows it with its information.
     [Fact]
     public void AWonLevelGivesTheCardItsEnemyDropped()

@@ -6,7 +6,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Area 8, cards (J53-J64): the player's cards loaded at login, on the card page (SubWindows/Page2) as the example builds it.
+// Cards: the player's cards loaded at login, on the card page (SubWindows/Page2) as the example builds it.
 public class CardTests : GameRun
 {
     // A guest with the starter cat (331) in the team and more cats (card info ids) in the box, logged in again so the
@@ -44,7 +44,7 @@ public class CardTests : GameRun
         card.SendMessage("OnPress", false);
     }
 
-    // J53, J63, J54-J56: the card menu leads to the sale page; the grid shows the team card first and disabled,
+    // The card menu leads to the sale page; the grid shows the team card first and disabled,
     // a picked card is sold after the confirmation and the page shows the box as the answer left it.
     [Fact]
     public void ACardIsSoldFromTheCardMenu()
@@ -69,7 +69,7 @@ public class CardTests : GameRun
         Shows("1050", "PlayerStatus/SilverCoin");
     }
 
-    // J60: the team page shows the team's leading value; editing it picks a second cat and the server keeps the new team.
+    // The team page shows the team's leading value; editing it picks a second cat and the server keeps the new team.
     // The team the TCP game stage sends on log-in has its five places, as the web answer's.
     [Fact]
     public void TheTeamIsEditedInTheCardGrid()
@@ -89,7 +89,7 @@ public class CardTests : GameRun
         Assert.Equal(2, Me().CardGroup.FindAll(id => id != "").Count);
     }
 
-    // J58, J55: the warehouse lists the cards; a picked card's detail page marks it valuable, and leaving the
+    // The warehouse lists the cards; a picked card's detail page marks it valuable, and leaving the
     // page sends the changed marks.
     [Fact]
     public void AWarehouseCardIsMarkedValuable()
@@ -108,7 +108,7 @@ public class CardTests : GameRun
         Assert.True(UIPlayerManager.Instance.CardList[0].Valuable);
     }
 
-    // J61: a card picked on the training page is fed two materials; the stand-in levels it up and the page shows
+    // A card picked on the training page is fed two materials; the stand-in levels it up and the page shows
     // the new level, the silver paid and the box without the materials.
     [Fact]
     public void ACardIsTrainedWithMaterials()
@@ -134,7 +134,7 @@ public class CardTests : GameRun
         Assert.Equal(2, UIPlayerManager.Instance.CardList[0].Level);
     }
 
-    // J59, J55: a full card box (51 cats in 50 places), as the cat house shows it: buying places takes gold and widens
+    // A full card box (51 cats in 50 places), as the cat house shows it: buying places takes gold and widens
     // the box; selling leads to the sale page, three pages of 20 cards.
     [Fact]
     public void TheFullCardBoxSellsPlaces()
@@ -163,7 +163,7 @@ public class CardTests : GameRun
         Shows("2/3", "SaleSelect(Clone)/PageCount");
     }
 
-    // J57: a long press on a card of a grid shows its details; back closes them.
+    // A long press on a card of a grid shows its details; back closes them.
     [Fact]
     public void ALongPressShowsTheCardsDetails()
     {
@@ -185,7 +185,7 @@ public class CardTests : GameRun
         Assert.NotNull(GameObject.Find("SaleSelect(Clone)"));
     }
 
-    // J64: the album, as the other menu opens it, lists every cat of the card table; the ones never owned are
+    // The album, as the other menu opens it, lists every cat of the card table; the ones never owned are
     // greyed out and take no tap, a tap on an owned one shows its details.
     [Fact]
     public void TheAlbumGreysOutCatsNeverOwned()
@@ -207,7 +207,7 @@ public class CardTests : GameRun
         Shows("Fire Kitty", "CardInformation(Clone)/Name");
     }
 
-    // J62: the water kitty at its max level ranks up with a fire kitty for 500 silver: the stand-in turns it into
+    // The water kitty at its max level ranks up with a fire kitty for 500 silver: the stand-in turns it into
     // the great water kitty, the material leaves the box; the rank-up effect, the new card and its details follow.
     [Fact]
     public void AMaxLevelCardRanksUpWithItsMaterial()
@@ -230,7 +230,7 @@ public class CardTests : GameRun
         Shows("Great Water Kitty", "CardInformation(Clone)/Name");
     }
 
-    // J62, the rank-up checks: a missing material shuts the rank-up button until it is bought with gold; a card
+    // The rank-up checks: a missing material shuts the rank-up button until it is bought with gold; a card
     // below its max level is refused with a box, and nothing is sent.
     [Fact]
     public void RankUpNeedsItsMaterialsAndTheMaxLevel()
@@ -254,7 +254,7 @@ public class CardTests : GameRun
         Assert.DoesNotContain("card/rankupCard", m_Server.Received);
     }
 
-    // J56, J54: the sort button steps through the sort orders; the team card stays first, the others follow
+    // The sort button steps through the sort orders; the team card stays first, the others follow
     // by element (water, fire, wood), then by attack.
     [Fact]
     public void TheSortButtonReordersTheGrid()
@@ -286,7 +286,7 @@ public class CardTests : GameRun
         return cards.Items.Select(c => c.GetComponent<CardStaterButton>().ItemInfo).Where(i => i != null).Select(i => i.card.InfoID).ToArray();
     }
 
-    // J61, the silver check: feeding costs 100 silver a material at level 1; with 50 silver the box says so and
+    // The silver check: feeding costs 100 silver a material at level 1; with 50 silver the box says so and
     // nothing is sent.
     [Fact]
     public void TrainingNeedsEnoughSilver()

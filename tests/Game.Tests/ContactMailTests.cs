@@ -5,7 +5,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Area 10, friends, helpers and mail (J72-J77): the contact page and the mailbox of the other menu, and the
+// Friends, helpers and mail: the contact page and the mailbox of the other menu, and the
 // helper list a mission opens, with other players known to the stand-in.
 public class ContactMailTests : GameRun
 {
@@ -31,7 +31,7 @@ public class ContactMailTests : GameRun
         WaitFor("ContactPage/Default");
     }
 
-    // J72, J74: search a player by id and invite him; an id nobody has finds no one.
+    // Search a player by id and invite him; an id nobody has finds no one.
     [Fact]
     public void APlayerFoundByIdIsInvited()
     {
@@ -55,7 +55,7 @@ public class ContactMailTests : GameRun
         Assert.Null(GameObject.Find("Search/Found"));
     }
 
-    // J73, J75: the home page counts the new friend requests; the program opens them (SendMessage ShowFriendPage):
+    // The home page counts the new friend requests; the program opens them (SendMessage ShowFriendPage):
     // the player's own id and who asked;
     // accepting makes both friends; with a full friend list the request stays; refusing takes it away.
     [Fact]
@@ -101,7 +101,7 @@ public class ContactMailTests : GameRun
         Assert.Equal(10, Me().Friends.Count);
     }
 
-    // J74: the friend list sorted in turn by element, attack, HP and recovery; a friend is deleted on both sides.
+    // The friend list sorted in turn by element, attack, HP and recovery; a friend is deleted on both sides.
     [Fact]
     public void FriendsAreSortedAndDeleted()
     {
@@ -151,7 +151,7 @@ public class ContactMailTests : GameRun
         Shows("1/10", "FriendPage/Count");
     }
 
-    // J76: past the tutorial, a level picked on the mission page opens the helper list: friends and other players,
+    // Past the tutorial, a level picked on the mission page opens the helper list: friends and other players,
     // with the friendship points each gives; the pick goes on to the team page with the helper.
     [Fact]
     public void AHelperIsPickedFromFriendsAndOtherPlayers()
@@ -180,7 +180,7 @@ public class ContactMailTests : GameRun
         Assert.Equal(amy.ToString(), picked.ContactID);
     }
 
-    // J76 in the battle: the picked helper (a stranger) fights beside the player's three cats with its leading card; once the
+    // In the battle: the picked helper (a stranger) fights beside the player's three cats with its leading card; once the
     // battle is won and the reward page closed, the player is asked to invite the helper, and the invitation reaches it.
     [Fact]
     public void AHelperFightsInTheBattleAndIsThenInvitedAsAFriend()
@@ -214,7 +214,7 @@ public class ContactMailTests : GameRun
         Assert.True(Play(delegate { return m_Server.Game.FindAccount("Bob").Player.Inviters.Contains(SelfId); }, 300));
     }
 
-    // J77: the mailbox lists the mails; a mail is read and its attachment taken once; leaving for the home page deletes taken mails.
+    // The mailbox lists the mails; a mail is read and its attachment taken once; leaving for the home page deletes taken mails.
     [Fact]
     public void AMailIsReadItsAttachmentTakenOnceAndDeleted()
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Area 1: the GLib base library (J1-J7), through its own public calls.
+    // The GLib base library, through its own public calls.
     public class GLibBaseTests
     {
         [Fact]

@@ -3,7 +3,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Area 9: the gacha page and the shop page that the main menu opens, from a new guest's main screen.
+// The gacha page and the shop page that the main menu opens, from a new guest's main screen.
 public class GachaShopTests : GameRun
 {
     static readonly Dictionary<int, string> s_CatNames = new Dictionary<int, string> { { 5, "Fire Kitty" }, { 331, "Water Kitty" }, { 405, "Wood Kitty" } };
@@ -14,7 +14,7 @@ public class GachaShopTests : GameRun
     }
 
 
-    // J65, J66: the gold gacha shows price and balance, buys one card, the capsule opens, the card is revealed and its
+    // The gold gacha shows price and balance, buys one card, the capsule opens, the card is revealed and its
     // information follows.
     [Fact]
     public void TheGoldGachaBuysACardThatTheCapsuleReveals()
@@ -39,7 +39,7 @@ public class GachaShopTests : GameRun
         Assert.EndsWith(" turns", GameObject.Find("CardInformation(Clone)/SkillCD").GetComponent<UILabel>().text);
     }
 
-    // J65, J67: gold short of ten draws stops the buy with a box whose OK opens the shop's gold packs; friendship points
+    // Gold short of ten draws stops the buy with a box whose OK opens the shop's gold packs; friendship points
     // short of one draw stop it too; a full card box shows the card-box page; the friendship gacha draws once the player
     // has the points.
     [Fact]
@@ -76,7 +76,7 @@ public class GachaShopTests : GameRun
         Assert.Equal(0, Me().FriendshipValue);
     }
 
-    // J65, J66: ten gold draws (eleven cards) come in the capsule and turn up as eleven cards.
+    // Ten gold draws (eleven cards) come in the capsule and turn up as eleven cards.
     [Fact]
     public void ElevenGoldCardsTurnUpTogether()
     {
@@ -95,7 +95,7 @@ public class GachaShopTests : GameRun
         Shows("0", "PlayerStatus/Gold");
     }
 
-    // J67: the friendship gacha's own page: the price page tells the points owned and charged; with too few, OK goes and
+    // The friendship gacha's own page: the price page tells the points owned and charged; with too few, OK goes and
     // the warning shows; with enough, OK draws, the card turns up in the 2D animation and a tap leads back to its menu.
     [Fact]
     public void TheFriendshipGachaPageDrawsForPoints()
@@ -124,7 +124,7 @@ public class GachaShopTests : GameRun
         WaitFor("FriendshipGacha/Menu/BuyOne");
     }
 
-    // J70: with stamina spent, a tap on the status bar's stamina opens the stamina popup, whose OK recovers it for gold
+    // With stamina spent, a tap on the status bar's stamina opens the stamina popup, whose OK recovers it for gold
     // and closes it; short of gold, its OK leads to the shop's gold packs instead.
     [Fact]
     public void TheStaminaPopupRecoversStaminaOrLeadsToTheGoldPacks()
@@ -150,7 +150,7 @@ public class GachaShopTests : GameRun
         Assert.Equal(1, Sent("player/purchaseProduct"));
     }
 
-    // J68: the shop sells card and friend space for gold: the box tells the price, OK buys it and shows the new size.
+    // The shop sells card and friend space for gold: the box tells the price, OK buys it and shows the new size.
     [Fact]
     public void TheShopSellsCardAndFriendSpace()
     {
@@ -171,7 +171,7 @@ public class GachaShopTests : GameRun
         Assert.Equal(8, Me().GoldCoin);
     }
 
-    // J70: full stamina is not bought again; spent stamina is recovered for gold.
+    // Full stamina is not bought again; spent stamina is recovered for gold.
     [Fact]
     public void TheShopRecoversSpentStamina()
     {
@@ -193,7 +193,7 @@ public class GachaShopTests : GameRun
         Assert.Equal(9, Me().GoldCoin);
     }
 
-    // J69, J71: the gold packs are listed; a pack the store answers unpaid gives nothing; the same pack paid (set by
+    // The gold packs are listed; a pack the store answers unpaid gives nothing; the same pack paid (set by
     // this test on the store stand-in) is verified by the server and its gold shows; the offer wall opens (shows
     // nothing) and coming back to the game claims the offer wall's coins; the main screen's banner ad goes while the
     // gold packs show (TapjoyHider).

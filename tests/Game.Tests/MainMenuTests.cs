@@ -3,7 +3,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Area 7, main menu and home (J39-J52): the pages a player reaches from the main screen, through its tabs and the
+// Main menu and home: the pages a player reaches from the main screen, through its tabs and the
 // other menu, as the example builds them, with the game servers' stand-in in-process.
 public class MainMenuTests : GameRun
 {
@@ -47,7 +47,7 @@ public class MainMenuTests : GameRun
         Tap("OtherMenu(Clone)/Grid/" + button);
     }
 
-    // J39, J41, J44, J52: the main screen opens on the cat house with its photo show; the tabs switch between it and
+    // The main screen opens on the cat house with its photo show; the tabs switch between it and
     // the other menu (its buttons named from the string table, a hint in the marquee), colouring the chosen tab.
     [Fact]
     public void TheTabsSwitchBetweenTheCatHouseAndTheOtherMenu()
@@ -68,7 +68,7 @@ public class MainMenuTests : GameRun
         Assert.Null(GameObject.Find("SubWindows/Page6"));
     }
 
-    // J42: behind the home page the cat house scene sp_06 is loaded into the scene root, its camera put at the first
+    // Behind the home page the cat house scene sp_06 is loaded into the scene root, its camera put at the first
     // of its five positions (the root's and the four camera anchors) and the four cat anchors mapped.
     [Fact]
     public void TheCatHouseSceneIsLoadedBehindTheHomePage()
@@ -84,9 +84,9 @@ public class MainMenuTests : GameRun
         Assert.Equal(0, house.CameraRootPositionID);
     }
 
-    // J44, J45: a player past the tutorial logs in to the announcements, then the day's log-in gift (a mail of the
+    // A player past the tutorial logs in to the announcements, then the day's log-in gift (a mail of the
     // OnlineGift table's first day) with its message and stamp, then the main screen, where the other menu's tab counts
-    // the unread gift mail (J40); the same day's next log-in gets no gift.
+    // the unread gift mail; the same day's next log-in gets no gift.
     [Fact]
     public void AReturningPlayerReadsTheAnnouncementsAndGetsTheDailyBonusOnceADay()
     {
@@ -121,7 +121,7 @@ public class MainMenuTests : GameRun
         Assert.Single(m_Server.Game.FindAccount(account).Player.Mails);
     }
 
-    // J47, J46: the other menu's fan-page link (a browser: no device here, the request is logged) gives its promotion
+    // The other menu's fan-page link (a browser: no device here, the request is logged) gives its promotion
     // gift once; the menu opens the settings; music off mutes the music, push notifications off is kept, and back leads
     // to the other menu again.
     [Fact]
@@ -148,7 +148,7 @@ public class MainMenuTests : GameRun
         Assert.Single(m_Server.Received.FindAll(a => a == "player/givePromotionGift"));
     }
 
-    // J49: a promo code the operator handed out gives its gold once.
+    // A promo code the operator handed out gives its gold once.
     [Fact]
     public void APromoCodeIsRedeemed()
     {
@@ -162,7 +162,7 @@ public class MainMenuTests : GameRun
         Assert.Equal(15, Me().GoldCoin);
     }
 
-    // J49: a code nobody handed out is not correct.
+    // A code nobody handed out is not correct.
     [Fact]
     public void AnUnknownPromoCodeIsNotCorrect()
     {
@@ -175,7 +175,7 @@ public class MainMenuTests : GameRun
         Assert.Equal(10, Me().GoldCoin);
     }
 
-    // J50: a friend's invitation code is taken and the invitation bar goes; a code nobody has is refused.
+    // A friend's invitation code is taken and the invitation bar goes; a code nobody has is refused.
     [Fact]
     public void OnlyAFriendsInvitationCodeIsTakenFromTheOtherMenu()
     {
@@ -198,7 +198,7 @@ public class MainMenuTests : GameRun
         Assert.Equal("IC" + m_Server.Game.FindAccount("ann").Id, Me().InviteCodeUsed);
     }
 
-    // J48: help lists its topics, a topic its questions, a question its answer; back leads up the same way to the other menu.
+    // Help lists its topics, a topic its questions, a question its answer; back leads up the same way to the other menu.
     [Fact]
     public void HelpLeadsFromTopicsToQuestionsToAnswers()
     {
@@ -223,7 +223,7 @@ public class MainMenuTests : GameRun
         Assert.Null(GameObject.Find("HelperPage(Clone)"));
     }
 
-    // J51: the GR connect page (the mission and gacha boxes open it through UIManager.ShowGRConnect) shows the account
+    // The GR connect page (the mission and gacha boxes open it through UIManager.ShowGRConnect) shows the account
     // and that none is linked; an account name already taken is refused back to the create page; a new one is linked
     // to the player and shows the reward.
     [Fact]
@@ -252,7 +252,7 @@ public class MainMenuTests : GameRun
         Assert.Same(Me(), m_Server.Game.FindAccount("tom@example.com").Player);
     }
 
-    // J50: the home page's invitation icon shows my invitation code and how many joined with it (asked again each time
+    // The home page's invitation icon shows my invitation code and how many joined with it (asked again each time
     // the home tab is tapped); its reward tiers tick those the count reached; back leads home.
     [Fact]
     public void TheInvitationInfoShowsMyCodeAndTheRewardTiersReached()
@@ -280,7 +280,7 @@ public class MainMenuTests : GameRun
         Assert.Contains("player/checkInviteCodeReward", m_Server.Received);
     }
 
-    // J43, J41: from level 10 the home page offers to explore the second-last open area (Forest at the cost of its
+    // From level 10 the home page offers to explore the second-last open area (Forest at the cost of its
     // cheapest level); exploring sends a level of it, plays the explore picture, then shows the exp and coins gained.
     // From level 8 the home page also asks once for a rating: rating is rewarded (the promotion gift AndroidMarket).
     [Fact]
@@ -303,7 +303,7 @@ public class MainMenuTests : GameRun
         Shows("1100", "PlayerStatus/SilverCoin");
     }
 
-    // J43, J41: with less stamina than the area costs, exploring offers to recover it all for gold (a player who has
+    // With less stamina than the area costs, exploring offers to recover it all for gold (a player who has
     // rated the game is not asked again); recovering fills the stamina.
     [Fact]
     public void ExploringWithoutStaminaOffersToRecoverItForGold()
@@ -324,7 +324,7 @@ public class MainMenuTests : GameRun
         Assert.DoesNotContain("level/explorelevel", m_Server.Received);
     }
 
-    // J43, J41: below level 10 there is nothing to explore, and below level 8 no rating is asked.
+    // Below level 10 there is nothing to explore, and below level 8 no rating is asked.
     [Fact]
     public void ALevel7PlayerHasNoExploreAndNoRating()
     {
@@ -335,7 +335,7 @@ public class MainMenuTests : GameRun
         Assert.Null(GameObject.Find("MessageBox(Clone)"));
     }
 
-    // J40: the status bar shows the player, the exp gauge, stamina now/max with the time to the next point counting
+    // The status bar shows the player, the exp gauge, stamina now/max with the time to the next point counting
     // down, and the account id.
     [Fact]
     public void TheStatusBarCountsDownToTheNextStaminaPoint()

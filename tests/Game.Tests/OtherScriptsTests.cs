@@ -7,11 +7,11 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Area 12, other scripts: the audio host, the persistent singleton host, the cheat console, the device bridge,
+// Other scripts: the audio host, the persistent singleton host, the cheat console, the device bridge,
 // Facebook, and the small scripts a scene holds (progress bars, delays, scene switching).
 public class OtherScriptsTests : GameRun
 {
-    // J104: on the main screen the player opens the cheat console, types "addallcard" and presses OK: the server
+    // On the main screen the player opens the cheat console, types "addallcard" and presses OK: the server
     // gives one card of each card of the table; a command with arguments goes to the server as it was typed.
     [Fact]
     public void TheCheatConsoleGivesThePlayerEveryCardOfTheTable()
@@ -33,9 +33,9 @@ public class OtherScriptsTests : GameRun
         Assert.True(player.Cards.Skip(had + tableCards).All(c => c.InfoId == 6 && c.Level == 3));
     }
 
-    // J96, J103: the UI scene starts the audio host (kept over scene loads) on the UI camera's listener; a new guest
+    // The UI scene starts the audio host (kept over scene loads) on the UI camera's listener; a new guest
     // picking a cat hears its cry on the host's sound player at the saved sound volume; the store SDK sits on the
-    // persistent #Daemon, which a scene switch (SceneLoader, J98) keeps while the UI scene goes.
+    // persistent #Daemon, which a scene switch (SceneLoader) keeps while the UI scene goes.
     [Fact]
     public void TheAudioHostAndTheDaemonOutliveTheUIScene()
     {
@@ -69,7 +69,7 @@ public class OtherScriptsTests : GameRun
         Assert.True(store != null && store == Daemon.Instance.GetComponent<GooglePlayIAB>());
     }
 
-    // J96, J100: once the boot has brought the asset bundles, the UI scene's music plays, looping, on the audio host's
+    // Once the boot has brought the asset bundles, the UI scene's music plays, looping, on the audio host's
     // music player; on the main screen the settings page's music switch mutes it and turns it up again.
     [Fact]
     public void TheUIMusicPlaysUntilTheSettingsMuteIt()
@@ -94,7 +94,7 @@ public class OtherScriptsTests : GameRun
         Assert.Equal(1f, music.volume);
     }
 
-    // J103: the program's end takes the logged-in player's character out of the TCP game world, though the persistent
+    // The program's end takes the logged-in player's character out of the TCP game world, though the persistent
     // host (and its account) goes first.
     [Fact]
     public void TheEndOfARunTakesTheCharacterOutOfTheWorld()
@@ -106,7 +106,7 @@ public class OtherScriptsTests : GameRun
         Assert.True(Play(delegate { return m_TcpServer.Received.Contains("logout " + account); }, 3000));
     }
 
-    // J101: in a battle, a jewel dragged into a line of five of the cat's colour shakes the board's jewels, and the
+    // In a battle, a jewel dragged into a line of five of the cat's colour shakes the board's jewels, and the
     // five go on to hit the enemy.
     [Fact]
     public void ALineOfFiveShakesTheJewels()
@@ -131,7 +131,7 @@ public class OtherScriptsTests : GameRun
         Assert.True(Play(delegate { return logic.GetBattleSystem().EnemyEntities[0].health < 60; }, 600));
     }
 
-    // J105: with no device the bridge answers English, so the sign-up page hides the contracts (shown in Chinese only);
+    // With no device the bridge answers English, so the sign-up page hides the contracts (shown in Chinese only);
     // a native message box (ServerInterface.MessageBox, as the cat house thanks a rating player) goes to the device's
     // dialog box, gone at once with no device; a box with buttons waits for the device's answer (_ClickEventResult).
     [Fact]
@@ -157,7 +157,7 @@ public class OtherScriptsTests : GameRun
         Assert.Null(GameObject.Find("_UIAndroidDialogBox"));
     }
 
-    // J106: sharing a card with nobody logged in to Facebook asks to log in, and the share ends with the login's error.
+    // Sharing a card with nobody logged in to Facebook asks to log in, and the share ends with the login's error.
     [Fact]
     public void SharingWithNobodyLoggedInToFacebookEndsWithTheLoginError()
     {
@@ -167,7 +167,7 @@ public class OtherScriptsTests : GameRun
         Assert.False(string.IsNullOrEmpty(error));
     }
 
-    // J98: a progress bar (DataLoader) fills over frames and, once full, plays its tween and calls back;
+    // A progress bar (DataLoader) fills over frames and, once full, plays its tween and calls back;
     // a delay (Delayer) calls back after its seconds.
     [Fact]
     public void AProgressBarFillsAndADelayCallsBack()
@@ -197,7 +197,7 @@ public class OtherScriptsTests : GameRun
         Assert.True(Time.time - start >= 1f);
     }
 
-    // J97: the boot's loading bar shows a game tip; entering a level loads the relay scene (the mission's SceneLoader):
+    // The boot's loading bar shows a game tip; entering a level loads the relay scene (the mission's SceneLoader):
     // it shows the GR loading screen with a loading art of the table (fetched from the server), preloads the level's
     // assets and then loads the battle scene, keeping its own root; after the battle it takes the player back to the UI scene.
     [Fact]
@@ -231,7 +231,7 @@ public class OtherScriptsTests : GameRun
         WaitFor("UIRoot2");
     }
 
-    // J99: a new guest's cards bring their body textures from the asset bundles under the loading bar; the versions
+    // A new guest's cards bring their body textures from the asset bundles under the loading bar; the versions
     // cached are saved (AssetKey) for the next run to compare.
     [Fact]
     public void TheCardsBodyTexturesAreCachedWithTheirVersions()
@@ -246,7 +246,7 @@ public class OtherScriptsTests : GameRun
         }
     }
 
-    // J100, J101: a scene's relays and flip-books run on NGUI's and Unity's messages: a tab (UIIntParameterMessage)
+    // A scene's relays and flip-books run on NGUI's and Unity's messages: a tab (UIIntParameterMessage)
     // plays its tween group, a long press (UIButtonMessageEx) reaches its target once held, the flip-books
     // (TextureAnimation, SpriteManager) turn their pages, an AnimationManager sends its message when enabled.
     [Fact]
@@ -300,7 +300,7 @@ public class OtherScriptsTests : GameRun
         Assert.True(group2.enabled);
     }
 
-    // J102, J99: the IMGUI toolkit lays out on Update: the root scales to the screen's pixels, a grid places its
+    // The IMGUI toolkit lays out on Update: the root scales to the screen's pixels, a grid places its
     // children; a textured quad (AutoSizeTextureScale) takes its texture's proportions at Start.
     [Fact]
     public void TheIMGUIRootAndGridLayOutOnUpdate()
@@ -320,7 +320,7 @@ public class OtherScriptsTests : GameRun
         Assert.Equal(new Vector3(2, 1, 0.5f), quad.transform.localScale);
     }
 
-    // J104: a debug scene's switches act at Start: DisableDebugMsg turns the debug messages off (and on again),
+    // A debug scene's switches act at Start: DisableDebugMsg turns the debug messages off (and on again),
     // DeletePlayerPref wipes what the game saved.
     [Fact]
     public void TheDebugSwitchesActAtStart()

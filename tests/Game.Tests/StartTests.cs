@@ -4,11 +4,11 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Area 6, start and login (J31-J38): the first scene as the example builds it, the game servers' stand-in
+// Start and login: the first scene as the example builds it, the game servers' stand-in
 // in-process, and the taps a player makes.
 public class StartTests : GameRun
 {
-    // J31, J38: the first scene boots (config, portal, tables, asset bundles, fonts) and shows the start page.
+    // The first scene boots (config, portal, tables, asset bundles, fonts) and shows the start page.
     [Fact]
     public void TheGameBootsToTheStartPage()
     {
@@ -21,7 +21,7 @@ public class StartTests : GameRun
         Assert.NotNull(StaticData.Instance.FindCardInfo(331));
     }
 
-    // J35, J37, J32, J38, J17-J19: a new guest creates a character and reaches the main screen, and the TCP client
+    // A new guest creates a character and reaches the main screen, and the TCP client
     // takes that character into its game stage; the next run logs that guest in again and goes to the main screen directly.
     [Fact]
     public void ANewGuestCreatesACharacterAndComesBackToTheMainScreen()
@@ -48,7 +48,7 @@ public class StartTests : GameRun
         Assert.DoesNotContain("player/createplayer", m_Server.Received.GetRange(sent, m_Server.Received.Count - sent));
     }
 
-    // J37: an invitation code no player has is refused; a friend's code leads on to confirming the name.
+    // An invitation code no player has is refused; a friend's code leads on to confirming the name.
     [Fact]
     public void OnlyAFriendsInvitationCodeIsTaken()
     {
@@ -70,7 +70,7 @@ public class StartTests : GameRun
         Assert.Null(GameObject.Find("ErrorInvitation"));
     }
 
-    // J36: sign up on the account page; the new account logs in, is kept for the next run, and goes to character creation.
+    // Sign up on the account page; the new account logs in, is kept for the next run, and goes to character creation.
     [Fact]
     public void SigningUpLogsTheNewAccountInToCharacterCreation()
     {
@@ -106,7 +106,7 @@ public class StartTests : GameRun
         Assert.Equal("other1234", m_Server.Game.FindAccount("amy@example.com").Password);
     }
 
-    // J35: log in on the account page with a wrong password.
+    // Log in on the account page with a wrong password.
     [Fact]
     public void AWrongPasswordShowsTheLoginFailedBox()
     {
@@ -123,7 +123,7 @@ public class StartTests : GameRun
         Assert.False(PlayerPrefs.HasKey("PlayerAccount"));
     }
 
-    // J33: the server stops answering while a character is being created: the waiting page says so, then the time-out box comes.
+    // The server stops answering while a character is being created: the waiting page says so, then the time-out box comes.
     [Fact]
     public void AServerThatDoesNotAnswerBringsTheTimeOutBox()
     {
@@ -144,7 +144,7 @@ public class StartTests : GameRun
         Shows("Retry", "MessageBox(Clone)/OKButton/Label");
     }
 
-    // J34: the boot checks the version the server gives; a newer one stops the boot with the update box.
+    // The boot checks the version the server gives; a newer one stops the boot with the update box.
     [Fact]
     public void ANewerOnlineVersionStopsTheBootWithTheUpdateBox()
     {

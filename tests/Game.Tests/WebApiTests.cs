@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Area 5: the web API client, the game servers' stand-in, the static tables and the player data (J20-J30),
+    // The web API client, the game servers' stand-in, the static tables and the player data,
     // with the stand-in started in-process and the client pointed at it through Config/Client.
     public class WebApiTests : IDisposable
     {
