@@ -1,5 +1,5 @@
 // Shared part of the store billing stand-ins (GooglePlayIAB, TWMStoreIAP, HamiMarket, UnalisPlay168), which the game
-// reaches through Daemon<T> (003_Assets/src/Pelmevik_AI_T_0422-0426/AndroidStoreManager.cs), so each is a MonoBehaviour
+// reaches through Daemon<T> (003_Assets/src/AndroidStoreManager.cs), so each is a MonoBehaviour
 // on the "#Daemon" GameObject.
 // A billing stand-in answers UNPAID: PurchaseItem answers on the next frame that the purchase was not paid:
 // SendMessage("RequestFailed") to the store-callback receiver (the GameObject named "AppStore" if there is one, else

@@ -1,5 +1,5 @@
 // Stand-in for the Facebook Unity SDK's FB API (FB, FBResult, FacebookDelegate, InitDelegate, Facebook.HttpMethod):
-// only the members the game calls (003_Assets/src/Pelmevik_AI_T_0502-0503/Facebook.cs).
+// only the members the game calls (003_Assets/src/Facebook.cs).
 // A plain sign-in stand-in: nobody is logged in and nobody can sign in.
 // - FB.Init calls its init callback at once (the SDK calls it once it is ready).
 // - FB.IsLoggedIn is always false.
