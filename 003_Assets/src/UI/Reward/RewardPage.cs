@@ -283,12 +283,12 @@ public class RewardPage : MonoBehaviour {
 	
 	private void ShowRewardInfo () 
 	{
-		this.StartCoroutine (ShowLvUp((float).5)); 
+		this.StartCoroutine (ShowLvUp(.5f)); 
 	}
 	
 	private void PlayLvUpShow ()
 	{
-		this.StartCoroutine (ShowLvUp((float)0)); 
+		this.StartCoroutine (ShowLvUp(0)); 
 	}
 	
 	private IEnumerator ShowLvUp (float waitSec) 
@@ -338,7 +338,7 @@ public class RewardPage : MonoBehaviour {
 	
 	private void PlayLevelGroupClearShow ()
 	{
-		this.StartCoroutine (ShowLevelGroupClear((float)0)); 
+		this.StartCoroutine (ShowLevelGroupClear(0)); 
 	}
 	
 	private IEnumerator ShowLevelGroupClear (float waitSec) 

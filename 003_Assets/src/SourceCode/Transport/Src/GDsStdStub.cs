@@ -326,7 +326,7 @@ namespace GLib.Network
 				// Connect is successful, change the default encryption.
 				// random time to change encryption key in seconds
 				System.Random r = new System.Random();
-				m_fTimeoutChangeEncrypt = (int)(600 + r.Next() % 60);
+				m_fTimeoutChangeEncrypt = 600 + r.Next() % 60;
 				r = null;
 			}
 			else
@@ -521,7 +521,7 @@ namespace GLib.Network
 
 						// Reset the time to change encrypt
 						System.Random r = new System.Random();
-						m_fTimeoutChangeEncrypt = (int)(600 + r.Next() % 60);
+						m_fTimeoutChangeEncrypt = 600 + r.Next() % 60;
 						r = null;
 					}
 				}
