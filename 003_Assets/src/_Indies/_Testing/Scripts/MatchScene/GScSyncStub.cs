@@ -400,7 +400,7 @@ namespace GLib.Network {
                 pMsg.SyncFreqID(iFlushID);
                 if(pMsg.Serialize(this) == true) {
                     bSendProceed = true;
-                    if((_m_pTheStub ?? GetSyncSystem().GetStub(StubTypeID())).SendMsg(pMsg) == false) {
+                    if(SendMsg(pMsg) == false) {
                         pMsg.ClearSendStream();
                         pMsg.UndoSerializeTo();
                         SetSendFailed(true);
