@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Game
@@ -14,14 +15,14 @@ namespace Game
         {
             int i = -1;
             this.Equip_ID = row[++i];
-            this.anocherPos.x = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
-            this.anocherPos.y = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
-            this.anocherPos.z = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
-            this.hpbarWidth = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
-            this.hpbarHeight = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
-            this.offset.x = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
-            this.offset.y = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
-            this.offset.z = float.Parse(row[++i], System.Globalization.CultureInfo.InvariantCulture);
+            this.anocherPos.x = float.Parse(row[++i], CultureInfo.InvariantCulture);
+            this.anocherPos.y = float.Parse(row[++i], CultureInfo.InvariantCulture);
+            this.anocherPos.z = float.Parse(row[++i], CultureInfo.InvariantCulture);
+            this.hpbarWidth = float.Parse(row[++i], CultureInfo.InvariantCulture);
+            this.hpbarHeight = float.Parse(row[++i], CultureInfo.InvariantCulture);
+            this.offset.x = float.Parse(row[++i], CultureInfo.InvariantCulture);
+            this.offset.y = float.Parse(row[++i], CultureInfo.InvariantCulture);
+            this.offset.z = float.Parse(row[++i], CultureInfo.InvariantCulture);
 
             return;
         }
