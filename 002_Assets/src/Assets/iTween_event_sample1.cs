@@ -3,7 +3,7 @@ using System.Collections;
 
 // iTweenサンプル２
 // MoveToメソッドに、イベント追加
-public class iTween_even_sample1 : MonoBehaviour
+public class iTween_event_sample1 : MonoBehaviour
 {
 	void Start()
 	{

@@ -3,7 +3,7 @@ using System.Collections;
 
 // iTweenサンプル３
 // MoveToメソッドに、イベント追加と途中でスタート位置に戻る
-public class iTween_move_sample1 : MonoBehaviour
+public class iTween_move_sample : MonoBehaviour
 {
 	void Start()
 	{
