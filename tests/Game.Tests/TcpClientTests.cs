@@ -144,6 +144,11 @@ public class TcpClientTests : IDisposable
     {
         _LoginAndSelectServer("tester", "secret");
         Assert.True(_Pump(delegate { return _Received("playerlist"); }));
+        // without a character the server refuses the world: the client stays at the server selection
+        CCtClientApp.Inst().GetGameClient().LoginSystem.IntoGameWorld(1, 1001);
+        Assert.True(_Pump(delegate { return _Received("intogame 1001"); }));
+        _Pump(delegate { return false; }, 0.5);
+        Assert.Equal(CCtStage.ESTAGE_SEL_SERVER, _StageType());
         CCtClientApp.Inst().GetGameClient().LoginSystem.CreatePlayer("Kitty", 101);
         Assert.True(_Pump(_InGameWithSelf));
 

@@ -57,7 +57,10 @@ namespace Game
         //------------------------------------------------------------------
         protected void _RecvIntoGameworlRslt(GDsMsg msg, GDsStub stub)
         {
-            GetGameClient().SetNextStage((int)EGameStage.stGameWorld);
+            if (((CGameMsgIntoGameWorldResult)msg).m_iResult == 1)
+            {
+                GetGameClient().SetNextStage((int)EGameStage.stGameWorld);
+            }
         }
 
         //------------------------------------------------------------------
