@@ -227,11 +227,11 @@ public class TrainingResult : MonoBehaviour
 		{
 			ShowLVUP();
 			yield return new WaitForSeconds(waitTime);
-			if(isSkillUp)
-			{
-				ShowSkillLVUP();
-				yield return new WaitForSeconds(waitTime);
-			}
+		}
+		if(isSkillUp)
+		{
+			ShowSkillLVUP();
+			yield return new WaitForSeconds(waitTime);
 		}
 		
 		SelfDestroy();
