@@ -78,8 +78,8 @@ namespace Game
 		//------------------------------------------------------
 		public void ChangeStat(string sID)
 		{
-			int id = Convert.ToInt32(sID);
-			if (id >= m_Total)
+			int id;
+			if (!int.TryParse(sID, out id) || id >= m_Total)
 			{
 				return;
 			}
