@@ -60,6 +60,19 @@ public class BattleSkillTests : GameRun
         Assert.True(Play(delegate { return cat.transform.position == new Vector3(-2f, 0f, 0f); }, 300));
         Assert.True(Play(delegate { return cat.animation.IsPlaying("take_wait_battle"); }, 300));
         Assert.True(m_Logic.GetBattleSystem().EnemyEntities[0].health < health);
+
+        // a camera script (no actor data) waiting on its own tag waits for the camera's action of that tag
+        SceneData data = new SceneData();
+        data.camera = new GameObject("Camera").AddComponent<CharacterMotor>();
+        Wait pan = new Wait(1f);
+        pan.Tag = "pan";
+        data.camera.ActionList = new System.Collections.Generic.List<Action> { pan };
+        WaitScript script = new WaitScript();
+        script.constrainWaitType = ConstrainWaitType.SelfTag;
+        script.waitTag = "pan";
+        Action wait = script.MakeAction(null, data);
+        script.SecondPassAdjust(wait, null, data);
+        Assert.False(wait.Complete);
     }
 
     // The cat's skill (Water Splash, 30% of its attack, cool-down 1 round) waits its cool-down: a press on

@@ -8,10 +8,10 @@ public class ActorData {
     public ActorData() {
     }
     
-    public CharacterMotor GetActor(SceneData data) {
-        if ((this == null)) {
+    public static CharacterMotor GetActor(ActorData actorData, SceneData data) {
+        if ((actorData == null)) {
             return data.camera;
         }
-        return (this.enemy ? data.enemies[this.id] : data.allies[this.id]);
+        return (actorData.enemy ? data.enemies[actorData.id] : data.allies[actorData.id]);
     }
 }

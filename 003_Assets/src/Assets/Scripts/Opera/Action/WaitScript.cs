@@ -27,7 +27,7 @@ public class WaitScript : ActionScript {
             break;
         case ConstrainWaitType.AnimationPose:
             action = new WaitAnimationComplete();
-            CharacterMotor motor = actorData.GetActor(data);
+            CharacterMotor motor = ActorData.GetActor(actorData, data);
             (action as WaitAnimationComplete).motor = motor;
             CharacterLogic logic = motor.GetComponent<CharacterLogic>();
             PoseTable.Pose pose = null;
@@ -72,7 +72,7 @@ public class WaitScript : ActionScript {
                     wait.AddConditionAct(data.camera.ActionList[this.cameraActionIndex]);
                 }
                 if ((actorData != null)) {
-                    CharacterMotor actor = actorData.GetActor(data);
+                    CharacterMotor actor = ActorData.GetActor(actorData, data);
                     if (((0 <= this.selfActionIndex) && (this.selfActionIndex < actor.ActionList.Count))) {
                         wait.AddConditionAct(actor.ActionList[this.selfActionIndex]);
                     }
@@ -95,7 +95,7 @@ public class WaitScript : ActionScript {
         case ConstrainWaitType.CameraTag:
         case ConstrainWaitType.SelfTag: {
                 WaitActionComplete wait = ((WaitActionComplete)(action));
-                CharacterMotor motor = ((this.constrainWaitType == ConstrainWaitType.CameraTag) ? data.camera : actorData.GetActor(data));
+                CharacterMotor motor = ((this.constrainWaitType == ConstrainWaitType.CameraTag) ? data.camera : ActorData.GetActor(actorData, data));
                 foreach (Action a in motor.ActionList) {
                     if ((a.Tag == waitTag)) {
                         wait.AddConditionAct(a);

@@ -100,7 +100,7 @@ public class MoveScript : ActionScript
     public void SecondPassAdjust(Action action, ActorData actorData, SceneData data)
     {
         if (constrainTime == ConstrainTime.TargetAnimationLength) {
-            CharacterMotor actor = actorData.GetActor(data);
+            CharacterMotor actor = ActorData.GetActor(actorData, data);
             Action animationAction = actor.ActionList[timeIdx];
             if (animationAction is PlayAnimation) {
                 (action as Move).time = actor.animation.GetClip((animationAction as PlayAnimation).animationName).length;

@@ -58,7 +58,7 @@ public class RotateScript : ActionScript
     {
         if (constrainTime == ConstrainTime.TargetAnimationLength)
         {
-            CharacterMotor actor = actorData.GetActor(data);
+            CharacterMotor actor = ActorData.GetActor(actorData, data);
             Action animationAction = actor.ActionList[timeIdx];
             if (animationAction is PlayAnimation)
             {
