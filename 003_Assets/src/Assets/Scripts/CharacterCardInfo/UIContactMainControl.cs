@@ -130,7 +130,7 @@ public class UIContactMainControl : MonoBehaviour {
 				
 					StartCoroutine(RefreshFriendDelay(OutputList,SortedFriendList,ContactListControl));
 				}
-				ContactListControl.ListCounter = SortedFriendList.Count.ToString()+"/"+CGameContactManager.Instance.MaximumFriendNum.ToString();
+				ContactListControl.ListCounter = (SortedFriendList != null ? SortedFriendList.Count : 0).ToString()+"/"+CGameContactManager.Instance.MaximumFriendNum.ToString();
 				ContactListControl.TableReposition ();
 			}
 		}
