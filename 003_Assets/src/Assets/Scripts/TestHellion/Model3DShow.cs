@@ -101,6 +101,11 @@ public class Model3DShow : MonoBehaviour
     {
 
         float magnetSqr = delta.magnitude;
+        // fingers moving together zoom out
+        if ((m_Touchs[0].position - m_Touchs[1].position).sqrMagnitude < ((m_Touchs[0].position - m_Touchs[0].deltaPosition) - (m_Touchs[1].position - m_Touchs[1].deltaPosition)).sqrMagnitude)
+        {
+            magnetSqr = -magnetSqr;
+        }
         m_CharacterModel.transform.localScale = new Vector3(m_CharacterModel.transform.localScale.x + magnetSqr, m_CharacterModel.transform.localScale.y + magnetSqr, m_CharacterModel.transform.localScale.z + magnetSqr);
     }
 
