@@ -129,6 +129,17 @@ public class GLibNetworkTests
         Assert.True(pConnected.FirstStub().SendMsg(msg));
         Assert.True(_Pump(delegate { return acceptorApp.m_TestSystem.m_vReceived.Count == 1; }, acceptorApp, connectorApp));
         Assert.Equal("hello acceptor", acceptorApp.m_TestSystem.m_vReceived[0]);
+
+        // a system swapped for a new one: all systems go again, and the new one gets the messages
+        CTestSystem oldSystem = acceptorApp.m_TestSystem;
+        acceptorApp.UnRegisterSystem(oldSystem);
+        acceptorApp.m_TestSystem = new CTestSystem();
+        acceptorApp.RegisterSystem(acceptorApp.m_TestSystem);
+        Assert.True(_Pump(acceptorApp.IsAllSystemInitialize, acceptorApp, connectorApp));
+        msg.m_sText = "hello again";
+        Assert.True(pConnected.FirstStub().SendMsg(msg));
+        Assert.True(_Pump(delegate { return acceptorApp.m_TestSystem.m_vReceived.Count == 1; }, acceptorApp, connectorApp));
+        Assert.Single(oldSystem.m_vReceived);
     }
 
     [Fact]

@@ -119,6 +119,11 @@ namespace GLib.Network
             m_mapSubHandler.Add(iSubType, h);
         }
 
+        public void RemoveSubHandler(int iSubType)
+        {
+            m_mapSubHandler.Remove(iSubType);
+        }
+
         public delegate void FnMsgEvent(GDsMsg msg, GDsStub stub);
 
         public void RegisterMsgHandler(int iMsgID, FnMsgEvent fn)

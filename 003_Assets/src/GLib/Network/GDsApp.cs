@@ -318,6 +318,11 @@ namespace GLib
                     int iSystemID = pSystem._GetRegisteredSystemID();
                     m_mapSystems.Remove(iSystemID);
                     pSystem._SetRegisteredSystemID(0);
+                    if (pSystem.IsInitialized())
+                    {
+                        m_iInitializedSystemsCount -= 1;
+                    }
+                    m_MsgHandler.RemoveSubHandler(pSystem.SystemID());
                 }
             }
 
