@@ -208,10 +208,7 @@ public class AccountLoginPage : MonoBehaviour
         string account = accountInput.GetComponent<UIInput>().text;
         string pass = passInput.GetComponent<UIInput>().text;
 
-        if(checkBox.GetComponent<UICheckbox>().isChecked == true)
-        {
-            if(OnAccountSave!=null){OnAccountSave(true);}
-        }
+        if(OnAccountSave!=null){OnAccountSave(checkBox.GetComponent<UICheckbox>().isChecked);}
 
         if (OnISLogin!=null){OnISLogin(account, pass);}
     }
