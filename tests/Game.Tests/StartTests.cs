@@ -106,7 +106,7 @@ public class StartTests : GameRun
         Assert.Equal("other1234", m_Server.Game.FindAccount("amy@example.com").Password);
     }
 
-    // Log in on the account page with a wrong password.
+    // Log in on the account page with a wrong password (the account to be saved); then, unsaved, with the right one.
     [Fact]
     public void AWrongPasswordShowsTheLoginFailedBox()
     {
@@ -116,11 +116,44 @@ public class StartTests : GameRun
         Tap("LoginPage(Clone)/Content/AccountLogin");
         Type("AccountLoginPage(Clone)/Content/AccountInput", "amy@example.com");
         Type("AccountLoginPage(Clone)/Content/PassInput", "dogsrule1");
+        Tap("AccountLoginPage(Clone)/Content/SaveAccount");
         Tap("AccountLoginPage(Clone)/Content/OK");
 
         Shows("Login failed", "MessageBox(Clone)/Title");
         Shows("Wrong account or password.", "MessageBox(Clone)/Information");
         Assert.False(PlayerPrefs.HasKey("PlayerAccount"));
+
+        Tap("MessageBox(Clone)/SingleButton");
+        Tap("AccountLoginPage(Clone)/Content/SaveAccount");
+        Type("AccountLoginPage(Clone)/Content/PassInput", "\b\b\b\b\b\b\b\b\bcatsrule1");
+        Tap("AccountLoginPage(Clone)/Content/OK");
+        WaitFor("InputName/Name");
+        Assert.False(PlayerPrefs.HasKey("PlayerPassword"));
+    }
+
+    // After a failed account login the player plays as a guest: the guest's tutorial is saved as the guest's.
+    [Fact]
+    public void AGuestAfterAFailedAccountLoginKeepsItsOwnTutorial()
+    {
+        Register("amy@example.com", "catsrule1");
+        StartGame();
+        Tap("Sprite (EnterPage)");
+        Tap("LoginPage(Clone)/Content/AccountLogin");
+        Type("AccountLoginPage(Clone)/Content/AccountInput", "amy@example.com");
+        Type("AccountLoginPage(Clone)/Content/PassInput", "dogsrule1");
+        Tap("AccountLoginPage(Clone)/Content/OK");
+        Tap("MessageBox(Clone)/SingleButton");
+        Tap("AccountLoginPage(Clone)/Content/Cancel");
+        Tap("LoginPage(Clone)/Content/FastLogin");
+        Type("InputName/Name", "Tom");
+        Tap("InputName/OK");
+        Tap("NullInvitation/Skip");
+        Tap("ConfirmName/OK");
+        Tap("CardSelect/Card1");
+        Tap("CardConfirm/OK");
+
+        Assert.True(Play(MainScreenShown, 6000));
+        Assert.False(PlayerPrefs.HasKey("amy@example.comNewPlayer"));
     }
 
     // The server stops answering while a character is being created: the waiting page says so, then the time-out box comes.

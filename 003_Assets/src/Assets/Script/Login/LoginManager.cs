@@ -84,6 +84,7 @@ public class LoginManager : MonoBehaviour
     // fast log in version
     void FastLogin()
     {
+        m_ISAccount = null;
         SetLoginTimeOut();
 
         DeleteNewPlayerTeaching();
