@@ -106,9 +106,8 @@ public class StartTests : GameRun
         Assert.Equal("other1234", m_Server.Game.FindAccount("amy@example.com").Password);
     }
 
-    // Log in on the account page with a wrong password (the account to be saved); then, unsaved, with the right one.
-    [Fact]
-    public void AWrongPasswordShowsTheLoginFailedBox()
+    // Amy's account on the stand-in, and a login to it on the account page with a wrong password
+    void LogInAsAmyWithAWrongPassword(bool saveAccount)
     {
         Register("amy@example.com", "catsrule1");
         StartGame();
@@ -116,8 +115,16 @@ public class StartTests : GameRun
         Tap("LoginPage(Clone)/Content/AccountLogin");
         Type("AccountLoginPage(Clone)/Content/AccountInput", "amy@example.com");
         Type("AccountLoginPage(Clone)/Content/PassInput", "dogsrule1");
-        Tap("AccountLoginPage(Clone)/Content/SaveAccount");
+        if (saveAccount)
+            Tap("AccountLoginPage(Clone)/Content/SaveAccount");
         Tap("AccountLoginPage(Clone)/Content/OK");
+    }
+
+    // Log in on the account page with a wrong password (the account to be saved); then, unsaved, with the right one.
+    [Fact]
+    public void AWrongPasswordShowsTheLoginFailedBox()
+    {
+        LogInAsAmyWithAWrongPassword(true);
 
         Shows("Login failed", "MessageBox(Clone)/Title");
         Shows("Wrong account or password.", "MessageBox(Clone)/Information");
@@ -135,13 +142,7 @@ public class StartTests : GameRun
     [Fact]
     public void AGuestAfterAFailedAccountLoginKeepsItsOwnTutorial()
     {
-        Register("amy@example.com", "catsrule1");
-        StartGame();
-        Tap("Sprite (EnterPage)");
-        Tap("LoginPage(Clone)/Content/AccountLogin");
-        Type("AccountLoginPage(Clone)/Content/AccountInput", "amy@example.com");
-        Type("AccountLoginPage(Clone)/Content/PassInput", "dogsrule1");
-        Tap("AccountLoginPage(Clone)/Content/OK");
+        LogInAsAmyWithAWrongPassword(false);
         Tap("MessageBox(Clone)/SingleButton");
         Tap("AccountLoginPage(Clone)/Content/Cancel");
         Tap("LoginPage(Clone)/Content/FastLogin");
