@@ -29,7 +29,7 @@ public class MoveScript : ActionScript
     {
         Move action = new Move();
         action.Tag = thisTag;
-        CharacterMotor actor = actorData == null ? data.camera : actorData.enemy ? data.enemies[actorData.id] as CharacterMotor : data.allies[actorData.id] as CharacterMotor;
+        CharacterMotor actor = ActorData.GetActor(actorData, data);
         
         if ((int) constrainPosition <= 1) {
             action.positionToMove = absPosition;
